@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no members; it adds nothing to a plain MonoBehaviour.
+/// </summary>
+public class AutoManager : MonoBehaviour
+{
+	
+}

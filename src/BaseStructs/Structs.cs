@@ -1,0 +1,9 @@
+namespace BaseStructs
+{
+	/// <summary>
+	/// Empty class with no members.
+	/// </summary>
+	public class Structs
+	{
+	}
+}

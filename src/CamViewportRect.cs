@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CamViewportRect : MonoBehaviour
+{
+	public Rect viewportRect;
+}

@@ -1,0 +1,37 @@
+using System;
+
+[System.Serializable]
+public class InformData
+{
+    public SkillInformType skillInformType;
+    public object targetObj;
+    public Type targetType;
+
+    public string methodName;
+    public object[] param;
+
+    /// <summary>
+    /// A null type or target falls back to PlayManager and the instance current at construction,
+    /// which is null when no PlayManager exists.
+    /// </summary>
+    public InformData(SkillInformType skillInformType_, string methodName_, object[] param_, Type targetType_ = null, object targetObj_ = null)
+    {
+        this.skillInformType = skillInformType_;
+        this.methodName = methodName_;
+        this.param = param_;
+
+        if(targetType_ == null) {
+            this.targetType = typeof(PlayManager);
+        }
+        else {
+            this.targetType = targetType_;
+        }
+
+        if(targetObj_ == null) {
+            this.targetObj = PlayManager.Instance;
+        }
+        else {
+            this.targetObj = targetObj_;
+        }
+    }
+}

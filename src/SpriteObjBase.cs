@@ -1,0 +1,171 @@
+using UnityEngine;
+
+[ExecuteInEditMode]
+public class SpriteObjBase : ObjBase
+{
+    public enum SpriteOrientation
+    {
+        TopLeft,
+        MiddleCenter,
+        TopCenter,
+        MiddleRight,
+        BottomCenter,
+        MiddleLeft
+    };
+
+    public enum SubPixel
+    {
+        none = 0,
+        left = 1,
+        right = 2,
+        up = 3,
+        down = 4,
+        leftRight = 5,
+        upDown = 6,
+        all = 7
+    };
+
+    public UIAtlas atlas;
+    public string spriteName;
+
+    //Setting
+    public SubPixel subPixel;
+    public Vector2 scale = Vector3.one;    
+    public Vector2 spriteTopLeft;
+    public Vector2 spriteSize;
+
+    //Renderer
+    public Material spriteMaterial;
+    public SpriteOrientation spriteOrientation;
+
+    //DontChange
+    public Mesh _mesh;
+    protected MeshRenderer _renderer;
+    protected MeshFilter _mf;
+    //----
+    protected float _texWidth;
+    protected float _texHeight;
+    protected float _defCameraPixels = 720f;
+
+    protected float _pixelPerWorldUnit;
+
+    protected bool _isInitedSB;
+
+    public string _atlasName;
+
+    public bool BaseInitialize(System.Action callback)
+    {
+        _mf = gameObject.GetComponent<MeshFilter>();
+        if (_mf == null)
+        {
+            _mf = gameObject.AddComponent<MeshFilter>();
+        }
+
+        if (scale.x > -0.01f && scale.x < 0.01f)
+        {
+            scale.x = 1;
+        }
+        if (scale.y > -0.01f && scale.y < 0.01f)
+        {
+            scale.y = 1;
+        }
+
+        _renderer = gameObject.GetComponent<MeshRenderer>();
+        if (_renderer == null)
+        {
+            _renderer = gameObject.AddComponent<MeshRenderer>();
+        }
+
+        //설정
+        _renderer.shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.Off;
+        _renderer.receiveShadows = false;
+        _renderer.motionVectors = false;
+        _renderer.reflectionProbeUsage = UnityEngine.Rendering.ReflectionProbeUsage.Off;
+
+        _pixelPerWorldUnit = 45f / _defCameraPixels;
+
+        _mesh = new Mesh();
+        _mf.sharedMesh = _mesh;
+
+        //fast load (사용 기피)
+        if (atlas != null)
+        {
+            spriteMaterial = atlas.spriteMaterial;
+            _atlasName = atlas.name;
+        }
+
+        if (atlas == null && string.IsNullOrEmpty(_atlasName) == false)
+        {
+            if (Application.isPlaying)
+                LoadAtlas(callback);
+
+            return false;
+        }
+
+        _renderer.sharedMaterial = spriteMaterial;
+
+        if (_renderer.sharedMaterial != null && _renderer.sharedMaterial.mainTexture != null)
+        {
+            _texWidth = _renderer.sharedMaterial.mainTexture.width;
+            _texHeight = _renderer.sharedMaterial.mainTexture.height;
+        }
+        
+        _isInitedSB = true;
+
+        return true;
+    }
+
+    protected void OnDestroy()
+    {
+        spriteMaterial = null;
+        atlas = null;
+
+        DestroyImmediate(_mesh);
+        _mesh = null;
+
+        _renderer = null;
+        _mf = null;
+    }
+
+
+    //================================================================
+
+
+    public void LoadAtlas(System.Action callback)
+    {
+        AssetBundles.AssetBundleManager.LoadAsset<GameObject>(_atlasName, delegate(GameObject prefab)
+        {
+            atlas = prefab.GetComponent<UIAtlas>();
+            spriteMaterial = atlas.spriteMaterial;
+            _atlasName = atlas.name;
+
+            _renderer.sharedMaterial = spriteMaterial;
+            if (_renderer.sharedMaterial != null && _renderer.sharedMaterial.mainTexture != null)
+            {
+                _texWidth = _renderer.sharedMaterial.mainTexture.width;
+                _texHeight = _renderer.sharedMaterial.mainTexture.height;
+            }
+
+            _isInitedSB = true;
+
+            if (callback != null)
+                callback();
+        });
+    }
+
+    //================================================================
+
+    public virtual string SpriteName
+    {
+        get;
+        set;
+    }
+
+    public virtual void RemakeSprite(bool isMonster, int privateId, string name)
+    {
+    }
+
+    public virtual void Refresh()
+    {
+    }
+}

@@ -1,0 +1,63 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Adds maximum mana; disabled in player-versus-player matches by removing the component.
+/// </summary>
+public class WP_ManaMax : WeaponBase
+{
+	public int amount;
+	public float interpolateValueUnit;
+
+	private MySecurityFloat _resultAmount;
+
+	public override int Init (int type, int stat)
+	{
+		informStringList = new List<string>();
+		if (unlockLevel > 0)
+			informStringList.Add(string.Format(Localization.Get("@WP_ConditionText0"), unlockLevel));
+		if (mustClassType < 10)
+			informStringList.Add(string.Format(Localization.Get("@WP_ConditionText1"), GameManager.Instance.GetCharacName(mustClassType)));
+
+		string s;
+		if (stat >= 0)
+		{
+			stat *= 40;
+			s = (amount + interpolateValueUnit * stat).ToString("0.0");
+		}
+		else
+			s = amount.ToString() + "~" + (amount + Mathf.RoundToInt(interpolateValueUnit * 10000)).ToString();
+		informStringList.Add(string.Format(Localization.Get("@WP_ManaMaxText"), s));
+
+		if (stat >= 0)
+			return InitAddGrade(stat);
+		return 0;
+	}
+
+	public override void InGameInit (bool isPvp = false)
+	{
+		if (isPvp)
+		{
+			// The component is destroyed so no bonus or description remains in
+			// player-versus-player matches.
+			Destroy(this);
+			return;
+		}
+
+		informStringList = new List<string>();
+
+		if (_level.Value >= unlockLevel)
+		{
+			int stat = _stat * 40;
+			_resultAmount = new MySecurityFloat(amount + interpolateValueUnit * stat);
+			// While loading, the mana bonus is not added but the description and grade bonus still
+			// are.
+			if (!GameManager.Instance.isLoadingIngame)
+				PlayManager.Instance.item_manaMax += (int)_resultAmount.Value;
+
+			informStringList.Add(string.Format(Localization.Get("@WP_ManaMaxText"), (int)_resultAmount.Value));
+
+			InitAddGrade(stat);
+		}
+	}
+}

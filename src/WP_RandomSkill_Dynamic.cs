@@ -1,0 +1,23 @@
+public class WP_RandomSkill_Dynamic : WP_RandomSkill
+{
+	public int transcendBoundaryLine;
+
+	/// <summary>
+	/// Skill rank is set before base.Init so the base class rolls against it: below
+	/// transcendBoundaryLine the rank is Normal, at or above it Rare.
+	/// </summary>
+	public override int Init(int type, int stat)
+	{
+		skillRank = ((_transcendCount.Value < transcendBoundaryLine) ? SkillRank.Normal : SkillRank.Rare);
+		return base.Init(type, stat);
+	}
+
+	/// <summary>
+	/// The rank is set again here so an in-game load follows the same boundary rule as Init.
+	/// </summary>
+	public override void InGameInit(bool isPvp = false)
+	{
+		skillRank = ((_transcendCount.Value < transcendBoundaryLine) ? SkillRank.Normal : SkillRank.Rare);
+		base.InGameInit(isPvp);
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class testValue : MonoBehaviour
+{
+	void Update ()
+    {
+	
+	}
+}
