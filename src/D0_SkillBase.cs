@@ -1,7 +1,6 @@
 using UnityEngine;
 using TaldaNix;
 
-public enum SkillConditionType { attackPercent, seconds, attackCount, strongAttribute, weakAttribute, hp, infinity, none } // 조건타입
 /// <summary>
 /// Base for skill components on a Character. It holds the trigger condition as original, base
 /// (after evolution stats) and final (after bonus) values, and preloads the skill's particle

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public enum BuffType { attackUp, cooldown, buffUp }
 /// <summary>
 /// Base for team buff skills. It registers GiveBuff with the battle's character manager so allies
 /// receive the buff, both now and whenever that manager fires buffAction.

@@ -2,20 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// 피격방식 정의
-/// </summary>
-public enum AtkWayType { fix, percent, curHpPercent, maxHpPercent, hybrid, fixToPercent, percentToFix }
-
-/// <summary>
-/// 데미지파워 없이 데미지 방식 정의
-/// </summary>
-public enum DamageType { none, damage, heal }
-
-/// <summary>
-/// 생성위치 정의
-/// </summary>
-public enum PosType { myFloor, myFloorFromMe, myMiddle, myAtkParticlePos, myCeil, targetFloor, targetMiddle, targetCeil }
-/// <summary>
 /// Base for cooldown attack skills. It computes attack power and percent from original, evolution
 /// and bonus values, decides whether a hit triggers, and places the hit effect.
 /// </summary>

@@ -10,7 +10,6 @@ using System.Threading; // thread
 
 public partial class PlayManager : ManagerBase
 {
-    [HideInInspector] public MySecurityFloat minSoulGambleVal, maxSoulGambleVal;
 
 
     ///<summary>

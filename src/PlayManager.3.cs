@@ -8,7 +8,7 @@ using P31RestKit;
 /// Host for per-battle hero setup; the method shown here attaches every skill component a hero owns
 /// according to its id.
 /// </summary>
-public class PlayManager : ManagerBase {
+public partial class PlayManager : ManagerBase {
 
 	/// <summary>
 	/// Attaches skill components to the hero's GameObject according to charac.id. Each call adds

@@ -1066,7 +1066,6 @@ public partial class PlayManager : ManagerBase
 		}
 	}
 
-	MySecurityInt _shopEndIdx;
 	public MySecurityInt ShopEndIdx
 	{
 		set { _shopEndIdx = value; }

@@ -431,7 +431,7 @@ public partial class PlayManager : ManagerBase
     #region range
 
     private float _normalMaxSize, _storyMaxSize, _inventoryMaxSize, _playMaxSize, _playMinSize, _afterMaxSize;
-    private Vector3 _preStoryCamPos, _preNormalCamPos;
+    private Vector3 _preStoryCamPos;
 
     private Location _location;
     #endregion range

@@ -5,6 +5,7 @@ namespace Pomelo.DotNetClient
     /// </summary>
     public enum PackageType
     {
+        None = 0x00,
         PKG_HANDSHAKE = 0x01,
         PKG_HANDSHAKE_ACK = 0x02,
         PKG_HEARTBEAT = 0x03,
