@@ -163,7 +163,7 @@ public class AbyssWindow : MonoBehaviour {
                 int type = iv.x;
                 if (type == (int)RewardType.gold && isGoldForFirst == false) {
                     isGoldForFirst = true;
-                } else if (type == (int)RewardType.mat && isMatForFirst == false) {
+                } else if (type == (int)RewardType.weaponExp && isMatForFirst == false) {
                     isMatForFirst = true;
                 } else {
                     int rewardCount = iv.y;
@@ -364,7 +364,7 @@ public class AbyssWindow : MonoBehaviour {
         foreach (var sb in target.GetComponents<D0_SkillBase>()) {
             if (sb == null) { continue; }
             isHavedSkill = true;
-            sb.Destroyed(sb);
+            sb.Destroyed(sb, false);
         }
         // Waits two frames after removing old skills before adding new ones.
         if (isHavedSkill) {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BrameTix;
 using UnityEngine;
 
 public class AchievementCatData

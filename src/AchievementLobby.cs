@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using BrameTix;
 using UnityEngine;
-using P31RestKit;
 
 public class AchievementLobby : LobbyStage
 {

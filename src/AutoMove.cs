@@ -72,7 +72,7 @@ public sealed class AutoMove : D0_SkillBase {
         }
 	}
 
-	public void OnClickAuto(GameObject go) {
+	public void OnClickAuto(GameObject go = null) {
 		if(_isAuto) {
 			if(_buttonLabel != null) {
 				_buttonLabel.Text = "Auto Off";

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using LitJson;
 
 /// <summary>
 /// Gives a 5% chance, decided in Awake, that the character turns into the unit _targetId when Set

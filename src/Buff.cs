@@ -319,7 +319,7 @@ public class Buff : ObjBase
                         for(int i = 0; i < _parentCharac.SkillBases.Length; i++)
                         {
                             var skillBase = _parentCharac.SkillBases[i];
-                            if (skillBase != null && skillBase._skillConditionType == SkillConditionType.fire)
+                            if (skillBase != null && skillBase._skillConditionType == SkillConditionType.attackPercent)
                             {
                                 skillBase.Awake();
                                 skillBase.BonusPercent += bufLevel.Value;
@@ -754,7 +754,7 @@ public class Buff : ObjBase
                         for(int i = 0; i < _parentCharac.SkillBases.Length; i++)
                         {
                             var skillBase = _parentCharac.SkillBases[i];
-                            if (skillBase != null && skillBase._skillConditionType == SkillConditionType.fire)
+                            if (skillBase != null && skillBase._skillConditionType == SkillConditionType.attackPercent)
                             {
                                 skillBase.BonusPercent -= bufLevel.Value;
                             }

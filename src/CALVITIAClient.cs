@@ -122,7 +122,7 @@ public class CALVITIAClient : IDisposable
     /// <summary>
     /// 서버에 req를 보내는 함수
     /// </summary>
-    public void request(CALVITIAPackageType type, byte[] bytes, Action<byte[]> action)
+    public void request(CALVITIAPackageType type, byte[] bytes, Action<byte[]> action = null)
     {
         if (action != null)
         {

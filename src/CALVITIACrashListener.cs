@@ -120,7 +120,7 @@ public class CALVITIACrashListener : MonoBehaviour
         WWWForm sendData = new WWWForm();
         sendData.AddField("mes", log);
 
-        string api = "http://203.0.113.10:3081/crash_log.php";
+        string api = GameManager.Instance.logServerURL + "crash_log.php";
         using (WWW www = new WWW(api, sendData))
         {
             yield return www;

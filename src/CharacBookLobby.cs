@@ -249,13 +249,13 @@ public class CharacBookLobby : LobbyStage
 
             // Evolve bonuses are percentages. Example: attack 100 with a 15 bonus gives 115, shown
             // as "115(+15)".
-            int atkPowerAmount = Mathf.RoundToInt(cInform.attackPower.Value + ((cInform.attackPower.Value * PlayerData.Instance.EvolveStats(characId, (int)EvolveBuffTarget.atkPower)) * 0.01f));
+            int atkPowerAmount = Mathf.RoundToInt(cInform.attackPower.Value + ((cInform.attackPower.Value * PlayerData.Instance.EvolveStats(characId, (int)EvolveBuffType.atkPower)) * 0.01f));
             // attackRate is in frames per attack, so a speed bonus divides it. Example: 30 frames
             // with a 20 bonus gives 25 frames.
-            int atkRateAmount = Mathf.RoundToInt(cInform.attackRate.Value  / ((100f + (PlayerData.Instance.EvolveStats(characId, (int)EvolveBuffTarget.atkSpeed))) * 0.01f));
-            float criAmount = cInform.criticalPercent.Value + (PlayerData.Instance.EvolveStats(characId, (int)EvolveBuffTarget.criticalPercent));
-            float runSpeedAmount = cInform.speed.Value + ((cInform.speed.Value * PlayerData.Instance.EvolveStats(characId, (int)EvolveBuffTarget.moveSpeed)) * 0.01f);
-            float atkRangeAmount = cInform.attackRange_F.Value + ((cInform.attackRange_F.Value * PlayerData.Instance.EvolveStats(characId, (int)EvolveBuffTarget.atkRange)) * 0.01f);
+            int atkRateAmount = Mathf.RoundToInt(cInform.attackRate.Value  / ((100f + (PlayerData.Instance.EvolveStats(characId, (int)EvolveBuffType.atkRate))) * 0.01f));
+            float criAmount = cInform.criticalPercent.Value + (PlayerData.Instance.EvolveStats(characId, (int)EvolveBuffType.criPercent));
+            float runSpeedAmount = cInform.speed.Value + ((cInform.speed.Value * PlayerData.Instance.EvolveStats(characId, (int)EvolveBuffType.runSpeed)) * 0.01f);
+            float atkRangeAmount = cInform.attackRange_F.Value + ((cInform.attackRange_F.Value * PlayerData.Instance.EvolveStats(characId, (int)EvolveBuffType.atkRange)) * 0.01f);
 
             //공격력
             ciw.statusLabels[0].text = atkPowerAmount.ToString();
@@ -914,19 +914,19 @@ public class CharacBookLobby : LobbyStage
                 // 도트 데미지의 변화를 확인.
                 case Srlz_SkillInform.ParamType.dotDamage:
                     // 진화에 의한 변화가 있는 경우.
-                    if(PlayerData.Instance.EvolveStats(characId, (int)EvolveBuffTarget.skillDmg) > 1f)
+                    if(PlayerData.Instance.EvolveStats(characId, (int)EvolveBuffType.skill_ContinueDam) > 1f)
                     {
                         // paramNums already includes the bonus, so the base is recovered by
                         // dividing. Example: 120 with a 20 bonus gives a base of 100, shown as
                         // "(100+20)".
-                        float oriDotDamage = (float)sInform.paramNums[i] / (1f + (PlayerData.Instance.EvolveStats(characId, (int)EvolveBuffTarget.skillDmg) * 0.01f));
+                        float oriDotDamage = (float)sInform.paramNums[i] / (1f + (PlayerData.Instance.EvolveStats(characId, (int)EvolveBuffType.skill_ContinueDam) * 0.01f));
                         if(InsertColorToNumber(ref sb, i, out pointer) == false)
                             break;
 
                         sbSign = new System.Text.StringBuilder("(");
                         sbSign.Append(Mathf.RoundToInt(oriDotDamage).ToString());
                         sbSign.Append("[00ff96]+");
-                        sbSign.Append(Mathf.RoundToInt(sInform.paramNums[i] - oriDotDamage).ToString());
+                        sbSign.Append(Mathf.RoundToInt((float)sInform.paramNums[i] - oriDotDamage).ToString());
                         sbSign.AppendFormat("[-])");
                         sb.Insert(pointer, sbSign.ToString());
                     }

@@ -65,9 +65,9 @@ public sealed class ConditionBuff_S : D2_BufSkillAttack_S
         if (objBase != null)
         {
             Vector3 posV3;
-            // Particle height: none gives 0, myMiddle gives half the height (height 2 gives 1),
+            // Particle height: myFloor gives 0, myMiddle gives half the height (height 2 gives 1),
             // anything else gives the full height.
-            if (_posType == PosType.none)
+            if (_posType == PosType.myFloor)
                 posV3 = Vector3.zero;
             else if (_posType == PosType.myMiddle)
                 posV3 = Vector3.up * (_charac.height * 0.5f);

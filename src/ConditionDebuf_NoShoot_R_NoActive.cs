@@ -83,7 +83,7 @@ public sealed class ConditionDebuf_NoShoot_R_NoActive : D3_Condition_DebufSA_R
         string particleName,
         float range, int count, PosType posType, bool isFixAngle, int timerFrame, 
         MySecurityFloat debuffLevel,
-        DebufConditionType debufCondType, float debufPlusPercent,
+        DebufConditionType debufCondType, float debufPlusPercent = 0,
         float waitHitTime = 0, bool isTargetChild = false)
     {
         BaseSet(skillId, particleName, 5);

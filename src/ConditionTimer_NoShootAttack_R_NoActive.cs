@@ -53,7 +53,7 @@ public sealed class ConditionTimer_NoShootAttack_R_NoActive : D4_Condition_Coolt
     }
 
     public void Set(int skillId, int coolTime, DamageType damageType, bool isIncludeTarget, AtkWayType atkWayType,
-        MySecurityFloat percent, MySecurityFloat atkPower, MySecurityFloat atkPercent, string particleName, float range, int count, PosType posType, bool isFixAngle, DebufConditionType debufConType, float debufPlusPercent, float waitHitTime = 0f,bool isTargetChild = false)
+        MySecurityFloat percent, MySecurityFloat atkPower, MySecurityFloat atkPercent, string particleName, float range, int count, PosType posType, bool isFixAngle, DebufConditionType debufConType, float debufPlusPercent = 0, float waitHitTime = 0f,bool isTargetChild = false)
     {
         BaseSet(skillId, particleName, 5);
         _debufConditionType = debufConType;

@@ -71,7 +71,7 @@ public sealed class Condition_NoShootAttack_R_NoActive : D3_Condition_SkillAttac
     }
 
     public void Set(int skillId, SkillConditionType skillConditionType, DamageType damageType, bool isIncludeTarget, AtkWayType atkWayType, MySecurityFloat percent, MySecurityFloat atkPower, MySecurityFloat atkPercent,
-                         string particleName, float range, int count, PosType posType, bool isFixAngle, DebufConditionType debufConType, float debufPlusPercent, float waitHitTime = 0, bool isTargetChild = false)
+                         string particleName, float range, int count, PosType posType, bool isFixAngle, DebufConditionType debufConType, float debufPlusPercent = 0, float waitHitTime = 0, bool isTargetChild = false)
     {
         BaseSet(skillId, particleName, (int)SkillType.CondAttack);
 

@@ -68,7 +68,7 @@ public sealed class Condition_NoShootAttack_S_NoActive : D3_Condition_SkillAttac
     }
 
     public void Set(int skillId, SkillConditionType skillConditionType, DamageType damageType, AtkWayType atkWayType, MySecurityFloat percent, MySecurityFloat atkPower, MySecurityFloat atkPercent,
-                         string particleName, PosType posType, bool isFixAngle, DebufConditionType debufConType, float debufPlusPercent, float waitHitTime = 0, bool isTargetChild = false)
+                         string particleName, PosType posType, bool isFixAngle, DebufConditionType debufConType, float debufPlusPercent = 0, float waitHitTime = 0, bool isTargetChild = false)
     {
         BaseSet(skillId, particleName, (int)SkillType.CondAttack);
 

@@ -222,7 +222,7 @@ public sealed class ContDebufRPlusAddDamageWithCurHp : D0_DebufSkillBase
             _skillConditionType, false, _hpPercent * 100));
 
         informDataL.Add(new InformData(SkillInformType.InformB, "Str_Inform", 
-            _damageUpPercent * 100, this, GetType()));
+            new object[] { _damageUpPercent * 100, null, null, null, null }, GetType(), this));
 
 
 

@@ -1,4 +1,3 @@
-using CALVITIA.Objects.Units.Monster;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;

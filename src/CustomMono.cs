@@ -1,8 +1,6 @@
 using CALVITIA.DotNetClient;
 using QuariTro;
 using UnityEngine;
-using UnityEngine.Assertions;
-using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
 /// <summary>

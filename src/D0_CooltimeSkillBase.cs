@@ -130,7 +130,7 @@ public class D0_CooltimeSkillBase : D0_SkillBase {
             if(!_charac.IsContain(Character.CharacType.Monster)) {
 				// Units (not monsters) subtract their evolve cooldown reduction as a percent. For
 				// example, 600 with 10% gives 540.
-				baseVal = (value.Value - Mathf.RoundToInt(value.Value * 0.01f * PlayerData.Instance.EvolveStats(_charac.id, (int)UnitStats.skillCoolReduce, _isPvp)));
+				baseVal = (value.Value - Mathf.RoundToInt(value.Value * 0.01f * PlayerData.Instance.EvolveStats(_charac.id, (int)EvolveBuffType.skillCooltime, _isPvp)));
 			} else {
 				baseVal = value.Value;
 			}

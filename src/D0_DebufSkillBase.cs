@@ -72,7 +72,7 @@ public class D0_DebufSkillBase : D0_SkillBase {
             // Only poison and damage-over-time get the evolve percent. For example, 10 with 20%
             // gives 12.
             if(_debuffType == DebuffType.poison || _debuffType == DebuffType.dotDamage) {
-                baseVal = value + (value * (float)PlayerData.Instance.EvolveStats(_charac.id, (int)UnitStats.debuffPowerPercent, _isPvp) * 0.01f);
+                baseVal = value + (value * (float)PlayerData.Instance.EvolveStats(_charac.id, (int)EvolveBuffType.skill_ContinueDam, _isPvp) * 0.01f);
             } else {
                 baseVal = value;
             }

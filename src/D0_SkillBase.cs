@@ -102,7 +102,7 @@ public abstract class D0_SkillBase : DestroyBase
     }
 
 
-    protected void BaseSet(int skillId, string particleName, int maxParticleCount = 5) {
+    protected void BaseSet(int skillId, string particleName = null, int maxParticleCount = 5) {
         _skillId = skillId;
         s_MyName = particleName;
         if(_charac == null) {

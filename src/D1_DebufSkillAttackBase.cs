@@ -122,11 +122,11 @@ public abstract class D1_DebufSkillAttackBase : D0_DebufSkillBase, ISkillAttack
 			switch (_atkWayType) {
 			case AtkWayType.fix:
 			case AtkWayType.hybrid:
-				_temp = value + value * PlayerData.Instance.EvolveStats (myID, (int)EvolveTypeEnum.skillFix, _isPvp) * 0.01f;
+				_temp = value + value * PlayerData.Instance.EvolveStats (myID, (int)EvolveBuffType.skill_FixDam, _isPvp) * 0.01f;
 				break;
 			case AtkWayType.curHpPercent:
 			case AtkWayType.maxHpPercent:
-				_temp = value + value * PlayerData.Instance.EvolveStats (myID, (int)EvolveTypeEnum.skillHpPercent, _isPvp) * 0.01f;
+				_temp = value + value * PlayerData.Instance.EvolveStats (myID, (int)EvolveBuffType.skill_HpPerDam, _isPvp) * 0.01f;
 				break;
 			// For other attack ways, including percent, no evolve stat or bonus is applied and all
 			// three values are equal.
@@ -201,11 +201,11 @@ public abstract class D1_DebufSkillAttackBase : D0_DebufSkillBase, ISkillAttack
 			switch (_atkWayType) {
 			case AtkWayType.percent:
 			case AtkWayType.hybrid:
-				_temp = value + value * PlayerData.Instance.EvolveStats (myID, (int)EvolveTypeEnum.skillPercent, _isPvp) * 0.01f;
+				_temp = value + value * PlayerData.Instance.EvolveStats (myID, (int)EvolveBuffType.skill_PerDam, _isPvp) * 0.01f;
 				break;
 			case AtkWayType.curHpPercent:
 			case AtkWayType.maxHpPercent:
-				_temp = value + value * PlayerData.Instance.EvolveStats (myID, (int)EvolveTypeEnum.skillHpPercent, _isPvp) * 0.01f;
+				_temp = value + value * PlayerData.Instance.EvolveStats (myID, (int)EvolveBuffType.skill_HpPerDam, _isPvp) * 0.01f;
 				break;
 			default:
 				_temp = value;

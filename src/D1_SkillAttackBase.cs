@@ -117,11 +117,11 @@ public abstract class D1_SkillAttackBase : D0_SkillBase, ISkillAttack
 			switch (_atkWayType) {
 			case AtkWayType.fix:
 			case AtkWayType.hybrid:
-				_temp = value + value * PlayerData.Instance.EvolveStats (myID, (int)EvolveTypeEnum.skillFix, _isPvp) * 0.01f;
+				_temp = value + value * PlayerData.Instance.EvolveStats (myID, (int)EvolveBuffType.skill_FixDam, _isPvp) * 0.01f;
 				break;
 			case AtkWayType.curHpPercent:
 			case AtkWayType.maxHpPercent:
-				_temp = value + value * PlayerData.Instance.EvolveStats (myID, (int)EvolveTypeEnum.skillHpPercent, _isPvp) * 0.01f;
+				_temp = value + value * PlayerData.Instance.EvolveStats (myID, (int)EvolveBuffType.skill_HpPerDam, _isPvp) * 0.01f;
 				break;
 			default:
 				_temp = value;
@@ -194,11 +194,11 @@ public abstract class D1_SkillAttackBase : D0_SkillBase, ISkillAttack
 			switch (_atkWayType) {
 			case AtkWayType.percent:
 			case AtkWayType.hybrid:
-				_temp = value + value * PlayerData.Instance.EvolveStats (myID, (int)EvolveTypeEnum.skillPercent, _isPvp) * 0.01f;
+				_temp = value + value * PlayerData.Instance.EvolveStats (myID, (int)EvolveBuffType.skill_PerDam, _isPvp) * 0.01f;
 				break;
 			case AtkWayType.curHpPercent:
 			case AtkWayType.maxHpPercent:
-				_temp = value + value * PlayerData.Instance.EvolveStats (myID, (int)EvolveTypeEnum.skillHpPercent, _isPvp) * 0.01f;
+				_temp = value + value * PlayerData.Instance.EvolveStats (myID, (int)EvolveBuffType.skill_HpPerDam, _isPvp) * 0.01f;
 				break;
 			default:
 				_temp = value;

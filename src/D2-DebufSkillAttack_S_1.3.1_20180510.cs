@@ -99,7 +99,7 @@ public class D2_DebufSkillAttack_S : D1_DebufSkillAttackBase
 		// matches.
 		if ( !_isPvp )
 		{
-			Singleton<BuffCollectManager>.Instance.GiveDeBuff(_targetCharac, _charac, _debuffType, _timerFrame, FinalDebufLevel, _skillId, _buffPId);
+			Singleton<BuffCollectManager>.Instance.GiveDeBuff(_targetCharac, _charac, _debuffType, _timerFrame, FinalDebufLevel, _skillId, anj);
 		}
 	}
 }

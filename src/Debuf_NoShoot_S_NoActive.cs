@@ -11,13 +11,13 @@ public sealed class Debuf_NoShoot_S_NoActive : D2_DebufSkillAttack_S
         base.InitStart();
 
         if (_attack != null)
-            _attack.additionalIncludeAttack += base.PlaySkill; //스킬 구현 방식
+            _attack.additionalIncludeAttack += PlaySkill; //스킬 구현 방식
     }
 
     public override void Destroyed(Component comp, bool isImmediate)
     {
         if (_attack != null)
-            _attack.additionalIncludeAttack -= base.PlaySkill; //스킬 구현 방식 
+            _attack.additionalIncludeAttack -= PlaySkill; //스킬 구현 방식 
         // Composite characters skip the pool cleanup, so the debuff particle pool is only deleted
         // for ordinary characters.
         if(_charac.IsContain(Character.CharacType.ComposeChart) == false)

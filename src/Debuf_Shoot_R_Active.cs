@@ -17,7 +17,7 @@ public sealed class Debuf_Shoot_R_Active : D2_DebufSkillAttack_R
         base.InitStart();
 
         if (_attack != null)
-            _attack.additionalAfterAttack += base.PlaySkill; //스킬 구현 방식
+            _attack.additionalAfterAttack += PlaySkill; //스킬 구현 방식
 
         // Each projectile carries RangeHit as its callback, so the splash damage around the target
         // is applied on impact.
@@ -27,7 +27,7 @@ public sealed class Debuf_Shoot_R_Active : D2_DebufSkillAttack_R
     public override void Destroyed(Component comp, bool isImmediate)
     {
         if (_attack != null)
-            _attack.additionalAfterAttack -= base.PlaySkill; //스킬 구현 방식 
+            _attack.additionalAfterAttack -= PlaySkill; //스킬 구현 방식 
         if (_charac.IsContain(Character.CharacType.ComposeChart) == false)
         {
             string name = PlayManager.Instance.s_BufParticles[BuffManager.GetBuffIdx(DebuffManager.GetDebuffId(_debuffType))];

@@ -16,7 +16,7 @@ public sealed class Debuf_Shoot_R_NoActive : D2_DebufSkillAttack_R
         base.InitStart();
 
         if (_attack != null)
-            _attack.additionalIncludeAttack += base.PlaySkill; //스킬 구현 방식
+            _attack.additionalIncludeAttack += PlaySkill; //스킬 구현 방식
 
         // Impact runs RangeHit, so splash damage goes to targets within range, up to the maximum
         // count.
@@ -26,7 +26,7 @@ public sealed class Debuf_Shoot_R_NoActive : D2_DebufSkillAttack_R
     public override void Destroyed(Component comp, bool isImmediate)
     {
         if (_attack != null)
-            _attack.additionalIncludeAttack -= base.PlaySkill; //스킬 구현 방식 
+            _attack.additionalIncludeAttack -= PlaySkill; //스킬 구현 방식 
         if (_charac.IsContain(Character.CharacType.ComposeChart) == false)
         {
             string name = PlayManager.Instance.s_BufParticles[BuffManager.GetBuffIdx(DebuffManager.GetDebuffId(_debuffType))];

@@ -17,7 +17,7 @@ public sealed class Debuf_Shoot_S_Active : D2_DebufSkillAttack_S
         base.InitStart();
 
         if (_attack != null)
-            _attack.additionalAfterAttack += base.PlaySkill; //스킬 구현 방식
+            _attack.additionalAfterAttack += PlaySkill; //스킬 구현 방식
         // In PvP no debuff callback is attached, so the projectile carries nothing to run on
         // impact.
         if (_isPvp == false)
@@ -31,7 +31,7 @@ public sealed class Debuf_Shoot_S_Active : D2_DebufSkillAttack_S
     public override void Destroyed(Component comp, bool isImmediate)
     {
         if (_attack != null)
-            _attack.additionalAfterAttack -= base.PlaySkill; //스킬 구현 방식 
+            _attack.additionalAfterAttack -= PlaySkill; //스킬 구현 방식 
         if (_charac.IsContain(Character.CharacType.ComposeChart) == false)
         {
             string name = PlayManager.Instance.s_BufParticles[BuffManager.GetBuffIdx(DebuffManager.GetDebuffId(_debuffType))];

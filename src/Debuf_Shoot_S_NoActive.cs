@@ -16,7 +16,7 @@ public sealed class Debuf_Shoot_S_NoActive : D2_DebufSkillAttack_S
         base.InitStart();
 
         if (_attack != null)
-            _attack.additionalIncludeAttack += base.PlaySkill; //스킬 구현 방식
+            _attack.additionalIncludeAttack += PlaySkill; //스킬 구현 방식
         // In PvP the callback stays empty, so hits apply no debuff from this skill.
         if (_isPvp == false)
         {
@@ -27,7 +27,7 @@ public sealed class Debuf_Shoot_S_NoActive : D2_DebufSkillAttack_S
     public override void Destroyed(Component comp, bool isImmediate)
     {
         if (_attack != null)
-            _attack.additionalIncludeAttack -= base.PlaySkill; //스킬 구현 방식 
+            _attack.additionalIncludeAttack -= PlaySkill; //스킬 구현 방식 
         if (_charac.IsContain(Character.CharacType.ComposeChart) == false)
         {
             string name = PlayManager.Instance.s_BufParticles[BuffManager.GetBuffIdx(DebuffManager.GetDebuffId(_debuffType))];

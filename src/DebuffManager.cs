@@ -1,7 +1,3 @@
-using GameDataEditor;
-using CALVITIA.Objects.Units.Monster;
-using MiniJSON;
-using Protocol;
 using System.Collections.Generic;
 using UnityEngine;
 

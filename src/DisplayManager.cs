@@ -11,6 +11,12 @@ public sealed class DisplayManager : Singleton<DisplayManager>
 	private 			List<DisplayBase> 			_displayList;
 	private 			int 						_idP;
 
+	/// <summary>
+	/// How long a notice lingers, as DisplayNotice's waitTimerFrame. TOP stays at the top until
+	/// its owner takes it down with DelDisplay (an hour of play at 60 frames a second at most).
+	/// </summary>
+	public enum NoticeType { TOP = 216000 }
+
 	private void Awake()
 	{
 		// The instance is assigned in Awake, so other objects can use it during their own Start.

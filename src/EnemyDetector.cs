@@ -93,7 +93,7 @@ public sealed class EnemyDetector : MonoBehaviour {
 	}
 
     // 시전자가 보낸 패킷 : 강제로 타겟을 설정(저격, 도발 등에서 사용)
-    public void SetCompulsionTarget(Character target, bool isSendServer) {
+    public void SetCompulsionTarget(Character target, bool isSendServer = true) {
         // Only a non-PvP-type character in a PvP match reports the forced target; a null target is
         // sent as index 0.
         if (isSendServer && DefineManager.IsPvp && !_charac.IsContain(Character.CharacType.Pvp) && Singleton<PvpManager>.Instance != null) {

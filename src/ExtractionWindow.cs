@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using P31RestKit;
 
 /// <summary>
 /// One window serves both extraction into powder and selling for gold, for the clicked weapon or

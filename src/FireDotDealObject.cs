@@ -97,7 +97,7 @@ public sealed class FireDotDealObject : D1_CooltimeSkillAttackBase
 		}
 	}
 	
-	public void Set(int skillId, AtkWayType atkWayType, int coolTime, string particleName, PosType posType, int timerFrame, MySecurityFloat atkPower, float range, bool isFixAngle)
+	public void Set(int skillId, AtkWayType atkWayType, int coolTime, string particleName, PosType posType, int timerFrame, MySecurityFloat atkPower, float range, bool isFixAngle = true)
 	{
 		BaseSet(skillId, particleName, 9999);
 

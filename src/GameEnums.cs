@@ -382,6 +382,10 @@ public enum SkillType
     none = 0,
     buff,
     debuff,
+    /// <summary>
+    /// Condition attacks: the value every skill passes to BaseSet as its particle count.
+    /// </summary>
+    CondAttack = 5,
 }
 
 public enum StageType

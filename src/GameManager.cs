@@ -20,6 +20,11 @@ public class GameManager : MonoBehaviour
     public const int MAX_CHARAC_PARTICLE_COUNT = 5;
     public const string s_particlePath = "Play/Particles/SkillParticles/Prefabs/";
 
+    /// <summary>
+    /// Indices into characIconAtlas: atlas 4 (ids 400 and above) also holds the empty skill button.
+    /// </summary>
+    public enum CharacterType { Empty = 4 }
+
     public static GameManager _instance;
     public Camera scissorCam;
     public System.Random ran;
@@ -37,6 +42,8 @@ public class GameManager : MonoBehaviour
     public string newLoginURL;
     public string newGameURL;
     public string iv;
+    public string logServerURL = "http://203.0.113.10:3081/";
+    public string webviewURL = "http://webview.example:3081/WebView_Page/main.php";
 
     public Shader lobbyShader;
     public Shader playShader;
@@ -1012,7 +1019,7 @@ public class GameManager : MonoBehaviour
         return characIconAtlas[atlasIdx];
     }
 
-    public void GetCharacAtlas(int characId, int delCharacId, Action<UIAtlas> callback)
+    public void GetCharacAtlas(int characId, int delCharacId, Action<UIAtlas> callback = null)
     {
         if (characId < 0)
         {
@@ -1674,6 +1681,16 @@ public class GameManager : MonoBehaviour
             return Color.white;
     }
 
+    /// <summary>
+    /// Two-colour gradient for a character's name: the grade colour on top, fading to half-way
+    /// to white at the bottom.
+    /// </summary>
+    public void GetCharacGradeColor(int privateId, ref Color32 top, ref Color32 bottom)
+    {
+        top = GetCharacGradeOneColor(privateId);
+        bottom = new Color32((byte)((top.r + 255) / 2), (byte)((top.g + 255) / 2), (byte)((top.b + 255) / 2), top.a);
+    }
+
     public string GetSkillName(int skillId)
     {
         if (Localization.Exists("@SkillName" + skillId))
@@ -1765,6 +1782,11 @@ public class GameManager : MonoBehaviour
             return IngameStageType.none;
     }
 
+    public GameObject LoadPrefab(string path, Transform parent, Vector3 localPos = default(Vector3))
+    {
+        return LoadPrefab(path, parent, localPos, Vector3.one);
+    }
+
     public GameObject LoadPrefab(string path, Transform parent, Vector3 localPos, Vector3 localScale)
     {
         GameObject prefab = Resources.Load(path) as GameObject;
@@ -1847,7 +1869,7 @@ public class GameManager : MonoBehaviour
         System.GC.Collect();
         System.GC.WaitForPendingFinalizers();
 
-        UnityEngine.Object[] objs = FindObjectsOfTypeIncludingAssets(typeof(Texture2D));
+        UnityEngine.Object[] objs = FindObjectsOfType(typeof(Texture2D));
         StringBuilder str = new StringBuilder(string.Empty);
         int total = 0;
         int textCnt = 0;
@@ -1919,7 +1941,7 @@ public class GameManager : MonoBehaviour
         sendData.AddField("val1", val1.ToString());
         sendData.AddField("val2", val2.ToString());
 
-        string api = "http://203.0.113.10:3081/blockHacker.php";
+        string api = logServerURL + "blockHacker.php";
 
         WWW www = new WWW(api, sendData);
         for(int i = 0; i < 10; ++i)

@@ -1,4 +1,3 @@
-using CALVITIA.Effect.Control;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -50,7 +49,7 @@ public sealed class GetTimerBufWhenKill : D0_SkillBase
         var sun = BaseObjPoolManager.Pop(s_MyName, _charac);
         if (sun != null)
         {
-            var parentPos = _posType == PosType.myBottom ? Vector3.zero
+            var parentPos = _posType == PosType.myFloor ? Vector3.zero
                 : (_posType == PosType.myMiddle ? Vector3.up * _charac.height * 0.5f : Vector3.up * _charac.height);
             EmptySingleton<p_CharacControlManager>.Instance.SetParent(sun.tf, _charac, _tf, UnityEngine.Vector3.one, parentPos);
         }

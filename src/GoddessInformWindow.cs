@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using AssetBundles;
-using P31RestKit;
 
 /// <summary>
 /// Shows a goddess's level, exp and abilities, and leads to the present and quest windows.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using P31RestKit;
 
 /// <summary>
 /// Plays the level-up effect on the info window, then shows the ability that has just been

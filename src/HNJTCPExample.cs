@@ -2,7 +2,6 @@ using System.Text;
 using System.Diagnostics;
 
 using UnityEngine;
-using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using CALVITIA.DotNetClient;
 using System.Collections;

@@ -8,6 +8,13 @@ public sealed class Hp : FixedUpdateBase
 	const string s_MonBossName = "monBoss";
 	const string s_CriticalNumber = "criticalNumber";
 
+	/// <summary>
+	/// Attribute values given with damage that has no element of its own. THIRD is outside the
+	/// three elements (0 to 2), so it gets no element bonus or cut, like the other kill-all hits
+	/// that pass 10.
+	/// </summary>
+	public enum DMGTYPE { THIRD = 10 }
+
 	public System.Action<Character> additionalDie;
 
 	public bool isPvp;
@@ -309,7 +316,7 @@ public sealed class Hp : FixedUpdateBase
 		s_MyName = str;
 	}
 	
-	public void GetDamage(Character giveDeskCharac, float amount, int attribute, float criVal, bool isIgnoreDef, bool isShoowObj = false)
+	public void GetDamage(Character giveDeskCharac, float amount, int attribute, float criVal, bool isIgnoreDef = false, bool isShoowObj = false)
 	{
 		if (isPvp || _isDie) { return; }
 		if (amount < 1f) { return; }

@@ -34,4 +34,23 @@ public class InformData
             this.targetObj = targetObj_;
         }
     }
+
+    /// <summary>
+    /// Loose form for PlayManager's Str_ methods: the leading arguments only; the ones left out and
+    /// the four ref slots (filled by SumB2A) stay null.
+    /// </summary>
+    public InformData(SkillInformType skillInformType_, string methodName_, params object[] args_)
+        : this(skillInformType_, methodName_, PadParam(methodName_, args_), null, null)
+    {
+    }
+
+    static object[] PadParam(string methodName_, object[] args_)
+    {
+        var method = typeof(PlayManager).GetMethod(methodName_);
+        if (method == null || method.GetParameters().Length <= args_.Length)
+            return args_;
+        var param = new object[method.GetParameters().Length];
+        args_.CopyTo(param, 0);
+        return param;
+    }
 }

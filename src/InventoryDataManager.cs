@@ -375,7 +375,7 @@ public class InventoryDataManager : Singleton<InventoryDataManager>
                 return false;
 
             case ItemBigType.itemPiece:
-                if (itemId == (int)InventoryItemType.piece99999) // 곶가루 합성 가능
+                if (itemId == (int)InventoryItemType.piece_SpecialExpStone) // 곶가루 합성 가능
                 {
                     return true;
                 }
@@ -397,9 +397,9 @@ public class InventoryDataManager : Singleton<InventoryDataManager>
                 return itemId + 1000;
 
             case ItemBigType.itemPiece:
-                if (itemId == (int)InventoryItemType.piece99999) // 곶가루 합성 시 도전권.
+                if (itemId == (int)InventoryItemType.piece_SpecialExpStone) // 곶가루 합성 시 도전권.
                 {
-                    return (int)InventoryItemType.ticket100004;
+                    return (int)InventoryItemType.pass_SpecialExpStone;
                 }
                 return -1;
 
@@ -433,7 +433,7 @@ public class InventoryDataManager : Singleton<InventoryDataManager>
                 }
 
             case ItemBigType.itemPiece:
-                if (itemId == (int)InventoryItemType.piece99999) // 곶가루 합성 시 도전권.
+                if (itemId == (int)InventoryItemType.piece_SpecialExpStone) // 곶가루 합성 시 도전권.
                 {
                     return 10;
                 }
@@ -467,7 +467,7 @@ public class InventoryDataManager : Singleton<InventoryDataManager>
                 }
 
             case ItemBigType.itemPiece:
-                if (itemId == (int)InventoryItemType.piece99999) // 곶가루 합성 시 도전권.
+                if (itemId == (int)InventoryItemType.piece_SpecialExpStone) // 곶가루 합성 시 도전권.
                 {
                     return 500;
                 }

@@ -67,8 +67,8 @@ public class LobbyCharacSprite : SpriteBase
 		var paddedSize = _selSprite.paddingLeft + _selSprite.paddingRight + _selSprite.width;
 		var paddedPosition = ((paddedSize * 0.5f) - _selSprite.paddingLeft);
 		
-		var outlineWidth = _selSprite.paddingLeft - _selSprite.paddingRight;
-		var outlineHeight = _selSprite.paddingBottom - _selSprite.paddingTop;
+		float outlineWidth = _selSprite.paddingLeft - _selSprite.paddingRight;
+		float outlineHeight = _selSprite.paddingBottom - _selSprite.paddingTop;
 		
 		// If the padded left half is wider than limitRect.x, the overflow is cut from the
 		// texture's left side and the quad shifts right by the same amount.

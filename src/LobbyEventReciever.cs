@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using SimpleJSON;
-using P31RestKit;
 using Firebase.Auth;
 using TaldaNix;
 
@@ -349,7 +347,7 @@ public class LobbyEventReciever : MonoBehaviour
                 LobbyManager.Instance.PopupMessage(Localization.Get("@CannotShowCharacInformDontHave"), 45);
                 return;
             }
-            CharacBookLobby.Instance.ShowCharacInform(weaponId);
+            CharacBookLobby.Instance.ShowCharacInform(weaponId, false);
         }
         else
         {

@@ -107,7 +107,7 @@ public class MainLobby : LobbyStage
 		tierSprite.transform.localScale = Vector3.one * rankScale;
 	}
 	
-	public void GameStart(MySecurityInt stageId, MySecurityInt selectedDifficult, bool isLoad, MySecurityInt needHeart, System.Collections.Generic.List<int[]> curClearRewards)
+	public void GameStart(MySecurityInt stageId, MySecurityInt selectedDifficult, bool isLoad, MySecurityInt needHeart, System.Collections.Generic.List<int[]> curClearRewards = null)
 	{
 		LobbyManager.Instance.StartCoroutine(_GameStart(stageId, selectedDifficult, isLoad, needHeart, curClearRewards));
 	}

@@ -56,7 +56,7 @@ public sealed class Mon_BlackHoleGenerator : D0_CooltimeSkillBase
 		}
 		if (!isFind)
 		{
-			Vector3 tempPos = PlayManager.Instance.GetRandomPos(myRan);
+			Vector3 tempPos = PlayManager.Instance.GetRandomPos(myRan, Location.normal);
 			fireOb.tf.position = tempPos;
 		}
 		fireOb.go.SetActive(true);

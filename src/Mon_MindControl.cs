@@ -1,11 +1,9 @@
-using CodeStage.AntiCheat.ObscuredTypes;
 using TaldaNix;
 
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 
-using EnumCollection;
 
 /// <summary>
 /// Monster skill that, on each cooldown, gives a spirit stun to up to _heroCount random heroes
@@ -79,7 +77,7 @@ public sealed class Mon_MindControl : D0_CooltimeSkillBase
 		List<Character> list = new List<Character>();
 		for (int i = 0; i < CharacManager.Instance.characList.Count; i++)
 		{
-			if (CharacManager.Instance.characList[i].run.MyLocation == CharacterRun.LocationType.ground)
+			if (CharacManager.Instance.characList[i].run.MyLocation == Location.normal)
 			{
 				list.Add(CharacManager.Instance.characList[i]);
 			}
@@ -96,7 +94,7 @@ public sealed class Mon_MindControl : D0_CooltimeSkillBase
 		}
 		for (int k = 0; k < list2.Count; k++)
 		{
-			Singleton<BuffCollectManager>.Instance.GiveBuff(list2[k], BuffType.spiritStun, _timerFrame.Value, 0f, _skillId, _buffPId);
+			Singleton<BuffCollectManager>.Instance.GiveBuff(list2[k], BuffType.spiritStun, _timerFrame.Value, new MySecurityFloat(0f), _skillId, _buffPId);
 		}
 		// Resetting the count and clearing _isCanBuff starts the next cooldown.
 		_curCount = 0;
@@ -106,7 +104,7 @@ public sealed class Mon_MindControl : D0_CooltimeSkillBase
 	public void Set(int skillId, int coolTimeFrame, int heroCount, int timerFrame)
 	{
 		BaseSet(skillId, null);
-		OriginPercent = 100f;
+		OriginPercent = new MySecurityFloat(100f);
 		OriginCooltime = new MySecurityInt(coolTimeFrame, MySecurity.MySecurityType.none);
 		_timerFrame = new MySecurityInt(timerFrame, MySecurity.MySecurityType.none);
 		_heroCount = new MySecurityInt(heroCount, MySecurity.MySecurityType.none);
@@ -120,9 +118,9 @@ public sealed class Mon_MindControl : D0_CooltimeSkillBase
 	public override void UpdateSkillInformValue()
 	{
 		List<InformData> infoms = new List<InformData>();
-        infoms.Add(new InformData(EnumCollection.SkillInformType.FireConditionB, "Str_FireConditionB",
-			new object[] { EnumCollection.SkillConditionType.cooltime, _isFixCondition, FinalCooltime.Value / 60f, null, null, null, null }));
-		infoms.Add(new InformData(EnumCollection.SkillInformType.InformA, "Str_Inform",
+        infoms.Add(new InformData(SkillInformType.FireConditionB, "Str_FireConditionB",
+			new object[] { SkillConditionType.cooltime, _isFixCondition, FinalCooltime.Value / 60f, null, null, null, null }));
+		infoms.Add(new InformData(SkillInformType.InformA, "Str_Inform",
 			new object[] { _heroCount.Value, Mathf.RoundToInt(_timerFrame.Value / 60f), null, null, null, null }, GetType(), this));
 		PlayManager.Instance.GetSkillInformStr(infoms, out MySecurityInt tmpVal, out var sb, out var paramObjs, out var paramTypes, 0, false);
 		mySkillInform = new Srlz_SkillInform(GameManager.Instance.GetSkillName(_skillId), sb.ToString(), paramObjs.ToArray(), paramTypes.ToArray(), 0);

@@ -4,7 +4,6 @@ using System.Text;
 using TaldaNix;
 using UnityEngine;
 
-using EnumCollection;
 
 /// <summary>
 /// Gives its monster health regen that scales with how many other monsters are on the field, and
@@ -91,7 +90,7 @@ public sealed class Mon_RecoveryPerMonCount : D0_SkillBase
 	{
 		BaseSet(skillId, null);
 		// The percent is stored as a fraction, e.g. 2 becomes 0.02.
-		_unitRegenPercent = regenPercentPerMonCount * 0.01f;
+		_unitRegenPercent = new MySecurityFloat(regenPercentPerMonCount * 0.01f);
 	}
 
 	public void Str_Inform(float f_recoveryPercent, ref MySecurityInt valP, ref StringBuilder informStrSB, ref List<object> paramObjs, ref List<Srlz_SkillInform.ParamType> paramTypes)
@@ -104,7 +103,7 @@ public sealed class Mon_RecoveryPerMonCount : D0_SkillBase
 	{
 		List<InformData> infoms = new List<InformData>();
 
-		infoms.Add(new InformData(EnumCollection.SkillInformType.InformA, "Str_Inform",
+		infoms.Add(new InformData(SkillInformType.InformA, "Str_Inform",
 			new object[] { _unitRegenPercent.Value * 100f, null, null, null, null }, GetType(), this));
 		PlayManager.Instance.GetSkillInformStr(infoms, out MySecurityInt tmpVal, out var sb, out var paramObjs, out var paramTypes, 0, false);
 

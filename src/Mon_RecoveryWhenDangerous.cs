@@ -4,7 +4,6 @@ using System.Text;
 using TaldaNix;
 using UnityEngine;
 
-using EnumCollection;
 
 /// <summary>
 /// Once HP drops below a limit, gives its monster regen until HP is nearly full, and then never
@@ -106,8 +105,8 @@ public sealed class Mon_RecoveryWhenDangerous : D0_SkillBase
 	{
 		BaseSet(skillId, null);
 		// Both are stored as fractions, e.g. 30 becomes 0.3.
-		_limitHpPercent = limitHpPercent * 0.01f;
-		_upHpPercent = upHpPercent * 0.01f;
+		_limitHpPercent = new MySecurityFloat(limitHpPercent * 0.01f);
+		_upHpPercent = new MySecurityFloat(upHpPercent * 0.01f);
 	}
 
 	public void Str_Inform(int i_untilHpPercent, int i_recoveryPercent, ref MySecurityInt valP, ref StringBuilder informStrSB, ref List<object> paramObjs, ref List<Srlz_SkillInform.ParamType> paramTypes)
@@ -119,7 +118,7 @@ public sealed class Mon_RecoveryWhenDangerous : D0_SkillBase
 	{
 		List<InformData> infoms = new List<InformData>();
 
-        infoms.Add(new InformData(EnumCollection.SkillInformType.InformA, "Str_Inform",
+        infoms.Add(new InformData(SkillInformType.InformA, "Str_Inform",
             new object[] { Mathf.RoundToInt(_limitHpPercent.Value * 100f), Mathf.RoundToInt(_upHpPercent.Value * 100f), null, null, null, null }, GetType(), this));
         PlayManager.Instance.GetSkillInformStr(infoms, out MySecurityInt tmpVal, out var sb, out var paramObjs, out var paramTypes, 0, false);
 

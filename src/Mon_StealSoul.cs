@@ -1,12 +1,10 @@
 using System.Text;
 using System.Collections.Generic;
 
-using CodeStage.AntiCheat.ObscuredTypes;
 using TaldaNix;
 
 using UnityEngine;
 
-using EnumCollection;
 
 /// <summary>
 /// On each cooldown, takes a share of the player's soul and a fixed amount of dark soul, and shows
@@ -96,8 +94,8 @@ public sealed class Mon_StealSoul : D0_CooltimeSkillBase
 	public void Set(int skillId, int coolTimeFrame, float soulReducePercent, int darkSoulReduceAmount, string particleName)
 	{
 		BaseSet(skillId, particleName);
-		OriginPercent = 100f;
-		_soulReducePercent = soulReducePercent * 0.01f;
+		OriginPercent = new MySecurityFloat(100f);
+		_soulReducePercent = new MySecurityFloat(soulReducePercent * 0.01f);
 		_darkSoulReduceAmount = new MySecurityInt(darkSoulReduceAmount, MySecurity.MySecurityType.none);
 
 		OriginCooltime = new MySecurityInt(coolTimeFrame, MySecurity.MySecurityType.none);
@@ -111,9 +109,9 @@ public sealed class Mon_StealSoul : D0_CooltimeSkillBase
 	public override void UpdateSkillInformValue()
 	{
 		List<InformData> infoms = new List<InformData>();
-		infoms.Add(new InformData(EnumCollection.SkillInformType.FireConditionB, "Str_FireConditionB",
-			new object[] { EnumCollection.SkillConditionType.cooltime, _isFixCondition, FinalCooltime.Value / 60f, null, null, null, null }));
-		infoms.Add(new InformData(EnumCollection.SkillInformType.InformA, "Str_Inform",
+		infoms.Add(new InformData(SkillInformType.FireConditionB, "Str_FireConditionB",
+			new object[] { SkillConditionType.cooltime, _isFixCondition, FinalCooltime.Value / 60f, null, null, null, null }));
+		infoms.Add(new InformData(SkillInformType.InformA, "Str_Inform",
 			new object[] { Mathf.RoundToInt(_soulReducePercent.Value * 100f), _darkSoulReduceAmount.Value, null, null, null, null }, GetType(), this));
 		PlayManager.Instance.GetSkillInformStr(infoms, out MySecurityInt tmpVal, out var sb, out var paramObjs, out var paramTypes, 0, false);
 		mySkillInform = new Srlz_SkillInform(GameManager.Instance.GetSkillName(_skillId), sb.ToString(), paramObjs.ToArray(), paramTypes.ToArray(), 0);

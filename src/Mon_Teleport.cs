@@ -1,4 +1,3 @@
-using CodeStage.AntiCheat.ObscuredTypes;
 using TaldaNix;
 
 using System.Collections;
@@ -132,7 +131,7 @@ public sealed class Mon_Teleport : D0_SkillBase
 	{
 		BaseSet(skillId, null);
 		s_MyName = particleName;
-		_teleportPerHpPercent = teleportPerHpPercent * 0.01f;
+		_teleportPerHpPercent = new MySecurityFloat(teleportPerHpPercent * 0.01f);
 	}
 
 	public void Str_Inform(int teleportPerHpPercent, ref MySecurityInt valP, ref StringBuilder informStrSB, ref List<object> paramObjs, ref List<Srlz_SkillInform.ParamType> paramTypes)
@@ -143,7 +142,7 @@ public sealed class Mon_Teleport : D0_SkillBase
 	public override void UpdateSkillInformValue()
 	{
 		List<InformData> infoms = new List<InformData>();
-		infoms.Add(new InformData(EnumCollection.SkillInformType.InformA, "Str_Inform",
+		infoms.Add(new InformData(SkillInformType.InformA, "Str_Inform",
 			new object[] { Mathf.RoundToInt(_teleportPerHpPercent.Value * 100f), null, null, null, null }, GetType(), this));
 		PlayManager.Instance.GetSkillInformStr(infoms, out MySecurityInt tmpVal, out var sb, out var paramObjs, out var paramTypes, 0, false);
 		mySkillInform = new Srlz_SkillInform(GameManager.Instance.GetSkillName(_skillId), sb.ToString(), paramObjs.ToArray(), paramTypes.ToArray(), 0);

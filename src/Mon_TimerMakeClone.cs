@@ -2,10 +2,8 @@ using System.Text;
 using UnityEngine;
 using System.Collections.Generic;
 
-using CodeStage.AntiCheat.ObscuredTypes;
 using TaldaNix;
 
-using EnumCollection;
 
 /// <summary>
 /// On each cooldown, spawns weaker clones of this monster; it takes no damage while any clone
@@ -154,9 +152,9 @@ public sealed class Mon_TimerMakeClone : D0_CooltimeSkillBase
 	public override void UpdateSkillInformValue()
 	{
 		List<InformData> infoms = new List<InformData>();
-		infoms.Add(new InformData(EnumCollection.SkillInformType.FireConditionB, "Str_FireConditionB",
-			new object[] { EnumCollection.SkillConditionType.cooltime, _isFixCondition, FinalCooltime.Value / 60f, null, null, null, null }));
-		infoms.Add(new InformData(EnumCollection.SkillInformType.InformA, "Str_Inform",
+		infoms.Add(new InformData(SkillInformType.FireConditionB, "Str_FireConditionB",
+			new object[] { SkillConditionType.cooltime, _isFixCondition, FinalCooltime.Value / 60f, null, null, null, null }));
+		infoms.Add(new InformData(SkillInformType.InformA, "Str_Inform",
 			new object[] { _popCountPerTimer, null, null, null, null }, GetType(), this));
 		PlayManager.Instance.GetSkillInformStr(infoms, out MySecurityInt tmpVal, out var sb, out var paramObjs, out var paramTypes, 0, false);
 		mySkillInform = new Srlz_SkillInform(GameManager.Instance.GetSkillName(_skillId), sb.ToString(), paramObjs.ToArray(), paramTypes.ToArray(), 0);

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using EnumCollection;
 
 /// <summary>
 /// Makes the monster resist knock-up by adding 2 to its resistance while the skill exists.

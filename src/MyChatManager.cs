@@ -99,7 +99,7 @@ public class MyChatManager : Singleton<ChatManager>
     void SubThread_Login(string url, ushort port)
     {
         bool result = false;
-        client = new CALVITIA.DotNetClient.CALVITIAClient(url, port, _clientIP, _clientPort, out result);
+        client = new CALVITIAClient(url, port, _clientIP, _clientPort, ref result);
         if (result == false)
         {
             _isDisconnected = true;
@@ -128,7 +128,7 @@ public class MyChatManager : Singleton<ChatManager>
         client.Dispose();
 
         bool result = false;
-        client = new CALVITIAClient(ip, port, _clientIP, _clientPort, out result);
+        client = new CALVITIAClient(ip, port, _clientIP, _clientPort, ref result);
         if (result == false)
         {
             _isDisconnected = true;

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using UI;
 using UnityEngine;
 
 /// <summary>
@@ -353,7 +352,7 @@ public class MyChatWindow : MonoBehaviour
     public void NoticeGetWeapon(ChatEnums.GetItemFromWhere fromWhere, int weaponId, int[] stats)
     {
         // stats needs at least four entries. Each one is cast to byte, so values above 255 wrap.
-        client.ReqNotice_GetItem((uint)weaponId, (byte)fromWhere, (byte)ChatEnums.ItemType.weapon, new byte[] { (byte)stats[0], (byte)stats[1], (byte)stats[2], (byte)stats[3] },
+        client.ReqNotice_GetItem((uint)weaponId, (byte)fromWhere, (byte)ChatEnums.GetItemType.weapon, new byte[] { (byte)stats[0], (byte)stats[1], (byte)stats[2], (byte)stats[3] },
                                    (byte[] bytes) =>
                                    {
                                    });
@@ -361,7 +360,7 @@ public class MyChatWindow : MonoBehaviour
 
     public void NoticeGetMagic(ChatEnums.GetItemFromWhere fromWhere, int magicId)
     {
-        client.ReqNotice_GetItem((uint)magicId, (byte)fromWhere, (byte)ChatEnums.ItemType.magic, null,
+        client.ReqNotice_GetItem((uint)magicId, (byte)fromWhere, (byte)ChatEnums.GetItemType.magic, null,
                                    (byte[] bytes) =>
                                    {
                                    });
@@ -369,7 +368,7 @@ public class MyChatWindow : MonoBehaviour
 
     public void NoticeGetItem(ChatEnums.GetItemFromWhere fromWhere, int itemId)
     {
-        client.ReqNotice_GetItem((uint)itemId, (byte)fromWhere, (byte)ChatEnums.ItemType.item, null,
+        client.ReqNotice_GetItem((uint)itemId, (byte)fromWhere, (byte)ChatEnums.GetItemType.item, null,
                                    (byte[] bytes) =>
                                    {
                                    });

@@ -17,13 +17,13 @@ public sealed class NoShootAttack_R_Active : D2_SkillAttack_R
     {
         base.InitStart();
         if (_attack != null)
-            _attack.additionalAfterAttack += base.PlaySkill; //스킬 구현 방식
+            _attack.additionalAfterAttack += PlaySkill; //스킬 구현 방식
     }
 
     public override void Destroyed(Component comp, bool isImmediate)
     {
         if (_attack != null)
-            _attack.additionalAfterAttack -= base.PlaySkill; //스킬 구현 방식 
+            _attack.additionalAfterAttack -= PlaySkill; //스킬 구현 방식 
         base.Destroyed(comp, isImmediate);
     }
 
@@ -68,7 +68,7 @@ public sealed class NoShootAttack_R_Active : D2_SkillAttack_R
         MySecurityFloat percent,
         MySecurityFloat atkPower, MySecurityFloat atkPercent, 
         string particleName,
-        float range, int count, PosType posType, bool isFixAngle, float waitHitTime)
+        float range, int count, PosType posType, bool isFixAngle = true, float waitHitTime = 0f)
     {
         this.BaseSet(skillId, particleName, 5);
         _skillConditionType = skillConditionType;

@@ -11,13 +11,13 @@ public sealed class NoShootAttack_R_NoActive : D2_SkillAttack_R
     {
         base.InitStart();
         if (_attack != null)
-            _attack.additionalIncludeAttack += base.PlaySkill; //스킬 구현 방식
+            _attack.additionalIncludeAttack += PlaySkill; //스킬 구현 방식
     }
 
     public override void Destroyed(Component comp, bool isImmediate)
     {
         if (_attack != null)
-            _attack.additionalIncludeAttack -= base.PlaySkill; //스킬 구현 방식 
+            _attack.additionalIncludeAttack -= PlaySkill; //스킬 구현 방식 
         base.Destroyed(comp, isImmediate);
     }
 
@@ -50,7 +50,7 @@ public sealed class NoShootAttack_R_NoActive : D2_SkillAttack_R
         MySecurityFloat percent,
         MySecurityFloat atkPower, MySecurityFloat atkPercent, 
         string particleName,
-        float range, int count, PosType posType, bool isFixAngle, float waitHitTime = 0f, bool isTargetChild = false)
+        float range, int count, PosType posType, bool isFixAngle = true, float waitHitTime = 0f, bool isTargetChild = false)
     {
         this.BaseSet(skillId, particleName, 5);
         _skillConditionType = skillConditionType;

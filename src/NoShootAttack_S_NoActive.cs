@@ -52,7 +52,7 @@ public sealed class NoShootAttack_S_NoActive : D2_SkillAttack_S
 	/// <summary>
 	/// No wait time is taken here, so _waitHitTime keeps whatever value it already had.
 	/// </summary>
-	public void Set(int skillId, SkillConditionType skillConditionType, DamageType damageType, AtkWayType atkWayType, MySecurityFloat percent, MySecurityFloat atkPower, MySecurityFloat atkPercent, string particleName, PosType posType, bool isFixAngle)
+	public void Set(int skillId, SkillConditionType skillConditionType, DamageType damageType, AtkWayType atkWayType, MySecurityFloat percent, MySecurityFloat atkPower, MySecurityFloat atkPercent, string particleName, PosType posType, bool isFixAngle = true)
 	{
 		BaseSet(skillId, particleName, 5);
 

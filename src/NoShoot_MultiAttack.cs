@@ -64,7 +64,7 @@ public sealed class NoShoot_MultiAttack : D2_SkillAttack_R
         }
     }
 
-    public void Set(int skillId, SkillConditionType skillConditionType, DamageType damageType, AtkWayType atkWayType, MySecurityFloat percent, MySecurityFloat atkPower, MySecurityFloat atkPercent, string particleName, float range, int maxMultiCount, PosType posType, bool isFixAngle)
+    public void Set(int skillId, SkillConditionType skillConditionType, DamageType damageType, AtkWayType atkWayType, MySecurityFloat percent, MySecurityFloat atkPower, MySecurityFloat atkPercent, string particleName, float range, int maxMultiCount, PosType posType, bool isFixAngle = true)
     {
         BaseSet(skillId, particleName);
 

@@ -111,7 +111,7 @@ public class DialogManager : MonoBehaviour
 	/// Returns false and calls finCallback at once when the file is missing. Each step is parsed
 	/// from a pair of rows, a header row and then a value row, until a row has an empty first cell.
 	/// </summary>
-	public bool RunDialogs(string dialogId, System.Action finCallback)
+	public bool RunDialogs(string dialogId, System.Action finCallback = null)
 	{
 		dialogDatas.Clear();
 		this.dialogId = dialogId;
@@ -495,7 +495,7 @@ public class DialogManager : MonoBehaviour
 		
 		effectNode.ShowNaration(texts, Next);
 		
-		effectNode.ActiveAnim(narationData.effectType);
+		effectNode.ActiveAnim(narationData.effectType, null);
 	}
 	
 	void Effect(BaseData data)

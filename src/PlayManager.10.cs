@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 
-using P31RestKit;
 using System.Security.Cryptography;
 using UnityEngine.SceneManagement;
 

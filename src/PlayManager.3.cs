@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using P31RestKit;
 
 /// <summary>
 /// Host for per-battle hero setup; the method shown here attaches every skill component a hero owns

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System;
 using CALVITIA;
-using Firebase;
 using Firebase.Auth;
 using System.Text;
 using TaldaNix;
@@ -348,7 +347,7 @@ public partial class PlayManager : ManagerBase
         }
         showTarget = GameManager.Instance.LoadPrefab("Play/UI/Prefabs/ShowTarget", null, Vector3.zero, Vector3.one).GetComponent<ShowTarget>();
         showLevelUpOb = GameManager.Instance.LoadPrefab("Play/Effects/LevelUp/Prefabs/ShowLevelUp", null, Vector3.zero, Vector3.one).GetComponent<ObjBase>();
-        showLevelUpOb.AddComp(s_SortingOrder, showLevelUpOb.GetComponent<SortingOrder>());
+        showLevelUpOb.AddComp<SortingOrder>(s_SortingOrder, showLevelUpOb.GetComponent<SortingOrder>());
         showLevelUpOb.go.SetActive(false);
 
         // 데미지 넘버 변수 초기화

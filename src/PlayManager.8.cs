@@ -1,6 +1,5 @@
 using Firebase.Auth;
 using TaldaNix;
-using P31RestKit;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -220,7 +219,7 @@ public partial class PlayManager : ManagerBase
 
             if (_clickedTf.CompareTag(s_Player) == true)
             {  // Player
-                ClickedMyCharac();
+                ClickedMyCharac(false);
             }
             else if (_clickedTf.CompareTag(s_Monster) == true ||
                       _clickedTf.CompareTag(s_EventMonster) == true)

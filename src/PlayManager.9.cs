@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using TaldaNix;
-using CALVITIA_OnJsonableObj;
 using UnityEngine;
 using Firebase.Auth;
 
@@ -813,7 +812,7 @@ public partial class PlayManager : ManagerBase
 	public void AddSoul(int amount)
 	{
 		if(p_InSoundManager.Instance != null)
-			p_InSoundManager.Instance.PlaySE(scoreSE);
+			p_InSoundManager.Instance.PlaySE(scoreSE, MyLocation);
 		_soul.Value += amount;
 		if (_soul.Value < 0)
 		{
@@ -847,7 +846,7 @@ public partial class PlayManager : ManagerBase
 	public void AddDarkSoul(int amount)
 	{
 		if (p_InSoundManager.Instance != null)
-			p_InSoundManager.Instance.PlaySE(scoreSE);
+			p_InSoundManager.Instance.PlaySE(scoreSE, MyLocation);
 		_darkSoul.Value += amount;
 		if (_darkSoul.Value < 0)
 		{
@@ -1006,7 +1005,7 @@ public partial class PlayManager : ManagerBase
 			StartCoroutine(_ShowGameOver());
 			if (DefineManager.IsPvp)
 			{
-				PvpManager.Instance.SendGameEnd(PvpClient.PvpGameEndState.DEFEAT);
+				PvpManager.Instance.SendGameEnd(0);
 			}
 		}
 	}

@@ -20,6 +20,8 @@ public class PvpServerManager : Singleton<PvpServerManager>
 	public int channel;
 
 	public PomeloClient pc;
+	// Gate port on chatURL; a setting so the start can point it at the chat server stand-in.
+	public static int gatePort = 3014;
 	
 	public enum PomeloStatus
 	{
@@ -106,7 +108,7 @@ public class PvpServerManager : Singleton<PvpServerManager>
 		_pomeloStatus = PomeloStatus.gate;
 
 		string key1 = GameManager.Instance.chatURL;
-		int key2 = 3014;
+		int key2 = gatePort;
 		bool key3 = false;
 		
 		// The third argument reports whether the socket opened; on failure Update retries later.

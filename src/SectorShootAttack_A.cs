@@ -161,7 +161,7 @@ public sealed class SectorShootAttack_A : D1_SkillAttackBase
         MySecurityFloat atkPercent,
         string particleName, 
         float objSpeed, 
-        bool isMyFloor)
+        bool isMyFloor = false)
     {
         // 9999 is passed as the pool count for the particle.
         BaseSet(skillId, particleName, 9999);

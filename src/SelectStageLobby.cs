@@ -100,7 +100,7 @@ public class SelectStageLobby : LobbyStage
 
         // The data is passed to the abyss window in infinity state and to the stage window
         // otherwise, flagged true as fresh from the server.
-        if (LobbyManager.Instance.StageState == (int)LobbyManager.StageStates.infinity)
+        if (LobbyManager.Instance.StageState == (int)StageType.StageType_AbyssLobby)
             AbyssLobby.Instance.abyssWindow.SuccessGetStageData(stageData_, stageId, true);
         else
             StageInformLobby.Instance.stageWindow.SuccessGetStageData(stageData_, stageId, true);
@@ -116,7 +116,7 @@ public class SelectStageLobby : LobbyStage
         StageData s;
         if (stageData.TryGetValue(idx, out s))
         {
-            if (LobbyManager.Instance.StageState == (int)LobbyManager.StageStates.infinity)
+            if (LobbyManager.Instance.StageState == (int)StageType.StageType_AbyssLobby)
                 AbyssLobby.Instance.abyssWindow.SuccessGetStageData(stageData[idx], idx, false);
             else
                 StageInformLobby.Instance.stageWindow.SuccessGetStageData(stageData[idx], idx, false);

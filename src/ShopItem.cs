@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using AssetBundles;
 using System;
-using LitJson;
 
 /// <summary>
 /// One pooled row in the shop list; ShopWindow reuses it by calling SetData again rather than

@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using LitJson;
-using P31RestKit;
 using Debug = UnityEngine.Debug;
 
 /// <summary>

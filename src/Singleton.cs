@@ -32,7 +32,7 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
     // 클래스 이름으로 생성된 객체를 찾아야하기 때문에 스태릭을 썻다
     // instance변수에 객체가 없다면 Instance프로퍼티를 거치기 때문에 문제가 없겠지만
     // instance변수에 객체가 있다면 프로퍼티를 거치지 않아 쓰레기값이 남아있을 수 있기 때문에 null처리 해주었다
-    protected void OnDestroy()
+    protected virtual void OnDestroy()
     {
         _instance = null;
     }

@@ -306,7 +306,7 @@ public class SkillPointLobby : LobbyStage
     {
         if (PlayerData.Instance.medal.Value < si.skillPointBase.needPoint * count)
         {
-            LobbyManager.Instance.PopupMessage(GameManager.Instance.GetResourceName(RewardType.medal) + Localization.Get("@IsNotEnough"), 45);
+            LobbyManager.Instance.PopupMessage(GameManager.Instance.GetResourceName((int)RewardType.medal) + Localization.Get("@IsNotEnough"), 45);
             return;
         }
 

@@ -185,7 +185,7 @@ public sealed class SoulTrueAttack : D1_SkillAttackBase
     {
         switch (atkWayType)
         {
-            case AtkWayType.percentAtkPower:
+            case AtkWayType.fix:
 
                 // Maximum damage is shown divided by 10000 and rounded.
                 informStrSB.Append(string.Format(Localization.Get("@FixDamageType_SoulTrue"), "{", valP.Value++, Mathf.RoundToInt(_soulDamPercent), "}", Mathf.RoundToInt(_maxDamage.Value / 10000f)));

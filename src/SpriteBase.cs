@@ -81,7 +81,7 @@ public class SpriteBase : MonoBehaviour
         _isInitedSB = true;
     }
 
-    public bool BaseInitialize(System.Action callback)
+    public bool BaseInitialize(System.Action callback = null)
     {
         Initialize();
 
@@ -147,7 +147,7 @@ public class SpriteBase : MonoBehaviour
         }
     }
 
-    protected void OnDestroy()
+    protected virtual void OnDestroy()
     {
         DestroyImmediate(_mesh);
         _mesh = null;

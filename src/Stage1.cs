@@ -116,7 +116,7 @@ public class Stage1 : MonoBehaviour {
         _arrowObj.SetActive(false);
 
         // The spawned unit is the one that MoveCharacAction1 and the compose step look up.
-        PlayManager.Instance.PopCharacter(null, 101);
+        PlayManager.Instance.PopCharacter(null, 101, Vector3.zero);
 
         Invoke("NextDialog", 1f);
 

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Text;
-using P31RestKit;
 
 /// <summary>
 /// Drives the stage tutorial as a chain in which each dialog step's start callback runs the current

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Text;
-using P31RestKit;
 
 /// <summary>
 /// Stage 9 tutorial: a two-step merge suggestion, then after wave 5 an arrow that points at unit

@@ -3,9 +3,7 @@ using System;
 using System.Text;
 using System.Collections;
 using System.Collections.Generic;
-using MiniJSON;
 using TaldaNix;
-using P31RestKit;
 
 
 public class StageInformLobby : LobbyStage

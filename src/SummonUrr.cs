@@ -177,7 +177,7 @@ public sealed class SummonUrr : D0_CooltimeSkillBase
     {
         List<InformData> informDatas = new List<InformData>();
         informDatas.Add(new InformData(SkillInformType.FireConditionB, "Str_FireConditionB", SkillConditionType.cooltime, _isFixCondition, FinalCooltime.Value / 60.0f));
-        informDatas.Add(new InformData(SkillInformType.InformA, "Str_Inform", _count, _darkSoulPercent.Value * 100.0f, GetType(), this));
+        informDatas.Add(new InformData(SkillInformType.InformA, "Str_Inform", new object[] { _count, _darkSoulPercent.Value * 100.0f, null, null, null, null }, GetType(), this));
 
 
         MySecurityInt default0 = default(MySecurityInt);

@@ -65,7 +65,7 @@ public sealed class TimerBuff_S : D0_CooltimeSkillBase
 		if (objBase != null)
 		{
 			Vector3 v;
-			if (this._posType == PosType.center)
+			if (this._posType == PosType.myFloor)
 			{
 				v = Vector3.zero;
 			}

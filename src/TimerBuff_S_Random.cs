@@ -54,7 +54,7 @@ public sealed class TimerBuff_S_Random : D0_CooltimeSkillBase
 		if (objBase != null)
 		{
 			Vector3 v;
-			if (this._posType == PosType.center)
+			if (this._posType == PosType.myFloor)
 			{
 				v = Vector3.zero;
 			}

@@ -149,10 +149,10 @@ public sealed class TimerDebufAtk : D3_Cooltime_DebufSkillAttack_R
         informDatas.Add(new InformData(SkillInformType.FireConditionB, "Str_FireConditionB", SkillConditionType.cooltime, _isFixCondition, FinalCooltime.Value / 60.0f));
         // Each InformData adds placeholders in order, so reordering changes the indexes shown in
         // the tooltip.
-        informDatas.Add(new InformData(SkillInformType.FireConditionB, "Inform_DurationTime", _continueTimeFrame, GetType(), this));
+        informDatas.Add(new InformData(SkillInformType.FireConditionB, "Inform_DurationTime", new object[] { _continueTimeFrame, null, null, null, null }, GetType(), this));
         informDatas.Add(new InformData(SkillInformType.FireConditionB, "Str_FireConditionB", _skillConditionType, false, FinalPercent.Value));
         // Range is scaled by ten and rounded for display, e.g. 1.25 is shown as 13.
-        informDatas.Add(new InformData(SkillInformType.ToTarget, "Str_ToTarget", TargetType.targetTeam, Mathf.RoundToInt(_range * 10.0f), _maxCount));
+        informDatas.Add(new InformData(SkillInformType.ToTarget, "Str_ToTarget", TargetType.targetTeam, Mathf.RoundToInt(_range * 10.0f), new int[] { _maxCount }));
         informDatas.Add(new InformData(SkillInformType.InformA, "Str_GiveDeBuff", _debuffType, _timerFrame, FinalDebufLevel, true));
         informDatas.Add(new InformData(SkillInformType.InformB, "Str_GiveDamage", _atkWayType, _damageType, FinalAtkPower, FinalAtkPercent));
         

@@ -413,7 +413,7 @@ public sealed class TimerNoShootAttack_R_Active : D3_Cooltime_SkillAttack_R
     /// The waitHitTime default of 0 means the hit happens at once, because only values above 0.1
     /// take the delayed path.
     /// </summary>
-    public void Set(int skillId, MySecurityFloat percent, int coolTime, DamageType damageType, AtkWayType atkWayType, MySecurityFloat atkPower, MySecurityFloat atkPercent, string particleName, float range, int count, PosType posType, bool isFixAngle, float waitHitTime = 0, bool isTargetChild = false)
+    public void Set(int skillId, MySecurityFloat percent, int coolTime, DamageType damageType, AtkWayType atkWayType, MySecurityFloat atkPower, MySecurityFloat atkPercent, string particleName, float range, int count, PosType posType, bool isFixAngle = true, float waitHitTime = 0, bool isTargetChild = false)
     {
         base.BaseSet(skillId, particleName, 5);
 
@@ -493,7 +493,7 @@ public sealed class TimerNoShootAttack_R_NoActive : D3_Cooltime_SkillAttack_R
             RangeHit(targetCharac, criVal, atkPower, att, true);
     }
 
-    public void Set(int skillId, MySecurityFloat percent, int coolTime, DamageType damageType, AtkWayType atkWayType, MySecurityFloat atkPower, MySecurityFloat atkPercent, string particleName, float range, int count, PosType posType, bool isFixAngle, float waitHitTime = 0, bool isTargetChild = false)
+    public void Set(int skillId, MySecurityFloat percent, int coolTime, DamageType damageType, AtkWayType atkWayType, MySecurityFloat atkPower, MySecurityFloat atkPercent, string particleName, float range, int count, PosType posType, bool isFixAngle = true, float waitHitTime = 0, bool isTargetChild = false)
     {
         base.BaseSet(skillId, particleName, 5);
 

@@ -207,7 +207,7 @@ public sealed class TimerFireContinueObj : D1_CooltimeSkillAttackBase
 
         System.Collections.Generic.List<InformData> informDatas = new System.Collections.Generic.List<InformData>();
         informDatas.Add(new InformData(SkillInformType.FireConditionB, "Str_FireConditionB", SkillConditionType.cooltime, _isFixCondition, FinalCooltime.Value / 60.0f));
-        informDatas.Add(new InformData(SkillInformType.InformA, "Str_Inform", FinalAtkPower, FinalAtkPercent, GetType(), this));
+        informDatas.Add(new InformData(SkillInformType.InformA, "Str_Inform", new object[] { FinalAtkPower, FinalAtkPercent, null, null, null, null }, GetType(), this));
 
         MySecurityInt default0 = default(MySecurityInt);
         StringBuilder informStrSb;

@@ -134,7 +134,7 @@ public sealed class TimerPermaBuff_S_Random : D0_CooltimeSkillBase
 
 		switch (_buffType)
 		{
-			case BuffType.atk:
+			case BuffType.fixAtkPower:
 				// Changes the base value itself, so the gain stacks with each trigger and
 				// persists.
 				targetTheFrontline.attack.OriAttackPower.Value += _buffLevel.Value;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Debug = AsyncDebug;
 
 /// <summary>
 /// Cooldown skill that, when ready and the owner's attack includes it, spawns _popCount allied

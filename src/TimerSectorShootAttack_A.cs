@@ -193,7 +193,7 @@ public sealed class TimerSectorShootAttack_A : D1_CooltimeSkillAttackBase
 
 #region SET
 	//SKILL_TIMER_D1_A
-	public void Set(int skillId, DamageType damageType, AtkWayType atkWayType, MySecurityFloat percent, int coolTime, MySecurityFloat atkPower, MySecurityFloat atkPercent, string particleName, float objSpeed, bool isMyFloor)
+	public void Set(int skillId, DamageType damageType, AtkWayType atkWayType, MySecurityFloat percent, int coolTime, MySecurityFloat atkPower, MySecurityFloat atkPercent, string particleName, float objSpeed, bool isMyFloor = false)
 	{
 		BaseSet(skillId, particleName, 9999);
 

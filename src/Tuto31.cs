@@ -124,7 +124,7 @@ public class Tuto31 : MonoBehaviour{
 	}
 
 	public void Conversation24(GameObject go){
-		_conversationBox.ShowConversationBox (1006, "드래곤의 새끼?", this, "Conversation25", ConversationBox.ConversationType.strongText_LeftIller);
+		_conversationBox.ShowConversationBox (1006, "드래곤의 새끼?", this, "Conversation25", 45, ConversationBox.ConversationType.strongText_LeftIller);
 	}
 
 	public void Conversation25(GameObject go){

@@ -78,7 +78,7 @@ public class Tuto36 : MonoBehaviour{
 	}
 
 	public void Conversation11(GameObject go){
-		_conversationBox.ShowConversationBox (1004, "서두르죠! 드래곤이 고통받고 있습니다.", this, "Conversation12", ConversationBox.ConversationType.strongLeftIller);
+		_conversationBox.ShowConversationBox (1004, "서두르죠! 드래곤이 고통받고 있습니다.", this, "Conversation12", 45, ConversationBox.ConversationType.strongLeftIller);
 	}
 
 	/// <summary>
@@ -140,7 +140,7 @@ public class Tuto36 : MonoBehaviour{
 	}
 
 	public void Conversation27(GameObject go){
-		_conversationBox.ShowConversationBox (1005, "!!!", this, "Conversation28", ConversationBox.ConversationType.strongText_LeftIller);
+		_conversationBox.ShowConversationBox (1005, "!!!", this, "Conversation28", 45, ConversationBox.ConversationType.strongText_LeftIller);
 	}
 
 	/// <summary>

@@ -4,11 +4,11 @@ public class WP_RandomSkill_Dynamic : WP_RandomSkill
 
 	/// <summary>
 	/// Skill rank is set before base.Init so the base class rolls against it: below
-	/// transcendBoundaryLine the rank is Normal, at or above it Rare.
+	/// transcendBoundaryLine the rank is intermediate, at or above it high.
 	/// </summary>
 	public override int Init(int type, int stat)
 	{
-		skillRank = ((_transcendCount.Value < transcendBoundaryLine) ? SkillRank.Normal : SkillRank.Rare);
+		skillRank = ((_transcendCount.Value < transcendBoundaryLine) ? SkillRank.intermediate : SkillRank.high);
 		return base.Init(type, stat);
 	}
 
@@ -17,7 +17,7 @@ public class WP_RandomSkill_Dynamic : WP_RandomSkill
 	/// </summary>
 	public override void InGameInit(bool isPvp = false)
 	{
-		skillRank = ((_transcendCount.Value < transcendBoundaryLine) ? SkillRank.Normal : SkillRank.Rare);
+		skillRank = ((_transcendCount.Value < transcendBoundaryLine) ? SkillRank.intermediate : SkillRank.high);
 		base.InGameInit(isPvp);
 	}
 }

@@ -392,6 +392,16 @@ public class WeaponDataManager : Singleton<WeaponDataManager>
 		}
 	}
 
+	/// <summary>
+	/// Two-colour gradient for a weapon's name: the grade colour on top, fading to half-way to
+	/// white at the bottom.
+	/// </summary>
+	public void GetWeaponGradeColor(int privateId, ref Color32 top, ref Color32 bottom)
+	{
+		top = GetWeaponGradeColor(privateId);
+		bottom = new Color32((byte)((top.r + 255) / 2), (byte)((top.g + 255) / 2), (byte)((top.b + 255) / 2), top.a);
+	}
+
 	public Color32 GetWeaponGradeColor(int privateId)
     {
 		if (privateId < 10) // white

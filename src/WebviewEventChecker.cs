@@ -61,7 +61,7 @@ public class WebviewEventChecker : MonoBehaviour
 				{
 					// A null url falls back to this page; a missing url key leaves the previous
 					// value.
-					eventWebsite = "http://webview.example:3081/WebView_Page/main.php";
+					eventWebsite = GameManager.Instance.webviewURL;
 				}
 			}
 

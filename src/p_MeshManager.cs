@@ -165,7 +165,7 @@ public sealed class p_MeshManager : EmptySingleton<p_MeshManager>
         }
     }
 
-    public void UpdateColorMesh(UnityEngine.Mesh mesh,UnityEngine.Color[] cols,UnityEngine.Vector3[] vecs,UnityEngine.Vector2[] uvs)
+    public void UpdateColorMesh(UnityEngine.Mesh mesh,UnityEngine.Color[] cols,UnityEngine.Vector3[] vecs = null,UnityEngine.Vector2[] uvs = null)
     {
         lock (_colorMeshInformList)
         {

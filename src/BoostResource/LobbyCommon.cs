@@ -430,7 +430,7 @@ public class CharacRankUpInformWindow : SystemBackBase {
             ++i;
         }
         yield return new WaitForSeconds(3.5f);
-        lobbyCharacSprite.Attack();
+        lobbyCharacSprite.Attack(0);
     }
 }
 public class CharacWindow : MonoBehaviour
@@ -1021,7 +1021,7 @@ public class SpecialExpStoneWindow : MonoBehaviour
             // 초상화 배경 진화 챕터 설정
             CharacLobby.Instance.UpdateCharacs();
             CharacBookLobby.Instance.ShowCharacInform(charId, false,
-                preExp < 10 ? CharacBookLobby.CharacInformType.firstEvolve : CharacBookLobby.CharacInformType.evolve,
+                preExp < 10 ? CharacBookLobby.CharacInformType.newCharac : CharacBookLobby.CharacInformType.rankUp,
                 curExp - preExp);
 
             characInformWindow.evolveLevel2.spriteName = "grade_" + CharacBookLobby.GetEvolveLevelString(curExp);

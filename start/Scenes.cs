@@ -1,0 +1,131 @@
+// What each scene of the game holds, as Unity's scene files would: the root objects with their
+// manager components and the inspector values that are data (server addresses pointed at this
+// machine). Layout and art fields are left to the engine stand-in's blank placeholders.
+using System;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class GameStart
+{
+	public GameServer.StandInServer server;
+	public ChatServer.StandInChatServer chat;
+
+	// Starts the server stand-ins on free ports of 127.0.0.1, registers the scenes and loads Title.
+	public static GameStart Launch(bool returningPlayer)
+	{
+		GameStart start = new GameStart();
+		start.server = new GameServer.StandInServer(FreePort(), "0123456789abcdef", returningPlayer).Start();
+		start.chat = new ChatServer.StandInChatServer(0, 0);
+		start.chat.Start();
+		start.Register();
+		SceneManager.LoadScene("Title");
+		return start;
+	}
+
+	public void Stop()
+	{
+		server.Stop();
+		chat.Stop();
+	}
+
+	static int FreePort()
+	{
+		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+		l.Start();
+		int port = ((IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		return port;
+	}
+
+	static T Root<T>() where T : Component
+	{
+		return new GameObject(typeof(T).Name).AddComponent<T>();
+	}
+
+	// A scene object under parent carrying T, active or not as the scene keeps it.
+	static T Child<T>(Component parent, string name, bool active) where T : Component
+	{
+		GameObject g = new GameObject(name);
+		g.transform.parent = parent.transform;
+		g.SetActive(active);
+		return g.AddComponent<T>();
+	}
+
+	// An atlas array with a slot for every index that the atlas lookup gives for ids 0 to 999.
+	static UIAtlas[] AtlasSlots(Func<int, int> index)
+	{
+		int max = 0;
+		for (int id = 0; id < 1000; id++) max = Math.Max(max, index(id));
+		return new UIAtlas[max + 1];
+	}
+
+	public void Register()
+	{
+		string url = server.Url;
+		PvpServerManager.gatePort = chat.GatePort;
+
+		SceneManager.RegisterScene("Title", () =>
+		{
+			GameManager gm = Root<GameManager>();
+			gm.cdnURL = url;
+			gm.newLoginURL = url + "game";
+			gm.newGameURL = url + "game";
+			gm.bannerURL = url + "banner/";
+			gm.logServerURL = url;
+			gm.webviewURL = url + "webview";
+			gm.chatURL = "127.0.0.1";
+			gm.chatPort = (ushort)chat.GatePort;
+			gm.iv = server.iv;
+			gm.BlackScissor = UnityPlayer.Prefab("BlackScissor", typeof(Camera));
+			gm.characAtlas = AtlasSlots(gm.GetCharacAtlasIdx);
+			gm.monsterAtlas = AtlasSlots(gm.GetMonsterAtlasIdx);
+			gm.weaponAtlas = AtlasSlots(gm.GetWeaponAtlasIdx);
+			gm.characIconAtlas = new UIAtlas[(int)GameManager.CharacterType.Empty + 1];
+			gm.skillIconAtlas = AtlasSlots(id => id / 81);
+			gm.magicAtlas = new UIAtlas[1];
+			gm.buffAtlas = new UIAtlas[10];
+			ConnectServer cs = Root<ConnectServer>();
+			cs.confirmNetwork = Child<NetworkInform>(cs, "confirmNetwork", false).gameObject;
+			cs.showConnecting = Child<ShowConnectingItem>(cs, "showConnecting", true);
+			cs.showConnecting_NoBlack = Child<ShowConnectingItem>(cs, "showConnecting_NoBlack", true);
+			Root<LobbyManager>();
+			Root<TitleEventReceiver>();
+			Root<WeaponDataManager>();
+			Root<MagicDataManager>();
+			Root<AbillityManager>();
+			Root<InventoryDataManager>();
+		});
+		RegisterLoading("ToLobby", "Lobby");
+		RegisterLoading("ToPlay", "Play");
+		RegisterLoading("ToResult", "Result");
+		SceneManager.RegisterScene("Lobby", () =>
+		{
+			Root<LobbyManager>();
+			Root<LobbyEventReciever>();
+			Root<CloudManager>();
+			Root<LobbySoundManager>();
+		});
+		SceneManager.RegisterScene("Play", () =>
+		{
+			Root<PlayManager>();
+			Root<UIEventReceiver>();
+			Root<SaveAndLoad>();
+		});
+		SceneManager.RegisterScene("Result", () =>
+		{
+			Root<ResultManager>();
+			Root<ResultEventManager>();
+		});
+	}
+
+	static void RegisterLoading(string name, string next)
+	{
+		SceneManager.RegisterScene(name, () =>
+		{
+			Root<LoadScene>().sceneName = next;
+			Root<LoadingManager>();
+		});
+	}
+}

@@ -1,0 +1,433 @@
+// Stand-in for the game's server: the protocols ConnectServer sends, each answering from and
+// changing the Account. Spending answers 701 (errorcode 101) when the account has too little, an
+// unknown good 700, an unpaid receipt 702; an unknown protocol answers 404, which NetworkInform
+// shows.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace GameServer
+{
+	public class Handlers
+	{
+		public class Fail : Exception
+		{
+			public readonly int code;
+			public Fail(int code_) { code = code_; }
+		}
+
+		// Shop goods: id (tab = id / 1000 - 1), cost type, cost, reward key, reward count, store id.
+		static readonly object[][] Goods = {
+			new object[] { 1001, 5010, 1200, "jewel", 100, "jewel_100" },
+			new object[] { 2001, 5004, 10, "gold", 1000, null },
+			new object[] { 2002, 5004, 10, "heart", 10, null },
+			new object[] { 3001, 5000, 1000, "weapon", 1, null },
+			new object[] { 3002, 5004, 50, "weapon", 1, null },
+			new object[] { 3003, 5004, 450, "weapon", 10, null },
+		};
+		// Ability id -> the legend weapon it gives.
+		static readonly Dictionary<int, int> LegendWeapons = new Dictionary<int, int> { { 4, 391 }, { 14, 394 }, { 18, 390 }, { 28, 393 }, { 34, 396 }, { 49, 395 } };
+		static readonly Dictionary<string, int> Coupons = new Dictionary<string, int> { { "WELCOME", 100 } };
+
+		readonly Account a;
+		readonly Dictionary<string, Func<Dictionary<string, string>, Dictionary<string, object>>> _routes;
+		readonly Random _ran = new Random(1);
+
+		public Handlers(Account account)
+		{
+			a = account;
+			_routes = new Dictionary<string, Func<Dictionary<string, string>, Dictionary<string, object>>> {
+				{ "ReqLogin", r => D("userId", a.userId, "session", "s" + a.userId, "abType", "") },
+				{ "ReqResourceLog", r => D() },
+				{ "ReqPurchaseLog", r => D() },
+				{ "ReqSuccessEffectPreCheck", r => D() },
+				{ "ReqGetCharacEvolveData", r => D("evolve", Enumerable.Range(0, 500).Select(id => IsCharac(id) ? Enumerable.Repeat("1\t1\t1", 5).ToArray() : new string[0])) },
+				{ "ReqGetCharacWeaponMagicData", r => D(
+					"weapons", Table().Select(id => new[] { id, 100 * Account.Grade(id), 10 }),
+					"characPrices", Table().Select(id => new[] { id, 1000 * Account.Grade(id), 10 * Account.Grade(id) }),
+					"characGrades", Enumerable.Range(0, 7).Select(g => new[] { Account.GradeBase[g], Account.GradeBase[g] + Account.Jobs - 1, Account.GradeBase[g] + Account.Jobs }),
+					"weaponGrades", Enumerable.Range(0, 7).Select(g => new[] { Account.GradeBase[g], Account.GradeBase[g] + Account.Jobs - 1 }),
+					"magicGrades", Enumerable.Range(0, 6).Select(g => new[] { Math.Max(g - 1, 0) * 100, Math.Max(g - 1, 0) * 100 + 2 })) },
+				{ "ReqGetCharacData", r => D("characs", Table().Select(id => new[] { id, id % Account.Jobs, id % 3, id % 2, 0, id % 5, 100, 0, 100, 250, 60, 20, 0, 30, 1000 * Account.Grade(id), 5 })) },
+				{ "ReqGetMonsterInform", r => D("monsters", Enumerable.Range(0, 500).Select(id => new[] { id, 100, 100 })) },
+				{ "ReqGetMyData", r => Merge(State(), D("name", a.name, "gold", a.money["gold"], "jewel", a.money["jewel"], "powder", a.money["powder"],
+					"medal", a.money["medal"], "ticket", a.money["ticket"], "everydayQuest", a.everydayQuest, "monthlyCard", 0,
+					"weapons", a.weapons, "magics", a.magics, "items", Pairs(a.items), "characs", Pairs(a.characs),
+					"weaponGroup", a.weaponGroup, "weaponEquip", a.weaponEquip, "magicGroup", a.magicGroup, "magicEquip", a.magicEquip,
+					"skills", a.skills.Values, "achieves", new[] { new[] { 0, 1100, 0, 10, 5004, 10 }, new[] { 1, 1200, 0, 5, 5000, 500 } },
+					"climbRank", new[] { 1, 1 })) },
+				{ "ReqGetTempleInforms", r => D("temples", a.temples, "dailyClearCount", 0, "chapterFirstReward", a.chapterReward) },
+				{ "ReqEnterLobbyCheck", r => Merge(State(), D("boosts", new object[0], "events", new object[0], "attendanceDay", Attend(), "attendanceRewards", Attendance)) },
+				{ "ReqGetPostList", r => D("posts", a.posts) },
+				{ "ReqRecvPost", r => {
+					List<int[]> recv = a.posts.Where(p => Int(r, "postId") < 0 || p[0] == Int(r, "postId")).ToList();
+					a.posts.RemoveAll(recv.Contains);
+					return D("rewards", Give(recv.SelectMany(p => Key(p[2]) == "item" ? new object[] { "item", new[] { p[2], p[3] } } : new object[] { Key(p[2]), p[3] }).ToArray())); } },
+				{ "ReqGetNotice", r => D("notice", "") },
+				{ "ReqCheckWebviewEvent", r => D("startTime", 0, "endTime", 0, "url", null) },
+				{ "ReqGetCoupon", r => {
+					int jewel;
+					if (!Coupons.TryGetValue(r["coupon"], out jewel) || !a.usedOrders.Add("coupon:" + r["coupon"])) throw new Fail(701);
+					a.Post(5004, jewel);
+					return D(); } },
+				{ "ReqChangeNickname", r => {
+					if (string.IsNullOrEmpty(r["name"])) throw new Fail(700);
+					if (!string.IsNullOrEmpty(a.name)) Take("item", new[] { 100005, 1 });
+					a.name = r["name"];
+					return D("restTicket", Have(100005)); } },
+				{ "ReqUpdateTutoLevel", r => { a.tutoLevel = uint.Parse(r["tutoLevel"]); return D("tutoLevel", a.tutoLevel); } },
+				{ "ReqResetUserdata", r => { a.Reset(); return D(); } },
+				{ "ReqCompleteEverydayQuest", r => { a.everydayQuest |= 1u << Int(r, "idx"); return D("everydayQuest", a.everydayQuest, "rewards", Give("jewel", 10)); } },
+				{ "ReqCompleteAchieve", r => D("rewards", Give("jewel", 10)) },
+				{ "ReqGetShopData", r => D("version", 1, "tabs", D("0", "@ShopTab0", "1", "@ShopTab1", "2", "@ShopTab2"),
+					"goods", Goods.Select(g => D("id", g[0], "name", "@Goods" + g[0], "desc", "@GoodsDesc" + g[0], "atlas", "Shop", "image", "goods" + g[0], "cost", g[2], "costType", g[1], "iabId", g[5]))) },
+				{ "ReqBuyChest", r => Buy(Good(Int(r, "goodsId"))) },
+				{ "ReqBuyResource", r => Buy(Good(Int(r, "goodsId"))) },
+				{ "ReqBuyMana", r => { Dictionary<string, object> uses = Take("gold", Int(r, "price")); a.manaLevel++; return D("uses", uses, "manaLevel", a.manaLevel); } },
+				{ "ReqBuyCharac", r => D("uses", Take(Key(Int(r, "priceType")), Int(r, "price")), "rewards", Give("charac", new[] { Int(r, "characId"), 10 })) },
+				{ "ReqCheckBuy", r => { Good(r["productId"]); return D(); } },
+				{ "ReqCheckReceipt", r => {
+					// Only a purchased state (0) with a token delivers (702 otherwise), once per order
+					// (1000, nothing to do, for an order already delivered).
+					if (r["purchaseState"] != "0" || string.IsNullOrEmpty(r["purchaseToken"])) throw new Fail(702);
+					if (!a.usedOrders.Add(r["orderId"])) throw new Fail(1000);
+					object[] g = Good(r["productId"]);
+					return D("rewards", Give(g[3], g[4])); } },
+				{ "ReqCheckGuerrillaShop", r => D("endTime", Account.Now + 3600, "resetCount", 0, "itemList", GuerrillaList()) },
+				{ "ReqGuerrillaShopBuyItem", r => {
+					Dictionary<string, object> uses = Take(Key(Int(r, "resourceType")), Int(r, "cost"));
+					return D("errorcode", 0, "uses", uses, "rewards", Give("item", new[] { 101001 + Int(r, "index"), 1 })); } },
+				{ "ReqGuerrillaShopRefresh", r => D("errorcode", 0, "resetCount", 1, "itemList", GuerrillaList(), "rewards", Take("jewel", 10)) },
+				{ "ReqUseInventoryItem", r => {
+					Dictionary<string, object> uses = Take("item", new[] { Int(r, "itemId"), 1 });
+					if (Int(r, "itemId") != 110001) throw new Fail(700);
+					a.Post(5000, 1000);
+					return D("presentChest", 1, "uses", uses); } },
+				{ "ReqSellInventoryItem", r => D("uses", Take("item", new[] { Int(r, "itemId"), Int(r, "count") }), "rewards", Give("gold", 10 * Int(r, "count"))) },
+				{ "ReqComposeRune", r => D("uses", Take("item", new[] { Int(r, "matId"), 3 * Int(r, "count") }), "rewards", Give("item", new[] { Int(r, "resultId"), Int(r, "count") })) },
+				{ "ReqUseSpecialExpStone", r => {
+					Take("item", new[] { 100004, 1 });
+					a.characs[Int(r, "characId")] = Have(a.characs, Int(r, "characId")) + 10;
+					return D("addExp", 10, "curExp", a.characs[Int(r, "characId")]); } },
+				{ "ReqEquipWeapon", r => Equip(a.weaponEquip, Int(r, "idx"), Int(r, "tableId")) },
+				{ "ReqChangeWeaponGroup", r => { a.weaponGroup = Int(r, "groupIdx"); return D("groupIdx", a.weaponGroup); } },
+				{ "ReqEquipMagic", r => Equip(a.magicEquip, Int(r, "idx"), Int(r, "tableId")) },
+				{ "ReqChangeMagicGroup", r => { a.magicGroup = Int(r, "groupIdx"); return D("groupIdx", a.magicGroup); } },
+				{ "ReqLevelUpWeapon", r => {
+					Dictionary<string, object> uses = Take("gold", Int(r, "needGold"), "weapon", Ints(r, "matIds"));
+					Dictionary<string, object> wd = Find(a.weapons, Int(r, "tableId"));
+					wd["exp"] = (int)wd["exp"] + Ints(r, "matLevels").Sum(lv => 10 * (lv + 1));
+					wd["level"] = 1 + (int)wd["exp"] / 100;
+					return D("uses", uses, "weapon", wd); } },
+				{ "ReqGradeUpWeapon", r => {
+					Dictionary<string, object> uses = Take("weapon", Ints(r, "matIds"));
+					Dictionary<string, object> wd = a.NewWeapon(Int(r, "resultId"));
+					a.weapons.Add(wd);
+					return D("uses", uses, "weapon", wd); } },
+				{ "ReqSellWeapon", r => {
+					int[] ids = Ints(r, "tableIds");
+					int price = ids.Sum(id => 100 * Account.Grade((int)Find(a.weapons, id)["weaponId"]) * (int)Find(a.weapons, id)["level"]);
+					Dictionary<string, object> uses = Take("weapon", ids);
+					return D("uses", uses, "rewards", Give(Int(r, "isExtraction") > 0 ? "powder" : "gold", Int(r, "isExtraction") > 0 ? price / 10 : price)); } },
+				{ "ReqTranscendUpWeapon", r => {
+					Dictionary<string, object> uses = Take("gold", 1000, "weapon", new[] { Int(r, "matId") });
+					Dictionary<string, object> wd = Find(a.weapons, Int(r, "tableId"));
+					wd["transcend"] = (int)wd["transcend"] + 1;
+					return D("success", 1, "uses", uses, "weapon", wd); } },
+				{ "ReqChangeWeaponOption", r => {
+					Dictionary<string, object> uses = Take("item", new[] { 100000, 1 });
+					Dictionary<string, object> wd = Find(a.weapons, Int(r, "tableId"));
+					wd["type"] = Enumerable.Range(0, 4).Select(i => _ran.Next(0, 8)).ToArray();
+					return D("uses", uses, "weapon", wd); } },
+				{ "ReqExtraction", r => SellOne(r, true) },
+				{ "ReqSell", r => SellOne(r, false) },
+				{ "ReqUpgradeArtifact", r => {
+					// The game drops the material from its own list after the answer.
+					Dictionary<string, object> uses = Take("gold", Int(r, "price"));
+					a.magics.Remove(Find(a.magics, Int(r, "matId")));
+					Dictionary<string, object> md = Find(a.magics, Int(r, "tableId"));
+					md["level"] = (int)md["level"] + 1;
+					return D("success", 1, "uses", uses, "magic", md); } },
+				{ "ReqComposeArtifact", r => {
+					Dictionary<string, object> uses = Take("gold", Int(r, "price"));
+					a.magics.Remove(Find(a.magics, Int(r, "matId")));
+					Dictionary<string, object> md = Find(a.magics, Int(r, "tableId"));
+					md["itemId"] = (int)md["itemId"] + 100; md["level"] = 0;
+					return D("uses", uses, "magic", md); } },
+				{ "ReqSellArtifact", r => {
+					int[] ids = Ints(r, "tableIds");
+					return D("uses", Take("magic", ids), "rewards", Give("gold", 300 * ids.Length)); } },
+				{ "ReqGetCanUnlockAbillity", r => Merge(State(), D("cantUnlockSlots", Enumerable.Range(1, 24).Where(i => (a.abillity[0] & (1L << i)) == 0))) },
+				{ "ReqEquipAbillity", r => {
+					int id = Int(r, "abillityId");
+					a.abillity[id < 64 ? 3 : 4] |= 1L << (id % 64);
+					Dictionary<string, object> res = State();
+					// Abilities that give a legend weapon or artifact, or more hearts.
+					if (LegendWeapons.ContainsKey(id)) { Dictionary<string, object> wd = a.NewWeapon(LegendWeapons[id]); a.weapons.Add(wd); res["weapons"] = new[] { wd }; }
+					if (id == 19) { Dictionary<string, object> md = a.NewMagic(690); a.magics.Add(md); res["magics"] = new[] { md }; }
+					if (id == 32) { a.maxHeart += 5; res = State(); }
+					return res; } },
+				{ "ReqResetAbillity", r => {
+					Dictionary<string, object> uses = Take("jewel", 50);
+					a.weapons.RemoveAll(w => LegendWeapons.Values.Contains((int)w["weaponId"]));
+					a.magics.RemoveAll(m => (int)m["itemId"] == 690);
+					if ((a.abillity[3] & (1L << 32)) != 0) a.maxHeart -= 5;
+					a.abillity[3] = 0; a.abillity[4] = 0;
+					return Merge(State(), D("uses", uses)); } },
+				{ "ReqOpenSlot", r => { Dictionary<string, object> uses = Take("jewel", 100); a.abillity[0] |= 1L << Int(r, "slotIdx"); return Merge(State(), D("uses", uses)); } },
+				{ "ReqUpdateSkillLevel", r => {
+					Dictionary<string, object> uses = Take("medal", Int(r, "needPoint") * Int(r, "count"));
+					int id = Int(r, "skillId");
+					a.skills[id] = new[] { id, id, (a.skills.ContainsKey(id) ? a.skills[id][2] : 0) + Int(r, "count") };
+					return D("uses", uses, "skill", a.skills[id]); } },
+				{ "ReqResetSkillPoint", r => {
+					Dictionary<string, object> uses = Take("jewel", 100);
+					int spent = a.skills.Values.Sum(s => s[2]);
+					a.skills.Clear();
+					return D("uses", uses, "rewards", Give("medal", spent)); } },
+				{ "ReqGetGoddessInform", r => D("goddess", a.goddess) },
+				{ "ReqPresentGoddess", r => {
+					int[] items = Ints(r, "items");
+					Dictionary<string, object> uses = Take("item", items);
+					int[] gd = a.goddess.First(g => g[0] == Int(r, "goddessId"));
+					for (int i = 1; i < items.Length; i += 2) gd[2] += 10 * items[i];
+					gd[1] += gd[2] / 100; gd[2] %= 100;
+					return D("uses", uses, "goddessData", gd); } },
+				{ "ReqQuestGoddess", r => {
+					Dictionary<string, object> uses = Take("gold", 1000);
+					int[] gd = a.goddess.First(g => g[0] == Int(r, "goddessId"));
+					gd[1]++;
+					return D("uses", uses, "goddessData", gd); } },
+				{ "ReqGetStageData", r => StageOf(Int(r, "stageId")) },
+				{ "ReqEnterStage", r => Merge(StageOf(Int(r, "stageId")), D("uses", Take("heart", 5))) },
+				{ "ReqFastDefence", r => {
+					Dictionary<string, object> uses = Take("heart", 5, "ticket", 1);
+					Dictionary<string, object> stage = Account.Stage(Int(r, "stageId"));
+					return Merge(D("uses", uses, "rewards", Give("gold", (int)stage["waveGold"] * Int(r, "totalWave"), "exp", (int)stage["waveExp"] * Int(r, "totalWave"))), State()); } },
+				{ "ReqGetStageRewards", r => StageRewards(r) },
+				{ "ReqGetChapterReward", r => { a.chapterReward |= 1 << Int(r, "chapter"); return D("chapterFirstReward", a.chapterReward, "rewards", Give("jewel", 50)); } },
+				{ "ReqLevelUpTemple", r => {
+					Dictionary<string, object> uses = Take("gold", 1000);
+					int[] td = a.temples.First(t => t[0] == Int(r, "templeId"));
+					td[4] = 1; td[6] = 60; td[5] = Account.Now + 60;
+					return D("uses", uses, "requireTime", td[6], "endTime", td[5]); } },
+				{ "ReqSuccessTempleLvUp", r => { int[] td = a.temples.First(t => t[0] == Int(r, "templeId")); td[1]++; td[4] = 0; td[5] = 0; return D("level", td[1]); } },
+				{ "ReqGetTempleReward", r => { int[] td = a.temples.First(t => t[0] == Int(r, "templeId")); td[3] = Account.Now; return D("lastRecvTime", td[3], "rewards", Give("gold", 100 * td[1])); } },
+				{ "ReqGetClimbRewards", r => Merge(D("rank", new[] { 1, 1 }, "score", new int[8], "totalScore", Int(r, "lastWave") * 100, "bestSecs", Int(r, "seconds"),
+					"rewards", Give("medal", Int(r, "lastWave"))), State()) },
+				{ "ReqGetRanks", r => D("ranks", Int(r, "min") <= 1 ? new[] { MyRank() } : new Dictionary<string, object>[0]) },
+				{ "ReqSearchRank", r => D("ranks", r["name"] == a.name ? new[] { MyRank() } : new Dictionary<string, object>[0]) },
+				{ "ReqGetRankRewardList", r => D("rewards", new[] { new[] { 0, 1, 5004, 300, 5000, 10000 }, new[] { 0, 10, 5004, 100, 5000, 5000 }, new[] { 0, 100, 5000, 1000 } }) },
+				{ "ReqGetAbyssRewardList", r => D("level", a.abyssLevel, "stageCount", 30, "rewards", Enumerable.Range(0, 30).Select(i => new[] { 5004, 10 + i, 5000, 1000 })) },
+				{ "ReqRecvAbyssReward", r => { a.abyssLevel = Math.Max(a.abyssLevel, Int(r, "stageId")); return Merge(State(), D("bestSecs", Int(r, "seconds"), "rewards", Give("jewel", 10))); } },
+				{ "ReqRecvAbyssRanking", r => D("ranks", new[] { D("ranking", 1, "userName", a.name, "floor", a.abyssLevel - 1000, "accuPlayTime", 0, "userLevel", a.level) }) },
+				{ "ReqGetMyClearData", r => D("accuSkillPoint", a.skills.Values.Sum(s => s[2]), "UserExpAccu", a.money["exp"], "stageId", a.stageClears.Keys, "count", a.stageClears.Values) },
+			};
+		}
+
+		public Dictionary<string, object> Call(string protocol, Dictionary<string, string> req)
+		{
+			Func<Dictionary<string, string>, Dictionary<string, object>> route;
+			if (!_routes.TryGetValue(protocol, out route))
+				throw new Fail(404);
+			return route(req);
+		}
+
+		static Dictionary<string, object> D(params object[] kv)
+		{
+			Dictionary<string, object> d = new Dictionary<string, object>();
+			for (int i = 0; i < kv.Length; i += 2)
+				d[(string)kv[i]] = kv[i + 1];
+			return d;
+		}
+
+		static Dictionary<string, object> Merge(Dictionary<string, object> d, Dictionary<string, object> more)
+		{
+			foreach (KeyValuePair<string, object> kv in more) d[kv.Key] = kv.Value;
+			return d;
+		}
+
+		static int Int(Dictionary<string, string> r, string key) { return int.Parse(r[key]); }
+		static int[] Ints(Dictionary<string, string> r, string key)
+		{
+			return string.IsNullOrEmpty(r[key]) ? new int[0] : r[key].Split(',').Select(int.Parse).ToArray();
+		}
+		static IEnumerable<int[]> Pairs(Dictionary<int, int> d) { return d.Select(kv => new[] { kv.Key, kv.Value }); }
+		static IEnumerable<int> Table() { return Enumerable.Range(1, 6).SelectMany(g => Enumerable.Range(Account.GradeBase[g], Account.Jobs)); }
+		static bool IsCharac(int id) { return Table().Contains(id); }
+		static string Key(int rewardType) { return rewardType == 5000 ? "gold" : rewardType == 5001 ? "exp" : rewardType == 5002 ? "ticket" : rewardType == 5003 ? "heart" : rewardType == 5004 ? "jewel" : rewardType == 5005 ? "medal" : rewardType == 5006 ? "powder" : "item"; }
+		int Have(int itemId) { return Have(a.items, itemId); }
+		static int Have(Dictionary<int, int> d, int id) { int n; return d.TryGetValue(id, out n) ? n : 0; }
+		static Dictionary<string, object> Find(List<Dictionary<string, object>> list, int tableId) { return list.FirstOrDefault(x => (int)x["tableId"] == tableId) ?? throw new Fail(701); }
+
+		// The account values ConnectServer.SetAccount reads.
+		Dictionary<string, object> State()
+		{
+			return D("userLevel", new[] { a.money["exp"], a.maxExp, a.level }, "heart", D("passTime", a.heartPassTime, "curHeart", a.money["heart"], "maxHeart", a.maxHeart), "abillity", a.abillity,
+				"stageLevel", a.stageLevel, "manaLevel", a.manaLevel, "tutoLevel", a.tutoLevel, "curTime", Account.Now);
+		}
+
+		// Adds to the account; the answer is the "rewards" ConnectServer.GetResource applies.
+		// Pairs of key and amount; "weapon"/"magic" take a count (new ones, random id),
+		// "item"/"charac" an [id, count] array.
+		Dictionary<string, object> Give(params object[] kv)
+		{
+			Dictionary<string, object> got = new Dictionary<string, object>();
+			for (int i = 0; i < kv.Length; i += 2)
+			{
+				string key = (string)kv[i];
+				if (key == "weapon" || key == "magic")
+				{
+					List<Dictionary<string, object>> list = new List<Dictionary<string, object>>();
+					for (int n = 0; n < Convert.ToInt32(kv[i + 1]); n++)
+					{
+						int id = _ran.Next(0, Account.Jobs);
+						Dictionary<string, object> x = key == "weapon" ? a.NewWeapon(id) : a.NewMagic(id % 3);
+						(key == "weapon" ? a.weapons : a.magics).Add(x);
+						list.Add(x);
+					}
+					Add(got, key, list);
+				}
+				else if (key == "item" || key == "charac")
+				{
+					int[] idCount = (int[])kv[i + 1];
+					Dictionary<int, int> d = key == "item" ? a.items : a.characs;
+					d[idCount[0]] = Have(d, idCount[0]) + idCount[1];
+					Add(got, key, new List<int[]> { idCount });
+				}
+				else
+				{
+					a.money[key] += Convert.ToInt32(kv[i + 1]);
+					got[key] = (got.ContainsKey(key) ? (int)got[key] : 0) + Convert.ToInt32(kv[i + 1]);
+				}
+			}
+			while (a.money["exp"] >= a.maxExp) { a.money["exp"] -= a.maxExp; a.level++; }
+			return got;
+		}
+
+		static void Add<T>(Dictionary<string, object> d, string key, List<T> vals)
+		{
+			if (d.ContainsKey(key)) ((List<T>)d[key]).AddRange(vals); else d[key] = vals;
+		}
+
+		// Spends from the account, all or nothing (701 when short); the answer is the "uses"
+		// ConnectServer.UseResource applies. "weapon"/"magic" take table ids, "item" [id, count]
+		// pairs.
+		Dictionary<string, object> Take(params object[] kv)
+		{
+			Dictionary<string, object> used = new Dictionary<string, object>();
+			for (int i = 0; i < kv.Length; i += 2)
+			{
+				string key = (string)kv[i];
+				if (key == "weapon" || key == "magic")
+				{
+					int[] ids = (int[])kv[i + 1];
+					List<Dictionary<string, object>> list = key == "weapon" ? a.weapons : a.magics;
+					if (ids.Any(id => !list.Any(x => (int)x["tableId"] == id))) throw new Fail(701);
+					used[key] = ids;
+				}
+				else if (key == "item")
+				{
+					int[] idCounts = (int[])kv[i + 1];
+					for (int j = 0; j < idCounts.Length; j += 2)
+						if (Have(idCounts[j]) < idCounts[j + 1]) throw new Fail(701);
+					used[key] = Enumerable.Range(0, idCounts.Length / 2).Select(j => new[] { idCounts[j * 2], idCounts[j * 2 + 1] }).ToArray();
+				}
+				else
+				{
+					if (a.money[key] < Convert.ToInt32(kv[i + 1])) throw new Fail(701);
+					used[key] = kv[i + 1];
+				}
+			}
+			foreach (KeyValuePair<string, object> kv2 in used)
+			{
+				if (kv2.Key == "weapon" || kv2.Key == "magic")
+					(kv2.Key == "weapon" ? a.weapons : a.magics).RemoveAll(x => ((int[])kv2.Value).Contains((int)x["tableId"]));
+				else if (kv2.Key == "item")
+					foreach (int[] idCount in (int[][])kv2.Value)
+					{
+						a.items[idCount[0]] -= idCount[1];
+						if (a.items[idCount[0]] <= 0) a.items.Remove(idCount[0]);
+					}
+				else
+					a.money[kv2.Key] -= Convert.ToInt32(kv2.Value);
+			}
+			return used;
+		}
+
+		// A week of attendance rewards [type, count]; the first lobby entry of a day posts that
+		// day's reward and answers the day (0 when already counted today).
+		static readonly int[][] Attendance = { new[] { 5000, 1000 }, new[] { 5004, 10 }, new[] { 5000, 2000 }, new[] { 5004, 20 }, new[] { 5000, 3000 }, new[] { 5004, 30 }, new[] { 5004, 100 } };
+
+		int Attend()
+		{
+			if (a.attendanceDate == DateTime.UtcNow.Date) return 0;
+			a.attendanceDate = DateTime.UtcNow.Date;
+			int[] reward = Attendance[a.attendanceDay % Attendance.Length];
+			a.Post(reward[0], reward[1]);
+			return ++a.attendanceDay;
+		}
+
+		static object[] Good(int id) { object[] g = Goods.FirstOrDefault(x => (int)x[0] == id); if (g == null) throw new Fail(700); return g; }
+		static object[] Good(string iabId) { object[] g = Goods.FirstOrDefault(x => (string)x[5] == iabId); if (g == null) throw new Fail(700); return g; }
+
+		// In-app goods (cost type koreanDollor) are only delivered through ReqCheckReceipt.
+		Dictionary<string, object> Buy(object[] g)
+		{
+			if ((int)g[1] == 5010) throw new Fail(702);
+			Dictionary<string, object> uses = Take(Key((int)g[1]), g[2]);
+			return D("uses", uses, "rewards", Give(g[3], g[4]));
+		}
+
+		Dictionary<string, object> Equip(int[] equip, int idx, int tableId)
+		{
+			int pre = equip[idx];
+			equip[idx] = tableId;
+			return D("idx", idx, "preTableId", pre);
+		}
+
+		Dictionary<string, object> SellOne(Dictionary<string, string> r, bool isExtraction)
+		{
+			string key = Int(r, "isWeapon") > 0 ? "weapon" : "magic";
+			Dictionary<string, object> uses = Take(key, new[] { Int(r, "tableId") });
+			return D("uses", uses, "rewards", Give(isExtraction ? "powder" : "gold", isExtraction ? 10 : 300));
+		}
+
+		Dictionary<string, object> GuerrillaList()
+		{
+			return D("itemIds", "101001,101002,101003", "itemCounts", "1,1,1", "resourceTypes", "5000,5004,5000", "itemCosts", "1000,10,2000", "discountRates", "0,10,0", "isBuy", "0,0,0");
+		}
+
+		Dictionary<string, object> StageOf(int stageId)
+		{
+			Dictionary<string, object> stage = Account.Stage(stageId);
+			stage["clearCount"] = Have(a.stageClears, stageId);
+			return stage;
+		}
+
+		// A stage's reward adds its gold and exp per wave reached, and a clear records the stage.
+		Dictionary<string, object> StageRewards(Dictionary<string, string> r)
+		{
+			int stageId = Int(r, "stageId"), waves = Int(r, "lastWave"), secs = Int(r, "seconds");
+			Dictionary<string, object> stage = Account.Stage(stageId);
+			bool isClear = Int(r, "isClear") > 0;
+			Dictionary<string, object> rewards = Give("gold", (int)stage["waveGold"] * waves, "exp", (int)stage["waveExp"] * waves);
+			bool isFinal = false;
+			if (isClear)
+			{
+				a.stageClears[stageId] = Have(a.stageClears, stageId) + 1;
+				a.stageBestSecs[stageId] = a.stageBestSecs.ContainsKey(stageId) ? Math.Min(a.stageBestSecs[stageId], secs) : secs;
+				isFinal = stageId >= a.stageLevel;
+				a.stageLevel = Math.Max(a.stageLevel, stageId);
+			}
+			return Merge(State(), D("isFinalStageClear", isFinal ? 1 : 0, "bestSecs", Have(a.stageBestSecs, stageId), "rewards", rewards));
+		}
+
+		Dictionary<string, object> MyRank()
+		{
+			return D("rank", 1, "name", a.name, "level", a.level, "characId", new[] { 0, 1, 2, 3 }, "characRank", new[] { 1, 1, 1, 1 }, "weaponId", new[] { 0, 1, 2, 3 },
+				"weaponTypes", new[] { new[] { 0 }, new[] { 0 }, new[] { 0 }, new[] { 0 } }, "weaponStats", new[] { new[] { 1 }, new[] { 1 }, new[] { 1 }, new[] { 1 } },
+				"score", new int[8], "transcends", new int[4], "totalScore", 0);
+		}
+	}
+}
