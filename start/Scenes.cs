@@ -7,7 +7,7 @@ using System.Net.Sockets;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-public class GameStart
+public partial class GameStart
 {
 	public GameServer.StandInServer server;
 	public ChatServer.StandInChatServer chat;
@@ -100,24 +100,9 @@ public class GameStart
 		RegisterLoading("ToLobby", "Lobby");
 		RegisterLoading("ToPlay", "Play");
 		RegisterLoading("ToResult", "Result");
-		SceneManager.RegisterScene("Lobby", () =>
-		{
-			Root<LobbyManager>();
-			Root<LobbyEventReciever>();
-			Root<CloudManager>();
-			Root<LobbySoundManager>();
-		});
-		SceneManager.RegisterScene("Play", () =>
-		{
-			Root<PlayManager>();
-			Root<UIEventReceiver>();
-			Root<SaveAndLoad>();
-		});
-		SceneManager.RegisterScene("Result", () =>
-		{
-			Root<ResultManager>();
-			Root<ResultEventManager>();
-		});
+		RegisterLobby();
+		RegisterPlay();
+		RegisterResult();
 	}
 
 	static void RegisterLoading(string name, string next)

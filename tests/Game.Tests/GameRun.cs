@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// The game as the start joins it, for one test: a fresh engine and PlayerPrefs, the server
+// stand-ins on 127.0.0.1 and the scenes the start registers, from Title on.
+public sealed class GameRun : IDisposable
+{
+	public readonly GameStart start;
+
+	public GameRun(bool returningPlayer)
+	{
+		UnityPlayer.Reset();
+		File.Delete(Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"));
+		start = GameStart.Launch(returningPlayer);
+		UnityPlayer.Frame();
+	}
+
+	public GameServer.Account Account { get { return start.server.account; } }
+
+	public static string Scene { get { return SceneManager.GetActiveScene().name; } }
+
+	// Runs frames until done, failing the test when it is not done within maxSeconds.
+	public static void Until(Func<bool> done, float maxSeconds = 60f)
+	{
+		Assert.True(UnityPlayer.RunUntil(done, maxSeconds), "not reached within " + maxSeconds + " s");
+	}
+
+	// A public handler of the live component of type T, as a person's tap calls it.
+	public static T Live<T>() where T : UnityEngine.Object
+	{
+		T t = UnityEngine.Object.FindObjectOfType(typeof(T)) as T;
+		Assert.NotNull(t);
+		return t;
+	}
+
+	public void Dispose()
+	{
+		UnityPlayer.Reset();
+		start.Stop();
+	}
+}
