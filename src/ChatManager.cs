@@ -287,7 +287,7 @@ public class ChatManager : Singleton<ChatManager>
     /// </summary>
     public bool IsValid(string str)
     {
-        return System.Text.RegularExpressions.Regex.IsMatch(str, @"^[a-zA-Z0-9ㄱ-힣ぁ-ヿ㐀-䶵一-龯豈-舘×÷=%￦★♥()!#~/&*:;,._`<>{}「」•\\|…※☆☜☞○●◎⊙□■△▽◁▷◐◑♡◇◆♤♧♩♪♬♭【】¥¢£€±≠≒∫ℓ°℃℉♀♂→←↑↓¿¡]+$");
+        return System.Text.RegularExpressions.Regex.IsMatch(str, @"^[a-zA-Z0-9ㄱ-힣ぁ-ヿ㐀-䶵一-龯\uF900-\uFA6D×÷=%￦★♥()!#~/&*:;,._`<>{}「」•\\|…※☆☜☞○●◎⊙□■△▽◁▷◐◑♡◇◆♤♧♩♪♬♭【】¥¢£€±≠≒∫ℓ°℃℉♀♂→←↑↓¿¡]+$");
     }
 
     public void DisableSystemUI()

@@ -462,7 +462,15 @@ public class ConnectServer : ConnectServerBase
                 int[][] rewards = ToIntArrays(GetTransData<JsonArray>(res, "attendanceRewards"));
                 PlayerData.Instance.lobbyPopupDataList.Add(new LobbyPopupData(LobbyPopupType.attendance, new object[] { day, Column(rewards, 0), Column(rewards, 1) }));
             }
+            SetDailyQuests(res);
         });
+    }
+
+    // The day's quests: [quest index, progress (-1: reward received)].
+    void SetDailyQuests(Dictionary<string, object> res)
+    {
+        int[][] quests = ToIntArrays(GetTransData<JsonArray>(res, "dailyQuests"));
+        EverydayQuestManager.Instance.RefreshQuestData(Column(quests, 0), Column(quests, 1));
     }
 
     public Coroutine WaitUpdatePost(bool isShow = false)
@@ -542,6 +550,7 @@ public class ConnectServer : ConnectServerBase
         {
             PlayerData.Instance.everydayQuest = GetTransData<uint>(res, "everydayQuest");
             GetList(res, ResourceLogType.DailyQuestOrAttendanceCheck);
+            SetDailyQuests(res);
         }, "idx", idx);
     }
 
@@ -569,6 +578,7 @@ public class ConnectServer : ConnectServerBase
             if (version == ShopLobby.Instance.shopVersion)
                 return;
             ShopLobby.Instance.shopVersion = version;
+            ShopLobby.Instance.ClearDatas();
             ShopLobby.Instance.SetShopTabNames(GetTransData<JsonObject>(res, "tabs"));
             List<ShopGoodsData> goods = new List<ShopGoodsData>();
             foreach (object o in GetTransData<JsonArray>(res, "goods"))
@@ -1032,8 +1042,13 @@ public class ConnectServer : ConnectServerBase
             int[][][] bossSkillDatas = new int[bossSkills.Length][][];
             for (int i = 0; i < bossSkills.Length; i++)
                 bossSkillDatas[i] = new int[][] { bossSkills[i] };
+            // 특수조건이 없는 스테이지는 특별스테이지관리자를 만들지 않도록 null
             StageManager.Instance.SuccessGetStageData(sd.heart_bundleId, GetTransData<int[]>(res, "waveTimer"), monPath, sd.tw_ml_wmc_if, GetTransData<int[]>(res, "bossWave"),
-                GetTransData<int[]>(res, "startGenCharacs"), ToVectors(GetTransData<int[]>(res, "characPos")), sd.specialDatas, bossSkillDatas);
+                GetTransData<int[]>(res, "startGenCharacs"), ToVectors(GetTransData<int[]>(res, "characPos")), sd.specialDatas.Length > 0 ? sd.specialDatas : null, bossSkillDatas);
+            // 인덱스(웨이브-1), id, 속성, 크기%, 보정Y%, 그림자%, 체력, 방어, 속도%, 골드
+            foreach (int[] m in ToIntArrays(GetTransData<JsonArray>(res, "monsters")))
+                StageManager.Instance.monsterInform[m[0]] = new MonsterInform(m[1], m[2], m[3] * 0.01f, m[4] * 0.01f, m[5] * 0.01f,
+                    new MySecurityFloat(m[6]), new MySecurityFloat(m[7]), new MySecurityFloat(m[8] * 0.01f), m[9]);
         }, "stageId", stageId, "difficult", PlayerData.Instance.selectedDifficult);
     }
 

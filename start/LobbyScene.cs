@@ -1,4 +1,5 @@
-// What the Lobby scene holds: its managers and their inspector values.
+// What the Lobby scene holds: its managers and their inspector values, and the lobby prefabs'
+// contents that the scripts rely on.
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -6,12 +7,540 @@ public partial class GameStart
 {
 	void RegisterLobby()
 	{
+		// Every reward icon is a copy of the rewardItem prefab.
+		UnityPlayer.PlaceholderContent(typeof(RewardItem), RewardItemContent);
+		// Scene objects that carry a second script beside the one a field names.
+		UnityPlayer.PlaceholderContent(typeof(ChapterRewardItem), g => g.AddComponent<LScaleAnimation>());
+		// The stage window: hearts needed (normal, temple, fast defence hearts and tickets), each
+		// label in its own box; the challenge button takes touches.
+		UnityPlayer.PlaceholderContent(typeof(StageItem), g =>
+		{
+			StageItem si = g.GetComponent<StageItem>();
+			si.needHeartsLabel = new UILabel[4];
+			for (int i = 0; i < 4; i++) si.needHeartsLabel[i] = Child<UILabel>(Child<Transform>(si, "needHearts" + i, true), "label", true);
+		});
+		// The attendance window's seven days, a reward icon each.
+		UnityPlayer.PlaceholderContent(typeof(CheckAttendanceWindow), g =>
+		{
+			for (int i = 0; i < 7; i++) g.GetComponent<CheckAttendanceWindow>().shownItemList.Add(NewRewardItem(g));
+		});
+		// The everyday quest window's list: rows from the list item prefab on its grid.
+		UnityPlayer.PlaceholderContent(typeof(EverydayQuestWindow), g =>
+		{
+			EverydayQuestWindow w = g.GetComponent<EverydayQuestWindow>();
+			w.listItemPref = Resources.Load<GameObject>("Lobby/Prefabs/EverydayQuest/EverydayQuestListItem");
+			w.questGrid = Child<UIGrid>(g.transform, "questGrid", true);
+		});
+		// Six slots for a stage's special rules.
+		UnityPlayer.PlaceholderContent(typeof(NormalWindow), g => g.GetComponent<NormalWindow>().specialInformItems = Children<InformItem>(g.transform, "specialInformItem", 6, true));
+		UnityPlayer.PlaceholderContent(typeof(DescendWindow), g => g.GetComponent<DescendWindow>().specialInformItems = Children<InformItem>(g.transform, "specialInformItem", 6, true));
+		UnityPlayer.PlaceholderContent(typeof(StageWindow), g =>
+			g.GetComponent<StageWindow>().challengeButton = Child<BoxCollider>(g.transform, "challengeButton", true).gameObject);
+
+		// The option window's three notice check marks (heart alarm, temple alarm, multithread).
+		Resources.RegisterPrefab("Lobby/Prefabs/OptionWindow", g =>
+		{
+			OptionWindow w = g.GetComponent<OptionWindow>();
+			w.notiCheck = new GameObject[3];
+			for (int i = 0; i < 3; i++) w.notiCheck[i] = Child<Transform>(w, "notiCheck" + i, true).gameObject;
+			// Its coupon window, with the code's input and its close button.
+			CouponManager coupon = Child<CouponManager>(w, "couponWindow", false);
+			coupon.input = Child<UIInput>(coupon, "input", true);
+			coupon.exitButton = Child<UIEventTrigger>(coupon, "exitButton", true);
+		});
+		// The nickname window's confirm button (a collider over its sprite).
+		Resources.RegisterPrefab("Lobby/Prefabs/Main/ChangeNicknameWindow", g =>
+		{
+			BoxCollider confirm = Child<BoxCollider>(g.transform, "confirmButton", true);
+			Child<UISprite>(confirm, "bg", true);
+			g.GetComponent<ChangeNicknameWindow>().confirmButton = confirm.gameObject;
+		});
+
+		// The reward icon prefab (its name differs from its script's).
+		Resources.RegisterPrefab("Lobby/Prefabs/rewardItem", g => RewardItemContent(g.AddComponent<RewardItem>().gameObject));
+
+		// shop: the shop's tab (a toggle over its background sprite) and goods row; the guerrilla
+		// shop's window with its item slots (each with its collider) and its lobby button.
+		Resources.RegisterPrefab("Lobby/Prefabs/ShopTab", g => { g.AddComponent<UIToggle>(); Child<UISprite>(g.transform, "bg", true); });
+		PrefabWith<ShopItem>("Lobby/Prefabs/shopItem");
+		Resources.RegisterPrefab("Lobby/Prefabs/GuerrillaShop/Scene_GuerrillaShop", g =>
+		{
+			GuerrillaShopWindow w = g.AddComponent<GuerrillaShopWindow>();
+			for (int i = 0; i < 6; i++)
+			{
+				GuerrillaShopItem item = Child<GuerrillaShopItem>(w, "item" + i, true);
+				item.gameObject.AddComponent<BoxCollider>();
+				item.rewardItem = NewRewardItem(item.gameObject);
+				w.itemList.Add(item);
+			}
+		});
+		PrefabWith<UIEventTrigger>("Lobby/Prefabs/GuerrillaShop/Button_GuerrillaShop");
+		// A chest's card: its face turning (first child), its rise and growth, six grade stars, its
+		// glow.
+		Resources.RegisterPrefab("Lobby/Prefabs/ShopCard", g =>
+		{
+			ShopCard card = g.GetComponent<ShopCard>();
+			Keyframes(Child<LRotationAnimation>(card, "cardFace", true), 2).localEulerAngle = new Vector3[2];
+			Keyframes(g.AddComponent<LPositionAnimation>(), 3).localPos = new Vector3[3];
+			Keyframes(g.AddComponent<LScaleAnimation>(), 2).localScale = new[] { Vector3.zero, Vector3.one };
+			card.grades = new Transform[6];
+			for (int i = 0; i < 6; i++) card.grades[i] = Child<Transform>(card, "grade" + i, true);
+			card.cardLightTweenColor = Child<TweenColor>(card, "cardLight", true);
+			card.cardLightTweenColor.gameObject.AddComponent<UISprite>();
+		});
+		PrefabWith<UIEventTrigger>("Lobby/Prefabs/Temple/button_LvUp_Comp");
+		// A lobby character's shadow (the abyss boss's skill holder has one).
+		Resources.RegisterPrefab("Play/UI/Prefabs/shadow", g => { g.AddComponent<MeshRenderer>(); g.AddComponent<UICharacterSprite>(); });
+		// shop: end (the guerrilla shop window is registered here, with its slots)
+		Resources.RegisterPrefab("Lobby/Prefabs/Achievement/AChievementWindow", g =>
+		{
+			AchievementWindow w = g.AddComponent<AchievementWindow>();
+			w.exitbtn = Child<UIEventTrigger>(w, "exitbtn", true).gameObject;
+			w.platformIcon = Child<UISprite>(w, "platformIcon", true);
+			w.platformIcon.gameObject.AddComponent<UIEventTrigger>();
+			w.udp2 = ScrollList(w, Template("achievementItem", t => t.AddComponent<AchievementItem>()));
+		});
+		PrefabWith<UIEventTrigger>("Lobby/Prefabs/Achievement/Button_Achievement");
+		PrefabWith<UIEventTrigger>("Lobby/Prefabs/Chapters/ChapterTempleItem");
+		PrefabWith<UIEventTrigger>("Lobby/Prefabs/Button_WebviewEvent");
+		PrefabWith<UIEventTrigger>("Lobby/Prefabs/UnLockIcon");
+
 		SceneManager.RegisterScene("Lobby", () =>
 		{
-			Root<LobbyManager>();
+			// shop: the play manager, which outside play keeps lobby characters' skills (the abyss
+			// boss's skill icons, the character book's attack); it wakes before the lobby manager,
+			// whose Awake sets the time scale back to 1 after it.
+			Root<PlayManager>();
+			LobbyManager lm = Root<LobbyManager>();
+			// The UI root with its anchor, where windows loaded at run time are put.
+			lm.rootTf = new GameObject("UI Root").transform;
+			Child<Transform>(lm.rootTf, "Anchor", true);
+			lm.characInformWindow = Child<CharacInformWindow>(lm, "characInformWindow", false).gameObject;
+			// items: the item screens' windows (ItemsContent below).
+			ItemsContent(lm);
+			// The web view event's checker, whose button goes on the main window.
+			SetField(Child<WebviewEventChecker>(lm, "webviewEventChecker", true), "buttonParent", lm.scene_Main.transform);
+			// The main window's buttons that the tutorials lock.
+			foreach (string n in new[] { "Button_Weapon", "Button_SkillPoint", "Button_Artifact", "Button_Market", "Button_Challenge", "Button_Ability", "Button_Goddess" })
+				Child<LobbyButton>(lm.scene_Main, n, true);
+			// The top bar with the currencies shows in every lobby window.
+			lm.defaultWindow = Child<DefaultWindow>(lm, "defaultWindow", true);
+			// chat: the top bar's chat window, active (its Start logs in to the chat server), with its
+			// big window pointing back at it as the prefab links them.
+			ChatWindow chat = lm.defaultWindow.chatWindow = Child<ChatWindow>(lm.defaultWindow, "chatWindow", true);
+			chat.bigWindow = Child<ChatWin_Child_Big>(chat, "bigWindow", false);
+			chat.bigWindow.chatWindow = chat;
+			// The short message popup: its text and how long it stays.
+			lm.PopUpObj = Child<PopUpItem>(lm, "PopUpObj", false).gameObject;
+			lm.PopUpObj.AddComponent<Timer>();
+			// The post box lists one post item a post, in the post panel (the window object itself
+			// stays hidden).
+			lm.scene_Post = Child<PostWindow>(lm, "scene_Post", false);
+			lm.postPanel = Child<UIPanel>(lm, "postPanel", false).gameObject;
+			lm.scene_Post.udp2 = ScrollList(lm.postPanel.transform, Template("postItem", g => g.AddComponent<PostItem>().rewardItem = NewRewardItem(g)));
+			// The stage select shows the rewards a chapter can give, one reward icon each.
+			lm.scene_SelectStage = Child<SelectStageWindow>(lm, "scene_SelectStage", false);
+			lm.scene_SelectStage.showCanGetItemObj = NewRewardItem(lm.scene_SelectStage.gameObject).gameObject;
 			Root<LobbyEventReciever>();
-			Root<CloudManager>();
+			// The help window: its category list (a button each) and the page shown under it.
+			HelpManager help = Root<HelpManager>();
+			HelpWindow helpWindow = Child<HelpWindow>(help, "window", false);
+			SetField(help, "window", helpWindow);
+			SetField(helpWindow, "categorySV", ScrollList(helpWindow, Template("helpCategoryBtn", g => g.AddComponent<HelpCategoryBtn>())));
+			SetField(helpWindow, "contentsContainer", Child<Transform>(helpWindow, "contents", true).gameObject);
+			Root<GuerrillaShopManager>();
+			CloudManager cm = Root<CloudManager>();
+			cm.cloudObj = UnityPlayer.Prefab("cloud", typeof(UISprite));
+			cm.startGenerateCount = 6;
+			// The clouds' atlas, with the sprite names the lobbies ask for (mainCloud0, worldCloud0).
+			UIAtlas clouds = Child<UIAtlas>(cm, "cloudAtlas", true);
+			foreach (string n in new[] { "mainCloud0", "worldCloud0" })
+				clouds.spriteList.Add(new UISpriteData { name = n, width = 200, height = 100 });
+			cm.cloudObj.GetComponent<UISprite>().atlas = clouds;
 			Root<LobbySoundManager>();
+			// shop: the inventory's manager (the Title's one is not kept), which the shop rows ask for
+			// pass counts; the challenge windows (ChallengeContent below).
+			Root<InventoryDataManager>();
+			ChallengeContent(lm);
+			ShopContent(lm);
 		});
 	}
+
+	// A prefab template that the scene's inspector refers to, kept under the start's own path.
+	static GameObject Template(string name, System.Action<GameObject> build)
+	{
+		Resources.RegisterPrefab("Start/" + name, build);
+		return Resources.Load<GameObject>("Start/" + name);
+	}
+
+	// Sets a script's private inspector field, as the scene file would.
+	static void SetField(Component c, string field, object value)
+	{
+		c.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(c, value);
+	}
+
+	// A scroll list under parent: its rows are copies of template on its grid.
+	static UIDraggablePanel2 ScrollList(Component parent, GameObject template)
+	{
+		UIDraggablePanel2 list = Child<UIDraggablePanel2>(parent, "udp2", true);
+		list.TemplatePrefab = template;
+		list.gridObj = Child<UIGrid>(list, "grid", true).gameObject;
+		return list;
+	}
+
+	// A reward icon under parent as the rewardItem prefab holds it: its three sprites (cover, icon,
+	// background) and its amount label.
+	static RewardItem NewRewardItem(GameObject parent)
+	{
+		RewardItem r = Child<RewardItem>(parent.transform, "rewardItem", true);
+		RewardItemContent(r.gameObject);
+		return r;
+	}
+
+	static void RewardItemContent(GameObject g)
+	{
+		RewardItem r = g.GetComponent<RewardItem>();
+		r.sprites = new UISprite[3];
+		for (int i = 0; i < 3; i++) r.sprites[i] = Child<UISprite>(r, "sprite" + i, true);
+	}
+
+	// shop: the shop window's chest opening: the guide's picture that slides in, the plain and the
+	// guide's box, each showing its cards in turn (slot 0 the plain card, 1 the highlighted one).
+	static void ShopContent(LobbyManager lm)
+	{
+		ShopWindow shop = lm.scene_Shop = Child<ShopWindow>(lm, "scene_Shop", false);
+		BuyAnimationWindow buy = shop.buyAnimationWindow = Child<BuyAnimationWindow>(shop, "buyAnimationWindow", false);
+		buy.illerMySprite = Child<MySprite>(buy, "illerMySprite", true);
+		buy.illerMySprite.atlas = Child<UIAtlas>(buy, "illerAtlas", true);
+		buy.illerMySprite.atlas.spriteList.Add(new UISpriteData { name = "iller", width = 512, height = 512 });
+		buy.illerMySprite.spriteName = "iller";
+		Keyframes(buy.illerMySprite.gameObject.AddComponent<LPositionAnimation>(), 2).localPos = new Vector3[2];
+		buy.normalBox = ChestBox(buy, "normalBox");
+		buy.illerBox = ChestBox(buy, "illerBox");
+	}
+
+	static GameObject ChestBox(Component parent, string name)
+	{
+		SetActiveTimer box = Child<SetActiveTimer>(parent, name, false);
+		box.particles = new[] { Child<Transform>(box, "card", false).gameObject, Child<Transform>(box, "goodCard", false).gameObject };
+		box.timer = new[] { 1f, 4f };
+		return box.gameObject;
+	}
+
+	// A keyframe animation of count keys, 30 fixed steps apart.
+	static T Keyframes<T>(T anim, int count) where T : MyAnimationBase
+	{
+		anim.frame = new int[count];
+		for (int i = 0; i < count; i++) anim.frame[i] = 30 * i;
+		anim.easeType = new PosEaseType[count];
+		return anim;
+	}
+
+	// shop: the climb-top window's three tabs (background and label), their scroll views with a
+	// rank list each; the abyss window's reward icons and its ranking list; the special dungeons'
+	// banners; the stage window's temple part.
+	static void ChallengeContent(LobbyManager lm)
+	{
+		ClimbTopWindow climb = lm.scene_ClimbTop = Child<ClimbTopWindow>(lm, "scene_ClimbTop", false);
+		climb.udp2 = new UIDraggablePanel2[3];
+		climb.scroll = new GameObject[3];
+		for (int i = 0; i < 3; i++)
+		{
+			Transform tab = Child<Transform>(climb, "tab" + i, true);
+			Child<UISprite>(tab, "bg", true);
+			Child<UILabel>(tab, "label", true);
+			climb.scroll[i] = Child<Transform>(climb, "scroll" + i, false).gameObject;
+			climb.udp2[i] = Child<UIDraggablePanel2>(climb.scroll[i].transform, "udp2", true);
+			climb.udp2[i].TemplatePrefab = Template("topRankItem", g => g.AddComponent<TopRankItem>());
+		}
+		AbyssWindow abyss = lm.scene_Abyss = Child<AbyssWindow>(lm, "scene_Abyss", false);
+		abyss.rewardItems = new RewardItem[4];
+		abyss.firstRewardItems = new RewardItem[4];
+		for (int i = 0; i < 4; i++)
+		{
+			abyss.rewardItems[i] = NewRewardItem(abyss.gameObject);
+			abyss.firstRewardItems[i] = NewRewardItem(abyss.gameObject);
+		}
+		abyss.udp = Child<UIDraggablePanel2>(abyss, "udp", true);
+		abyss.udp.TemplatePrefab = Template("topRankItem", g => g.AddComponent<TopRankItem>());
+		// Its floor picture (an atlas whose texture the picture replaces) and its two tabs' contents.
+		abyss.illerSprite = Child<UISprite>(abyss, "illerSprite", true);
+		abyss.illerSprite.atlas = Child<UIAtlas>(abyss, "illerAtlas", true);
+		abyss.illerSprite.atlas.spriteMaterial = new Material(new Shader());
+		abyss.dungeonListUIs = new[] { Child<Transform>(abyss, "dungeonList", true).gameObject, Child<Transform>(abyss, "bossSkills", true).gameObject };
+		abyss.rankingListUIs = new[] { abyss.udp.gameObject };
+		// The special dungeons' three banners (descend, daily, black market), a serialized private
+		// field as the scene file sets it.
+		SpecialDungeonWindow dungeons = lm.scene_SpecialDungeon = Child<SpecialDungeonWindow>(lm, "scene_SpecialDungeon", false);
+		SpecialDungeonItem[] banners = new SpecialDungeonItem[3];
+		for (int i = 0; i < 3; i++) banners[i] = Child<SpecialDungeonItem>(dungeons, "dungeonItem" + i, true);
+		SetField(dungeons, "dungeonItems", banners);
+		// The stage window (stage and temple) with its costs, and its temple part with its
+		// production's reward icon.
+		StageWindow stage = lm.scene_StageInform = Child<StageWindow>(lm, "scene_StageInform", false);
+		stage.challengeButton = Child<BoxCollider>(stage, "challengeButton", true).gameObject;
+		stage.stageItem = Child<StageItem>(stage, "stageItem", true);
+		// Its costs (hearts, tickets, hearts again, tickets), each label on its own icon.
+		stage.stageItem.needHeartsLabel = new UILabel[4];
+		for (int i = 0; i < 4; i++) stage.stageItem.needHeartsLabel[i] = Child<UILabel>(Child<Transform>(stage.stageItem, "need" + i, true), "label", true);
+		stage.stageItem.templeWindow = Child<TempleWindow>(stage.stageItem, "templeWindow", false);
+		stage.stageItem.templeWindow.rewardItem = NewRewardItem(stage.stageItem.templeWindow.gameObject);
+		// The temple's level-up window: the current and the next level's columns, its button (the
+		// status label's parent, with its collider).
+		TempleLevelUpWindow levelUp = stage.stageItem.templeWindow.templeLevelUpWindow = Child<TempleLevelUpWindow>(stage.stageItem.templeWindow, "templeLevelUpWindow", false);
+		levelUp.templeLevelUpItems = new[] { Child<TempleLevelUpItem>(levelUp, "now", true), Child<TempleLevelUpItem>(levelUp, "next", true) };
+		levelUp.label_StatusLabel = Child<UILabel>(Child<BoxCollider>(levelUp, "levelUpButton", true), "label", true);
+	}
+	// shop: end
+
+	static void PrefabWith<T>(string path) where T : Component
+	{
+		Resources.RegisterPrefab(path, g => g.AddComponent<T>());
+	}
+
+	// items: the inventory, artifact, ability, skill point, goddess, character and weapon windows'
+	// objects that their scripts index or look up by component: lists, icon and material slots,
+	// buttons (a collider holding its widgets); and the data prefabs they load.
+	static void ItemsContent(LobbyManager lm)
+	{
+		// The main window's inventory: its four tabs (a collider holding the tab's image and label),
+		// item list, and sell and compose windows with their buttons.
+		if (lm.scene_Main == null) lm.scene_Main = Child<MainWindow>(lm, "scene_Main", false);
+		InventoryWindow iw = lm.scene_Main.inventoryWindow = Child<InventoryWindow>(lm.scene_Main, "inventoryWindow", false);
+		iw.udp2 = Child<UIDraggablePanel2>(iw, "udp2", true);
+		iw.udp2.TemplatePrefab = UnityPlayer.Prefab("inventoryItem", typeof(InventoryItem));
+		iw.udp2.gridObj = Child<UIGrid>(iw.udp2, "grid", true).gameObject;
+		iw.sortTaps = new GameObject[4]; iw.sortTapImages = new UISprite[4]; iw.sortTapLabels = new UILabel[4];
+		for (int i = 0; i < 4; i++)
+		{
+			BoxCollider tap = Child<BoxCollider>(iw, "tap" + i, true);
+			iw.sortTapImages[i] = Child<UISprite>(tap, "image", true);
+			iw.sortTaps[i] = iw.sortTapImages[i].gameObject;
+			iw.sortTapLabels[i] = Child<UILabel>(tap, "label", true);
+		}
+		iw.itemSellWindow = Child<ItemSellWindow>(iw, "itemSellWindow", false);
+		iw.itemSellWindow.inventoryWindow = iw;
+		iw.itemSellWindow.sellButtonWidgets = Buttons<UIWidget>(iw.itemSellWindow, "sellButton", 2);
+		iw.composeItemWindow = Child<ComposeItemWindow>(iw, "composeItemWindow", false);
+		iw.composeItemWindow.inventoryWindow = iw;
+		iw.composeItemWindow.composeButtonWidgets = Buttons<UIWidget>(iw.composeItemWindow, "composeButton", 2);
+
+		// The artifact screen: its list, equip slots, level-up and sell windows with their slots and
+		// buttons, and the artifact inform window's rows.
+		// The artifacts' prefabs (ids 0-2, the first grade) carry their skill, whose values the
+		// inform window shows.
+		for (int id = 0; id < 3; id++)
+			Resources.RegisterPrefab("Artifacts/InGame/Prefabs/" + id, g => g.AddComponent<ArtifactSkillBase>());
+		GameObject artifactIcon = UnityPlayer.Prefab("artifactIcon", typeof(ArtifactItem));
+		ArtifactWindow aw = lm.scene_Artifact = Child<ArtifactWindow>(lm, "scene_Artifact", false);
+		aw.udp2 = Child<UIDraggablePanel2>(aw, "udp2", true);
+		aw.udp2.TemplatePrefab = artifactIcon;
+		aw.inventoryGrid = Child<UIGrid>(aw.udp2, "grid", true);
+		aw.udp2.gridObj = aw.inventoryGrid.gameObject;
+		aw.selectArtifactItems = Children<ArtifactItem>(aw, "slot", MagicDataManager.MAX_SLOT_COUNT, true);
+		LevelUpArtifactWindow law = aw.levelUpArtifactWindow = Child<LevelUpArtifactWindow>(aw, "levelUpArtifactWindow", false);
+		law.udp2 = Child<UIDraggablePanel2>(law, "udp2", true);
+		law.udp2.TemplatePrefab = artifactIcon;
+		law.grid = Child<UIGrid>(law.udp2, "grid", true);
+		law.udp2.gridObj = law.grid.gameObject;
+		law.levelUpArtifactItems = Children<ArtifactItem>(law, "slot", 2, true);
+		law.levelUpButtonWidgets = Buttons<UIWidget>(law, "levelUpButton", 2);
+		law.informStrObj = Child<UILabel>(law, "informStr", false).gameObject;
+		law.informStrObj.AddComponent<Timer>();
+		law.showArtifactItem = Child<ShowWeaponItem>(law, "showArtifactItem", true);
+		law.showArtifactItem.grades = Objects<Transform>(law.showArtifactItem, "grade", 7);
+		SellArtifactWindow saw = aw.sellArtifactWindow = Child<SellArtifactWindow>(aw, "sellArtifactWindow", false);
+		saw.sellMatObjs = Objects<ArtifactItem>(saw, "mat", 9);
+		BoxCollider artifactSell = Child<BoxCollider>(saw, "sellButton", true);
+		saw.sellButtonWidgets = new UIWidget[] { Child<UISprite>(artifactSell, "bg", true), Child<UISprite>(artifactSell, "icon", true),
+			Child<UILabel>(artifactSell, "price", true), Child<UILabel>(artifactSell, "label", true) };
+		ArtifactInformWindow aiw = Child<ArtifactInformWindow>(lm, "artifactInformWindow", false);
+		lm.artifactInformWindow = aiw.gameObject;
+		aiw.levelLabels = Children<UILabel>(aiw, "level", 6, true);
+		aiw.statusLabels = Children<UILabel>(aiw, "status", 6, true);
+		aiw.gradeUnits = Objects<Transform>(aiw, "grade", 7);
+
+		// The ability screen: its list of abilities, slot column and equip button (the status label
+		// on a collider).
+		AbillityWindow abw = lm.scene_Abillity = Child<AbillityWindow>(lm, "scene_Abillity", false);
+		abw.udp2 = Child<UIDraggablePanel2>(abw, "udp2", true);
+		abw.udp2.TemplatePrefab = UnityPlayer.Prefab("abillityItem", typeof(AbillityItem));
+		abw.udp2.gridObj = Child<UIGrid>(abw.udp2, "grid", true).gameObject;
+		abw.slotTf = Child<Transform>(abw, "slots", true);
+		abw.statusLabel = Child<UILabel>(Child<BoxCollider>(abw, "equipButton", false), "status", true);
+
+		// The skill points' data prefabs (the folder holds only these, with the peak marker): two
+		// skills of the first tab, learnable from level 1, five points each at a medal a point.
+		Resources.OnlyRegisteredIn("SkillPoints/Prefabs");
+		Resources.RegisterPrefab("SkillPoints/Prefabs/ShowPeak", g => { });
+		Resources.RegisterPrefab("SkillPoints/Prefabs/0", g => SkillPoint(g.AddComponent<SP_BonusExp>(), 0).pointPercent = 1f);
+		Resources.RegisterPrefab("SkillPoints/Prefabs/1", g => SkillPoint(g.AddComponent<SP_AtkRate>(), 1).pointPercent = 1f);
+		// The skill point screen: its list of skills and its tabs (each an image and a label).
+		SkillPointWindow spw = lm.scene_SkillPoint = Child<SkillPointWindow>(lm, "scene_SkillPoint", false);
+		spw.udp2 = Child<UIDraggablePanel2>(spw, "udp2", true);
+		spw.udp2.TemplatePrefab = UnityPlayer.Prefab("skillItem", typeof(SkillItem), typeof(UIEventTrigger));
+		spw.udp2.gridObj = Child<UIGrid>(spw.udp2, "grid", true).gameObject;
+		for (int i = 0; i < 2; i++)
+		{
+			Transform tap = Child<Transform>(spw, "Tap" + i, true);
+			Child<UISprite>(tap, "image", true);
+			Child<UILabel>(tap, "label", true);
+		}
+
+		// The goddess screen: its list of goddesses, the inform window (five abilities, the present
+		// and quest buttons' labels on colliders) and the present window (gift slots, runes list,
+		// present button).
+		PrefabWith<ShowGoddessItem>("Lobby/Prefabs/Goddess/showGoddessItem");
+		GoddessWindow gw = lm.scene_Goddess = Child<GoddessWindow>(lm, "scene_Goddess", false);
+		gw.grid = Child<UIGrid>(gw, "grid", true);
+		GoddessInformWindow giw = gw.goddessInformWindow = Child<GoddessInformWindow>(gw, "goddessInformWindow", false);
+		giw.abillityItems = Children<AbillityItem>(giw, "abillity", 5, true);
+		giw.presentLabel = Child<UILabel>(Child<BoxCollider>(giw, "presentButton", true), "label", true);
+		giw.questLabel = Child<UILabel>(Child<BoxCollider>(giw, "questButton", true), "label", true);
+		GoddessPresentWindow gpw = giw.goddessPresentWindow = Child<GoddessPresentWindow>(giw, "goddessPresentWindow", false);
+		gpw.willGiveItems = Children<InventoryItem>(gpw, "willGive", 4, true);
+		gpw.udp2 = Child<UIDraggablePanel2>(gpw, "udp2", true);
+		gpw.udp2.TemplatePrefab = UnityPlayer.Prefab("inventoryItem", typeof(InventoryItem));
+		gpw.udp2.gridObj = Child<UIGrid>(gpw.udp2, "grid", true).gameObject;
+		gpw.presentButtonWidgets = Buttons<UIWidget>(gpw, "presentButton", 2);
+
+		// The character screen's class tabs and icon list; the character inform window's rows.
+		CharacWindow cw = lm.scene_Charac = Child<CharacWindow>(lm, "scene_Charac", false);
+		cw.taps = Children<UIToggle>(cw, "tap", GameServer.Account.Jobs, true);
+		foreach (UIToggle tap in cw.taps) { tap.gameObject.AddComponent<MyUIButtonAction>(); Child<UILabel>(tap, "label", true); }
+		// The class's illustration, whose material takes the picture a tab loads.
+		cw.classIllerSprite = Child<MySprite>(cw, "classIllerSprite", true);
+		cw.classIllerSprite.atlas = Child<UIAtlas>(cw, "classIllerAtlas", true);
+		cw.classIllerSprite.atlas.spriteMaterial = new Material((Shader)null);
+		cw.classIllerSprite.atlas.spriteList.Add(new UISpriteData { name = "classIller", width = 400, height = 600 });
+		cw.classIllerSprite.spriteName = "classIller";
+		cw.classIllerSprite.gameObject.AddComponent<SetRenderQueue>();
+		cw.udp2 = Child<UIDraggablePanel2>(cw, "udp2", true);
+		cw.udp2.TemplatePrefab = UnityPlayer.Prefab("characIcon", typeof(CharacIconItem));
+		cw.udp2.gridObj = Child<UIGrid>(cw.udp2, "grid", true).gameObject;
+		cw.characRankUpInformWindow = Child<CharacRankUpInformWindow>(cw, "characRankUpInformWindow", false);
+		cw.characRankUpInformWindow.grades = Objects<Transform>(cw.characRankUpInformWindow, "grade", 7);
+		cw.openedCharacWindow = Child<OpenedCharacWindow>(cw, "openedCharacWindow", false);
+		cw.openedCharacWindow.grades = Children<Transform>(cw.openedCharacWindow, "grade", 7, true);
+		CharacInformWindow ciw = lm.characInformWindow.GetComponent<CharacInformWindow>();
+		ciw.character = Child<LobbyCharacSprite>(ciw, "character", true);
+		ciw.character.gameObject.AddComponent<Character>();
+		ciw.grades = Children<Transform>(ciw, "grade", 7, true);
+		ciw.skillIcons = Children<UISprite>(ciw, "skillIcon", 4, true);
+		ciw.tapObjs = Objects<Transform>(ciw, "tap", 3);
+		ciw.evolveStrings = Children<UILabel>(ciw, "evolve", 5, true);
+		ciw.statusLabels = Children<UILabel>(ciw, "status", 8, true);
+		ciw.characBuyItem = Children<CharacBuyItem>(ciw, "buy", 2, false);
+		foreach (CharacBuyItem b in ciw.characBuyItem) b.gameObject.AddComponent<BoxCollider>();
+		ciw.plusIcon = Objects<Transform>(ciw, "plus", 4);
+		ciw.composeMatIcons = Children<CharacIconItem>(ciw, "composeMat", 5, false);
+		Child<SpecialExpStoneWindow>(ciw, "specialExpStoneWindow", true);
+
+		// Each weapon's prefab carries the weapon itself (its first WeaponBase; no bonus skills).
+		for (int g = 1; g < GameServer.Account.GradeBase.Length; g++)
+			for (int id = GameServer.Account.GradeBase[g]; id < GameServer.Account.GradeBase[g] + GameServer.Account.Jobs; id++)
+				PrefabWith<WeaponBase>("Weapons/Prefabs/" + id);
+		PrefabWith<WeaponIconItem>("Lobby/Prefabs/Weapon/weaponIcon");
+		WeaponWindow ww = lm.scene_Weapon = Child<WeaponWindow>(lm, "scene_Weapon", false);
+		ww.udp2 = Child<UIDraggablePanel2>(ww, "udp2", true);
+		ww.udp2.TemplatePrefab = Resources.Load<GameObject>("Lobby/Prefabs/Weapon/weaponIcon");
+		ww.inventoryGrid = Child<UIGrid>(ww.udp2, "grid", true);
+		ww.udp2.gridObj = ww.inventoryGrid.gameObject;
+		ww.setButtons = new System.Collections.Generic.List<UISprite>(Buttons<UISprite>(ww, "setButton", 3));
+		// The weapon inform window: its grade sprites, change option window (four stat rows each
+		// side), equip buttons (with the sell button) and five stat rows (stat and grade labels).
+		ww.weaponInformWindow = Child<WeaponInformWindow>(ww, "weaponInformWindow", false);
+		ww.weaponInformWindow.statLabels = new UILabel[5];
+		ww.weaponInformWindow.gradeLabels = new UILabel[5];
+		ww.weaponInformWindow.totalGradeSprite = Children<UISprite>(ww.weaponInformWindow, "totalGrade", 2, true);
+		ww.weaponInformWindow.changeOptionWindow = Child<ChangeWeaponOptionWindow>(ww.weaponInformWindow, "changeOptionWindow", false);
+		ww.weaponInformWindow.changeOptionWindow.curStatItems = Children<WeaponStatItem>(ww.weaponInformWindow.changeOptionWindow, "cur", 4, true);
+		ww.weaponInformWindow.changeOptionWindow.afterStatItems = Children<WeaponStatItem>(ww.weaponInformWindow.changeOptionWindow, "after", 4, true);
+		ww.weaponInformWindow.weaponEquipButtonItem = Child<WeaponEquipButtonItem>(ww.weaponInformWindow, "weaponEquipButtonItem", true);
+		Child<BoxCollider>(ww.weaponInformWindow.weaponEquipButtonItem, "Button_Sell", true);
+		for (int i = 0; i < 5; i++)
+		{
+			Transform row = Child<Transform>(ww.weaponInformWindow, "stat" + i, true);
+			ww.weaponInformWindow.statLabels[i] = Child<UILabel>(row, "stat", true);
+			ww.weaponInformWindow.gradeLabels[i] = Child<UILabel>(row, "grade", true);
+		}
+		ww.selectWeaponWindow = Child<SelectWeaponWindow>(ww, "selectWeaponWindow", true);
+		ww.selectWeaponWindow.weaponIconItems = Children<WeaponIconItem>(ww.selectWeaponWindow, "slot", 8, true);
+		ww.levelUpWeaponWindow = Child<LevelUpWeaponWindow>(ww, "levelUpWeaponWindow", false);
+		ww.levelUpWeaponWindow.levelUpMatObjs = Objects<WeaponIconItem>(ww.levelUpWeaponWindow, "mat", WeaponLobby.MAX_MAT_INDEX);
+		ww.levelUpWeaponWindow.informStrObj = Child<UILabel>(ww.levelUpWeaponWindow, "informStr", false).gameObject;
+		ww.levelUpWeaponWindow.showWeaponItem = Child<ShowWeaponItem>(ww.levelUpWeaponWindow, "showWeaponItem", true);
+		ww.levelUpWeaponWindow.showWeaponItem.grades = Objects<Transform>(ww.levelUpWeaponWindow.showWeaponItem, "grade", 7);
+		ww.levelUpWeaponWindow.udp2 = Child<UIDraggablePanel2>(ww.levelUpWeaponWindow, "udp2", true);
+		ww.levelUpWeaponWindow.udp2.TemplatePrefab = ww.udp2.TemplatePrefab;
+		ww.levelUpWeaponWindow.grid = Child<UIGrid>(ww.levelUpWeaponWindow.udp2, "grid", true);
+		ww.levelUpWeaponWindow.udp2.gridObj = ww.levelUpWeaponWindow.grid.gameObject;
+		ww.levelUpWeaponWindow.levelUpButtonWidgets = Buttons<UIWidget>(ww.levelUpWeaponWindow, "levelUpButton", 2);
+		// The grade-up window: its list, informing text, the two recipes it can show (result and
+		// three materials each) and its button.
+		GradeUpWeaponWindow guw = ww.gradeUpWeaponWindow = Child<GradeUpWeaponWindow>(ww, "gradeUpWeaponWindow", false);
+		guw.udp2 = Child<UIDraggablePanel2>(guw, "udp2", true);
+		guw.udp2.TemplatePrefab = ww.udp2.TemplatePrefab;
+		guw.grid = Child<UIGrid>(guw.udp2, "grid", true);
+		guw.udp2.gridObj = guw.grid.gameObject;
+		guw.informStrObj = Child<UILabel>(guw, "informStr", false).gameObject;
+		guw.showWeaponItem = Child<ShowWeaponItem>(guw, "showWeaponItem", true);
+		guw.showWeaponItem.grades = Objects<Transform>(guw.showWeaponItem, "grade", 7);
+		guw.showCanComposeWeaponItems = Children<ShowCanComposeWeaponItem>(guw, "recipe", 2, true);
+		foreach (ShowCanComposeWeaponItem recipe in guw.showCanComposeWeaponItems)
+			recipe.mats = Children<WeaponUpgradeMatIcon>(recipe, "mat", 3, true);
+		guw.gradeupButtonWidgets = Buttons<UIWidget>(guw, "gradeupButton", 2);
+		ww.weaponGradeupAnimation = Child<WeaponGradeUpAnimation>(ww, "weaponGradeupAnimation", false);
+		ww.weaponGradeupAnimation.matWeaponSprites = Children<UISprite>(ww.weaponGradeupAnimation, "mat", 3, true);
+		ww.sellWeaponWindow = Child<SellWeaponWindow>(ww, "sellWeaponWindow", false);
+		ww.sellWeaponWindow.sellMatObjs = Objects<WeaponIconItem>(ww.sellWeaponWindow, "mat", 9);
+		// The sell button's background and resource icon, its price and its text.
+		BoxCollider sell = Child<BoxCollider>(ww.sellWeaponWindow, "sellButton", true);
+		ww.sellWeaponWindow.sellButtonWidgets = new UIWidget[] { Child<UISprite>(sell, "bg", true), Child<UISprite>(sell, "icon", true),
+			Child<UILabel>(sell, "price", true), Child<UILabel>(sell, "label", true) };
+	}
+
+	static T[] Children<T>(Component parent, string name, int count, bool active) where T : Component
+	{
+		T[] arr = new T[count];
+		for (int i = 0; i < count; i++) arr[i] = Child<T>(parent, name + i, active);
+		return arr;
+	}
+
+	static GameObject[] Objects<T>(Component parent, string name, int count) where T : Component
+	{
+		GameObject[] arr = new GameObject[count];
+		for (int i = 0; i < count; i++) arr[i] = Child<T>(parent, name + i, false).gameObject;
+		return arr;
+	}
+
+	// A button (an object with a collider) holding count widgets.
+	static T[] Buttons<T>(Component parent, string name, int count) where T : Component
+	{
+		return Children<T>(Child<BoxCollider>(parent, name, true), "widget", count, true);
+	}
+
+	static T SkillPoint<T>(T sp, int id) where T : SkillPointBase
+	{
+		sp.id = id; sp.maxPoint = 5; sp.needPoint = 1;
+		return sp;
+	}
+
+	// count values step, 2 * step, 3 * step, ...
+	static int[] Steps(int count, int step)
+	{
+		int[] arr = new int[count];
+		for (int i = 0; i < count; i++) arr[i] = step * (i + 1);
+		return arr;
+	}
+
+	// An inspector MySecurityInt as Unity's deserializer makes one: without its constructor (which
+	// needs the GameManager running), so with a zero seed.
+	static MySecurityInt Inspector(int value)
+	{
+		MySecurityInt m = (MySecurityInt)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(MySecurityInt));
+		m.Value = value;
+		return m;
+	}
+	// items: end
 }

@@ -1,4 +1,7 @@
-// What the Play scene holds: its managers and their inspector values.
+// What the Play scene holds: its managers and their inspector values, and the prefabs it loads
+// whose contents the code relies on (the components and named children it looks up).
+using System;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -8,9 +11,304 @@ public partial class GameStart
 	{
 		SceneManager.RegisterScene("Play", () =>
 		{
-			Root<PlayManager>();
-			Root<UIEventReceiver>();
+			PlayManager pm = Root<PlayManager>();
+			pm.uiEventReceiver = Root<UIEventReceiver>();
 			Root<SaveAndLoad>();
+			// The field of each location in map units (a cell every 4), and the four gateways
+			// between the field and the story and inventory zones (PortalType order, zone units).
+			pm.mapLimitRect = new Rect[(int)Location.all];
+			for (int i = 0; i < pm.mapLimitRect.Length; i++) pm.mapLimitRect[i] = new Rect(-46f, -46f, 92f, 92f);
+			// The compose chart's tab buttons (one a grade tab), its back button and one more.
+			pm.ComposeChartUIBGCam = Child<Camera>(pm, "ComposeChartUIBGCam", true);
+			GameObject btns = new GameObject("Btns");
+			btns.transform.SetParent(pm.ComposeChartUIBGCam.transform, false);
+			for (int i = 0; i < 8; i++) Child<Transform>(btns.transform, "Btn" + i, true);
+			pm.portalPoses = new[] { new Vector2(-40f, 0f), new Vector2(30f, 0f), new Vector2(40f, 0f), new Vector2(-30f, 0f) };
+			foreach (string shown in new[] { "ShowFiveSecondsDamage", "ShowOneSecondsDamage", "storyzoneArrowSprite" })
+			{
+				FieldInfo f = typeof(PlayManager).GetField(shown);
+				Component part = Part(pm.gameObject, shown, f.FieldType).GetComponent(f.FieldType);
+				f.SetValue(pm, part);
+				BlankArt(part, shown);
+			}
 		});
+
+		Resources.RegisterPrefab("Play/UI/Prefabs/UI Camera", g =>
+		{
+			g.AddComponent<Camera>();
+			PlayUI ui = g.AddComponent<PlayUI>();
+			ShownParts(ui, 2);
+			Pulse(ui.showWaveInformItem.timerSprite.gameObject.AddComponent<LScaleAnimation>());
+			ui.stopUI = Part(g, "StopUI", typeof(StopUI));
+			StopUI stop = ui.stopUI.GetComponent<StopUI>();
+			stop.specialRuleSprite = Part(ui.stopUI, "specialRuleSprite", typeof(UICharacterSprite), typeof(BoxCollider2D)).GetComponent<UICharacterSprite>();
+			BlankArt(stop.specialRuleSprite, "specialRuleSprite");
+			Part(Part(g, "Upper"), "FastForwardButton");
+			// tutorial: the tutorial stages grey the arrange and compose chart buttons and hide the
+			// exit buttons.
+			foreach (string b in new[] { "Button_Arrange", "Button_ComposeChart" })
+				BlankArt(Part(g.transform.FindChild("Upper").gameObject, b, typeof(UICharacterSprite), typeof(BoxCollider2D)).GetComponent<UICharacterSprite>(), b);
+			Part(ui.stopUI, "ExitButtons");
+			Part(g, "Artifacts");
+			// pvp: the PvP layout hides the wave number's slash, shrinks the timer's background and
+			// parks the auto-skip control.
+			ui.showWaveInformItem.stageLevelSlashTf = Part(ui.showWaveInformItem.gameObject, "stageLevelSlash", typeof(MeshRenderer)).transform;
+			BlankArt(Part(ui.showWaveInformItem.gameObject, "timerBg", typeof(MySprite)).GetComponent<MySprite>(), "timerBg");
+			Part(g.transform.FindChild("Upper").gameObject, "AutoSkip");
+		});
+		RegisterPlayPrefabs();
+		RegisterPvpPrefabs();
+
+		// tutorial: stage 499's story prefab carries the tutorial stage's script.
+		Resources.RegisterPrefab("Play/StageStorys/499", g => g.AddComponent<Stage499>());
+		// tutorial: the auto-move button the tutorial heroes get, with its label.
+		Resources.RegisterPrefab("Play/UI/Prefabs/BaseButton", g =>
+		{
+			g.AddComponent<MyUIButton>();
+			Part(g, "label", typeof(MyDynamicStringSprite));
+		});
+		// The heroes' skill, buff and character effects: pooled objects (ObjBase) that the skills
+		// make ahead (D0_SkillBase.PreInitFireObj).
+		foreach (string folder in new[] { "SkillParticles", "BufParticles", "CharacParticles" })
+			Resources.RegisterPrefab("Play/Particles/" + folder + "/Prefabs/*", g => g.AddComponent<ObjBase>());
+	}
+
+	// The units' and monsters' prefabs and the pooled effects: objects the pools keep (ObjBase),
+	// with the components the code looks up on them.
+	static void RegisterPlayPrefabs()
+	{
+		Resources.RegisterPrefab("Characs/Prefabs/charac", g => Unit(g, Character.CharacType.Hero, typeof(Run), typeof(Attack), typeof(EnemyDetector)));
+		Resources.RegisterPrefab("Play/Monsters/Prefabs/mon", g => Unit(g, Character.CharacType.Monster, typeof(Hp), typeof(MonsterRun), typeof(GiveGoldWhenDie)));
+		Resources.RegisterPrefab("Play/Monsters/Prefabs/monBoss", g => Unit(g, Character.CharacType.Monster | Character.CharacType.Boss, typeof(Hp), typeof(MonsterRun), typeof(Boss)));
+		Resources.RegisterPrefab("Characs/Prefabs/characForInform", g => Unit(g, Character.CharacType.Hero | Character.CharacType.ComposeChart, typeof(Run), typeof(Attack), typeof(EnemyDetector)));
+		Resources.RegisterPrefab("Play/UI/Prefabs/StatusUI", g =>
+		{
+			ShowStatus status = g.AddComponent<ShowStatus>();
+			status.monsterUIObj = Part(g, "MonsterUI", typeof(MonsterUI));
+			status.characUIObj = Part(g, "CharacterUI", typeof(CharacterUI));
+			ShownParts(status.monsterUIObj.GetComponent<MonsterUI>(), 1);
+			CharacterUI characUI = status.characUIObj.GetComponent<CharacterUI>();
+			characUI.bonusValueTf = new Transform[3];
+			for (int i = 0; i < 3; i++)
+			{
+				characUI.bonusValueTf[i] = Part(status.characUIObj, "bonusValue" + i, typeof(NumberSprite)).transform;
+				BlankArt(characUI.bonusValueTf[i].GetComponent<NumberSprite>(), "bonusValue");
+			}
+			characUI.statsValue = Shown<NumberSprite>(status.characUIObj, "statsValue", 4);
+			characUI.plusMinusLabel = Shown<StringSprite>(status.characUIObj, "plusMinusLabel", 3);
+			characUI.leftBracket = Array.ConvertAll(Shown<StringSprite>(status.characUIObj, "leftBracket", 3), b => b.transform);
+			characUI.rightBracket = Array.ConvertAll(Shown<StringSprite>(status.characUIObj, "rightBracket", 3), b => b.transform);
+			characUI.levelBonus = Array.ConvertAll(Shown<Transform>(status.characUIObj, "levelBonus", 3), b => b.gameObject);
+			characUI.skillButtons = Shown<UICharacterSprite>(status.characUIObj, "skillButton", 4);
+			foreach (UICharacterSprite b in characUI.skillButtons)
+				Shown<RadialGageSprite>(b.gameObject, "cooltimeGage", 1);
+			Part(status.characUIObj, "GroupButton");
+			ShownParts(characUI, 1);
+			// Shown one at a time, for the focused unit or monster.
+			status.monsterUIObj.SetActive(false);
+			status.characUIObj.SetActive(false);
+			ShownParts(status, 1);
+		});
+		foreach (string ev in new[] { "mon_Stone", "mon_E_Crystal", "mon_E_Crip0" })
+			Resources.RegisterPrefab("Play/Event/Prefabs/" + ev, g => Unit(g, Character.CharacType.Monster | Character.CharacType.Event, typeof(Hp), typeof(MonsterRun), typeof(GiveGoldWhenDie)));
+		Resources.RegisterPrefab("Play/UI/Prefabs/ShowGoal", g =>
+		{
+			g.GetComponent<ShowGoal>().moveArrow = Part(g, "moveArrow", typeof(SlicedSprite));
+			BlankArt(g.GetComponent<ShowGoal>().moveArrow.GetComponent<SlicedSprite>(), "moveArrow");
+		});
+		foreach (string display in new[] { "DisplayQuestItem", "DisplayNoticeItem", "DisplaySkillMonItem" })
+			Resources.RegisterPrefab("Play/UI/Prefabs/" + display, g => ShownParts(g.GetComponent<DisplayBase>(), 1));
+		Resources.RegisterPrefab("Play/UI/Prefabs/QuestResult", g => g.AddComponent<ObjBase>());
+		Resources.RegisterPrefab("Characs/Prefabs/upgradeShop", g => Unit(g, Character.CharacType.None));
+		Resources.RegisterPrefab("Play/UI/Prefabs/shadow", g => BlankArt(g.AddComponent<UICharacterSprite>(), "shadow"));
+		Resources.RegisterPrefab("Play/UI/Prefabs/hpGage", g => BlankArt(g.AddComponent<HpGageSprite>(), "hpGage"));
+		Resources.RegisterPrefab("Characs/Prefabs/characSprite", g => BlankArt(g.AddComponent<CharacterSprite>(), "characSprite"));
+		Resources.RegisterPrefab("Play/Monsters/Prefabs/monSprite", g => BlankArt(g.AddComponent<CharacterSprite>(), "monSprite"));
+		Resources.RegisterPrefab("Play/UI/Prefabs/normalMyStringSprite", g => BlankArt(g.AddComponent<MyDynamicStringSprite>(), "normalMyStringSprite"));
+		Resources.RegisterPrefab("Play/UI/Prefabs/ShowRange", g => g.AddComponent<MeshRenderer>());
+		Resources.RegisterPrefab("Play/UI/Prefabs/ShowPeak", g =>
+		{
+			ShowPeak peak = g.GetComponent<ShowPeak>();
+			peak.scaleAni = Part(g, "scaleAni", typeof(LScaleAnimation), typeof(MeshRenderer)).GetComponent<LScaleAnimation>();
+			peak.scaleAni.localScale = new Vector3[3];
+			peak.scaleAni.frame = new[] { 0, 30, 60 };
+			peak.scaleAni.easeType = new PosEaseType[3];
+			peak.arrowTf = Part(g, "arrow").transform;
+			Part(peak.arrowTf.gameObject, "arrowSprite", typeof(MeshRenderer));
+		});
+		Resources.RegisterPrefab("Play/UI/Prefabs/ViewGroupButton", g =>
+		{
+			g.AddComponent<ID>();
+			BlankArt(Part(g, "pressed", typeof(UICharacterSprite)).GetComponent<UICharacterSprite>(), "Button_Group_P");
+			BlankArt(g.AddComponent<UICharacterSprite>(), "Button_Group");
+		});
+		Resources.RegisterPrefab("Play/Monsters/Prefabs/monPortal", g => g.AddComponent<ChildScaleDown>());
+		foreach (string path in new[] { "Play/Particles/genEffect", "Play/Particles/teleportEffect", "Play/Particles/DieParticles/Prefabs/dieParticle",
+			"Play/Particles/DieParticles/Prefabs/dieParticle_Boss" })
+			Resources.RegisterPrefab(path, g => g.AddComponent<ObjBase>());
+		foreach (string path in new[] { "Play/Particles/DieParticles/Prefabs/coin", "Play/Particles/DieParticles/Prefabs/jewel" })
+			Resources.RegisterPrefab(path, g =>
+			{
+				CoinAnimation coin = g.AddComponent<CoinAnimation>();
+				coin.AddPreLoadComp("CoinAnimation", coin);
+				ShownParts(coin, 0);
+			});
+		Resources.RegisterPrefab("Play/UI/Prefabs/composeButtonBundle", g =>
+		{
+			g.AddComponent<ID>();
+			g.AddComponent<MyUIButtonScale>();
+			ShowComposeText text = g.AddComponent<ShowComposeText>();
+			// the result and up to five materials, with a plus between them
+			text.composeMats = new ComposeMat[6];
+			for (int i = 0; i < text.composeMats.Length; i++)
+				ShownParts(text.composeMats[i] = Part(g, "composeMat" + i, typeof(ComposeMat)).GetComponent<ComposeMat>(), 1);
+			text.plus = new GameObject[5];
+			for (int i = 0; i < text.plus.Length; i++) text.plus[i] = Part(g, "plus" + i);
+			ShownParts(text, 1);
+			// two lights running round the result's outline
+			text.showCanCompose.childsLightAnis = Shown<LPositionAnimation>(text.showCanCompose.gameObject, "light", 2);
+			foreach (LPositionAnimation light in text.showCanCompose.childsLightAnis)
+			{
+				light.localPos = new Vector3[5];
+				light.frame = new[] { 0, 15, 30, 45, 60 };
+				light.easeType = new PosEaseType[5];
+			}
+		});
+		Resources.RegisterPrefab("Play/UI/Prefabs/criticalNumber", g => BlankArt(Pooled(g, typeof(NumberSprite))[0], "criticalNumber"));
+		Resources.RegisterPrefab("Play/UI/Prefabs/damageNumber", g => ShownParts((DamageNumberAnimation)Pooled(g, typeof(DamageNumberAnimation))[0], 0));
+		Resources.RegisterPrefab("Play/Effects/LevelUp/Prefabs/ShowLevelUp", g => Pooled(g, typeof(SortingOrder)));
+	}
+
+	// pvp: a match's prefabs: the other side's units, monsters and event monsters (of type Pvp), its
+	// summon effect, the wave panel with both players' names and top units (empty icons), the start
+	// panel with both players' rank and tier badges (numbers 0 to 13).
+	static void RegisterPvpPrefabs()
+	{
+		Resources.RegisterPrefab("Characs/Prefabs/charac_Pvp", g => Unit(g, Character.CharacType.Hero | Character.CharacType.Pvp, typeof(Run), typeof(Attack), typeof(EnemyDetector)));
+		Resources.RegisterPrefab("Play/Monsters/Prefabs/mon_Pvp", g => Unit(g, Character.CharacType.Monster | Character.CharacType.Pvp, typeof(Hp), typeof(MonsterRun), typeof(PvpMonsterRun)));
+		Resources.RegisterPrefab("Play/Monsters/Prefabs/monBoss_Pvp", g => Unit(g, Character.CharacType.Monster | Character.CharacType.Boss | Character.CharacType.Pvp, typeof(Hp), typeof(MonsterRun), typeof(PvpMonsterRun), typeof(Boss)));
+		foreach (string ev in new[] { "mon_Stone_Pvp", "mon_E_Crystal_Pvp", "mon_E_Crip0_Pvp" })
+			Resources.RegisterPrefab("Play/Event/Prefabs/" + ev, g => Unit(g, Character.CharacType.Monster | Character.CharacType.Event | Character.CharacType.Pvp, typeof(Hp), typeof(MonsterRun)));
+		Resources.RegisterPrefab("Play/Particles/genEffect_Pvp", g => g.AddComponent<ObjBase>());
+		Resources.RegisterPrefab("Play/Pvp/PvpShowWaveInformItem", g =>
+		{
+			PvpShowWaveInformItem item = g.GetComponent<PvpShowWaveInformItem>();
+			ShownParts(item, 0);
+			item.myCharacIcons = new UICharacterSprite[3];
+			item.enemyCharacIcons = new UICharacterSprite[3];
+			for (int i = 0; i < 3; i++)
+			{
+				item.myCharacIcons[i] = PvpIcon(g, "myCharacIcon" + i);
+				item.enemyCharacIcons[i] = PvpIcon(g, "enemyCharacIcon" + i);
+			}
+		});
+		Resources.RegisterPrefab("CharacIcons4", g =>
+		{
+			UIAtlas icons = g.AddComponent<UIAtlas>();
+			icons.spriteList.Add(new UISpriteData { name = "none" });
+			icons.spriteMaterial = new Material((Shader)null) { mainTexture = new Texture2D(1, 1) };
+		});
+		Resources.RegisterPrefab("Play/Pvp/PvpStartItem", g =>
+		{
+			PvpStartItem item = g.GetComponent<PvpStartItem>();
+			ShownParts(item, 1);
+			foreach (PvpUserInformItem user in new[] { item.myInformItem, item.userInformItem })
+				for (int i = 0; i <= 13; i++)
+				{
+					user.rankSprite.atlas.spriteList.Add(new UISpriteData { name = "level" + i });
+					user.tierSprite.atlas.spriteList.Add(new UISpriteData { name = "tier" + i });
+				}
+		});
+	}
+
+	static UICharacterSprite PvpIcon(GameObject parent, string name)
+	{
+		UICharacterSprite icon = Part(parent, name, typeof(UICharacterSprite)).GetComponent<UICharacterSprite>();
+		icon.isIcon = true;
+		BlankArt(icon, "none");
+		return icon;
+	}
+	// pvp: end
+
+	// A scale animation that swells once.
+	static void Pulse(LScaleAnimation ani)
+	{
+		ani.localScale = new[] { Vector3.one, Vector3.one * 1.2f, Vector3.one };
+		ani.frame = new[] { 0, 5, 10 };
+		ani.easeType = new PosEaseType[3];
+	}
+
+	// A unit: its Character of that type and the parts its type needs.
+	static void Unit(GameObject g, Character.CharacType type, params Type[] parts)
+	{
+		Character c = g.AddComponent<Character>();
+		c.AddCharacType(type);
+		foreach (Type t in parts) g.AddComponent(t);
+	}
+
+	// A pooled object: ObjBase with these components known by their class names.
+	static Component[] Pooled(GameObject g, params Type[] comps)
+	{
+		ObjBase ob = g.AddComponent<ObjBase>();
+		foreach (Type t in comps)
+			ob.AddPreLoadComp(t.Name, g.AddComponent(t));
+		return ob.preLoadComps;
+	}
+
+	// Gives the null inspector references of c to script components active children carrying
+	// them, depth levels down: the sprites and items a UI prefab shows.
+	static void ShownParts(Component c, int depth)
+	{
+		for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				Type ft = f.FieldType;
+				if (!typeof(MonoBehaviour).IsAssignableFrom(ft) || ft.IsAbstract || f.GetValue(c) != null
+					|| f.IsDefined(typeof(HideInInspector), true) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true)))
+					continue;
+				Component part = Part(c.gameObject, f.Name, ft).GetComponent(ft);
+				f.SetValue(c, part);
+				BlankArt(part, f.Name);
+				if (depth > 0) ShownParts(part, depth - 1);
+			}
+	}
+
+	// Missing art: a sprite (any script drawing from an atlas, with its mesh renderer) gets a blank
+	// atlas holding one blank sprite of that name, and a blank texture; digits are laid out from
+	// the middle.
+	static void BlankArt(Component sprite, string name)
+	{
+		FieldInfo atlasField = sprite.GetType().GetField("atlas");
+		if (atlasField == null || atlasField.FieldType != typeof(UIAtlas)) return;
+		if (sprite.GetComponent<MeshRenderer>() == null) sprite.gameObject.AddComponent<MeshRenderer>();
+		if (sprite.GetComponent<MeshFilter>() == null) sprite.gameObject.AddComponent<MeshFilter>();
+		UIAtlas atlas = sprite.gameObject.AddComponent<UIAtlas>();
+		atlas.spriteList.Add(new UISpriteData { name = name });
+		atlas.spriteMaterial = new Material((Shader)null) { mainTexture = new Texture2D(1, 1) };
+		atlasField.SetValue(sprite, atlas);
+		sprite.GetType().GetField("spriteName").SetValue(sprite, name);
+		sprite.GetType().GetField("spriteMaterial").SetValue(sprite, atlas.spriteMaterial);
+		if (sprite is SpriteBase sb) sb.spriteOrientation = SpriteBase.SpriteOrientation.MiddleCenter;
+	}
+
+	// count shown parts under parent carrying T (sprites get blank art).
+	static T[] Shown<T>(GameObject parent, string name, int count) where T : Component
+	{
+		T[] parts = new T[count];
+		for (int i = 0; i < count; i++)
+		{
+			parts[i] = Part(parent, name + i, typeof(T)).GetComponent<T>();
+			BlankArt(parts[i], name);
+		}
+		return parts;
+	}
+
+	// A child of a prefab being registered, carrying the given components.
+	static GameObject Part(GameObject parent, string name, params Type[] components)
+	{
+		GameObject g = new GameObject(name);
+		g.transform.SetParent(parent.transform, false);
+		foreach (Type t in components) g.AddComponent(t);
+		return g;
 	}
 }

@@ -9,7 +9,7 @@ using UnityEngine.SceneManagement;
 
 public static class Program
 {
-	const string Usage = "commands: tap <Component> <Method> [args...] | wait <seconds> | show | quit";
+	const string Usage = "commands: tap <Component> <Method> [args...] (self: the component's own) | wait <seconds> | show | quit";
 
 	public static void Main(string[] args)
 	{
@@ -51,7 +51,8 @@ public static class Program
 		return false;
 	}
 
-	// Calls a public method of the live component of that type, as the button wired to it would.
+	// Calls a public method of the live component of that type, as the button wired to it would;
+	// the argument self stands for the component's own transform (or other component).
 	static bool Tap(string typeName, string methodName, string[] args)
 	{
 		Type type = typeof(GameManager).Assembly.GetTypes().FirstOrDefault(t => t.Name == typeName);
@@ -65,7 +66,8 @@ public static class Program
 			try
 			{
 				for (int i = 0; i < ps.Length; i++)
-					values[i] = ps[i].ParameterType.IsEnum ? Enum.Parse(ps[i].ParameterType, args[i])
+					values[i] = args[i] == "self" && typeof(Component).IsAssignableFrom(ps[i].ParameterType) ? target.GetComponent(ps[i].ParameterType)
+						: ps[i].ParameterType.IsEnum ? Enum.Parse(ps[i].ParameterType, args[i])
 						: Convert.ChangeType(args[i], ps[i].ParameterType, CultureInfo.InvariantCulture);
 			}
 			catch (Exception) { continue; }

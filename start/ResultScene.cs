@@ -10,6 +10,8 @@ public partial class GameStart
 		{
 			Root<ResultManager>();
 			Root<ResultEventManager>();
+			// Loads the shared atlases the reward icons are made from (LobbyManager.Awake).
+			Root<LobbyManager>();
 		});
 	}
 }

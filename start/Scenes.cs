@@ -20,7 +20,8 @@ public partial class GameStart
 		start.chat = new ChatServer.StandInChatServer(0, 0);
 		start.chat.Start();
 		start.Register();
-		SceneManager.LoadScene("Title");
+		// Through the game's scene tracker, which then names Title as a fresh process does.
+		TaldaNix.TaldaNixManager.LoadScene("Title");
 		return start;
 	}
 
@@ -91,9 +92,16 @@ public partial class GameStart
 			cs.showConnecting = Child<ShowConnectingItem>(cs, "showConnecting", true);
 			cs.showConnecting_NoBlack = Child<ShowConnectingItem>(cs, "showConnecting_NoBlack", true);
 			Root<LobbyManager>();
-			Root<TitleEventReceiver>();
-			Root<WeaponDataManager>();
-			Root<MagicDataManager>();
+			TitleEventReceiver title = Root<TitleEventReceiver>();
+			title.accessTermsWindowObj = Child<AccessTermsWindow>(title, "accessTermsWindow", false).gameObject;
+			title.parentTf = Child<Transform>(title, "parentTf", true);
+			// items: the weapon and artifact tables kept in the inspector (exp and price per level,
+			// value per grade, percents), plainest working values.
+			WeaponDataManager wdm = Root<WeaponDataManager>();
+			wdm.needExp = Steps(50, 100); wdm.price = Steps(50, 10); wdm.weaponValue = Steps(8, 100); wdm.powderValue = Steps(8, 10); wdm.gradeUpPrices = Steps(7, 1000);
+			wdm.fcExpPercent = Inspector(100); wdm.sellPercent = Inspector(50); wdm.powderPercent = Inspector(10);
+			MagicDataManager mdm = Root<MagicDataManager>();
+			mdm.powderValue = Steps(8, 10); mdm.powderPercent = Inspector(10);
 			Root<AbillityManager>();
 			Root<InventoryDataManager>();
 		});
@@ -109,7 +117,12 @@ public partial class GameStart
 	{
 		SceneManager.RegisterScene(name, () =>
 		{
-			Root<LoadScene>().sceneName = next;
+			LoadScene ls = Root<LoadScene>();
+			ls.sceneName = next;
+			// The loading picture's sprite draws from an atlas whose material takes the picture.
+			ls.loadingIllerSprite = Child<UISprite>(ls, "loadingIllerSprite", true);
+			ls.loadingIllerSprite.atlas = Child<UIAtlas>(ls, "loadingIllerAtlas", true);
+			ls.loadingIllerSprite.atlas.spriteMaterial = new Material((Shader)null);
 			Root<LoadingManager>();
 		});
 	}

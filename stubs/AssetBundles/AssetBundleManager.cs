@@ -104,10 +104,10 @@ namespace AssetBundles
 		{
 			UnityEngine.Object asset = Resources.Load(assetName, typeof(T));
 			// The prefabs in this game's bundles are NGUI atlases, and every caller takes the
-			// UIAtlas off them: a placeholder without one gets a blank atlas.
+			// UIAtlas off them: a placeholder without one gets a blank atlas (blank texture).
 			GameObject prefab = asset as GameObject;
 			if (prefab != null && prefab.GetComponent<UIAtlas>() == null)
-				prefab.AddComponent<UIAtlas>().spriteMaterial = new Material(new Shader()) { name = assetName };
+				prefab.AddComponent<UIAtlas>().spriteMaterial = new Material(new Shader()) { name = assetName, mainTexture = new Texture2D(1, 1) };
 			return asset as T;
 		}
 	}

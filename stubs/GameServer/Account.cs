@@ -3,6 +3,7 @@
 // stages built from their id). Currencies are keyed by the RewardType names ConnectServer reads.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace GameServer
 {
@@ -22,6 +23,8 @@ namespace GameServer
 		public readonly Dictionary<string, int> money = new Dictionary<string, int>();
 		public int level, maxExp, maxHeart, heartPassTime, stageLevel, manaLevel, abyssLevel, chapterReward;
 		public uint everydayQuest;
+		// Paid refreshes of the guerrilla shop's current list.
+		public int guerrillaResets;
 		public int attendanceDay;
 		public DateTime attendanceDate;
 		public long[] abillity;
@@ -37,7 +40,12 @@ namespace GameServer
 		public readonly List<int[]> goddess = new List<int[]>();
 		public readonly List<int[]> temples = new List<int[]>();
 		public readonly List<int[]> posts = new List<int[]>();
+		// Achievements: category, index, count (-1: reward received), count to reach, reward type and count.
+		public readonly List<int[]> achieves = new List<int[]>();
 		public readonly HashSet<string> usedOrders = new HashSet<string>();
+		// The server's notice (empty: none) and its web view event's seconds left (0: none).
+		public string notice = string.Empty;
+		public int webviewEventSeconds;
 		int _nextTableId;
 
 		public Account(bool returningPlayer)
@@ -60,6 +68,7 @@ namespace GameServer
 			money["gold"] = 10000; money["jewel"] = 500; money["powder"] = 100; money["medal"] = 20; money["ticket"] = 5; money["exp"] = 0; money["heart"] = 30;
 			level = 1; maxExp = 100; maxHeart = 30; heartPassTime = 0; stageLevel = 0; manaLevel = 0; abyssLevel = 1000; chapterReward = 0;
 			everydayQuest = 0; attendanceDay = 0; attendanceDate = DateTime.MinValue;
+			guerrillaResets = 0;
 			abillity = new long[] { 1, 3, 0, 0, 0 };
 			weaponGroup = 0; magicGroup = 0;
 			weaponEquip = Filled(24, -1);
@@ -73,14 +82,20 @@ namespace GameServer
 				weapons.Add(NewWeapon(job));
 			}
 			weapons.Add(NewWeapon(GradeBase[2]));
+			// Two first-grade weapons at their max level (5), which grade up together.
+			for (int id = 0; id < 2; id++) { Dictionary<string, object> wd = NewWeapon(id); wd["level"] = 5; weapons.Add(wd); }
 			magics.Add(NewMagic(0));
 			magics.Add(NewMagic(1));
-			items[100000] = 3; items[100004] = 2; items[100005] = 1; items[110001] = 1; items[101001] = 6;
+			items[100000] = 3; items[100004] = 2; items[100005] = 1; items[110001] = 12; items[101001] = 6; items[190008] = 1;
 			goddess.Add(new[] { 0, 1, 0 });
 			goddess.Add(new[] { 1, 1, 0 });
-			for (int t = 0; t < 3; t++)
+			// the temples of chapters 1 to 3 (a temple's id is its chapter)
+			for (int t = 1; t <= 3; t++)
 				temples.Add(new[] { t, 1, 0, Now, 0, 0, 0 });
 			Post(5004, 100);
+			achieves.Clear();
+			achieves.Add(new[] { 0, 1100, 10, 10, 5004, 10 });
+			achieves.Add(new[] { 1, 1200, 0, 5, 5000, 500 });
 		}
 
 		static int[] Filled(int count, int val)
@@ -120,16 +135,19 @@ namespace GameServer
 			return g;
 		}
 
+		// A stage costs 5 hearts, a climb-top stage (600-699) 20.
 		public static Dictionary<string, object> Stage(int stageId)
 		{
 			int chapter = stageId / 10 + 1;
 			return new Dictionary<string, object> {
-				{ "heart_bundleId", new[] { 5, 0 } }, { "tw_ml_wmc_if", new[] { 10, 60, 10, 60 } }, { "waveExp", 10 * chapter }, { "waveGold", 50 * chapter },
+				{ "heart_bundleId", new[] { stageId / 100 == 6 ? 20 : 5, 0 } }, { "tw_ml_wmc_if", new[] { 10, 60, 10, 60 } }, { "waveExp", 10 * chapter }, { "waveGold", 50 * chapter },
 				{ "clearConditionType", new[] { 0, 1, 2 } }, { "rewardId", new[] { 5000, 5004, 5001 } }, { "rewardCount", new[] { 500 * chapter, 10, 50 * chapter } },
 				{ "clearConditionIdx", new[] { 0, 1, 2 } }, { "clearCount", 0 }, { "firstBonusCount", 2 }, { "special", new int[0][] }, { "bossSkills", new int[0][] },
-				{ "waveTimer", Filled(10, 1800) }, { "bossWave", new[] { 9 } }, { "startGenCharacs", new int[0] },
+				{ "waveTimer", Filled(10, 40) }, { "bossWave", new[] { 4, 9 } }, { "startGenCharacs", new[] { 100, 100, 101, 102 } },
 				{ "monPath", new[] { new[] { -300, 200, 300, 200, 300, -200, -300, -200, -300, 200 } } },
-				{ "characPos", new[] { -100, 50, 0, 50, 100, 50, -100, -50, 0, -50, 100, -50 } } };
+				{ "characPos", new[] { -100, 50, 0, 50, 100, 50, -100, -50, 0, -50, 100, -50 } },
+				// one monster a wave: index (wave - 1), id, attribute, scale%, lift%, shadow%, hp, def, speed%, gold
+				{ "monsters", Enumerable.Range(0, 10).Select(w => new[] { w, 301 + w, w % 3, 100, 675, 80, 100 * chapter * (w + 1), w, 250, 10 }) } };
 		}
 	}
 }

@@ -27,6 +27,9 @@ namespace GameServer
 		};
 		// Ability id -> the legend weapon it gives.
 		static readonly Dictionary<int, int> LegendWeapons = new Dictionary<int, int> { { 4, 391 }, { 14, 394 }, { 18, 390 }, { 28, 393 }, { 34, 396 }, { 49, 395 } };
+		// Temple id -> build minutes, gold, then item id and count pairs of its level-up.
+		static readonly Dictionary<int, int[]> TempleLevelUp = new Dictionary<int, int[]> {
+			{ 1, new[] { 30, 6000, 111004, 50, 101000, 20 } }, { 2, new[] { 30, 3000, 111002, 50, 111000, 30, 101001, 15 } }, { 3, new[] { 30, 3000, 111003, 80, 101002, 15 } } };
 		static readonly Dictionary<string, int> Coupons = new Dictionary<string, int> { { "WELCOME", 100 } };
 
 		readonly Account a;
@@ -48,23 +51,26 @@ namespace GameServer
 					"characGrades", Enumerable.Range(0, 7).Select(g => new[] { Account.GradeBase[g], Account.GradeBase[g] + Account.Jobs - 1, Account.GradeBase[g] + Account.Jobs }),
 					"weaponGrades", Enumerable.Range(0, 7).Select(g => new[] { Account.GradeBase[g], Account.GradeBase[g] + Account.Jobs - 1 }),
 					"magicGrades", Enumerable.Range(0, 6).Select(g => new[] { Math.Max(g - 1, 0) * 100, Math.Max(g - 1, 0) * 100 + 2 })) },
-				{ "ReqGetCharacData", r => D("characs", Table().Select(id => new[] { id, id % Account.Jobs, id % 3, id % 2, 0, id % 5, 100, 0, 100, 250, 60, 20, 0, 30, 1000 * Account.Grade(id), 5 })) },
+				// The characters of each grade and the compose chart's two menu entries, 407 and 408.
+				// every character id the game names (0-389, as the compose chart), the grade-1 specials and the shops
+				{ "ReqGetCharacData", r => D("characs", Enumerable.Range(0, 390).Concat(new[] { 407, 408, 450, 451, 452 }).Select(id => new[] { id, id % Account.Jobs, id % 3, id % 2, 0, id % 5, 100, 0, 100, 250, 60, 20, 0, 30, 1000 * Account.Grade(id), 5 })) },
 				{ "ReqGetMonsterInform", r => D("monsters", Enumerable.Range(0, 500).Select(id => new[] { id, 100, 100 })) },
 				{ "ReqGetMyData", r => Merge(State(), D("name", a.name, "gold", a.money["gold"], "jewel", a.money["jewel"], "powder", a.money["powder"],
 					"medal", a.money["medal"], "ticket", a.money["ticket"], "everydayQuest", a.everydayQuest, "monthlyCard", 0,
 					"weapons", a.weapons, "magics", a.magics, "items", Pairs(a.items), "characs", Pairs(a.characs),
 					"weaponGroup", a.weaponGroup, "weaponEquip", a.weaponEquip, "magicGroup", a.magicGroup, "magicEquip", a.magicEquip,
-					"skills", a.skills.Values, "achieves", new[] { new[] { 0, 1100, 0, 10, 5004, 10 }, new[] { 1, 1200, 0, 5, 5000, 500 } },
+					"skills", a.skills.Values, "achieves", a.achieves,
 					"climbRank", new[] { 1, 1 })) },
 				{ "ReqGetTempleInforms", r => D("temples", a.temples, "dailyClearCount", 0, "chapterFirstReward", a.chapterReward) },
-				{ "ReqEnterLobbyCheck", r => Merge(State(), D("boosts", new object[0], "events", new object[0], "attendanceDay", Attend(), "attendanceRewards", Attendance)) },
+				{ "ReqEnterLobbyCheck", r => Merge(State(), D("boosts", new object[0], "events", new object[0], "attendanceDay", Attend(), "attendanceRewards", Attendance, "dailyQuests", DailyQuestList())) },
 				{ "ReqGetPostList", r => D("posts", a.posts) },
 				{ "ReqRecvPost", r => {
 					List<int[]> recv = a.posts.Where(p => Int(r, "postId") < 0 || p[0] == Int(r, "postId")).ToList();
 					a.posts.RemoveAll(recv.Contains);
 					return D("rewards", Give(recv.SelectMany(p => Key(p[2]) == "item" ? new object[] { "item", new[] { p[2], p[3] } } : new object[] { Key(p[2]), p[3] }).ToArray())); } },
-				{ "ReqGetNotice", r => D("notice", "") },
-				{ "ReqCheckWebviewEvent", r => D("startTime", 0, "endTime", 0, "url", null) },
+				{ "ReqGetNotice", r => D("notice", a.notice) },
+				// The event's seconds left (0: none) and its page (null: the game's own web view page).
+				{ "ReqCheckWebviewEvent", r => D("startTime", 0, "endTime", a.webviewEventSeconds, "url", null) },
 				{ "ReqGetCoupon", r => {
 					int jewel;
 					if (!Coupons.TryGetValue(r["coupon"], out jewel) || !a.usedOrders.Add("coupon:" + r["coupon"])) throw new Fail(701);
@@ -77,9 +83,15 @@ namespace GameServer
 					return D("restTicket", Have(100005)); } },
 				{ "ReqUpdateTutoLevel", r => { a.tutoLevel = uint.Parse(r["tutoLevel"]); return D("tutoLevel", a.tutoLevel); } },
 				{ "ReqResetUserdata", r => { a.Reset(); return D(); } },
-				{ "ReqCompleteEverydayQuest", r => { a.everydayQuest |= 1u << Int(r, "idx"); return D("everydayQuest", a.everydayQuest, "rewards", Give("jewel", 10)); } },
-				{ "ReqCompleteAchieve", r => D("rewards", Give("jewel", 10)) },
-				{ "ReqGetShopData", r => D("version", 1, "tabs", D("0", "@ShopTab0", "1", "@ShopTab1", "2", "@ShopTab2"),
+				{ "ReqCompleteEverydayQuest", r => {
+					int[] q = DailyQuests.First(x => x[0] == Int(r, "idx"));
+					a.everydayQuest |= 1u << q[0];
+					return D("everydayQuest", a.everydayQuest, "rewards", Give(Key(q[1]), q[2]), "dailyQuests", DailyQuestList()); } },
+				{ "ReqCompleteAchieve", r => {
+					int[] ach = a.achieves.First(x => x[1] == Int(r, "index"));
+					ach[2] = -1;
+					return D("rewards", Give(Key(ach[4]), ach[5])); } },
+				{ "ReqGetShopData", r => D("version", 1, "tabs", D("1", "@ShopTab0", "2", "@ShopTab1", "3", "@ShopTab2"),
 					"goods", Goods.Select(g => D("id", g[0], "name", "@Goods" + g[0], "desc", "@GoodsDesc" + g[0], "atlas", "Shop", "image", "goods" + g[0], "cost", g[2], "costType", g[1], "iabId", g[5]))) },
 				{ "ReqBuyChest", r => Buy(Good(Int(r, "goodsId"))) },
 				{ "ReqBuyResource", r => Buy(Good(Int(r, "goodsId"))) },
@@ -93,22 +105,35 @@ namespace GameServer
 					if (!a.usedOrders.Add(r["orderId"])) throw new Fail(1000);
 					object[] g = Good(r["productId"]);
 					return D("rewards", Give(g[3], g[4])); } },
-				{ "ReqCheckGuerrillaShop", r => D("endTime", Account.Now + 3600, "resetCount", 0, "itemList", GuerrillaList()) },
+				{ "ReqCheckGuerrillaShop", r => D("endTime", Account.Now + 3600, "resetCount", a.guerrillaResets, "itemList", GuerrillaList()) },
 				{ "ReqGuerrillaShopBuyItem", r => {
 					Dictionary<string, object> uses = Take(Key(Int(r, "resourceType")), Int(r, "cost"));
 					return D("errorcode", 0, "uses", uses, "rewards", Give("item", new[] { 101001 + Int(r, "index"), 1 })); } },
-				{ "ReqGuerrillaShopRefresh", r => D("errorcode", 0, "resetCount", 1, "itemList", GuerrillaList(), "rewards", Take("jewel", 10)) },
+				{ "ReqGuerrillaShopRefresh", r => {
+					// A refresh costs 50, 100, 200, then 300 jewels, as the shop window shows.
+					Dictionary<string, object> uses = Take("jewel", new[] { 50, 100, 200, 300 }[Math.Min(a.guerrillaResets, 3)]);
+					a.guerrillaResets++;
+					return D("errorcode", 0, "resetCount", a.guerrillaResets, "itemList", GuerrillaList(), "rewards", uses); } },
 				{ "ReqUseInventoryItem", r => {
+					// The game's usable item that sends a present: the prize ticket (190008).
+					if (Int(r, "itemId") != 190008) throw new Fail(700);
 					Dictionary<string, object> uses = Take("item", new[] { Int(r, "itemId"), 1 });
-					if (Int(r, "itemId") != 110001) throw new Fail(700);
 					a.Post(5000, 1000);
 					return D("presentChest", 1, "uses", uses); } },
 				{ "ReqSellInventoryItem", r => D("uses", Take("item", new[] { Int(r, "itemId"), Int(r, "count") }), "rewards", Give("gold", 10 * Int(r, "count"))) },
-				{ "ReqComposeRune", r => D("uses", Take("item", new[] { Int(r, "matId"), 3 * Int(r, "count") }), "rewards", Give("item", new[] { Int(r, "resultId"), Int(r, "count") })) },
+				{ "ReqComposeRune", r => {
+					// Runes and powder a compose takes, as the game's table: by the rune's tier (its
+					// thousands digit, 1-4, else 0); exp stone pieces (99999) take 10 and 500.
+					int mat = Int(r, "matId"), n = Int(r, "count"), t = (mat - 110000) / 1000;
+					if (t < 1 || t > 4) t = 0;
+					int need = mat == 99999 ? 10 : new[] { 10, 3, 5, 7, 9 }[t], powder = mat == 99999 ? 500 : new[] { 100, 5, 10, 50, 100 }[t];
+					return D("uses", Take("item", new[] { mat, need * n }, "powder", powder * n), "rewards", Give("item", new[] { Int(r, "resultId"), n })); } },
 				{ "ReqUseSpecialExpStone", r => {
+					// A special exp stone pass adds 50 exp, up to the game's cap of 255.
 					Take("item", new[] { 100004, 1 });
-					a.characs[Int(r, "characId")] = Have(a.characs, Int(r, "characId")) + 10;
-					return D("addExp", 10, "curExp", a.characs[Int(r, "characId")]); } },
+					int pre = Have(a.characs, Int(r, "characId"));
+					a.characs[Int(r, "characId")] = Math.Min(pre + 50, 255);
+					return D("addExp", a.characs[Int(r, "characId")] - pre, "curExp", a.characs[Int(r, "characId")]); } },
 				{ "ReqEquipWeapon", r => Equip(a.weaponEquip, Int(r, "idx"), Int(r, "tableId")) },
 				{ "ReqChangeWeaponGroup", r => { a.weaponGroup = Int(r, "groupIdx"); return D("groupIdx", a.weaponGroup); } },
 				{ "ReqEquipMagic", r => Equip(a.magicEquip, Int(r, "idx"), Int(r, "tableId")) },
@@ -190,16 +215,35 @@ namespace GameServer
 					int[] items = Ints(r, "items");
 					Dictionary<string, object> uses = Take("item", items);
 					int[] gd = a.goddess.First(g => g[0] == Int(r, "goddessId"));
-					for (int i = 1; i < items.Length; i += 2) gd[2] += 10 * items[i];
-					gd[1] += gd[2] / 100; gd[2] %= 100;
+					// Each rune's exp for this goddess, as the game's table gives it; the level rises
+					// through the goddess's quest.
+					for (int i = 0; i + 1 < items.Length; i += 2) gd[2] += items[i + 1] * new GoddessLobby().GetRuneExpForGoddess(gd[0], items[i]);
 					return D("uses", uses, "goddessData", gd); } },
 				{ "ReqQuestGoddess", r => {
-					Dictionary<string, object> uses = Take("gold", 1000);
+					// Once her exp is full, the quest takes the materials the game's table asks at her
+					// level (items, currencies, weapons as 1000 + id) and raises her level.
 					int[] gd = a.goddess.First(g => g[0] == Int(r, "goddessId"));
-					gd[1]++;
+					GoddessLobby table = new GoddessLobby();
+					int need = table.GetGoddessNeedExp(gd[0], gd[1]);
+					if (gd[2] < need) throw new Fail(701);
+					int[] mats = table.GetNeedQuestMats(gd[0], gd[1]);
+					List<int> items = new List<int>(), weapons = new List<int>();
+					List<object> take = new List<object>();
+					for (int i = 0; i + 1 < mats.Length; i += 2)
+						if (mats[i] >= 100000) items.AddRange(new[] { mats[i], mats[i + 1] });
+						else if (mats[i] >= 5000) take.AddRange(new object[] { Key(mats[i]), mats[i + 1] });
+						else
+						{
+							int[] ids = a.weapons.Where(w => (int)w["weaponId"] == mats[i] - 1000 && !weapons.Contains((int)w["tableId"])).Take(mats[i + 1]).Select(w => (int)w["tableId"]).ToArray();
+							if (ids.Length < mats[i + 1]) throw new Fail(701);
+							weapons.AddRange(ids);
+						}
+					take.AddRange(new object[] { "item", items.ToArray(), "weapon", weapons.ToArray() });
+					Dictionary<string, object> uses = Take(take.ToArray());
+					gd[1]++; gd[2] -= need;
 					return D("uses", uses, "goddessData", gd); } },
 				{ "ReqGetStageData", r => StageOf(Int(r, "stageId")) },
-				{ "ReqEnterStage", r => Merge(StageOf(Int(r, "stageId")), D("uses", Take("heart", 5))) },
+				{ "ReqEnterStage", r => { Dictionary<string, object> stage = StageOf(Int(r, "stageId")); return Merge(stage, D("uses", Take("heart", ((int[])stage["heart_bundleId"])[0]))); } },
 				{ "ReqFastDefence", r => {
 					Dictionary<string, object> uses = Take("heart", 5, "ticket", 1);
 					Dictionary<string, object> stage = Account.Stage(Int(r, "stageId"));
@@ -207,9 +251,12 @@ namespace GameServer
 				{ "ReqGetStageRewards", r => StageRewards(r) },
 				{ "ReqGetChapterReward", r => { a.chapterReward |= 1 << Int(r, "chapter"); return D("chapterFirstReward", a.chapterReward, "rewards", Give("jewel", 50)); } },
 				{ "ReqLevelUpTemple", r => {
-					Dictionary<string, object> uses = Take("gold", 1000);
 					int[] td = a.temples.First(t => t[0] == Int(r, "templeId"));
-					td[4] = 1; td[6] = 60; td[5] = Account.Now + 60;
+					// The temple's build time in minutes and its gold and item cost, as the game's table
+					// gives them for a level-1 temple.
+					int[] need = TempleLevelUp[td[0]];
+					Dictionary<string, object> uses = Take("gold", need[1], "item", need.Skip(2).ToArray());
+					td[4] = 1; td[6] = 60 * need[0]; td[5] = Account.Now + td[6];
 					return D("uses", uses, "requireTime", td[6], "endTime", td[5]); } },
 				{ "ReqSuccessTempleLvUp", r => { int[] td = a.temples.First(t => t[0] == Int(r, "templeId")); td[1]++; td[4] = 0; td[5] = 0; return D("level", td[1]); } },
 				{ "ReqGetTempleReward", r => { int[] td = a.temples.First(t => t[0] == Int(r, "templeId")); td[3] = Account.Now; return D("lastRecvTime", td[3], "rewards", Give("gold", 100 * td[1])); } },
@@ -358,6 +405,15 @@ namespace GameServer
 		// A week of attendance rewards [type, count]; the first lobby entry of a day posts that
 		// day's reward and answers the day (0 when already counted today).
 		static readonly int[][] Attendance = { new[] { 5000, 1000 }, new[] { 5004, 10 }, new[] { 5000, 2000 }, new[] { 5004, 20 }, new[] { 5000, 3000 }, new[] { 5004, 30 }, new[] { 5004, 100 } };
+
+		// The day's quests: index (a bit of everydayQuest once received), reward type and count.
+		// The server keeps no play progress: only the free heart quests (29, 30) are reached.
+		static readonly int[][] DailyQuests = { new[] { 29, 5003, 15 }, new[] { 30, 5003, 15 }, new[] { 0, 5002, 3 }, new[] { 1, 5000, 1500 }, new[] { 2, 5004, 5 } };
+
+		IEnumerable<int[]> DailyQuestList()
+		{
+			return DailyQuests.Select(q => new[] { q[0], (a.everydayQuest >> q[0] & 1u) != 0 ? -1 : 0 });
+		}
 
 		int Attend()
 		{

@@ -80,9 +80,13 @@ namespace GameServer
 					Console.WriteLine("GameServer: " + e);
 				}
 				byte[] bytes = Encoding.UTF8.GetBytes(answer);
-				ctx.Response.ContentType = "text/plain; charset=utf-8";
-				ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
-				ctx.Response.Close();
+				try
+				{
+					ctx.Response.ContentType = "text/plain; charset=utf-8";
+					ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+					ctx.Response.Close();
+				}
+				catch (Exception) { } // stopped, or the caller left, while answering
 			}
 		}
 

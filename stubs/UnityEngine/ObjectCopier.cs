@@ -154,6 +154,8 @@ namespace UnityEngine
 		// become empty, null strings empty, null [Serializable] class fields new objects. A
 		// placeholder's own script gets placeholders too, a few levels deep (a window's labels).
 		const int PlaceholderDepth = 3;
+		// What a placeholder carrying a script type holds (UnityPlayer.PlaceholderContent).
+		internal static readonly Dictionary<Type, Action<GameObject>> contents = new Dictionary<Type, Action<GameObject>>();
 
 		internal static void FillPlaceholders(GameObject g, int depth = 0)
 		{
@@ -189,6 +191,14 @@ namespace UnityEngine
 				if (ft == typeof(GameObject)) return p;
 				if (ft == typeof(Transform)) return p.transform;
 				Component pc = p.AddComponent(ft);
+				Action<GameObject> content;
+				if (contents.TryGetValue(ft, out content))
+				{
+					content(p);
+					if (p.asset) Resources.MarkAsset(p.transform);
+					foreach (Transform c in p.GetComponentsInChildren<Transform>(true))
+						if (c != p.transform) FillPlaceholders(c.gameObject, depth + 1);
+				}
 				if (depth < PlaceholderDepth) FillPlaceholders(p, depth + 1);
 				return pc;
 			}

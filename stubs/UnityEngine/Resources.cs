@@ -11,6 +11,24 @@ namespace UnityEngine
 	{
 		static string _root;
 		static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+		static readonly Dictionary<string, Action<GameObject>> prefabs = new Dictionary<string, Action<GameObject>>();
+
+		// Registers what the prefab at a path holds besides its named component, as the editor's
+		// prefab asset would (build adds components, children and inspector values); kept by Reset.
+		// A path ending in "/*" stands for every prefab in that folder not registered by name.
+		public static void RegisterPrefab(string path, Action<GameObject> build)
+		{
+			prefabs[path] = build;
+		}
+
+		static readonly HashSet<string> closedFolders = new HashSet<string>();
+
+		// Declares that a folder holds only the prefabs registered in it (as a start knows a data
+		// folder's contents): any other path directly in it loads as null, as a missing asset does.
+		public static void OnlyRegisteredIn(string folder)
+		{
+			closedFolders.Add(folder);
+		}
 
 		public static string root
 		{
@@ -134,6 +152,7 @@ namespace UnityEngine
 		static Object MakeBlank(string path, Type want)
 		{
 			string last = path.Substring(path.LastIndexOf('/') + 1);
+			if (path.LastIndexOf('/') > 0 && closedFolders.Contains(path.Substring(0, path.LastIndexOf('/'))) && !prefabs.ContainsKey(path)) return null;
 			if (want == typeof(Object) || want == typeof(GameObject) || typeof(Component).IsAssignableFrom(want))
 			{
 				GameObject go = new GameObject(last, true);
@@ -145,6 +164,12 @@ namespace UnityEngine
 					if (want.IsAbstract) return null;
 					go.AddComponent(want);
 				}
+				Action<GameObject> build;
+				if (prefabs.TryGetValue(path, out build) || prefabs.TryGetValue(path.Substring(0, path.LastIndexOf('/') + 1) + "*", out build))
+				{
+					build(go);
+					MarkAsset(go.transform);
+				}
 				ObjectCopier.FillPlaceholders(go);
 				if (typeof(Component).IsAssignableFrom(want)) return go.GetComponent(want);
 				return go;
@@ -155,6 +180,18 @@ namespace UnityEngine
 			catch (MissingMethodException) { a = (Object)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(want); }
 			a.name = last;
 			return a;
+		}
+
+		// The children a prefab builder made belong to the prefab asset, not to the scene.
+		internal static void MarkAsset(Transform t)
+		{
+			foreach (Transform c in t.children)
+			{
+				c.gameObject.asset = true;
+				UnityPlayer.Unregister(c.gameObject);
+				ObjectCopier.FillPlaceholders(c.gameObject);
+				MarkAsset(c);
+			}
 		}
 
 		static readonly Dictionary<string, Type> typeCache = new Dictionary<string, Type>();

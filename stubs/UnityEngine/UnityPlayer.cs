@@ -189,6 +189,13 @@ namespace UnityEngine
 			catch (Exception e) { Debug.LogException(e); }
 		}
 
+		// What a placeholder carrying this script holds besides it (children, inspector values), as
+		// the prefab that a scene's nested copies of it come from would; kept by Reset.
+		public static void PlaceholderContent(Type component, Action<GameObject> build)
+		{
+			ObjectCopier.contents[component] = build;
+		}
+
 		// A prefab asset as the editor would keep one (for inspector fields a scene builder sets):
 		// in no scene, gets no messages; its scripts' null inspector references get placeholders;
 		// Instantiate makes live copies.

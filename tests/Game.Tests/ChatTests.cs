@@ -1,108 +1,84 @@
 using System;
+using System.Linq;
 using System.Threading;
-using ChatServer;
 using Pomelo.DotNetClient;
 using Prime31;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
-// Chat through the chat server stand-in: the lobby's chat window logs in through ChatManager (gate,
-// connector, channel 1), a line typed in it reaches another player's chat window in channel 1, and
-// the channel window moves it to another channel.
+// Chat from the Lobby: the lobby's chat window logs in through ChatManager to the chat server
+// stand-in (channel 1); another player's chat client in the same channel hears a line typed in it,
+// and a line from that player shows in the lobby's chat list.
 public class ChatTests
 {
 	// Frames paced near real time: the chat server answers over real sockets between them.
-	static bool RunUntil(Func<bool> done, float seconds = 10f)
+	internal static void Until(Func<bool> done)
 	{
-		return UnityPlayer.RunUntil(() => { Thread.Sleep(10); return done(); }, seconds);
+		GameRun.Until(() => { Thread.Sleep(5); return done(); }, 30f);
 	}
 
-	// Another player's window in the same channel, logged in as ChatManager logs in its own.
-	static PomeloClient Enter(int gatePort, string name, int rid)
+	// Another player's chat client in channel rid, logged in as ChatManager logs in (gate, then
+	// connector); heard collects the onChat pushes it gets.
+	internal static PomeloClient Enter(GameRun run, string name, int rid, Action<JsonObject> heard)
 	{
 		bool ok = false;
 		PomeloClient entered = null;
-		var gate = new PomeloClient("127.0.0.1", gatePort, ref ok);
+		PomeloClient gate = new PomeloClient("127.0.0.1", run.start.chat.GatePort, ref ok);
 		gate.connect(null, _ => gate.request("gate.gateHandler.queryEntry", new JsonObject { { "uid", name } }, entry =>
 		{
 			gate.disconnect();
-			var client = new PomeloClient((string)entry["host"], Convert.ToInt32(entry["port"]), ref ok);
-			client.connect(null, __ => client.request("connector.entryHandler.enter",
-				new JsonObject { { "username", name }, { "rid", rid } }, users => entered = client));
+			PomeloClient client = new PomeloClient((string)entry["host"], Convert.ToInt32(entry["port"]), ref ok);
+			client.connect(null, __ =>
+			{
+				client.on("onChat", heard);
+				client.request("connector.entryHandler.enter", new JsonObject { { "username", name }, { "rid", rid } }, users => entered = client);
+			});
 		}));
 		Assert.True(SpinWait.SpinUntil(() => entered != null, 5000));
 		return entered;
 	}
 
-	// The chat window as the lobby prefab holds it: its three child windows, the big one pointing back.
-	static ChatWindow ChatWindowWithChildren(string name)
-	{
-		var window = new GameObject(name).AddComponent<ChatWindow>();
-		window.bigWindow = Child<ChatWin_Child_Big>(window, "bigWindow");
-		window.bigWindow.chatWindow = window;
-		window.smallWindow = Child<ChatWin_Child_Small>(window, "smallWindow");
-		window.centerwindow = Child<ChatWin_Child_Center>(window, "centerwindow");
-		return window;
-	}
-
-	static T Child<T>(Component parent, string name) where T : Component
-	{
-		var child = new GameObject(name);
-		child.transform.SetParent(parent.transform, false);
-		return child.AddComponent<T>();
-	}
-
 	[Fact]
-	public void ALineTypedInTheChatWindowReachesAnotherPlayerInTheChannelAndTheChannelCanChange()
+	public void ALineTypedInTheLobbysChatReachesAnotherPlayerInTheChannelAndTheirsShowsInTheList()
 	{
-		UnityPlayer.Reset();
-		var server = new StandInChatServer(0, 0);
-		server.Start();
-		try
+		using (GameRun run = LobbyTests.ToLobby())
 		{
-			ChatWindow mine = null, theirs = null;
-			SceneManager.RegisterScene("ChatTest", () =>
-			{
-				var gameManager = new GameObject("GameManager").AddComponent<GameManager>();
-				gameManager.chatURL = "127.0.0.1";
-				gameManager.chatPort = (ushort)server.GatePort;
-				var player = new GameObject("PlayerData").AddComponent<PlayerData>();
-				player.myName = "alice";
-				player.userLevelData = new UserLevelData(0, 100, 7);
-				player.myClimbRankData = new ClimbRankData(0, 0, (ClimbScoreInform)null);
-				var lobby = new GameObject("LobbyManager").AddComponent<LobbyManager>();
-				lobby.defaultWindow = new GameObject("DefaultWindow").AddComponent<DefaultWindow>();
-				mine = lobby.defaultWindow.chatWindow = ChatWindowWithChildren("ChatWindow");
-				theirs = ChatWindowWithChildren("OtherPlayersChatWindow");
-				theirs.enabled = false; // its Start would log in the lobby's window again
-			});
-			SceneManager.LoadScene("ChatTest");
-			UnityPlayer.Frame();
-			new ClimbTopLobby().Init();
+			DefaultWindow header = GameRun.Live<LobbyManager>().defaultWindow;
+			ChatWindow chat = header.chatWindow;
+			Until(() => chat.bigWindow.channelLabel.text == "Ch.1");
+			JsonObject heard = null;
+			PomeloClient bob = Enter(run, "bob", 1, m => heard = m);
 
-			Assert.True(RunUntil(() => mine.bigWindow.channelLabel.text == "Ch.1"));
-			theirs.pClient = Enter(server.GatePort, "bob", 1);
-			theirs.Set();
+			header.OpenChatWindow();
+			chat.bigWindow.input.value = "hello";
+			chat.bigWindow.OnInputData();
+			Until(() => heard != null);
+			Assert.EndsWith("|hello", (string)heard["msg"]);
+			Assert.Equal(run.Account.name, heard["from"]);
 
-			mine.bigWindow.input.value = "hello";
-			mine.bigWindow.OnInputData();
-
-			Assert.True(RunUntil(() => theirs.chatContent.Exists(line => line.EndsWith("alice: [-]hello"))));
-			Assert.True(RunUntil(() => mine.chatContent.Exists(line => line.EndsWith("alice: [-]hello"))));
-
-			// Changing the channel drops the connection; ChatManager logs in again to the new one.
-			var chWin = mine.bigWindow.channelWindow;
-			chWin.input = chWin.gameObject.AddComponent<UIInput>();
-			chWin.input.value = "5";
-			chWin.OnInputData();
-			Assert.True(RunUntil(() => mine.bigWindow.channelLabel.text == "Ch.5"));
-			Assert.Equal(5, ChatManager.Instance.chNo);
+			bob.request("chat.chatHandler.send", new JsonObject { { "rid", 1 }, { "content", "0|3|2|hi" }, { "from", "bob" }, { "target", "*" } }, _ => { });
+			Until(() => chat.bigWindow.gridTf.GetComponentsInChildren<ChatItem>(true).Any(i => i.chatLabel.text.EndsWith("bob: [-]hi")));
+			bob.disconnect();
 		}
-		finally
+	}
+
+	// Typing a channel number in the channel window drops the connection; ChatManager logs in
+	// again to that channel. Out of range numbers change nothing.
+	[Fact]
+	public void TheChannelWindowMovesTheLobbysChatToAnotherChannel()
+	{
+		using (GameRun run = LobbyTests.ToLobby())
 		{
-			server.Stop();
-			UnityPlayer.Reset();
+			ChatWin_Child_Big big = GameRun.Live<LobbyManager>().defaultWindow.chatWindow.bigWindow;
+			Until(() => big.channelLabel.text == "Ch.1");
+			big.OnOpenChannelWindow();
+			big.channelWindow.input.value = "1000";
+			big.channelWindow.OnInputData();
+			Assert.Equal(1, ChatManager.Instance.chNo);
+			big.channelWindow.input.value = "5";
+			big.channelWindow.OnInputData();
+			Until(() => big.channelLabel.text == "Ch.5");
+			Assert.False(big.channelWindow.gameObject.activeSelf);
 		}
 	}
 }

@@ -36,6 +36,15 @@ public sealed class GameRun : IDisposable
 		return t;
 	}
 
+	// The app started again after it was closed: a fresh engine from Title, with the PlayerPrefs
+	// file and the server stand-ins (and their account) kept.
+	public void Relaunch()
+	{
+		UnityPlayer.Reset();
+		SceneManager.LoadScene("Title");
+		UnityPlayer.Frame();
+	}
+
 	public void Dispose()
 	{
 		UnityPlayer.Reset();

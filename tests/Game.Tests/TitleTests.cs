@@ -17,4 +17,39 @@ public class TitleTests
 			Assert.Contains(GameManager.Instance.monsterInform, m => m != null);
 		}
 	}
+
+	// The version file at the CDN: a minimum version above ours leaves only the store button; a
+	// current version above ours can be skipped into the login; a maintenance line shows a notice
+	// whose button quits.
+	[Fact]
+	public void TheVersionFileStopsOrLetsThroughTheLogin()
+	{
+		using (GameRun run = new GameRun(false))
+		{
+			run.start.server.version = "9.0";
+			TitleEventReceiver title = GameRun.Live<TitleEventReceiver>();
+			GameRun.Until(() => title.gotoPlayStoreWindow.gameObject.activeSelf);
+			UnityPlayer.Run(5f);
+			Assert.False(title.gotoPlayStoreWindow.skipButton.activeSelf);
+			Assert.False(title.isLoginFinished);
+		}
+		using (GameRun run = new GameRun(false))
+		{
+			run.start.server.version = "1.0\n2.0";
+			TitleEventReceiver title = GameRun.Live<TitleEventReceiver>();
+			GameRun.Until(() => title.gotoPlayStoreWindow.gameObject.activeSelf);
+			Assert.True(title.gotoPlayStoreWindow.skipButton.activeSelf);
+			title.OnSkipUpdate();
+			GameRun.Until(() => title.accessTermsWindowObj.activeSelf);
+		}
+		using (GameRun run = new GameRun(false))
+		{
+			run.start.server.version = "1.0\n1.0\n2612131200\t2612131400";
+			ConfirmWindow notice = LobbyManager.Instance.confirmWindow;
+			GameRun.Until(() => notice.gameObject.activeSelf);
+			Assert.StartsWith(Localization.Get("@ServerMaintaining"), notice.informLabel.text);
+			notice.OnConfirm();
+			GameRun.Until(() => UnityPlayer.quit, 1f);
+		}
+	}
 }

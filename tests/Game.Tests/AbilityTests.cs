@@ -1,0 +1,27 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The ability screen, from a returning player's start into the Lobby.
+public class AbilityTests
+{
+	[Fact]
+	public void EquippingAnAbilityPutsItInAnOpenSlot()
+	{
+		using (GameRun run = LobbyTests.ToLobby())
+		{
+			LobbyManager.Instance.scene_Main.OnGoToAbillityScene();
+			UnityPlayer.Run(0.5f);
+			AbillityWindow window = AbillityLobby.Instance.abillityWindow;
+			AbillityItem item = window.udp2.gridObj.GetComponentsInChildren<AbillityItem>().First(ai => ai.id == 0);
+			item.OnMyClick();
+			Assert.Equal(Localization.Get("@AbilityEquip"), window.statusLabel.text);
+			window.OnLetsEquip();
+			LobbyManager.Instance.confirmWindow.OnConfirm();
+			GameRun.Until(() => (run.Account.abillity[3] & 1L) != 0);
+			UnityPlayer.Run(0.5f);
+			Assert.Contains(0, PlayerData.Instance.abillityData.usingAbillityIds);
+			Assert.DoesNotContain(window.udp2.gridObj.GetComponentsInChildren<AbillityItem>(), ai => ai.id == 0);
+		}
+	}
+}

@@ -1,0 +1,66 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The challenge menu and its two challenges (climb-top with its ranking, abyss), from a returning
+// player's start into the Lobby.
+public class ChallengeTests
+{
+	static SelectChallengeWindow OpenChallengeMenu()
+	{
+		GameRun.Live<LobbyEventReciever>().OnGoToChallengeScene();
+		UnityPlayer.Run(1f);
+		SelectChallengeWindow menu = LobbyManager.Instance.scene_SelectChallenge;
+		Assert.True(menu.gameObject.activeInHierarchy);
+		return menu;
+	}
+
+	[Fact]
+	public void TheChallengeMenuShowsThisWeeksClimbTopWhoseRankingListsTheAccountAndWhichStarts()
+	{
+		using (GameRun run = LobbyTests.ToLobby())
+		{
+			SelectChallengeWindow menu = OpenChallengeMenu();
+			Assert.InRange(menu.WeekVal, 600, 604);
+			Assert.Equal(menu.WeekVal.ToString(), menu.climbTopImage.spriteName);
+
+			menu.EnterStage(0);
+			UnityPlayer.Run(1f);
+			ClimbTopWindow climb = LobbyManager.Instance.scene_ClimbTop;
+			Assert.True(climb.gameObject.activeInHierarchy);
+			// The top-ranks tab.
+			climb.OnTapRank(true, 1, climb.transform.Find("tab1"));
+			GameRun.Until(() => PlayerData.Instance.climbRankTopList.Count > 0);
+			Assert.Equal(1, PlayerData.Instance.climbRankTopList[0].rank);
+			Assert.Equal(run.Account.name, PlayerData.Instance.climbRankTopList[0].climbInform.name);
+			Assert.Contains(climb.udp2[1].gridObj.GetComponentsInChildren<TopRankItem>(true), r => r.nameLabel.text == run.Account.name);
+
+			// This week's climb-top stage starts for 20 hearts.
+			int hearts = run.Account.money["heart"], week = menu.WeekVal;
+			climb.GameStart();
+			GameRun.Until(() => GameRun.Scene == "Play");
+			Assert.Equal(week, GameManager.Instance.curStageId.Value);
+			GameRun.Until(() => run.Account.money["heart"] == hearts - 20);
+		}
+	}
+
+	[Fact]
+	public void TheAbyssOffersTheNextFloorListsItsRankingAndStartsThatFloor()
+	{
+		using (GameRun run = LobbyTests.ToLobby())
+		{
+			OpenChallengeMenu().EnterStage(1);
+			AbyssWindow abyss = LobbyManager.Instance.scene_Abyss;
+			// Its next floor with its heart cost, and the ranking.
+			GameRun.Until(() => abyss.heartLabel.text == "5" && abyss.rankingDatas.Count > 0);
+			Assert.Equal(run.Account.abyssLevel + 1, SelectStageLobby.Instance.SelectStageId.Value);
+			Assert.Equal(run.Account.name, abyss.rankingDatas[1].userName);
+
+			int hearts = run.Account.money["heart"];
+			abyss.GameStart();
+			GameRun.Until(() => GameRun.Scene == "Play");
+			Assert.Equal(run.Account.abyssLevel + 1, GameManager.Instance.curStageId.Value);
+			Assert.Equal(hearts - 5, run.Account.money["heart"]);
+		}
+	}
+}

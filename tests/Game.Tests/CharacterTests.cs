@@ -1,0 +1,88 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The character screen and book, from a returning player's start into the Lobby.
+public class CharacterTests
+{
+	[Fact]
+	public void BuyingACharacterSpendsItsPriceAndShowsItInTheBook()
+	{
+		using (GameRun run = LobbyTests.ToLobby())
+		{
+			LobbyEventReciever lobby = GameRun.Live<LobbyEventReciever>();
+			lobby.OnGoToCharacScene();
+			UnityPlayer.Run(0.5f);
+			int characId = GameServer.Account.GradeBase[2];
+			int gold = run.Account.money["gold"], price = GameManager.Instance.GetCharacBuyPrice(characId)[0];
+			Assert.False(run.Account.characs.ContainsKey(characId));
+			CharacLobby.Instance.TryBuyCharacter(0, characId);
+			LobbyManager.Instance.confirmWindow.OnConfirm();
+			GameRun.Until(() => run.Account.characs.ContainsKey(characId));
+			GameRun.Until(() => CharacBookLobby.Instance.characInformWindow.gameObject.activeSelf);
+
+			Assert.Equal(gold - price, run.Account.money["gold"]);
+			Assert.Equal(run.Account.money["gold"], PlayerData.Instance.gold.Value);
+			Assert.True(GameManager.Instance.characterInform[characId].EvolveExp >= 10);
+			Assert.Equal(characId, CharacBookLobby.Instance.lastShowedCharacId);
+		}
+	}
+
+	// Too little gold for a second character: the confirm says so and nothing is bought; an owned
+	// character is not offered again.
+	[Fact]
+	public void ACharacterIsNotBoughtWithTooLittleGoldOrTwice()
+	{
+		using (GameRun run = LobbyTests.ToLobby())
+		{
+			GameRun.Live<LobbyEventReciever>().OnGoToCharacScene();
+			UnityPlayer.Run(0.5f);
+			int first = GameServer.Account.GradeBase[6], second = first + 1;
+			CharacLobby.Instance.TryBuyCharacter(0, first);
+			LobbyManager.Instance.confirmWindow.OnConfirm();
+			GameRun.Until(() => run.Account.characs.ContainsKey(first));
+			UnityPlayer.Run(0.5f);
+			int gold = run.Account.money["gold"];
+			Assert.True(gold < GameManager.Instance.GetCharacBuyPrice(second)[0]);
+
+			CharacLobby.Instance.TryBuyCharacter(0, second);
+			LobbyManager.Instance.confirmWindow.OnConfirm();
+			UnityPlayer.Run(1f);
+			Assert.False(run.Account.characs.ContainsKey(second));
+			Assert.Equal(gold, run.Account.money["gold"]);
+			Assert.Equal(gold, PlayerData.Instance.gold.Value);
+			Assert.EndsWith(Localization.Get("@IsNotEnough"), LobbyManager.Instance.PopUpObj.GetComponent<PopUpItem>().label.text);
+
+			CharacLobby.Instance.TryBuyCharacter(0, first);
+			Assert.False(LobbyManager.Instance.confirmWindow.gameObject.activeSelf);
+		}
+	}
+
+	// From the character screen's icon into the book's inform window, whose special exp stone
+	// window spends a pass for 50 exp.
+	[Fact]
+	public void AnExpStoneInTheBookAddsExpForAPass()
+	{
+		using (GameRun run = LobbyTests.ToLobby())
+		{
+			LobbyEventReciever lobby = GameRun.Live<LobbyEventReciever>();
+			lobby.OnGoToCharacScene();
+			UnityPlayer.Run(0.5f);
+			lobby.OnCharacTap(true, 0, CharacLobby.Instance.characWindow.taps[0].transform);
+			CharacIconItem icon = CharacLobby.Instance.characWindow.udp2.GetComponentsInChildren<CharacIconItem>().First(c => run.Account.characs.ContainsKey(c.characId));
+			int characId = icon.characId, exp = run.Account.characs[characId], passes = run.Account.items[100004];
+			lobby.OnClickCharac(null, icon);
+			GameRun.Until(() => CharacBookLobby.Instance.characInformWindow.gameObject.activeSelf);
+			SpecialExpStoneWindow stone = Resources.FindObjectsOfTypeAll(typeof(SpecialExpStoneWindow)).Cast<SpecialExpStoneWindow>().First();
+			Assert.True(stone.button_Use.activeSelf);
+			stone.OnShowUseWindow();
+			stone.OnUsePass();
+			LobbyManager.Instance.confirmWindow.OnConfirm();
+			GameRun.Until(() => run.Account.characs[characId] == exp + 50);
+			UnityPlayer.Run(0.5f);
+			Assert.Equal(passes - 1, run.Account.items[100004]);
+			Assert.Equal(exp + 50, GameManager.Instance.characterInform[characId].EvolveExp);
+			Assert.Equal(passes - 1, PlayerData.Instance.invenItemDatas.First(i => i.itemId == 100004).ItemCount);
+		}
+	}
+}

@@ -1,0 +1,31 @@
+using UnityEngine;
+using Xunit;
+
+public class IntroTests
+{
+	// A new player ticks both terms, presses start and goes through the intro's story and dialog
+	// into the Play scene's stage 499.
+	internal static void ReachStage499()
+	{
+		GameRun.Until(() => GameRun.Live<TitleEventReceiver>().accessTermsWindowObj.activeSelf);
+		AccessTermsWindow terms = GameRun.Live<AccessTermsWindow>();
+		terms.OnCheck(0, true);
+		terms.OnCheck(1, true);
+		terms.OnStart();
+		GameRun.Until(() => Object.FindObjectOfType(typeof(IntroManager)) != null);
+		IntroManager intro = GameRun.Live<IntroManager>();
+		GameRun.Until(() => intro.buttonObj.activeSelf);
+		intro.OnStartConversation();
+		GameRun.Until(() => GameRun.Scene == "Play" && Object.FindObjectOfType(typeof(Stage499)) != null);
+	}
+
+	[Fact]
+	public void ANewPlayerGoesThroughTheTermsAndTheIntroIntoStage499()
+	{
+		using (new GameRun(false))
+		{
+			ReachStage499();
+			Assert.Equal(499, GameManager.Instance.curStageId.Value);
+		}
+	}
+}

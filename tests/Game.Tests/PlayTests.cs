@@ -1,0 +1,158 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class PlayTests
+{
+	// A returning player at the title's touch-to-start prompt starts a stage the way the lobby's
+	// start button does (the stage id, then the ToPlay loading scene), until the Play scene runs.
+	internal static PlayManager StartStage(int stageId)
+	{
+		TitleEventReceiver title = GameRun.Live<TitleEventReceiver>();
+		GameRun.Until(() => title.plzTouchObj.activeSelf);
+		GameManager.Instance.curStageId.Value = stageId;
+		TaldaNix.TaldaNixManager.LoadScene("ToPlay");
+		GameRun.Until(() => GameRun.Scene == "Play" && PlayManager.Instance != null && PlayManager.Instance.isGameStart);
+		return PlayManager.Instance;
+	}
+
+	static int Monsters { get { return MonsterManager.Instance.monsterList.Count; } }
+
+	static GameObject Button(int id)
+	{
+		GameObject b = new GameObject("button");
+		b.AddComponent<ID>().id = id;
+		return b;
+	}
+
+	static System.Collections.Generic.List<Character> Units { get { return CharacManager.Instance.characList; } }
+
+	// A tap on a unit: touched, then released in place (its status panel opens).
+	static void Tap(PlayManager pm, Character unit)
+	{
+		pm.ClickedTf = unit.tf;
+		pm.ClickedMyCharac(false);
+		pm.ShowStatus();
+	}
+
+	// The stage's opening units come out; two of the same unit compose into the unit the chart
+	// names, selling a unit gives back its grade's soul price.
+	[Fact]
+	public void UnitsComposeAndSell()
+	{
+		using (GameRun run = new GameRun(true))
+		{
+			// Only units grown in the book (evolve exp 10) can be composed into: this player has
+			// grown unit 18.
+			run.Account.characs[18] = 10;
+			PlayManager pm = StartStage(1);
+			GameRun.Until(() => Units.Count == 4, 10);
+			Assert.Equal(new[] { 0, 0, 1, 2 }, Units.Select(u => u.id).OrderBy(i => i));
+
+			// A tap on a unit 0, then its compose button 0: the other unit 0 is used up and the
+			// tapped one becomes unit 18 (grade 2).
+			Character tapped = Units.First(u => u.id == 0);
+			Tap(pm, tapped);
+			Assert.Same(tapped, pm.focusingCharac);
+			GameRun.Until(() => tapped.IsCanCompose[0], 2);
+			UIEventReceiver ui = GameRun.Live<UIEventReceiver>();
+			ui.OnCompose(Button(0));
+			GameRun.Until(() => Units.Count == 3, 2);
+			Assert.Equal(18, tapped.id);
+			Assert.Equal(2, tapped.grade);
+
+			// Selling it gives back the grade-2 price.
+			int soul = pm.Soul;
+			Tap(pm, tapped);
+			ui.OnSell(null);
+			Assert.Equal(soul + 100, pm.Soul);
+			Assert.DoesNotContain(tapped, Units);
+		}
+	}
+
+	// The app going to the background saves the running stage; started again, the stage comes
+	// back where it was.
+	[Fact]
+	public void APausedStageIsSavedAndResumedAfterARelaunch()
+	{
+		using (GameRun run = new GameRun(true))
+		{
+			PlayManager pm = StartStage(11);
+			GameRun.Until(() => pm.StageLevel.Value == 1 && Monsters >= 3, 20);
+			UnityPlayer.Pause(true);
+			Assert.Equal(1, PlayerPrefs.GetInt("isSaved"));
+			Assert.Equal(11, PlayerPrefs.GetInt("stageId"));
+			int wave = pm.StageLevel.Value, monsters = Monsters, units = Units.Count, flow = pm.FlowTime;
+
+			run.Relaunch();
+			pm = StartStage(PlayerPrefs.GetInt("stageId"));
+			Assert.False(SaveAndLoad.Instance.isLoadFailed);
+			Assert.Equal(wave, pm.StageLevel.Value);
+			Assert.Equal(flow, pm.FlowTime);
+			Assert.Equal(monsters, Monsters);
+			Assert.Equal(units, Units.Count);
+			Assert.Equal(0, PlayerPrefs.GetInt("isSaved"));
+		}
+	}
+
+	[Fact]
+	public void WavesPopMonstersOnTheTimerABossWaveOpensItsPortalAndTheLimitEndsTheGame()
+	{
+		using (GameRun run = new GameRun(true))
+		{
+			PlayManager pm = StartStage(1);
+			StageManager sm = StageManager.Instance;
+			Assert.Equal(0, pm.StageLevel.Value);
+			// Nobody will fight: the opening units are sold before the first wave.
+			UIEventReceiver ui = GameRun.Live<UIEventReceiver>();
+			GameRun.Until(() => Units.Count == 4, 10);
+			while (Units.Count > 0)
+			{
+				Tap(pm, Units[0]);
+				ui.OnSell(null);
+			}
+
+			// The first wave comes when the 10 s before it run out, and pops its monsters one a
+			// second along the path.
+			GameRun.Until(() => pm.StageLevel.Value == 1, 15);
+			Assert.Equal(sm.waveTimerFrame[0], pm.WaveTimer);
+			GameRun.Until(() => Monsters == 3, 5);
+			Character mon = MonsterManager.Instance.monsterList[0];
+			Assert.Equal(sm.monsterInform[0].monId, mon.id);
+			Assert.True(pm.FlowTime >= 2);
+
+			// Once a wave has popped all its monsters the skip is offered; skipping brings the
+			// next wave at once.
+			for (int wave = 2; wave <= sm.bossWave[0] + 1; wave++)
+			{
+				GameRun.Until(() => !pm.IsPoppingMonsters, 15);
+				ui.OnFastForward(null);
+				Assert.Equal(wave, pm.StageLevel.Value);
+			}
+
+			// The boss wave pops its boss alone, out of the boss portal.
+			GameRun.Until(() => MonsterManager.Instance.monsterList.Any(m => m.hp.isBoss), 5);
+			Assert.Equal(sm.monsterInform[sm.bossWave[0]].monId, MonsterManager.Instance.monsterList.First(m => m.hp.isBoss).id);
+			Assert.Equal(1, MonsterManager.Instance.monsterList.Count(m => m.hp.isBoss));
+
+			// With nobody fighting, the field fills up until the count passes the limit: game over.
+			while (pm.timerStatus != (int)PlayManager.TimerStatus.GAMEOVER)
+			{
+				GameRun.Until(() => !pm.IsPoppingMonsters || pm.timerStatus == (int)PlayManager.TimerStatus.GAMEOVER, 15);
+				ui.OnFastForward(null);
+				GameRun.Until(() => pm.IsPoppingMonsters || pm.timerStatus == (int)PlayManager.TimerStatus.GAMEOVER, 2);
+			}
+			Assert.True(Monsters - pm.EventObjCount > sm.MaxMonCount.Value);
+			int lastWave = pm.StageLevel.Value, gold = run.Account.money["gold"], exp = run.Account.money["exp"];
+
+			// The game-over screen leads to the result screen, which asks the server for the
+			// waves' rewards: they are added to the account and to PlayerData.
+			GameRun.Until(() => GameRun.Scene == "Result", 30);
+			GameRun.Until(() => run.Account.money["gold"] != gold, 10);
+			Assert.Equal(gold + 50 * lastWave, run.Account.money["gold"]);
+			Assert.Equal(exp + 10 * lastWave, run.Account.money["exp"]);
+			GameRun.Until(() => PlayerData.Instance.gold.Value == run.Account.money["gold"], 10);
+		}
+	}
+}

@@ -1,0 +1,86 @@
+using System.Collections.Generic;
+using System.Linq;
+using Pomelo.DotNetClient;
+using Prime31;
+using UnityEngine;
+using Xunit;
+
+// PvP: with the build's PvP switch on (DefineManager.IsPvp, which nothing in the game sets), a stage
+// started from the lobby is a match: PlayManager builds the PvpManager, whose PvpServerManager
+// enters PvP room 2100 on the chat server stand-in. The other player here is a chat client in that
+// room, sending what its own PvpServerManager would: its start message and game bytes.
+public class PvpTests
+{
+	[Fact]
+	public void TwoPlayersInOnePvpRoomExchangeTheirStartMessagesAndTheOthersGameEndEndsTheMatch()
+	{
+		DefineManager.IsPvp = true;
+		try
+		{
+			using (GameRun run = LobbyTests.ToLobby())
+			{
+				StartStage1(run);
+				ChatTests.Until(() => PvpServerManager.Instance != null && PvpServerManager.Instance.pc != null);
+
+				// The other player enters the room and gets this player's start message.
+				List<JsonObject> heard = new List<JsonObject>();
+				PomeloClient bob = ChatTests.Enter(run, "bob", 2100, m => { lock (heard) heard.Add((JsonObject)Json.decode((string)m["msg"])); });
+				ChatTests.Until(() => { lock (heard) return heard.Any(m => m["type"].ToString() == "0"); });
+				JsonObject start;
+				lock (heard) start = heard.First(m => m["type"].ToString() == "0");
+				Assert.Equal(run.Account.name, start["userName"]);
+
+				// Its own start message (the same loadout under its name) starts the match.
+				start["userName"] = "bob";
+				Send(bob, start);
+				PvpShowWaveInformItem wave = Singleton<PvpPlayManager>.Instance.showWaveInformItem;
+				ChatTests.Until(() => wave.enemyNameSprite.Text == "bob");
+				ChatTests.Until(() => PvpServerManager.Instance.isGameStart);
+				ChatTests.Until(() => { lock (heard) return heard.Any(m => m["type"].ToString() == "1"); });
+
+				// Both send game bytes. Its bytes: the frame header, then "game end, I lost"; this player wins.
+				PvpHeader.PvpSend pvpSend = new PvpHeader.PvpSend();
+				List<byte> bytes = new List<byte>();
+				byte curByte = 0;
+				int curCipher = 0;
+				pvpSend.EncryptData(5, PlayManager.Instance.TimerFrame, ref bytes, ref curByte, ref curCipher);
+				pvpSend.EncryptData(2, 1, ref bytes, ref curByte, ref curCipher);
+				pvpSend.EncryptData(1, 0, ref bytes, ref curByte, ref curCipher);
+				pvpSend.AddLastByteToList(ref bytes, ref curByte, ref curCipher);
+				Send(bob, new JsonObject { { "type", 1 }, { "data", bytes.ToArray() } });
+				ChatTests.Until(() => PlayManager.Instance.IsGameEnd && PlayManager.Instance.gameOverObj != null);
+				Assert.StartsWith("GameClearObj", PlayManager.Instance.gameOverObj.name);
+				GameRun.Until(() => GameRun.Scene == "Result");
+				bob.disconnect();
+			}
+		}
+		finally
+		{
+			DefineManager.IsPvp = false;
+		}
+	}
+
+	// The world map's chapter 1 (its first tap gives the temple's gold), its stage 1, start.
+	static void StartStage1(GameRun run)
+	{
+		GameRun.Live<MainWindow>().OnGoToWorldMap();
+		WorldMapWindow map = null;
+		GameRun.Until(() => (map = Object.FindObjectOfType(typeof(WorldMapWindow)) as WorldMapWindow) != null);
+		GameRun.Until(() => Object.FindObjectsOfType(typeof(ChapterTempleItem)).Cast<ChapterTempleItem>()
+			.Any(c => c.myChapter == 1 && c.getRewardButtonObj.activeSelf));
+		int gold = run.Account.money["gold"];
+		map.OnEnterChapter(1);
+		GameRun.Until(() => run.Account.money["gold"] > gold);
+		map.OnEnterChapter(1);
+		SelectStageItem item = null;
+		GameRun.Until(() => (item = Object.FindObjectsOfType(typeof(SelectStageItem)).Cast<SelectStageItem>().FirstOrDefault(i => i.stageId == 1)) != null);
+		item.OnEnterStage(item.stageId, item.transform);
+		UnityPlayer.Run(1f);
+		GameRun.Live<LobbyEventReciever>().OnGameStart();
+	}
+
+	static void Send(PomeloClient client, JsonObject message)
+	{
+		client.request("chat.chatHandler.send", new JsonObject { { "rid", 2100 }, { "content", Json.encode(message) }, { "from", "bob" } }, _ => { });
+	}
+}

@@ -1,0 +1,131 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The weapon screen's jobs, from a returning player's start into the Lobby.
+public class WeaponTests
+{
+	// Opens the weapon screen (its list filled from PlayerData) and returns the lobby's receiver.
+	static LobbyEventReciever WeaponScreen()
+	{
+		LobbyEventReciever lobby = GameRun.Live<LobbyEventReciever>();
+		lobby.OnGoToWeaponScene();
+		UnityPlayer.Run(0.5f);
+		return lobby;
+	}
+
+	static WeaponIconItem[] ListIcons()
+	{
+		return WeaponLobby.Instance.weaponWindow.inventoryGrid.GetComponentsInChildren<WeaponIconItem>();
+	}
+
+	[Fact]
+	public void SellingAWeaponPaysItsPriceIntoTheAccountAndTheGoldLabel()
+	{
+		using (GameRun run = LobbyTests.ToLobby())
+		{
+			LobbyEventReciever lobby = WeaponScreen();
+			int weapons = run.Account.weapons.Count, gold = run.Account.money["gold"];
+			lobby.OnShowSellWeaponTap(false);
+			WeaponIconItem wii = ListIcons().First();
+			int tableId = wii.weaponData.weaponTableId;
+			lobby.OnClickWeapon(wii);
+			lobby.OnWeaponSell();
+			LobbyManager.Instance.confirmWindow.OnConfirm();
+			GameRun.Until(() => run.Account.weapons.Count == weapons - 1);
+			UnityPlayer.Run(0.5f);
+
+			Assert.DoesNotContain(run.Account.weapons, w => (int)w["tableId"] == tableId);
+			Assert.True(run.Account.money["gold"] > gold);
+			Assert.Equal(run.Account.money["gold"], PlayerData.Instance.gold.Value);
+			Assert.Equal(LobbyManager.Instance.Number2DotNumberStr(run.Account.money["gold"]), LobbyManager.Instance.defaultWindow.showGoldLabel.text);
+			Assert.DoesNotContain(PlayerData.Instance.weaponDatas, w => w.weaponTableId == tableId);
+		}
+	}
+
+	[Fact]
+	public void EquippingAWeaponPutsItInTheAccountsSlot()
+	{
+		using (GameRun run = LobbyTests.ToLobby())
+		{
+			LobbyEventReciever lobby = WeaponScreen();
+			WeaponIconItem wii = ListIcons().First();
+			int tableId = wii.weaponData.weaponTableId;
+			lobby.OnClickWeapon(wii);
+			lobby.OnEquipInWeaponInform();
+			lobby.OnClickLinkWeapon(WeaponLobby.Instance.weaponWindow.selectWeaponWindow.weaponIconItems[2], 2);
+			GameRun.Until(() => run.Account.weaponEquip[2] == tableId);
+			UnityPlayer.Run(0.5f);
+			Assert.Equal(tableId, PlayerData.Instance.weaponEquipData.wds[2].weaponTableId);
+			Assert.DoesNotContain(ListIcons(), w => w.gameObject.activeSelf && w.weaponData == PlayerData.Instance.weaponEquipData.wds[2]);
+		}
+	}
+
+	[Fact]
+	public void LevellingUpAWeaponSpendsGoldAndTheMaterialForExp()
+	{
+		using (GameRun run = LobbyTests.ToLobby())
+		{
+			LobbyEventReciever lobby = WeaponScreen();
+			lobby.OnShowLevelUpWeaponTap();
+			WeaponIconItem[] icons = WeaponLobby.Instance.weaponWindow.levelUpWeaponWindow.grid.GetComponentsInChildren<WeaponIconItem>();
+			WeaponData baseWd = icons[0].weaponData, matWd = icons[1].weaponData;
+			int gold = run.Account.money["gold"];
+			lobby.OnClickWeapon(icons[0]);
+			lobby.OnClickWeapon(icons[1]);
+			lobby.OnClickLevelUpWeapon();
+			LobbyManager.Instance.confirmWindow.OnConfirm();
+			GameRun.Until(() => !run.Account.weapons.Any(w => (int)w["tableId"] == matWd.weaponTableId));
+			UnityPlayer.Run(0.5f);
+			Assert.True(run.Account.money["gold"] < gold);
+			Assert.Equal(run.Account.money["gold"], PlayerData.Instance.gold.Value);
+			Assert.True(baseWd.exp > 0);
+			Assert.Equal((int)run.Account.weapons.First(w => (int)w["tableId"] == baseWd.weaponTableId)["exp"], baseWd.exp);
+		}
+	}
+
+	[Fact]
+	public void ChangingAWeaponsOptionSpendsAChangePass()
+	{
+		using (GameRun run = LobbyTests.ToLobby())
+		{
+			LobbyEventReciever lobby = WeaponScreen();
+			WeaponData wd = ListIcons().First().weaponData;
+			int passes = run.Account.items[(int)InventoryItemType.pass_ChangeWeaponStat];
+			lobby.OnClickWeapon(ListIcons().First());
+			UnityPlayer.Run(0.5f);
+			WeaponInformWindow inform = WeaponLobby.Instance.weaponWindow.weaponInformWindow;
+			inform.ShowChangeOptionWindow();
+			inform.changeOptionWindow.LetsChangeOption();
+			LobbyManager.Instance.confirmWindow.OnConfirm();
+			GameRun.Until(() => run.Account.items[(int)InventoryItemType.pass_ChangeWeaponStat] == passes - 1);
+			UnityPlayer.Run(1.5f);
+			Assert.Equal((int[])run.Account.weapons.First(w => (int)w["tableId"] == wd.weaponTableId)["type"], wd.type);
+			Assert.Equal(passes - 1, PlayerData.Instance.invenItemDatas.First(i => i.itemId == (int)InventoryItemType.pass_ChangeWeaponStat).ItemCount);
+			Assert.False(inform.changeOptionWindow.gameObject.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void GradingUpTwoMaxLevelWeaponsMakesTheRecipesResult()
+	{
+		using (GameRun run = LobbyTests.ToLobby())
+		{
+			LobbyEventReciever lobby = WeaponScreen();
+			lobby.OnShowGradeUpWeaponTap();
+			UnityPlayer.Run(0.2f);
+			WeaponIconItem[] icons = WeaponLobby.Instance.weaponWindow.gradeUpWeaponWindow.grid.GetComponentsInChildren<WeaponIconItem>();
+			WeaponIconItem baseIcon = icons.First(w => w.weaponData.weaponId == 0), matIcon = icons.First(w => w.weaponData.weaponId == 1);
+			int baseId = baseIcon.weaponData.weaponTableId, matId = matIcon.weaponData.weaponTableId;
+			lobby.OnClickWeapon(baseIcon);
+			lobby.OnClickWeapon(matIcon);
+			lobby.OnRealGradeUpWeapon(0);
+			LobbyManager.Instance.confirmWindow.OnConfirm();
+			GameRun.Until(() => run.Account.weapons.Any(w => (int)w["weaponId"] == 10 && (int)w["tableId"] > matId));
+			UnityPlayer.Run(0.5f);
+			Assert.DoesNotContain(run.Account.weapons, w => (int)w["tableId"] == baseId || (int)w["tableId"] == matId);
+			Assert.DoesNotContain(PlayerData.Instance.weaponDatas, w => w.weaponTableId == baseId || w.weaponTableId == matId);
+			Assert.Equal(run.Account.weapons.Count, PlayerData.Instance.weaponDatas.Count);
+		}
+	}
+}
