@@ -72,23 +72,34 @@ public class LobbyTests
 	{
 		using (GameRun run = ToLobby())
 		{
-			GameRun.Live<MainWindow>().OnGoToWorldMap();
-			WorldMapWindow map = null;
-			GameRun.Until(() => (map = Object.FindObjectOfType(typeof(WorldMapWindow)) as WorldMapWindow) != null);
-			GameRun.Until(() => Object.FindObjectsOfType(typeof(ChapterTempleItem)).Cast<ChapterTempleItem>()
-				.Any(c => c.myChapter == 1 && c.getRewardButtonObj.activeSelf));
-			int gold = run.Account.money["gold"];
-			map.OnEnterChapter(1);
-			GameRun.Until(() => run.Account.money["gold"] > gold);
-			map.OnEnterChapter(1);
-			SelectStageItem item = null;
-			GameRun.Until(() => (item = Object.FindObjectsOfType(typeof(SelectStageItem)).Cast<SelectStageItem>().FirstOrDefault(i => i.stageId == 1)) != null);
-			item.OnEnterStage(item.stageId, item.transform);
-			UnityPlayer.Run(1f);
-			GameRun.Live<LobbyEventReciever>().OnGameStart();
+			StartStage1(run);
 			GameRun.Until(() => GameRun.Scene == "Play");
 			Assert.Equal(1, GameManager.Instance.curStageId.Value);
 		}
+	}
+
+	// The world map's chapter 1 (its first tap gives the temple's gold), its stage 1, start.
+	public static void StartStage1(GameRun run)
+	{
+		SelectStage1(run);
+		GameRun.Live<LobbyEventReciever>().OnGameStart();
+	}
+
+	public static void SelectStage1(GameRun run)
+	{
+		GameRun.Live<MainWindow>().OnGoToWorldMap();
+		WorldMapWindow map = null;
+		GameRun.Until(() => (map = Object.FindObjectOfType(typeof(WorldMapWindow)) as WorldMapWindow) != null);
+		GameRun.Until(() => Object.FindObjectsOfType(typeof(ChapterTempleItem)).Cast<ChapterTempleItem>()
+			.Any(c => c.myChapter == 1 && c.getRewardButtonObj.activeSelf));
+		int gold = run.Account.money["gold"];
+		map.OnEnterChapter(1);
+		GameRun.Until(() => run.Account.money["gold"] > gold);
+		map.OnEnterChapter(1);
+		SelectStageItem item = null;
+		GameRun.Until(() => (item = Object.FindObjectsOfType(typeof(SelectStageItem)).Cast<SelectStageItem>().FirstOrDefault(i => i.stageId == 1)) != null);
+		item.OnEnterStage(item.stageId, item.transform);
+		UnityPlayer.Run(1f);
 	}
 
 	[Fact]

@@ -19,7 +19,7 @@ public class PvpTests
 		{
 			using (GameRun run = LobbyTests.ToLobby())
 			{
-				StartStage1(run);
+				LobbyTests.StartStage1(run);
 				ChatTests.Until(() => PvpServerManager.Instance != null && PvpServerManager.Instance.pc != null);
 
 				// The other player enters the room and gets this player's start message.
@@ -58,25 +58,6 @@ public class PvpTests
 		{
 			DefineManager.IsPvp = false;
 		}
-	}
-
-	// The world map's chapter 1 (its first tap gives the temple's gold), its stage 1, start.
-	static void StartStage1(GameRun run)
-	{
-		GameRun.Live<MainWindow>().OnGoToWorldMap();
-		WorldMapWindow map = null;
-		GameRun.Until(() => (map = Object.FindObjectOfType(typeof(WorldMapWindow)) as WorldMapWindow) != null);
-		GameRun.Until(() => Object.FindObjectsOfType(typeof(ChapterTempleItem)).Cast<ChapterTempleItem>()
-			.Any(c => c.myChapter == 1 && c.getRewardButtonObj.activeSelf));
-		int gold = run.Account.money["gold"];
-		map.OnEnterChapter(1);
-		GameRun.Until(() => run.Account.money["gold"] > gold);
-		map.OnEnterChapter(1);
-		SelectStageItem item = null;
-		GameRun.Until(() => (item = Object.FindObjectsOfType(typeof(SelectStageItem)).Cast<SelectStageItem>().FirstOrDefault(i => i.stageId == 1)) != null);
-		item.OnEnterStage(item.stageId, item.transform);
-		UnityPlayer.Run(1f);
-		GameRun.Live<LobbyEventReciever>().OnGameStart();
 	}
 
 	static void Send(PomeloClient client, JsonObject message)
