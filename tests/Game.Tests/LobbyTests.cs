@@ -79,13 +79,13 @@ public class LobbyTests
 	}
 
 	// The world map's chapter 1 (its first tap gives the temple's gold), its stage 1, start.
-	public static void StartStage1(GameRun run)
+	internal static void StartStage1(GameRun run)
 	{
 		SelectStage1(run);
 		GameRun.Live<LobbyEventReciever>().OnGameStart();
 	}
 
-	public static void SelectStage1(GameRun run)
+	internal static void SelectStage1(GameRun run)
 	{
 		GameRun.Live<MainWindow>().OnGoToWorldMap();
 		WorldMapWindow map = null;
