@@ -5,18 +5,24 @@ using Xunit;
 // The skill point screen, from a returning player's start into the Lobby.
 public class SkillPointTests
 {
+	// The skill point screen's first tab, and its skill 0 in the list.
+	static SkillItem OpenFirstSkill(LobbyEventReciever lobby)
+	{
+		lobby.OnGoToSkillPointScene();
+		UnityPlayer.Run(0.5f);
+		SkillPointWindow window = SkillPointLobby.Instance.skillPointWindow;
+		window.OnTap(true, 0, window.transform.Find("Tap0"));
+		UnityPlayer.Run(0.2f);
+		return window.udp2.gridObj.GetComponentsInChildren<SkillItem>().First(s => s.skillPointBase.id == 0);
+	}
+
 	[Fact]
 	public void LearningASkillSpendsMedalsForItsLevel()
 	{
 		using (GameRun run = LobbyTests.ToLobby())
 		{
 			LobbyEventReciever lobby = GameRun.Live<LobbyEventReciever>();
-			lobby.OnGoToSkillPointScene();
-			UnityPlayer.Run(0.5f);
-			SkillPointWindow window = SkillPointLobby.Instance.skillPointWindow;
-			window.OnTap(true, 0, window.transform.Find("Tap0"));
-			UnityPlayer.Run(0.2f);
-			SkillItem si = window.udp2.gridObj.GetComponentsInChildren<SkillItem>().First(s => s.skillPointBase.id == 0);
+			SkillItem si = OpenFirstSkill(lobby);
 			int medals = run.Account.money["medal"];
 			lobby.OnClickSkillPointIcon(si);
 			lobby.OnUpgradeSkill(2);
@@ -37,12 +43,7 @@ public class SkillPointTests
 		using (GameRun run = LobbyTests.ToLobby())
 		{
 			LobbyEventReciever lobby = GameRun.Live<LobbyEventReciever>();
-			lobby.OnGoToSkillPointScene();
-			UnityPlayer.Run(0.5f);
-			SkillPointWindow window = SkillPointLobby.Instance.skillPointWindow;
-			window.OnTap(true, 0, window.transform.Find("Tap0"));
-			UnityPlayer.Run(0.2f);
-			SkillItem si = window.udp2.gridObj.GetComponentsInChildren<SkillItem>().First(s => s.skillPointBase.id == 0);
+			SkillItem si = OpenFirstSkill(lobby);
 			lobby.OnClickSkillPointIcon(si);
 			lobby.OnUpgradeSkill(si.skillPointBase.maxPoint);
 			GameRun.Until(() => run.Account.skills.ContainsKey(0));
@@ -54,7 +55,7 @@ public class SkillPointTests
 			Assert.Equal(si.skillPointBase.maxPoint, run.Account.skills[0][2]);
 			Assert.Equal(Localization.Get("@AlreadyMaxLevel"), LobbyManager.Instance.PopUpObj.GetComponent<PopUpItem>().label.text);
 
-			SkillItem other = window.udp2.gridObj.GetComponentsInChildren<SkillItem>().First(s => s.skillPointBase.id == 1);
+			SkillItem other = SkillPointLobby.Instance.skillPointWindow.udp2.gridObj.GetComponentsInChildren<SkillItem>().First(s => s.skillPointBase.id == 1);
 			lobby.OnClickSkillPointIcon(other);
 			lobby.OnUpgradeSkill(medals + 1);
 			UnityPlayer.Run(1f);
