@@ -369,12 +369,17 @@ public partial class GameStart
 		abw.slotTf = Child<Transform>(abw, "slots", true);
 		abw.statusLabel = Child<UILabel>(Child<BoxCollider>(abw, "equipButton", false), "status", true);
 
-		// The skill points' data prefabs (the folder holds only these, with the peak marker): two
+		// The skill points' data prefabs (the folder holds only these, with the peak marker): the
 		// skills of the first tab, learnable from level 1, five points each at a medal a point.
 		Resources.OnlyRegisteredIn("SkillPoints/Prefabs");
 		Resources.RegisterPrefab("SkillPoints/Prefabs/ShowPeak", g => { });
 		Resources.RegisterPrefab("SkillPoints/Prefabs/0", g => SkillPoint(g.AddComponent<SP_BonusExp>(), 0).pointPercent = 1f);
 		Resources.RegisterPrefab("SkillPoints/Prefabs/1", g => SkillPoint(g.AddComponent<SP_AtkRate>(), 1).pointPercent = 1f);
+		// The battle's shops: the luck shop and the secret shop (one or the other: each is the
+		// stage's main skill), and start soul, 1000 a point.
+		Resources.RegisterPrefab("SkillPoints/Prefabs/2", g => SkillPoint(g.AddComponent<SP_AddLuckShop>(), 2).exceptSkillIds = new[] { 3 });
+		Resources.RegisterPrefab("SkillPoints/Prefabs/3", g => SkillPoint(g.AddComponent<SP_AddSecretShop>(), 3).exceptSkillIds = new[] { 2 });
+		Resources.RegisterPrefab("SkillPoints/Prefabs/4", g => SkillPoint(g.AddComponent<SP_StartSoul>(), 4).soulAmount = 1000);
 		// The skill point screen: its list of skills and its tabs (each an image and a label).
 		SkillPointWindow spw = lm.scene_SkillPoint = Child<SkillPointWindow>(lm, "scene_SkillPoint", false);
 		spw.udp2 = Child<UIDraggablePanel2>(spw, "udp2", true);
@@ -440,7 +445,11 @@ public partial class GameStart
 		for (int g = 1; g < GameServer.Account.GradeBase.Length; g++)
 			for (int id = GameServer.Account.GradeBase[g]; id < GameServer.Account.GradeBase[g] + GameServer.Account.Jobs; id++)
 				PrefabWith<WeaponBase>("Weapons/Prefabs/" + id);
-		PrefabWith<WeaponIconItem>("Lobby/Prefabs/Weapon/weaponIcon");
+		// The weapon icon with its click trigger (which the transcend window rewires), and the
+		// transcend effects by tier.
+		Resources.RegisterPrefab("Lobby/Prefabs/Weapon/weaponIcon", g => { g.AddComponent<WeaponIconItem>(); g.AddComponent<UIEventTrigger>(); });
+		for (int tier = 1; tier <= 3; tier++)
+			PrefabWith<NGUIParticleSystem>("Lobby/Prefabs/Weapon/effect" + tier);
 		WeaponWindow ww = lm.scene_Weapon = Child<WeaponWindow>(lm, "scene_Weapon", false);
 		ww.udp2 = Child<UIDraggablePanel2>(ww, "udp2", true);
 		ww.udp2.TemplatePrefab = Resources.Load<GameObject>("Lobby/Prefabs/Weapon/weaponIcon");
@@ -468,22 +477,14 @@ public partial class GameStart
 		ww.selectWeaponWindow.weaponIconItems = Children<WeaponIconItem>(ww.selectWeaponWindow, "slot", 8, true);
 		ww.levelUpWeaponWindow = Child<LevelUpWeaponWindow>(ww, "levelUpWeaponWindow", false);
 		ww.levelUpWeaponWindow.levelUpMatObjs = Objects<WeaponIconItem>(ww.levelUpWeaponWindow, "mat", WeaponLobby.MAX_MAT_INDEX);
-		ww.levelUpWeaponWindow.informStrObj = Child<UILabel>(ww.levelUpWeaponWindow, "informStr", false).gameObject;
 		ww.levelUpWeaponWindow.showWeaponItem = Child<ShowWeaponItem>(ww.levelUpWeaponWindow, "showWeaponItem", true);
 		ww.levelUpWeaponWindow.showWeaponItem.grades = Objects<Transform>(ww.levelUpWeaponWindow.showWeaponItem, "grade", 7);
-		ww.levelUpWeaponWindow.udp2 = Child<UIDraggablePanel2>(ww.levelUpWeaponWindow, "udp2", true);
-		ww.levelUpWeaponWindow.udp2.TemplatePrefab = ww.udp2.TemplatePrefab;
-		ww.levelUpWeaponWindow.grid = Child<UIGrid>(ww.levelUpWeaponWindow.udp2, "grid", true);
-		ww.levelUpWeaponWindow.udp2.gridObj = ww.levelUpWeaponWindow.grid.gameObject;
+		ww.levelUpWeaponWindow.udp2 = WeaponList(ww.levelUpWeaponWindow, ww, out ww.levelUpWeaponWindow.grid, out ww.levelUpWeaponWindow.informStrObj);
 		ww.levelUpWeaponWindow.levelUpButtonWidgets = Buttons<UIWidget>(ww.levelUpWeaponWindow, "levelUpButton", 2);
 		// The grade-up window: its list, informing text, the two recipes it can show (result and
 		// three materials each) and its button.
 		GradeUpWeaponWindow guw = ww.gradeUpWeaponWindow = Child<GradeUpWeaponWindow>(ww, "gradeUpWeaponWindow", false);
-		guw.udp2 = Child<UIDraggablePanel2>(guw, "udp2", true);
-		guw.udp2.TemplatePrefab = ww.udp2.TemplatePrefab;
-		guw.grid = Child<UIGrid>(guw.udp2, "grid", true);
-		guw.udp2.gridObj = guw.grid.gameObject;
-		guw.informStrObj = Child<UILabel>(guw, "informStr", false).gameObject;
+		guw.udp2 = WeaponList(guw, ww, out guw.grid, out guw.informStrObj);
 		guw.showWeaponItem = Child<ShowWeaponItem>(guw, "showWeaponItem", true);
 		guw.showWeaponItem.grades = Objects<Transform>(guw.showWeaponItem, "grade", 7);
 		guw.showCanComposeWeaponItems = Children<ShowCanComposeWeaponItem>(guw, "recipe", 2, true);
@@ -498,6 +499,20 @@ public partial class GameStart
 		BoxCollider sell = Child<BoxCollider>(ww.sellWeaponWindow, "sellButton", true);
 		ww.sellWeaponWindow.sellButtonWidgets = new UIWidget[] { Child<UISprite>(sell, "bg", true), Child<UISprite>(sell, "icon", true),
 			Child<UILabel>(sell, "price", true), Child<UILabel>(sell, "label", true) };
+		// The transcend window: its list of weapons and its informing text.
+		TranscendWeaponWindow tw = ww.transcendWindow = Child<TranscendWeaponWindow>(ww, "transcendWindow", false);
+		tw.udp2 = WeaponList(tw, ww, out tw.grid, out tw.informStrObj);
+	}
+
+	// A weapon window's list of the weapon screen's icons in a grid, and its informing text.
+	static UIDraggablePanel2 WeaponList(Component window, WeaponWindow ww, out UIGrid grid, out GameObject informStrObj)
+	{
+		UIDraggablePanel2 udp2 = Child<UIDraggablePanel2>(window, "udp2", true);
+		udp2.TemplatePrefab = ww.udp2.TemplatePrefab;
+		grid = Child<UIGrid>(udp2, "grid", true);
+		udp2.gridObj = grid.gameObject;
+		informStrObj = Child<UILabel>(window, "informStr", false).gameObject;
+		return udp2;
 	}
 
 	static T[] Children<T>(Component parent, string name, int count, bool active) where T : Component

@@ -177,6 +177,12 @@ public partial class GameStart
 		Resources.RegisterPrefab("Play/UI/Prefabs/criticalNumber", g => BlankArt(Pooled(g, typeof(NumberSprite))[0], "criticalNumber"));
 		Resources.RegisterPrefab("Play/UI/Prefabs/damageNumber", g => ShownParts((DamageNumberAnimation)Pooled(g, typeof(DamageNumberAnimation))[0], 0));
 		Resources.RegisterPrefab("Play/Effects/LevelUp/Prefabs/ShowLevelUp", g => Pooled(g, typeof(SortingOrder)));
+		// luck and secret shop: the bought card's popup and the owned cards' icons; the secret
+		// shop's inventory window, equip window, owned items and the crafting notice's icon.
+		foreach (string shop in new[] { "LuckShop/ShowLuckCardItem", "LuckShop/LuckShopItem", "SecretShop/SecretInventoryWindow", "SecretShop/SecretItemEquipWindow", "SecretShop/SecretItem" })
+			Resources.RegisterPrefab("Play/" + shop, g => ShownParts(g.GetComponent<MonoBehaviour>(), 1));
+		Resources.RegisterPrefab("Play/SecretShop/ShowMakeSecretItemIcon", g => BlankArt(g.AddComponent<UICharacterSprite>(), "icon"));
+		// luck and secret shop: end
 	}
 
 	// pvp: a match's prefabs: the other side's units, monsters and event monsters (of type Pvp), its

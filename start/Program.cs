@@ -23,6 +23,8 @@ public static class Program
 			if (words[0] == "quit") break;
 			if (!Run(words)) Console.WriteLine(Usage);
 		}
+		Application.Quit();
+		UnityPlayer.Run(0f); // the player closing: OnApplicationQuit, then every object destroyed
 		start.Stop();
 	}
 

@@ -16,6 +16,24 @@ namespace GameServer
 		// Tutorial level of a player who has finished every tutorial (top four bits: serve
 		// tutorials).
 		public const uint ReturningTutoLevel = 0xF0000000u | 100u;
+		// The game's transcend table (its WeaponDataManager): a transcend's gold and the points it
+		// needs by the count it starts from, and the points a try gives.
+		public static readonly int[] TranscendPrices = { 50000, 65000, 84500, 110000, 143000, 186250 };
+		public static readonly int[] TranscendMaxPoints = { 1000, 1111, 1330, 2000, 2500, 3000 };
+		public const int TranscendPoint = 1000;
+
+		// The goods the guerrilla shop draws its list of three from: item id, count, cost type,
+		// cost, discount rate.
+		public static readonly int[][] GuerrillaGoods = {
+			new[] { 101001, 1, 5000, 1000, 0 }, new[] { 101002, 1, 5004, 10, 10 }, new[] { 101003, 1, 5000, 2000, 0 },
+			new[] { 101000, 2, 5000, 1500, 0 }, new[] { 110001, 5, 5004, 20, 20 }, new[] { 100004, 1, 5004, 30, 0 } };
+		// The weapon and artifact tables the game keeps in its inspector (the start gives it the
+		// same): powder per grade, weapon value per grade, weapon price per level, the sell percent
+		// and the powder range percent.
+		public static readonly int[] PowderValue = { 10, 20, 30, 40, 50, 60, 70, 80 };
+		public static readonly int[] WeaponValue = { 100, 200, 300, 400, 500, 600, 700, 800 };
+		public static readonly int[] WeaponLevelPrice = Enumerable.Range(1, 50).Select(lv => 10 * lv).ToArray();
+		public const int SellPercent = 50, PowderPercent = 10;
 
 		public string userId = "1001";
 		public string name;
@@ -23,8 +41,10 @@ namespace GameServer
 		public readonly Dictionary<string, int> money = new Dictionary<string, int>();
 		public int level, maxExp, maxHeart, heartPassTime, stageLevel, manaLevel, abyssLevel, chapterReward;
 		public uint everydayQuest;
-		// Paid refreshes of the guerrilla shop's current list.
+		// Paid refreshes of the guerrilla shop's current list, and that list: item id, count,
+		// cost type, cost, discount rate, bought (1).
 		public int guerrillaResets;
+		public readonly List<int[]> guerrillaItems = new List<int[]>();
 		public int attendanceDay;
 		public DateTime attendanceDate;
 		public long[] abillity;
@@ -69,6 +89,7 @@ namespace GameServer
 			level = 1; maxExp = 100; maxHeart = 30; heartPassTime = 0; stageLevel = 0; manaLevel = 0; abyssLevel = 1000; chapterReward = 0;
 			everydayQuest = 0; attendanceDay = 0; attendanceDate = DateTime.MinValue;
 			guerrillaResets = 0;
+			NewGuerrillaList(GuerrillaGoods);
 			abillity = new long[] { 1, 3, 0, 0, 0 };
 			weaponGroup = 0; magicGroup = 0;
 			weaponEquip = Filled(24, -1);
@@ -89,9 +110,9 @@ namespace GameServer
 			items[100000] = 3; items[100004] = 2; items[100005] = 1; items[110001] = 12; items[101001] = 6; items[190008] = 1;
 			goddess.Add(new[] { 0, 1, 0 });
 			goddess.Add(new[] { 1, 1, 0 });
-			// the temples of chapters 1 to 3 (a temple's id is its chapter)
+			// the temples of chapters 1 to 3 (a temple's id is its chapter), last collected an hour ago
 			for (int t = 1; t <= 3; t++)
-				temples.Add(new[] { t, 1, 0, Now, 0, 0, 0 });
+				temples.Add(new[] { t, 1, 0, Now - 3600, 0, 0, 0 });
 			Post(5004, 100);
 			achieves.Clear();
 			achieves.Add(new[] { 0, 1100, 10, 10, 5004, 10 });
@@ -110,10 +131,19 @@ namespace GameServer
 			get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
 		}
 
+		// Five options, one for each unlock level 10 to 50 (a red weapon's fifth counts from its
+		// third transcend).
 		public Dictionary<string, object> NewWeapon(int weaponId)
 		{
 			return new Dictionary<string, object> { { "tableId", _nextTableId++ }, { "weaponId", weaponId }, { "level", 1 }, { "exp", 0 },
-				{ "type", new[] { 0, 1, 2, 3 } }, { "stat", new[] { 10, 5, 3, 1 } }, { "transcend", 0 }, { "transcendExp", 0 } };
+				{ "type", new[] { 0, 1, 2, 3, 4 } }, { "stat", new[] { 10, 5, 3, 1, 1 } }, { "transcend", 0 }, { "transcendExp", 0 } };
+		}
+
+		// The guerrilla shop's list: the first three of the goods given, none bought.
+		public void NewGuerrillaList(IEnumerable<int[]> goods)
+		{
+			guerrillaItems.Clear();
+			guerrillaItems.AddRange(goods.Take(3).Select(g => g.Concat(new[] { 0 }).ToArray()));
 		}
 
 		// A post of a reward (a RewardType or an item id) kept for a day.

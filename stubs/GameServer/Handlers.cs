@@ -27,9 +27,9 @@ namespace GameServer
 		};
 		// Ability id -> the legend weapon it gives.
 		static readonly Dictionary<int, int> LegendWeapons = new Dictionary<int, int> { { 4, 391 }, { 14, 394 }, { 18, 390 }, { 28, 393 }, { 34, 396 }, { 49, 395 } };
-		// Temple id -> build minutes, gold, then item id and count pairs of its level-up.
-		static readonly Dictionary<int, int[]> TempleLevelUp = new Dictionary<int, int[]> {
-			{ 1, new[] { 30, 6000, 111004, 50, 101000, 20 } }, { 2, new[] { 30, 3000, 111002, 50, 111000, 30, 101001, 15 } }, { 3, new[] { 30, 3000, 111003, 80, 101002, 15 } } };
+		// The game's temple table (WorldMapLobby: reward, level-up materials and minutes), an object
+		// made without its constructor, which would take the lobby's world map over.
+		static readonly WorldMapLobby TempleTable = (WorldMapLobby)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(WorldMapLobby));
 		static readonly Dictionary<string, int> Coupons = new Dictionary<string, int> { { "WELCOME", 100 } };
 
 		readonly Account a;
@@ -53,7 +53,7 @@ namespace GameServer
 					"magicGrades", Enumerable.Range(0, 6).Select(g => new[] { Math.Max(g - 1, 0) * 100, Math.Max(g - 1, 0) * 100 + 2 })) },
 				// The characters of each grade and the compose chart's two menu entries, 407 and 408.
 				// every character id the game names (0-389, as the compose chart), the grade-1 specials and the shops
-				{ "ReqGetCharacData", r => D("characs", Enumerable.Range(0, 390).Concat(new[] { 407, 408, 450, 451, 452 }).Select(id => new[] { id, id % Account.Jobs, id % 3, id % 2, 0, id % 5, 100, 0, 100, 250, 60, 20, 0, 30, 1000 * Account.Grade(id), 5 })) },
+				{ "ReqGetCharacData", r => D("characs", Enumerable.Range(0, 390).Concat(new[] { 407, 408, 450, 451, 452, 453 }).Select(id => new[] { id, id % Account.Jobs, id % 3, id % 2, 0, id % 5, 100, 0, 100, 250, 60, 20, 0, 30, 1000 * Account.Grade(id), 5 })) },
 				{ "ReqGetMonsterInform", r => D("monsters", Enumerable.Range(0, 500).Select(id => new[] { id, 100, 100 })) },
 				{ "ReqGetMyData", r => Merge(State(), D("name", a.name, "gold", a.money["gold"], "jewel", a.money["jewel"], "powder", a.money["powder"],
 					"medal", a.money["medal"], "ticket", a.money["ticket"], "everydayQuest", a.everydayQuest, "monthlyCard", 0,
@@ -107,12 +107,17 @@ namespace GameServer
 					return D("rewards", Give(g[3], g[4])); } },
 				{ "ReqCheckGuerrillaShop", r => D("endTime", Account.Now + 3600, "resetCount", a.guerrillaResets, "itemList", GuerrillaList()) },
 				{ "ReqGuerrillaShopBuyItem", r => {
-					Dictionary<string, object> uses = Take(Key(Int(r, "resourceType")), Int(r, "cost"));
-					return D("errorcode", 0, "uses", uses, "rewards", Give("item", new[] { 101001 + Int(r, "index"), 1 })); } },
+					// The slot's good at the slot's cost, once (701 for a slot already bought).
+					int[] g = a.guerrillaItems[Int(r, "index")];
+					if (g[5] != 0) throw new Fail(701);
+					Dictionary<string, object> uses = Take(Key(g[2]), g[3]);
+					g[5] = 1;
+					return D("errorcode", 0, "uses", uses, "rewards", Reward(g[0], g[1])); } },
 				{ "ReqGuerrillaShopRefresh", r => {
 					// A refresh costs 50, 100, 200, then 300 jewels, as the shop window shows.
 					Dictionary<string, object> uses = Take("jewel", new[] { 50, 100, 200, 300 }[Math.Min(a.guerrillaResets, 3)]);
 					a.guerrillaResets++;
+					a.NewGuerrillaList(Account.GuerrillaGoods.OrderBy(g => _ran.Next()));
 					return D("errorcode", 0, "resetCount", a.guerrillaResets, "itemList", GuerrillaList(), "rewards", uses); } },
 				{ "ReqUseInventoryItem", r => {
 					// The game's usable item that sends a present: the prize ticket (190008).
@@ -151,14 +156,20 @@ namespace GameServer
 					return D("uses", uses, "weapon", wd); } },
 				{ "ReqSellWeapon", r => {
 					int[] ids = Ints(r, "tableIds");
-					int price = ids.Sum(id => 100 * Account.Grade((int)Find(a.weapons, id)["weaponId"]) * (int)Find(a.weapons, id)["level"]);
+					int price = ids.Sum(id => SellPrice(Find(a.weapons, id)));
 					Dictionary<string, object> uses = Take("weapon", ids);
 					return D("uses", uses, "rewards", Give(Int(r, "isExtraction") > 0 ? "powder" : "gold", Int(r, "isExtraction") > 0 ? price / 10 : price)); } },
 				{ "ReqTranscendUpWeapon", r => {
-					Dictionary<string, object> uses = Take("gold", 1000, "weapon", new[] { Int(r, "matId") });
+					// The gold of the base's count; the try's points and the base's transcend exp
+					// out of the points that count needs are its chance; a fail keeps the try's
+					// points as exp, up to a sure chance.
 					Dictionary<string, object> wd = Find(a.weapons, Int(r, "tableId"));
-					wd["transcend"] = (int)wd["transcend"] + 1;
-					return D("success", 1, "uses", uses, "weapon", wd); } },
+					int t = Math.Min((int)wd["transcend"], 5), max = Account.TranscendMaxPoints[t], exp = (int)wd["transcendExp"];
+					Dictionary<string, object> uses = Take("gold", Account.TranscendPrices[t], "weapon", new[] { Int(r, "matId") });
+					bool success = _ran.Next(0, max) < Account.TranscendPoint + exp;
+					wd["transcend"] = (int)wd["transcend"] + (success ? 1 : 0);
+					wd["transcendExp"] = success ? 0 : Math.Min(exp + Account.TranscendPoint, max - Account.TranscendPoint);
+					return D("success", success ? 1 : 0, "uses", uses, "weapon", wd); } },
 				{ "ReqChangeWeaponOption", r => {
 					Dictionary<string, object> uses = Take("item", new[] { 100000, 1 });
 					Dictionary<string, object> wd = Find(a.weapons, Int(r, "tableId"));
@@ -252,14 +263,28 @@ namespace GameServer
 				{ "ReqGetChapterReward", r => { a.chapterReward |= 1 << Int(r, "chapter"); return D("chapterFirstReward", a.chapterReward, "rewards", Give("jewel", 50)); } },
 				{ "ReqLevelUpTemple", r => {
 					int[] td = a.temples.First(t => t[0] == Int(r, "templeId"));
-					// The temple's build time in minutes and its gold and item cost, as the game's table
-					// gives them for a level-1 temple.
-					int[] need = TempleLevelUp[td[0]];
-					Dictionary<string, object> uses = Take("gold", need[1], "item", need.Skip(2).ToArray());
-					td[4] = 1; td[6] = 60 * need[0]; td[5] = Account.Now + td[6];
+					// The materials (currencies and items) and build minutes of the temple's level, as
+					// the game's table gives them.
+					int[] mats = TempleTable.GetTempleNeedLevelUpMats(td[0], td[1]);
+					List<object> take = new List<object>();
+					List<int> items = new List<int>();
+					for (int i = 0; i + 1 < mats.Length; i += 2)
+						if (mats[i] >= 100000) items.AddRange(new[] { mats[i], mats[i + 1] });
+						else take.AddRange(new object[] { Key(mats[i]), mats[i + 1] });
+					take.AddRange(new object[] { "item", items.ToArray() });
+					Dictionary<string, object> uses = Take(take.ToArray());
+					td[4] = 1; td[6] = 60 * TempleTable.GetTempleNeedLevelUpMinute(td[0], td[1]); td[5] = Account.Now + td[6];
 					return D("uses", uses, "requireTime", td[6], "endTime", td[5]); } },
 				{ "ReqSuccessTempleLvUp", r => { int[] td = a.temples.First(t => t[0] == Int(r, "templeId")); td[1]++; td[4] = 0; td[5] = 0; return D("level", td[1]); } },
-				{ "ReqGetTempleReward", r => { int[] td = a.temples.First(t => t[0] == Int(r, "templeId")); td[3] = Account.Now; return D("lastRecvTime", td[3], "rewards", Give("gold", 100 * td[1])); } },
+				{ "ReqGetTempleReward", r => {
+					// What the temple made since its last collection, by the game's table: its rate a
+					// minute (30% more with the temple ability, 0), up to its storage.
+					int[] td = a.temples.First(t => t[0] == Int(r, "templeId"));
+					float perMinute = WorldMapLobby.GetTempleRewardAmount(td[0], td[1]);
+					if (Ability(0)) perMinute += perMinute / 100000f * 30000;
+					int now = Account.Now, made = Math.Min((int)(perMinute / 60f * (now - td[3])), WorldMapLobby.GetTempleMaxStorage(td[0], td[1]));
+					td[3] = now;
+					return D("lastRecvTime", td[3], "rewards", Reward(TempleTable.GetTempleResourceType(td[0]), made)); } },
 				{ "ReqGetClimbRewards", r => Merge(D("rank", new[] { 1, 1 }, "score", new int[8], "totalScore", Int(r, "lastWave") * 100, "bestSecs", Int(r, "seconds"),
 					"rewards", Give("medal", Int(r, "lastWave"))), State()) },
 				{ "ReqGetRanks", r => D("ranks", Int(r, "min") <= 1 ? new[] { MyRank() } : new Dictionary<string, object>[0]) },
@@ -303,8 +328,17 @@ namespace GameServer
 		static IEnumerable<int> Table() { return Enumerable.Range(1, 6).SelectMany(g => Enumerable.Range(Account.GradeBase[g], Account.Jobs)); }
 		static bool IsCharac(int id) { return Table().Contains(id); }
 		static string Key(int rewardType) { return rewardType == 5000 ? "gold" : rewardType == 5001 ? "exp" : rewardType == 5002 ? "ticket" : rewardType == 5003 ? "heart" : rewardType == 5004 ? "jewel" : rewardType == 5005 ? "medal" : rewardType == 5006 ? "powder" : "item"; }
+		bool Ability(int id) { return (a.abillity[id < 64 ? 3 : 4] & 1L << (id % 64)) != 0; }
+		// A reward of a type (a RewardType or an item id) and count.
+		Dictionary<string, object> Reward(int type, int count) { return Key(type) == "item" ? Give("item", new[] { type, count }) : Give(Key(type), count); }
 		int Have(int itemId) { return Have(a.items, itemId); }
 		static int Have(Dictionary<int, int> d, int id) { int n; return d.TryGetValue(id, out n) ? n : 0; }
+		// A weapon's sale: its level's gold at the sell percent plus its grade's value, 20% more a
+		// transcend (rounded each time), as the game's sell window shows.
+		static int SellPrice(Dictionary<string, object> wd)
+		{
+			return Transcend(Account.WeaponLevelPrice.Take((int)wd["level"]).Sum() * Account.SellPercent / 100 + Account.WeaponValue[Account.Grade((int)wd["weaponId"])], (int)wd["transcend"]);
+		}
 		static Dictionary<string, object> Find(List<Dictionary<string, object>> list, int tableId) { return list.FirstOrDefault(x => (int)x["tableId"] == tableId) ?? throw new Fail(701); }
 
 		// The account values ConnectServer.SetAccount reads.
@@ -442,16 +476,42 @@ namespace GameServer
 			return D("idx", idx, "preTableId", pre);
 		}
 
+		// The game's prices (ExtractionWindow, WeaponDataManager, MagicDataManager): powder of the
+		// grade (30% more with the extraction ability, 17), a random amount of the range the window
+		// shows; a weapon sells for its level prices' sell percent and its grade's value, an
+		// artifact by its grade and level; a weapon's transcends add 20% each.
 		Dictionary<string, object> SellOne(Dictionary<string, string> r, bool isExtraction)
 		{
-			string key = Int(r, "isWeapon") > 0 ? "weapon" : "magic";
-			Dictionary<string, object> uses = Take(key, new[] { Int(r, "tableId") });
-			return D("uses", uses, "rewards", Give(isExtraction ? "powder" : "gold", isExtraction ? 10 : 300));
+			bool isWeapon = Int(r, "isWeapon") > 0;
+			Dictionary<string, object> x = Find(isWeapon ? a.weapons : a.magics, Int(r, "tableId"));
+			int itemId = (int)x[isWeapon ? "weaponId" : "itemId"], level = (int)x["level"], transcend = isWeapon ? (int)x["transcend"] : 0;
+			int grade = isWeapon ? Account.Grade(itemId) : (itemId >= 600 ? itemId - 100 : itemId) / 100 + 1, price;
+			if (isExtraction)
+			{
+				int v = Account.PowderValue[grade];
+				if (Ability(17)) v += (int)Math.Round(v * (30000 / 100000f));
+				v = Transcend(v, transcend);
+				price = _ran.Next(v - (int)Math.Ceiling(v * Account.PowderPercent / 100f), v + v * Account.PowderPercent / 100 + 1);
+			}
+			else if (isWeapon)
+				price = SellPrice(x);
+			else
+				price = grade < 1 || grade > 5 ? 0 : new[] { 75, 125, 250, 500, 1000 }[grade - 1] + Enumerable.Range(1, level).Sum(i => new[] { 100, 150, 250, 500, 1000 }[grade - 1] + new[] { 50, 100, 250, 500, 1000 }[grade - 1] * i);
+			Dictionary<string, object> uses = Take(isWeapon ? "weapon" : "magic", new[] { Int(r, "tableId") });
+			return D("uses", uses, "rewards", Give(isExtraction ? "powder" : "gold", price));
 		}
 
+		static int Transcend(int price, int transcend)
+		{
+			for (int i = 0; i < transcend; i++) price = (int)Math.Round(price * 1.2f);
+			return price;
+		}
+
+		// The account's list as the game reads it: a comma list a column.
 		Dictionary<string, object> GuerrillaList()
 		{
-			return D("itemIds", "101001,101002,101003", "itemCounts", "1,1,1", "resourceTypes", "5000,5004,5000", "itemCosts", "1000,10,2000", "discountRates", "0,10,0", "isBuy", "0,0,0");
+			Func<int, string> col = c => string.Join(",", a.guerrillaItems.Select(g => g[c]));
+			return D("itemIds", col(0), "itemCounts", col(1), "resourceTypes", col(2), "itemCosts", col(3), "discountRates", col(4), "isBuy", col(5));
 		}
 
 		Dictionary<string, object> StageOf(int stageId)

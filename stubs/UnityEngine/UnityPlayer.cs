@@ -60,12 +60,14 @@ namespace UnityEngine
 			frameIndex++;
 		}
 
-		// After Application.Quit: OnApplicationQuit to every active script, once.
+		// After Application.Quit: OnApplicationQuit to every active script, once, then every object
+		// destroyed (OnDisable, OnDestroy).
 		static void SendQuit()
 		{
 			if (!quit || quitSent) return;
 			quitSent = true;
 			foreach (MonoBehaviour mb in ActiveBehaviours()) ScriptMessages.Send(mb, "OnApplicationQuit");
+			DestroySceneObjects(true);
 		}
 
 		// The device pausing or resuming the game: OnApplicationPause(paused) to every active script.
@@ -104,10 +106,12 @@ namespace UnityEngine
 			}
 		}
 
-		// Destroys every object (without messages), forgets coroutines, Invoke calls, timers, the
-		// active scene and its event handlers, loaded resources and cached preferences.
+		// Destroys every object (OnDisable, OnDestroy, as a scene unload does; what those make is
+		// dropped without messages), forgets coroutines, Invoke calls, timers, the active scene and
+		// its event handlers, loaded resources and cached preferences.
 		public static void Reset()
 		{
+			DestroySceneObjects(true);
 			foreach (GameObject g in objects.ToArray()) MarkDestroyed(g);
 			objects.Clear();
 			behaviours.Clear();
@@ -382,11 +386,11 @@ namespace UnityEngine
 
 		// ---- scenes ----
 
-		// Destroys the root objects not kept by DontDestroyOnLoad.
-		internal static void DestroySceneObjects()
+		// Destroys the root objects not kept by DontDestroyOnLoad (all: those too).
+		internal static void DestroySceneObjects(bool all = false)
 		{
 			foreach (GameObject g in AllGameObjects())
-				if (!g.destroyed && g.transform.parent == null && !g.keepOnLoad)
+				if (!g.destroyed && g.transform.parent == null && (all || !g.keepOnLoad))
 					DestroyNow(g);
 		}
 

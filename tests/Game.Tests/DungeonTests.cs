@@ -8,8 +8,9 @@ public class DungeonTests
 	[Fact]
 	public void SpecialDungeonsLeadToTheGuerrillaShopAndATemplesStoreIsCollected()
 	{
-		// The gold temple (chapter 1) has stored an hour's production since its last collection.
-		using (GameRun run = LobbyTests.Login(a => a.temples.First(t => t[0] == 1)[3] -= 3600))
+		// The gold temple (chapter 1) has stored an hour's production since its last collection
+		// (the account's start).
+		using (GameRun run = LobbyTests.Login())
 		{
 			UnityPlayer.Run(3f);
 			// No descend or daily event runs (the server sends none): their banners are closed.
@@ -33,7 +34,12 @@ public class DungeonTests
 			GameRun.Live<WorldMapWindow>().OnEnterChapter(1);
 			GameRun.Until(() => run.Account.money["gold"] > gold);
 			UnityPlayer.Run(1f);
-			Assert.True(run.Account.temples.First(t => t[0] == 1)[3] > recv);
+			int now = run.Account.temples.First(t => t[0] == 1)[3], made = run.Account.money["gold"] - gold;
+			Assert.True(now > recv);
+			// The server gave what the game's table makes in the time since the last collection,
+			// as the chapter shows.
+			Assert.Equal(WorldMapLobby.GetTempleReward(1, 1, now - recv), made);
+			Assert.Equal(made.ToString(), Object.FindObjectsOfType(typeof(ChapterTempleItem)).Cast<ChapterTempleItem>().First(c => c.myChapter == 1).particle_RewardCountLabel.text);
 			Assert.Equal(run.Account.money["gold"], PlayerData.Instance.gold.Value);
 			Assert.Equal(run.Account.temples.First(t => t[0] == 1)[3], PlayerData.Instance.templeDatas.First(t => t.id == 1).lastRecvTime);
 		}
@@ -42,9 +48,9 @@ public class DungeonTests
 	[Fact]
 	public void ATemplesLevelUpSpendsItsCostAndStartsItsBuild()
 	{
-		// A player far enough for the temples (stage 79 opens them) with the gold temple's level-up
-		// materials.
-		using (GameRun run = LobbyTests.Login(a => { a.stageLevel = 80; a.items[111004] = 50; a.items[101000] = 20; }))
+		// A player far enough for the temples (stage 79 opens them), the gold temple at level 2 and
+		// just collected, with its level-up materials.
+		using (GameRun run = LobbyTests.Login(a => { a.stageLevel = 80; a.temples[0] = new[] { 1, 2, 0, GameServer.Account.Now, 0, 0, 0 }; a.money["gold"] = 30000; a.items[111004] = 40; a.items[101000] = 30; a.items[102000] = 10; }))
 		{
 			UnityPlayer.Run(3f);
 			// World map, chapter 1, its temple (stage 2100).
@@ -58,20 +64,23 @@ public class DungeonTests
 			TempleWindow window = StageInformLobby.Instance.stageWindow.stageItem.templeWindow;
 			Assert.True(window.gameObject.activeInHierarchy);
 
-			// Level 1 to 2 takes 6000 gold, 50 of 111004 and 20 of 101000, and 30 minutes.
-			int gold = run.Account.money["gold"];
+			// Level 2 to 3 takes the gold and items the window shows.
 			window.OnShow();
 			Assert.True(window.templeLevelUpWindow.label_StatusLabel.transform.parent.GetComponent<Collider>().enabled);
+			RewardItem[] cost = window.templeLevelUpWindow.grid.GetComponentsInChildren<RewardItem>(true).Where(c => c.gameObject.activeSelf).ToArray();
+			int gold = 30000 - int.Parse(cost.Single(c => c.rewardType == 5000).rewardAmoutLabel.text.Split('/')[1]);
 			window.templeLevelUpWindow.OnLetsStartLevelUp();
 			UnityPlayer.Run(2f);
-			Assert.Equal(gold - 6000, run.Account.money["gold"]);
-			Assert.Equal(gold - 6000, PlayerData.Instance.gold.Value);
-			Assert.False(run.Account.items.ContainsKey(111004));
-			// The build runs its 30 minutes on the temple's timer.
+			Assert.Equal(gold, run.Account.money["gold"]);
+			Assert.Equal(gold, PlayerData.Instance.gold.Value);
+			Assert.Equal(4, cost.Length);
+			Assert.All(cost.Where(c => c.rewardType != 5000), c => Assert.False(run.Account.items.ContainsKey(c.rewardType)));
+			// The build runs its time (the game's table) on the temple's timer.
 			Assert.True(window.restTimeSlider.gameObject.activeSelf);
 			TempleData building = PlayerData.Instance.templeDatas.First(t => t.id == 1);
 			Assert.Equal(1, building.upState);
-			Assert.InRange(building.lvUpEndTime - GameManager.Instance.CurTime, 1790, 1800);
+			int secs = 60 * WorldMapLobby.Instance.GetTempleNeedLevelUpMinute(1, 2);
+			Assert.InRange(building.lvUpEndTime - GameManager.Instance.CurTime, secs - 10, secs);
 		}
 	}
 }

@@ -60,4 +60,18 @@ public class EngineTests
 		Time.timeScale = 1f;
 		Assert.True(fast.resumed);
 	}
+
+	// Reset sends OnDestroy, as a scene unload does: the Play scene's managers stop their worker
+	// threads and forget their instances instead of running on into the next test.
+	[Fact]
+	public void ResetSendsOnDestroy()
+	{
+		using (GameRun run = new GameRun(true))
+		{
+			PlayTests.StartStage(1);
+			Assert.NotNull(p_RunManager.Instance);
+			UnityPlayer.Reset();
+			Assert.Null(p_RunManager.Instance);
+		}
+	}
 }

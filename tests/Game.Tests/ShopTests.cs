@@ -116,15 +116,26 @@ public class ShopTests
 			GuerrillaShopWindow shop = GuerrillaShopLobby.Instance.shopWindow;
 			Assert.True(shop.gameObject.activeInHierarchy);
 
-			// Item 0: 1000 gold for one 101001.
-			int have = run.Account.items.TryGetValue(101001, out int n) ? n : 0;
+			// Item 0 (one 101001) for the gold it shows; the server remembers it bought, as the list
+			// shows after a relaunch.
+			int id = shop.itemList[0].ItemData.itemId, have = run.Account.items.TryGetValue(id, out int n) ? n : 0, gold = 10000 - int.Parse(shop.itemList[0].itemCost.text);
 			shop.OnClickItem(0);
 			LobbyManager.Instance.confirmWindow.OnConfirm();
 			UnityPlayer.Run(2f);
-			Assert.Equal(9000, run.Account.money["gold"]);
-			Assert.Equal(have + 1, run.Account.items[101001]);
-			Assert.Equal(9000, PlayerData.Instance.gold.Value);
+			Assert.Equal(gold, run.Account.money["gold"]);
+			Assert.Equal(have + shop.itemList[0].ItemData.itemCount, run.Account.items[id]);
+			Assert.Equal(gold, PlayerData.Instance.gold.Value);
 			Assert.True(shop.itemList[0].ItemData.isBuy);
+			run.Relaunch();
+			GameRun.Until(() => GameRun.Live<TitleEventReceiver>().plzTouchObj.activeSelf);
+			GameRun.Live<TitleEventReceiver>().OnStart();
+			GameRun.Until(() => GameRun.Scene == "Lobby" && MainLobby.Instance != null);
+			UnityPlayer.Run(1f);
+			LobbyManager.Instance.scene_Main.OnGoToGuerrillaShopScene();
+			UnityPlayer.Run(1f);
+			shop = GuerrillaShopLobby.Instance.shopWindow;
+			Assert.True(shop.itemList[0].ItemData.isBuy && shop.itemList[0].itemSoldOut.activeSelf);
+			Assert.False(shop.itemList[1].ItemData.isBuy);
 
 			// A refresh costs 50 jewels, then 100.
 			shop.OnClickRefreshList();

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -30,13 +31,14 @@ public class WeaponTests
 			WeaponIconItem wii = ListIcons().First();
 			int tableId = wii.weaponData.weaponTableId;
 			lobby.OnClickWeapon(wii);
+			int shown = int.Parse(WeaponLobby.Instance.weaponWindow.sellWeaponWindow.priceLabel.text);
 			lobby.OnWeaponSell();
 			LobbyManager.Instance.confirmWindow.OnConfirm();
 			GameRun.Until(() => run.Account.weapons.Count == weapons - 1);
 			UnityPlayer.Run(0.5f);
 
 			Assert.DoesNotContain(run.Account.weapons, w => (int)w["tableId"] == tableId);
-			Assert.True(run.Account.money["gold"] > gold);
+			Assert.Equal(gold + shown, run.Account.money["gold"]);
 			Assert.Equal(run.Account.money["gold"], PlayerData.Instance.gold.Value);
 			Assert.Equal(LobbyManager.Instance.Number2DotNumberStr(run.Account.money["gold"]), LobbyManager.Instance.defaultWindow.showGoldLabel.text);
 			Assert.DoesNotContain(PlayerData.Instance.weaponDatas, w => w.weaponTableId == tableId);
@@ -127,5 +129,42 @@ public class WeaponTests
 			Assert.DoesNotContain(PlayerData.Instance.weaponDatas, w => w.weaponTableId == baseId || w.weaponTableId == matId);
 			Assert.Equal(run.Account.weapons.Count, PlayerData.Instance.weaponDatas.Count);
 		}
+	}
+
+	[Fact]
+	public void TranscendingAMaxLevelRedWeaponSpendsItsPriceAndTheMaterial()
+	{
+		// Two red (grade-6) weapons at their max level, 40; from transcend 0 the game's table
+		// gives 1000 of 1000 points, a sure success, for 50000 gold.
+		using (GameRun run = LobbyTests.Login(a => {
+			a.money["gold"] = 60000;
+			for (int i = 0; i < 2; i++) { Dictionary<string, object> w = a.NewWeapon(300); w["level"] = 40; a.weapons.Add(w); }
+		}))
+		{
+			LobbyEventReciever lobby = WeaponScreen();
+			lobby.OnShowTranscendWeaponTap();
+			UnityPlayer.Run(0.2f);
+			TranscendWeaponWindow tw = WeaponLobby.Instance.weaponWindow.transcendWindow;
+			WeaponData baseWd = Tap(tw, 0), matWd = Tap(tw, 1);
+			Assert.Equal("100%", tw.percentLabel.text);
+			tw.OnLetsDescend();
+			LobbyManager.Instance.confirmWindow.OnConfirm();
+			GameRun.Until(() => run.Account.weapons.Count(w => (int)w["weaponId"] == 300) == 1);
+			UnityPlayer.Run(0.5f);
+			Assert.Equal(1, (int)run.Account.weapons.First(w => (int)w["tableId"] == baseWd.weaponTableId)["transcend"]);
+			Assert.Equal(10000, run.Account.money["gold"]);
+			Assert.Equal(10000, PlayerData.Instance.gold.Value);
+			Assert.Equal(1, baseWd.transcendCount);
+			Assert.DoesNotContain(matWd, PlayerData.Instance.weaponDatas);
+		}
+	}
+
+	// Taps the transcend list's icon at idx (as its click trigger calls the window).
+	static WeaponData Tap(TranscendWeaponWindow tw, int idx)
+	{
+		WeaponIconItem icon = tw.grid.GetComponentsInChildren<WeaponIconItem>()[idx];
+		WeaponData wd = icon.weaponData;
+		EventDelegate.Execute(icon.GetComponent<UIEventTrigger>().onClick);
+		return wd;
 	}
 }
