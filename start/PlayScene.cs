@@ -13,6 +13,9 @@ public partial class GameStart
 		{
 			PlayManager pm = Root<PlayManager>();
 			pm.uiEventReceiver = Root<UIEventReceiver>();
+			// the kill counters (serialized values, counted from 0)
+			pm.monKillCount = new MySecurityInt(0);
+			pm.bossKillCount = new MySecurityInt(0);
 			Root<SaveAndLoad>();
 			// The field of each location in map units (a cell every 4), and the four gateways
 			// between the field and the story and inventory zones (PortalType order, zone units).
@@ -31,6 +34,8 @@ public partial class GameStart
 				f.SetValue(pm, part);
 				BlankArt(part, shown);
 			}
+			BlankFrames("PlayCharacs", GameManager.Instance.playCharacAtlas.Length, GameManager.Instance.GetCharacAtlasIdx);
+			BlankFrames("PlayMonsters", GameManager.Instance.playMonsterAtlas.Length, GameManager.Instance.GetMonsterAtlasIdx);
 		});
 
 		Resources.RegisterPrefab("Play/UI/Prefabs/UI Camera", g =>
@@ -67,10 +72,12 @@ public partial class GameStart
 			g.AddComponent<MyUIButton>();
 			Part(g, "label", typeof(MyDynamicStringSprite));
 		});
-		// The heroes' skill, buff and character effects: pooled objects (ObjBase) that the skills
-		// make ahead (D0_SkillBase.PreInitFireObj).
-		foreach (string folder in new[] { "SkillParticles", "BufParticles", "CharacParticles" })
+		// The heroes' skill and buff effects: pooled objects (ObjBase) that the skills make ahead
+		// (D0_SkillBase.PreInitFireObj); the heroes' attack particles are the shots of the units that
+		// shoot (Attack.ShootObj).
+		foreach (string folder in new[] { "SkillParticles", "BufParticles" })
 			Resources.RegisterPrefab("Play/Particles/" + folder + "/Prefabs/*", g => g.AddComponent<ObjBase>());
+		Resources.RegisterPrefab("Play/Particles/CharacParticles/Prefabs/*", g => g.AddComponent<ShootObj>());
 	}
 
 	// The units' and monsters' prefabs and the pooled effects: objects the pools keep (ObjBase),
@@ -115,15 +122,34 @@ public partial class GameStart
 		{
 			g.GetComponent<ShowGoal>().moveArrow = Part(g, "moveArrow", typeof(SlicedSprite));
 			BlankArt(g.GetComponent<ShowGoal>().moveArrow.GetComponent<SlicedSprite>(), "moveArrow");
+			// the goal mark's animation: one blank frame
+			ParticleSprite mark = Part(g, "goalMark", typeof(ParticleSprite)).GetComponent<ParticleSprite>();
+			BlankArt(mark, "goalMark0");
+			mark.spriteName = "goalMark";
+			mark.motionCount = 1;
+			mark.spriteOrientation = SpriteObjBase.SpriteOrientation.MiddleCenter;
 		});
 		foreach (string display in new[] { "DisplayQuestItem", "DisplayNoticeItem", "DisplaySkillMonItem" })
 			Resources.RegisterPrefab("Play/UI/Prefabs/" + display, g => ShownParts(g.GetComponent<DisplayBase>(), 1));
-		Resources.RegisterPrefab("Play/UI/Prefabs/QuestResult", g => g.AddComponent<ObjBase>());
+		// a quest's clear or fail stamp
+		Resources.RegisterPrefab("Play/UI/Prefabs/QuestResult", g => BlankArt(Pooled(g, typeof(UICharacterSprite))[0], "Fail"));
 		Resources.RegisterPrefab("Characs/Prefabs/upgradeShop", g => Unit(g, Character.CharacType.None));
 		Resources.RegisterPrefab("Play/UI/Prefabs/shadow", g => BlankArt(g.AddComponent<UICharacterSprite>(), "shadow"));
 		Resources.RegisterPrefab("Play/UI/Prefabs/hpGage", g => BlankArt(g.AddComponent<HpGageSprite>(), "hpGage"));
-		Resources.RegisterPrefab("Characs/Prefabs/characSprite", g => BlankArt(g.AddComponent<CharacterSprite>(), "characSprite"));
-		Resources.RegisterPrefab("Play/Monsters/Prefabs/monSprite", g => BlankArt(g.AddComponent<CharacterSprite>(), "monSprite"));
+		// The unit sprites come with a character's name set (the setter of CharacName only takes a
+		// new one over a set name).
+		Resources.RegisterPrefab("Characs/Prefabs/characSprite", g =>
+		{
+			CharacterSprite sprite = g.AddComponent<CharacterSprite>();
+			sprite.characName = "c000";
+			BlankArt(sprite, "characSprite");
+		});
+		Resources.RegisterPrefab("Play/Monsters/Prefabs/monSprite", g =>
+		{
+			CharacterSprite sprite = g.AddComponent<CharacterSprite>();
+			sprite.characName = "c000";
+			BlankArt(sprite, "monSprite");
+		});
 		Resources.RegisterPrefab("Play/UI/Prefabs/normalMyStringSprite", g => BlankArt(g.AddComponent<MyDynamicStringSprite>(), "normalMyStringSprite"));
 		Resources.RegisterPrefab("Play/UI/Prefabs/ShowRange", g => g.AddComponent<MeshRenderer>());
 		Resources.RegisterPrefab("Play/UI/Prefabs/ShowPeak", g =>
@@ -236,6 +262,26 @@ public partial class GameStart
 	}
 	// pvp: end
 
+	// Missing art: a character or monster atlas (bundles PlayCharacsN, PlayMonstersN) holds a blank
+	// frame under every animation frame name of the ids kept in it.
+	static void BlankFrames(string bundle, int count, Func<int, int> atlasIdx)
+	{
+		for (int k = 0; k < count; k++)
+		{
+			int idx = k;
+			Resources.RegisterPrefab(bundle + idx, g =>
+			{
+				UIAtlas atlas = g.AddComponent<UIAtlas>();
+				atlas.spriteMaterial = new Material((Shader)null) { mainTexture = new Texture2D(16, 16) };
+				for (int id = 0; id < GameManager.MAX_CHARACTER_COUNT; id++)
+					if (atlasIdx(id) == idx)
+						foreach (string[][] motion in GameManager.Instance.s_CharAniNames)
+							foreach (string name in motion[id])
+								atlas.spriteList.Add(new UISpriteData { name = name, width = 16, height = 16 });
+			});
+		}
+	}
+
 	// A scale animation that swells once.
 	static void Pulse(LScaleAnimation ani)
 	{
@@ -244,11 +290,13 @@ public partial class GameStart
 		ani.easeType = new PosEaseType[3];
 	}
 
-	// A unit: its Character of that type and the parts its type needs.
+	// A unit: its Character of that type, the parts its type needs and the tag a touch tells it by.
 	static void Unit(GameObject g, Character.CharacType type, params Type[] parts)
 	{
 		Character c = g.AddComponent<Character>();
 		c.AddCharacType(type);
+		if ((type & Character.CharacType.Hero) != 0) g.tag = "Player";
+		else if ((type & Character.CharacType.Monster) != 0) g.tag = (type & Character.CharacType.Event) != 0 ? "EventMonster" : "Monster";
 		foreach (Type t in parts) g.AddComponent(t);
 	}
 

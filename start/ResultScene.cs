@@ -8,10 +8,24 @@ public partial class GameStart
 	{
 		SceneManager.RegisterScene("Result", () =>
 		{
-			Root<ResultManager>();
+			// The MVP icons: the top killer and a slot for each of the five best.
+			ResultManager rm = Root<ResultManager>();
+			rm.mvpCharacIconItems = new CharacIconItem[6];
+			for (int i = 0; i < rm.mvpCharacIconItems.Length; i++) rm.mvpCharacIconItems[i] = Child<CharacIconItem>(rm, "mvpCharacIconItem" + i, true);
+			// The six steps of the result animation, shown one after another.
+			rm.aniObjs = new GameObject[6];
+			for (int i = 0; i < rm.aniObjs.Length; i++) rm.aniObjs[i] = Child<Transform>(rm, "aniObj" + i, false).gameObject;
+			Root<LobbySoundManager>();
+			// The player's rank badge jumps and turns when the level goes up.
+			rm.resultUserRankItem = Child<ResultUserRankItem>(rm, "resultUserRankItem", true);
+			rm.resultUserRankItem.icon = Child<UISprite>(rm.resultUserRankItem, "icon", true);
+			Keyframes(rm.resultUserRankItem.icon.gameObject.AddComponent<LPositionAnimation>(), 2).localPos = new Vector3[2];
+			Keyframes(rm.resultUserRankItem.icon.gameObject.AddComponent<LRotationAnimation>(), 2).localEulerAngle = new Vector3[2];
 			Root<ResultEventManager>();
 			// Loads the shared atlases the reward icons are made from (LobbyManager.Awake).
 			Root<LobbyManager>();
 		});
+		// A reward's icon on the result screen, as the lobby's.
+		Resources.RegisterPrefab("Result/Prefabs/RewardItem", RewardItemContent);
 	}
 }

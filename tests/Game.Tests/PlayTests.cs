@@ -36,6 +36,47 @@ public class PlayTests
 		pm.ShowStatus();
 	}
 
+	// A finger on the screen at a point of the field (Input's one touch), for one frame.
+	static void Touch(PlayManager pm, Vector2 world)
+	{
+		Input.touches = new[] { new Touch { position = pm.MainCam.WorldToScreenPoint(world) } };
+		UnityPlayer.Frame();
+	}
+
+	// A unit dragged to another spot of the field walks there and holds the tile it stops on; the
+	// tile it left is free.
+	[Fact]
+	public void AUnitDraggedToAnotherTileWalksThereAndStandsOnIt()
+	{
+		using (GameRun run = new GameRun(true))
+		{
+			PlayManager pm = StartStage(1);
+			GameRun.Until(() => Units.Count == 4, 10);
+			Character unit = Units[0];
+			GameRun.Until(() => !unit.run.IsRunning, 5);
+			Vector2 from = unit.myPos, to = from + new Vector2(6f, -3f);
+			int[][] tiles = pm.usingPos[(int)Location.normal];
+			IntVector2 fromTile = pm.Pos2Index(from, Location.normal);
+			int held = tiles[fromTile.y][fromTile.x];
+
+			// The finger lands on the unit's body, slides to the spot and lifts.
+			Touch(pm, from + Vector2.up * unit.height * 0.5f);
+			Assert.Same(unit, pm.focusingCharac);
+			Touch(pm, to);
+			Touch(pm, to);
+			Input.touches = new Touch[0];
+			UnityPlayer.Frame();
+
+			GameRun.Until(() => unit.run.IsRunning, 1);
+			GameRun.Until(() => !unit.run.IsRunning, 5);
+			IntVector2 tile = pm.Pos2Index(unit.myPos, Location.normal);
+			Assert.True(Vector2.Distance(unit.myPos, to) < 4f, "stopped at " + unit.myPos);
+			Assert.NotEqual(fromTile.x * 100 + fromTile.y, tile.x * 100 + tile.y);
+			Assert.Equal(1, tiles[tile.y][tile.x]);
+			Assert.Equal(held - 1, tiles[fromTile.y][fromTile.x]);
+		}
+	}
+
 	// The stage's opening units come out; two of the same unit compose into the unit the chart
 	// names, selling a unit gives back its grade's soul price.
 	[Fact]
