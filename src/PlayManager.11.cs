@@ -251,8 +251,6 @@ public partial class PlayManager : ManagerBase
             {
                 ac_np_waveFinishBonus(_stageLevel.Value);
             }
-            // The last wave may have been killed off while it was still popping.
-            UpdateMonCount();
             ShowSkipButton();
         }
     }

@@ -13,6 +13,8 @@ public partial class GameStart
 		{
 			PlayManager pm = Root<PlayManager>();
 			pm.uiEventReceiver = Root<UIEventReceiver>();
+			// one buff particle a buff kind BuffManager.GetBuffIdx names (0-18)
+			pm.MAX_BUFF_TYPE_COUNT = 19;
 			// the kill counters (serialized values, counted from 0)
 			pm.monKillCount = new MySecurityInt(0);
 			pm.bossKillCount = new MySecurityInt(0);
@@ -44,6 +46,8 @@ public partial class GameStart
 			PlayUI ui = g.AddComponent<PlayUI>();
 			ShownParts(ui, 2);
 			Pulse(ui.showWaveInformItem.timerSprite.gameObject.AddComponent<LScaleAnimation>());
+			// The speed button (PlayManager.OnX2) keeps the speed id it shows, 1 (x1) at the start.
+			ui.x2ButtonSprite.gameObject.AddComponent<ID>().id = 1;
 			ui.stopUI = Part(g, "StopUI", typeof(StopUI));
 			StopUI stop = ui.stopUI.GetComponent<StopUI>();
 			stop.specialRuleSprite = Part(ui.stopUI, "specialRuleSprite", typeof(UICharacterSprite), typeof(BoxCollider2D)).GetComponent<UICharacterSprite>();
@@ -75,8 +79,10 @@ public partial class GameStart
 		// The heroes' skill and buff effects: pooled objects (ObjBase) that the skills make ahead
 		// (D0_SkillBase.PreInitFireObj); the heroes' attack particles are the shots of the units that
 		// shoot (Attack.ShootObj).
-		foreach (string folder in new[] { "SkillParticles", "BufParticles" })
-			Resources.RegisterPrefab("Play/Particles/" + folder + "/Prefabs/*", g => g.AddComponent<ObjBase>());
+		Resources.RegisterPrefab("Play/Particles/SkillParticles/Prefabs/*", g => g.AddComponent<ObjBase>());
+		// a buff's or debuff's mark on the unit it lands on (Buff: its kind, level and timer); the
+		// folder's buffCounter is the units' buff count
+		Resources.RegisterPrefab("Play/Particles/BufParticles/Prefabs/*", g => { if (g.GetComponent<BuffCounter>() == null) g.AddComponent<Buff>(); });
 		Resources.RegisterPrefab("Play/Particles/CharacParticles/Prefabs/*", g => g.AddComponent<ShootObj>());
 	}
 

@@ -21,6 +21,15 @@ public partial class GameStart
 			rm.resultUserRankItem.icon = Child<UISprite>(rm.resultUserRankItem, "icon", true);
 			Keyframes(rm.resultUserRankItem.icon.gameObject.AddComponent<LPositionAnimation>(), 2).localPos = new Vector3[2];
 			Keyframes(rm.resultUserRankItem.icon.gameObject.AddComponent<LRotationAnimation>(), 2).localEulerAngle = new Vector3[2];
+			// The stage's name, clear or fail, and its time and best record (or the last wave).
+			StageResultInformWindow inform = Child<StageResultInformWindow>(rm, "stageResultInformWindow", true);
+			rm.stageResultInformWindow = inform;
+			inform.stageClearLabel = Child<UILabel>(inform, "stageClearLabel", true);
+			inform.stageNameLabel = Child<UILabel>(inform, "stageNameLabel", true);
+			Inform_Stage stage = inform.inform_Stage = Child<Inform_Stage>(inform, "inform_Stage", true);
+			stage.bestInformLabel = Child<UILabel>(stage, "bestInformLabel", true);
+			stage.lastWaveLabel = Child<UILabel>(stage, "lastWaveLabel", true);
+			stage.secondsLabel = Child<UILabel>(stage, "secondsLabel", true);
 			Root<ResultEventManager>();
 			// Loads the shared atlases the reward icons are made from (LobbyManager.Awake).
 			Root<LobbyManager>();

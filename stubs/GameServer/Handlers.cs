@@ -521,13 +521,19 @@ namespace GameServer
 			return stage;
 		}
 
-		// A stage's reward adds its gold and exp per wave reached, and a clear records the stage.
+		// A stage's reward adds its gold and exp per wave reached; a clear adds the clear rewards
+		// the lobby lists (all but the gold and exp of condition 0, which the waves give) and
+		// records the stage.
 		Dictionary<string, object> StageRewards(Dictionary<string, string> r)
 		{
 			int stageId = Int(r, "stageId"), waves = Int(r, "lastWave"), secs = Int(r, "seconds");
 			Dictionary<string, object> stage = Account.Stage(stageId);
 			bool isClear = Int(r, "isClear") > 0;
-			Dictionary<string, object> rewards = Give("gold", (int)stage["waveGold"] * waves, "exp", (int)stage["waveExp"] * waves);
+			List<object> got = new List<object> { "gold", (int)stage["waveGold"] * waves, "exp", (int)stage["waveExp"] * waves };
+			int[] ids = (int[])stage["rewardId"], counts = (int[])stage["rewardCount"], conditions = (int[])stage["clearConditionIdx"];
+			for (int i = 0; isClear && i < ids.Length; i++)
+				if (conditions[i] != 0 || (ids[i] != 5000 && ids[i] != 5001)) got.AddRange(new object[] { Key(ids[i]), counts[i] });
+			Dictionary<string, object> rewards = Give(got.ToArray());
 			bool isFinal = false;
 			if (isClear)
 			{

@@ -54,7 +54,7 @@ namespace UnityEngine
 			foreach (Component c in src.components)
 			{
 				if (c is Transform || c.destroyed) continue;
-				Component n = (Component)Activator.CreateInstance(c.GetType(), true);
+				Component n = UnityPlayer.NewComponent(c.GetType());
 				n.go = dst;
 				dst.components.Add(n);
 				if (c is Behaviour b) ((Behaviour)n).SetEnabledQuiet(b.enabled);

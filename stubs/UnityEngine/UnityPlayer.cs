@@ -225,7 +225,7 @@ namespace UnityEngine
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
 				if (rc.type != null && !rc.type.IsAbstract && g.GetComponent(rc.type) == null)
 					AddComponent(g, rc.type);
-			Component c = (Component)Activator.CreateInstance(type, true);
+			Component c = NewComponent(type);
 			c.go = g;
 			g.components.Add(c);
 			MonoBehaviour mb = c as MonoBehaviour;
@@ -242,6 +242,19 @@ namespace UnityEngine
 		}
 
 		internal static void AddBehaviour(MonoBehaviour mb) { behaviours.Add(mb); }
+
+		// A script without a parameterless constructor (only one taking values) is made as the
+		// engine makes scripts: allocated, then its nearest base class's constructor run.
+		internal static Component NewComponent(Type type)
+		{
+			const System.Reflection.BindingFlags any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+			if (type.GetConstructor(any, null, Type.EmptyTypes, null) != null) return (Component)Activator.CreateInstance(type, true);
+			object c = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+			Type b = type.BaseType;
+			while (b.GetConstructor(any, null, Type.EmptyTypes, null) == null) b = b.BaseType;
+			b.GetConstructor(any, null, Type.EmptyTypes, null).Invoke(c, null);
+			return (Component)c;
+		}
 
 		static void Awake(MonoBehaviour mb)
 		{

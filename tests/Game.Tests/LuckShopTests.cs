@@ -8,7 +8,7 @@ public class LuckShopTests
 {
 	// In the Lobby, the skill point screen's shop perk (a point) and start soul (5 points, 5000
 	// soul) are learnt, then stage 1 is started from the world map.
-	static PlayManager PlayWith(GameRun run, int shopSkill)
+	internal static PlayManager PlayWith(GameRun run, int shopSkill)
 	{
 		LobbyEventReciever lobby = GameRun.Live<LobbyEventReciever>();
 		lobby.OnGoToSkillPointScene();

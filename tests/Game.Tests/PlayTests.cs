@@ -196,4 +196,70 @@ public class PlayTests
 			GameRun.Until(() => PlayerData.Instance.gold.Value == run.Account.money["gold"], 10);
 		}
 	}
+
+	// The tutorial stage's script brings out its heroes against the field of monsters; hero 214's
+	// skill 104 (ContinueDeBuff_R) keeps a defence debuff of level 50 on the monsters within its
+	// range (40 frames, given again every 20): their defence drops by it.
+	[Fact]
+	public void AHerosSkillLandsItsDebuffOnTheMonstersInItsRange()
+	{
+		using (new GameRun(false))
+		{
+			IntroTests.ReachStage499();
+			Buff def = null;
+			GameRun.Until(() => (def = MonsterManager.Instance.monsterList.SelectMany(m => m.Buffs).FirstOrDefault(b => b.bufId == 104)) != null, 60);
+			Character mon = MonsterManager.Instance.monsterList.First(m => m.Buffs.Contains(def));
+			Assert.Equal(214, def.giveDeskCharac.id);
+			Assert.Equal(DebuffType.def, def.debuffType);
+			Assert.Equal(50f, def.bufLevel.Value);
+			Assert.InRange(def.endTimerFrame - PlayManager.Instance.TimerFrame, 1, 40);
+			Assert.True(mon.hp.BonusDef.Value <= -50f);
+		}
+	}
+
+	// Stage 1 played to its end at the speed button's 1.5x: the soul the kills give goes to the
+	// grade upgrader (grade 1, the opening units' grade), the first boss's dark soul to the
+	// gambler's unit (a unit of a higher grade, if it wins). The last boss killed clears the
+	// stage; the result screen shows the clear, and the server gives the waves' gold and exp, the
+	// clear's rewards (the jewels and exp the lobby lists) and records the clear.
+	[Fact]
+	public void TheArmyGrownWithTheSoulItEarnsClearsStage1AndTheResultGivesTheClearRewards()
+	{
+		using (GameRun run = new GameRun(true))
+		{
+			int gold = run.Account.money["gold"], jewel = run.Account.money["jewel"], exp = run.Account.money["exp"], level = run.Account.level;
+			PlayManager pm = StartStage(1);
+			UIEventReceiver ui = GameRun.Live<UIEventReceiver>();
+			pm.OnX2(pm.playUI.x2ButtonSprite.gameObject);
+			Assert.Equal(1.5f, Time.timeScale);
+			GameRun.Until(() => Units.Count == 4, 10);
+			Func<Transform, int, bool> press = (tf, idx) =>
+			{
+				Character c = tf.GetComponent<Character>();
+				Tap(pm, c);
+				if (!UnityPlayer.RunUntil(() => c.IsCanCompose[idx], 2f)) return false;
+				ui.OnCompose(Button(idx));
+				return true;
+			};
+			int[][] upgrades = ComposeChartManager.Instance.composeChart[452];
+			for (int i = 0; i < 600 && pm.timerStatus != (int)PlayManager.TimerStatus.GAMEOVER; i++)
+			{
+				UnityPlayer.Run(0.5f);
+				if (pm.DarkSoul >= 3) press(pm.gamblerTf, 1);
+				if (pm.Soul >= upgrades[0][2]) press(pm.gradeUpgraderTf, 0);
+			}
+			Assert.Equal(10, pm.StageLevel.Value);
+			Assert.Equal(2, pm.bossKillCount.Value);
+			Assert.Equal(0, Monsters - pm.EventObjCount);
+
+			GameRun.Until(() => GameRun.Scene == "Result", 30);
+			GameRun.Until(() => run.Account.money["jewel"] != jewel, 10);
+			Assert.Equal(gold + 500, run.Account.money["gold"]);
+			Assert.Equal(jewel + 10, run.Account.money["jewel"]);
+			Assert.Equal(exp + 150, run.Account.money["exp"] + run.Account.maxExp * (run.Account.level - level));
+			Assert.Equal(1, run.Account.stageClears[1]);
+			GameRun.Until(() => PlayerData.Instance.gold.Value == run.Account.money["gold"], 10);
+			Assert.Contains("@StageClear", LobbyTests.Labels());
+		}
+	}
 }

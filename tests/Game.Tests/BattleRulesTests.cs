@@ -1,0 +1,118 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The battle's rules in stage 1 started from the Lobby: damage, buffs, the gambler's gambles.
+public class BattleRulesTests
+{
+	static PlayManager Stage(GameRun run)
+	{
+		LobbyTests.StartStage1(run);
+		GameRun.Until(() => GameRun.Scene == "Play" && PlayManager.Instance != null && PlayManager.Instance.isGameStart);
+		GameRun.Until(() => CharacManager.Instance.characList.Count == 4, 10);
+		return PlayManager.Instance;
+	}
+
+	// A unit's hits on a fresh monster armoured (defence +50) and cursed (magic +50%) by debuffs:
+	// under 1 is no hit; a critical physical hit is attack x critical value x the attributes' gap,
+	// cut by def/(def+50); magic skips defence and is amplified; a killing hit removes the monster
+	// and counts the kill for the stage and the unit.
+	[Fact]
+	public void AUnitsHitsLowerAMonstersHpByTheFormula()
+	{
+		using (GameRun run = LobbyTests.ToLobby())
+		{
+			Stage(run);
+			GameRun.Until(() => MonsterManager.Instance.monsterList.Count > 0, 20);
+			Character mon = MonsterManager.Instance.monsterList[0], unit = CharacManager.Instance.characList
+				.OrderBy(u => new[] { -1, 2 }.Contains(mon.hp.AttributeType - u.AttributeType) ? 0 : 1).First();
+			Singleton<BuffCollectManager>.Instance.GiveDeBuff(mon, unit, DebuffType.defUp, 600, 50f, 901);
+			Singleton<BuffCollectManager>.Instance.GiveDeBuff(mon, unit, DebuffType.magicPowerAmplify, 600, 50f, 902);
+			UnityPlayer.Frame();
+			Hp hp = mon.hp;
+			float p = unit.attack.AttackPower.Value, cri = unit.attack.CriVal.Value, def = hp.TotalDef, full = hp.CurHp;
+			Assert.Equal(50f, def);
+			int gap = hp.AttributeType - unit.AttributeType;
+			float physical = p * cri * (gap == -1 || gap == 2 ? 1.2f : gap == 1 || gap == -2 ? 0.8f : 1f);
+			hp.GetDamage(unit, 0.5f, unit.AttributeType, cri);
+			Assert.Equal(full, hp.CurHp);
+			hp.GetDamage(unit, p, unit.AttributeType, cri);
+			Assert.Equal(full - physical * 0.5f, hp.CurHp, 2);
+			float left = hp.CurHp;
+			hp.GetMagicalDamage(unit, p, 30);
+			Assert.Equal(left - p * 1.5f, hp.CurHp, 2);
+
+			int kills = PlayManager.Instance.monKillCount.Value, unitKills = unit.KillCount;
+			Assert.True(hp.GetTrueDamage(unit, hp.CurHp));
+			UnityPlayer.Frame();
+			Assert.DoesNotContain(mon, MonsterManager.Instance.monsterList);
+			Assert.Equal(kills + 1, PlayManager.Instance.monKillCount.Value);
+			Assert.Equal(unitKills + 1, unit.KillCount);
+		}
+	}
+
+	// An attack-power buff of 50% for 60 frames adds half the unit's attack power; the same
+	// skill's buff 40 frames later restarts the timer instead of adding another half; at its end
+	// the bonus is gone.
+	[Fact]
+	public void ABuffRaisesAttackPowerUntilItsTimerEnds()
+	{
+		using (GameRun run = LobbyTests.ToLobby())
+		{
+			PlayManager pm = Stage(run);
+			Attack attack = CharacManager.Instance.characList[0].attack;
+			float bonus = attack.BonusAttackPower, power = attack.AttackPower.Value;
+			Action give = () => Singleton<BuffCollectManager>.Instance.GiveBuff(attack.character, BuffType.percentAtkPower, 60, new MySecurityFloat(50f), 1);
+			give();
+			UnityPlayer.Frame();
+			int start = pm.TimerFrame;
+			Assert.Equal(bonus + power * 0.5f, attack.BonusAttackPower, 2);
+			GameRun.Until(() => pm.TimerFrame >= start + 40, 2);
+			give();
+			GameRun.Until(() => pm.TimerFrame >= start + 70, 2);
+			Assert.Equal(bonus + power * 0.5f, attack.BonusAttackPower, 2);
+			GameRun.Until(() => attack.BonusAttackPower == bonus, 2);
+			Assert.True(pm.TimerFrame >= start + 98, "ended at " + (pm.TimerFrame - start));
+		}
+	}
+
+	// The gambler (start soul 5000, no dark soul): the dark-soul gamble is refused while the dark
+	// soul is short of its stake; each soul gamble takes its price and pays between -price*min and
+	// price*max, never leaving less than no soul.
+	[Fact]
+	public void TheGamblesTakeTheirStakeAndPayWithinTheirRange()
+	{
+		using (GameRun run = LobbyTests.ToLobby())
+		{
+			PlayManager pm = LuckShopTests.PlayWith(run, 2);
+			Character gambler = pm.gamblerTf.GetComponent<Character>();
+			int units = CharacManager.Instance.characList.Count;
+			Assert.Equal(0, pm.DarkSoul);
+			Press(pm, gambler, 1);
+			Assert.False(gambler.IsCanCompose[1]);
+			Assert.Equal(units, CharacManager.Instance.characList.Count);
+
+			int price = ComposeChartManager.Instance.composeChart[450][3][2];
+			for (int i = 0; i < 6 && pm.Soul >= price; i++)
+			{
+				int left = pm.Soul - price;
+				Press(pm, gambler, 3);
+				Assert.NotEqual(left + price, pm.Soul); // (a payout of exactly the stake: 1 in 8400)
+				Assert.InRange(pm.Soul, Math.Max(0, left - (int)(price * pm.minSoulGambleVal.Value)), left + (int)(price * pm.maxSoulGambleVal.Value));
+			}
+		}
+	}
+
+	static void Press(PlayManager pm, Character shop, int idx)
+	{
+		UnityPlayer.Run(0.3f);
+		pm.ClickedTf = shop.tf;
+		pm.ClickedMyCharac(false);
+		pm.ShowStatus();
+		UnityPlayer.Run(0.2f);
+		GameObject button = new GameObject("button");
+		button.AddComponent<ID>().id = idx;
+		GameRun.Live<UIEventReceiver>().OnCompose(button);
+	}
+}
