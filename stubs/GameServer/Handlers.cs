@@ -156,9 +156,10 @@ namespace GameServer
 					return D("uses", uses, "weapon", wd); } },
 				{ "ReqSellWeapon", r => {
 					int[] ids = Ints(r, "tableIds");
-					int price = ids.Sum(id => SellPrice(Find(a.weapons, id)));
+					bool isExtraction = Int(r, "isExtraction") > 0;
+					int price = ids.Select(id => Find(a.weapons, id)).Sum(wd => isExtraction ? Powder(Account.PowderValue[Account.Grade((int)wd["weaponId"])], (int)wd["transcend"]) : SellPrice(wd));
 					Dictionary<string, object> uses = Take("weapon", ids);
-					return D("uses", uses, "rewards", Give(Int(r, "isExtraction") > 0 ? "powder" : "gold", Int(r, "isExtraction") > 0 ? price / 10 : price)); } },
+					return D("uses", uses, "rewards", Give(isExtraction ? "powder" : "gold", price)); } },
 				{ "ReqTranscendUpWeapon", r => {
 					// The gold of the base's count; the try's points and the base's transcend exp
 					// out of the points that count needs are its chance; a fail keeps the try's
@@ -490,8 +491,7 @@ namespace GameServer
 			{
 				int v = Account.PowderValue[grade];
 				if (Ability(17)) v += (int)Math.Round(v * (30000 / 100000f));
-				v = Transcend(v, transcend);
-				price = _ran.Next(v - (int)Math.Ceiling(v * Account.PowderPercent / 100f), v + v * Account.PowderPercent / 100 + 1);
+				price = Powder(v, transcend);
 			}
 			else if (isWeapon)
 				price = SellPrice(x);
@@ -499,6 +499,13 @@ namespace GameServer
 				price = grade < 1 || grade > 5 ? 0 : new[] { 75, 125, 250, 500, 1000 }[grade - 1] + Enumerable.Range(1, level).Sum(i => new[] { 100, 150, 250, 500, 1000 }[grade - 1] + new[] { 50, 100, 250, 500, 1000 }[grade - 1] * i);
 			Dictionary<string, object> uses = Take(isWeapon ? "weapon" : "magic", new[] { Int(r, "tableId") });
 			return D("uses", uses, "rewards", Give(isExtraction ? "powder" : "gold", price));
+		}
+
+		// Powder of a value, 20% more a transcend, a random amount of the range the windows show.
+		int Powder(int v, int transcend)
+		{
+			v = Transcend(v, transcend);
+			return _ran.Next(v - (int)Math.Ceiling(v * Account.PowderPercent / 100f), v + v * Account.PowderPercent / 100 + 1);
 		}
 
 		static int Transcend(int price, int transcend)
