@@ -144,18 +144,13 @@ public partial class GameStart
 		Resources.RegisterPrefab("Play/UI/Prefabs/hpGage", g => BlankArt(g.AddComponent<HpGageSprite>(), "hpGage"));
 		// The unit sprites come with a character's name set (the setter of CharacName only takes a
 		// new one over a set name).
-		Resources.RegisterPrefab("Characs/Prefabs/characSprite", g =>
-		{
-			CharacterSprite sprite = g.AddComponent<CharacterSprite>();
-			sprite.characName = "c000";
-			BlankArt(sprite, "characSprite");
-		});
-		Resources.RegisterPrefab("Play/Monsters/Prefabs/monSprite", g =>
-		{
-			CharacterSprite sprite = g.AddComponent<CharacterSprite>();
-			sprite.characName = "c000";
-			BlankArt(sprite, "monSprite");
-		});
+		foreach (string path in new[] { "Characs/Prefabs/characSprite", "Play/Monsters/Prefabs/monSprite" })
+			Resources.RegisterPrefab(path, g =>
+			{
+				CharacterSprite sprite = g.AddComponent<CharacterSprite>();
+				sprite.characName = "c000";
+				BlankArt(sprite, g.name);
+			});
 		Resources.RegisterPrefab("Play/UI/Prefabs/normalMyStringSprite", g => BlankArt(g.AddComponent<MyDynamicStringSprite>(), "normalMyStringSprite"));
 		Resources.RegisterPrefab("Play/UI/Prefabs/ShowRange", g => g.AddComponent<MeshRenderer>());
 		Resources.RegisterPrefab("Play/UI/Prefabs/ShowPeak", g =>

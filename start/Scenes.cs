@@ -96,12 +96,13 @@ public partial class GameStart
 			title.accessTermsWindowObj = Child<AccessTermsWindow>(title, "accessTermsWindow", false).gameObject;
 			title.parentTf = Child<Transform>(title, "parentTf", true);
 			// items: the weapon and artifact tables kept in the inspector (exp and price per level,
-			// value per grade, percents), plainest working values.
+			// value per grade, percents), plainest working values; the prices are the server's.
 			WeaponDataManager wdm = Root<WeaponDataManager>();
-			wdm.needExp = Steps(50, 100); wdm.price = Steps(50, 10); wdm.weaponValue = Steps(8, 100); wdm.powderValue = Steps(8, 10); wdm.gradeUpPrices = Steps(7, 1000);
-			wdm.fcExpPercent = Inspector(100); wdm.sellPercent = Inspector(50); wdm.powderPercent = Inspector(10);
+			wdm.needExp = Steps(50, 100); wdm.price = GameServer.Account.WeaponLevelPrice; wdm.weaponValue = GameServer.Account.WeaponValue;
+			wdm.powderValue = GameServer.Account.PowderValue; wdm.gradeUpPrices = Steps(7, 1000);
+			wdm.fcExpPercent = Inspector(100); wdm.sellPercent = Inspector(GameServer.Account.SellPercent); wdm.powderPercent = Inspector(GameServer.Account.PowderPercent);
 			MagicDataManager mdm = Root<MagicDataManager>();
-			mdm.powderValue = Steps(8, 10); mdm.powderPercent = Inspector(10);
+			mdm.powderValue = GameServer.Account.PowderValue; mdm.powderPercent = Inspector(GameServer.Account.PowderPercent);
 			Root<AbillityManager>();
 			Root<InventoryDataManager>();
 		});

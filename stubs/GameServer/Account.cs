@@ -27,9 +27,9 @@ namespace GameServer
 		public static readonly int[][] GuerrillaGoods = {
 			new[] { 101001, 1, 5000, 1000, 0 }, new[] { 101002, 1, 5004, 10, 10 }, new[] { 101003, 1, 5000, 2000, 0 },
 			new[] { 101000, 2, 5000, 1500, 0 }, new[] { 110001, 5, 5004, 20, 20 }, new[] { 100004, 1, 5004, 30, 0 } };
-		// The weapon and artifact tables the game keeps in its inspector (the start gives it the
-		// same): powder per grade, weapon value per grade, weapon price per level, the sell percent
-		// and the powder range percent.
+		// The weapon and artifact tables the game keeps in its inspector (the start gives it these):
+		// powder per grade, weapon value per grade, weapon price per level, the sell percent and the
+		// powder range percent.
 		public static readonly int[] PowderValue = { 10, 20, 30, 40, 50, 60, 70, 80 };
 		public static readonly int[] WeaponValue = { 100, 200, 300, 400, 500, 600, 700, 800 };
 		public static readonly int[] WeaponLevelPrice = Enumerable.Range(1, 50).Select(lv => 10 * lv).ToArray();

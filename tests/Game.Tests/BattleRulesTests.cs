@@ -107,12 +107,8 @@ public class BattleRulesTests
 	static void Press(PlayManager pm, Character shop, int idx)
 	{
 		UnityPlayer.Run(0.3f);
-		pm.ClickedTf = shop.tf;
-		pm.ClickedMyCharac(false);
-		pm.ShowStatus();
+		PlayTests.Tap(pm, shop);
 		UnityPlayer.Run(0.2f);
-		GameObject button = new GameObject("button");
-		button.AddComponent<ID>().id = idx;
-		GameRun.Live<UIEventReceiver>().OnCompose(button);
+		GameRun.Live<UIEventReceiver>().OnCompose(PlayTests.Button(idx));
 	}
 }

@@ -33,13 +33,9 @@ public class LuckShopTests
 	static void Buy(PlayManager pm, Character shop, int idx)
 	{
 		UnityPlayer.Run(0.5f);
-		pm.ClickedTf = shop.tf;
-		pm.ClickedMyCharac(false);
-		pm.ShowStatus();
+		PlayTests.Tap(pm, shop);
 		GameRun.Until(() => shop.IsCanCompose[idx], 2);
-		GameObject button = new GameObject("button");
-		button.AddComponent<ID>().id = idx;
-		GameRun.Live<UIEventReceiver>().OnCompose(button);
+		GameRun.Live<UIEventReceiver>().OnCompose(PlayTests.Button(idx));
 	}
 
 	// The luck shop: a luck card for 3000 soul, whose bonus is kept and whose price then rises by

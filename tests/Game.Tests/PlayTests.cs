@@ -19,7 +19,7 @@ public class PlayTests
 
 	static int Monsters { get { return MonsterManager.Instance.monsterList.Count; } }
 
-	static GameObject Button(int id)
+	internal static GameObject Button(int id)
 	{
 		GameObject b = new GameObject("button");
 		b.AddComponent<ID>().id = id;
@@ -29,7 +29,7 @@ public class PlayTests
 	static System.Collections.Generic.List<Character> Units { get { return CharacManager.Instance.characList; } }
 
 	// A tap on a unit: touched, then released in place (its status panel opens).
-	static void Tap(PlayManager pm, Character unit)
+	internal static void Tap(PlayManager pm, Character unit)
 	{
 		pm.ClickedTf = unit.tf;
 		pm.ClickedMyCharac(false);
