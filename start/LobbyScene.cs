@@ -280,6 +280,9 @@ public partial class GameStart
 		StageWindow stage = lm.scene_StageInform = Child<StageWindow>(lm, "scene_StageInform", false);
 		stage.challengeButton = Child<BoxCollider>(stage, "challengeButton", true).gameObject;
 		stage.stageItem = Child<StageItem>(stage, "stageItem", true);
+		// The fast defence's result window lays its reward icons out on a grid.
+		stage.fastDefInformWindow = Child<StageInformWindow>(stage, "fastDefInformWindow", false);
+		stage.fastDefInformWindow.rewardItemsParent = Child<UIGrid>(stage.fastDefInformWindow, "rewardItems", true).transform;
 		// Its costs (hearts, tickets, hearts again, tickets), each label on its own icon.
 		stage.stageItem.needHeartsLabel = new UILabel[4];
 		for (int i = 0; i < 4; i++) stage.stageItem.needHeartsLabel[i] = Child<UILabel>(Child<Transform>(stage.stageItem, "need" + i, true), "label", true);

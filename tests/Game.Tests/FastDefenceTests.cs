@@ -13,7 +13,9 @@ public class FastDefenceTests
 			GameRun.Live<LobbyEventReciever>().OnFastDefence();
 			LobbyManager.Instance.confirmWindow.OnConfirm();
 			GameRun.Until(() => run.Account.money["ticket"] < ticket);
-			UnityPlayer.Run(1f);
+			UnityPlayer.Run(3f);
+			// one confirm, one charge (a failed answer would be sent again each second)
+			Assert.Equal(ticket - 1, run.Account.money["ticket"]);
 			Assert.True(run.Account.money["gold"] > gold && run.Account.money["heart"] < heart);
 			Assert.Equal(run.Account.money["ticket"], PlayerData.Instance.ticket.Value);
 			Assert.True(StageInformLobby.Instance.fastDefInformWindow.gameObject.activeSelf);
