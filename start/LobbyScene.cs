@@ -342,16 +342,10 @@ public partial class GameStart
 		aw.udp2.gridObj = aw.inventoryGrid.gameObject;
 		aw.selectArtifactItems = Children<ArtifactItem>(aw, "slot", MagicDataManager.MAX_SLOT_COUNT, true);
 		LevelUpArtifactWindow law = aw.levelUpArtifactWindow = Child<LevelUpArtifactWindow>(aw, "levelUpArtifactWindow", false);
-		law.udp2 = Child<UIDraggablePanel2>(law, "udp2", true);
-		law.udp2.TemplatePrefab = artifactIcon;
-		law.grid = Child<UIGrid>(law.udp2, "grid", true);
-		law.udp2.gridObj = law.grid.gameObject;
-		law.levelUpArtifactItems = Children<ArtifactItem>(law, "slot", 2, true);
-		law.levelUpButtonWidgets = Buttons<UIWidget>(law, "levelUpButton", 2);
-		law.informStrObj = Child<UILabel>(law, "informStr", false).gameObject;
-		law.informStrObj.AddComponent<Timer>();
-		law.showArtifactItem = Child<ShowWeaponItem>(law, "showArtifactItem", true);
-		law.showArtifactItem.grades = Objects<Transform>(law.showArtifactItem, "grade", 7);
+		law.udp2 = ArtifactList(law, artifactIcon, "levelUpButton", out law.grid, out law.informStrObj, out law.levelUpArtifactItems, out law.levelUpButtonWidgets, out law.showArtifactItem);
+		// The grade-up window holds the same.
+		GradeUpArtifactWindow gaw = aw.gradeUpArtifactWindow = Child<GradeUpArtifactWindow>(aw, "gradeUpArtifactWindow", false);
+		gaw.udp2 = ArtifactList(gaw, artifactIcon, "gradeUpButton", out gaw.grid, out gaw.informStrObj, out gaw.gradeUpArtifactItems, out gaw.gradeUpButtonWidgets, out gaw.showArtifactItem);
 		SellArtifactWindow saw = aw.sellArtifactWindow = Child<SellArtifactWindow>(aw, "sellArtifactWindow", false);
 		saw.sellMatObjs = Objects<ArtifactItem>(saw, "mat", 9);
 		BoxCollider artifactSell = Child<BoxCollider>(saw, "sellButton", true);
@@ -411,6 +405,10 @@ public partial class GameStart
 		gpw.udp2.TemplatePrefab = UnityPlayer.Prefab("inventoryItem", typeof(InventoryItem));
 		gpw.udp2.gridObj = Child<UIGrid>(gpw.udp2, "grid", true).gameObject;
 		gpw.presentButtonWidgets = Buttons<UIWidget>(gpw, "presentButton", 2);
+		// The quest window: its materials' grid and its button.
+		GoddessQuestWindow gqw = giw.goddessQuestWindow = Child<GoddessQuestWindow>(giw, "goddessQuestWindow", false);
+		gqw.grid = Child<UIGrid>(gqw, "grid", true);
+		gqw.compWidgets = Buttons<UIWidget>(gqw, "compButton", 2);
 
 		// The character screen's class tabs and icon list; the character inform window's rows.
 		CharacWindow cw = lm.scene_Charac = Child<CharacWindow>(lm, "scene_Charac", false);
@@ -480,16 +478,14 @@ public partial class GameStart
 		ww.selectWeaponWindow.weaponIconItems = Children<WeaponIconItem>(ww.selectWeaponWindow, "slot", 8, true);
 		ww.levelUpWeaponWindow = Child<LevelUpWeaponWindow>(ww, "levelUpWeaponWindow", false);
 		ww.levelUpWeaponWindow.levelUpMatObjs = Objects<WeaponIconItem>(ww.levelUpWeaponWindow, "mat", WeaponLobby.MAX_MAT_INDEX);
-		ww.levelUpWeaponWindow.showWeaponItem = Child<ShowWeaponItem>(ww.levelUpWeaponWindow, "showWeaponItem", true);
-		ww.levelUpWeaponWindow.showWeaponItem.grades = Objects<Transform>(ww.levelUpWeaponWindow.showWeaponItem, "grade", 7);
-		ww.levelUpWeaponWindow.udp2 = WeaponList(ww.levelUpWeaponWindow, ww, out ww.levelUpWeaponWindow.grid, out ww.levelUpWeaponWindow.informStrObj);
+		ww.levelUpWeaponWindow.showWeaponItem = ShownItem(ww.levelUpWeaponWindow, "showWeaponItem");
+		ww.levelUpWeaponWindow.udp2 = WeaponList(ww.levelUpWeaponWindow, ww.udp2.TemplatePrefab, out ww.levelUpWeaponWindow.grid, out ww.levelUpWeaponWindow.informStrObj);
 		ww.levelUpWeaponWindow.levelUpButtonWidgets = Buttons<UIWidget>(ww.levelUpWeaponWindow, "levelUpButton", 2);
 		// The grade-up window: its list, informing text, the two recipes it can show (result and
 		// three materials each) and its button.
 		GradeUpWeaponWindow guw = ww.gradeUpWeaponWindow = Child<GradeUpWeaponWindow>(ww, "gradeUpWeaponWindow", false);
-		guw.udp2 = WeaponList(guw, ww, out guw.grid, out guw.informStrObj);
-		guw.showWeaponItem = Child<ShowWeaponItem>(guw, "showWeaponItem", true);
-		guw.showWeaponItem.grades = Objects<Transform>(guw.showWeaponItem, "grade", 7);
+		guw.udp2 = WeaponList(guw, ww.udp2.TemplatePrefab, out guw.grid, out guw.informStrObj);
+		guw.showWeaponItem = ShownItem(guw, "showWeaponItem");
 		guw.showCanComposeWeaponItems = Children<ShowCanComposeWeaponItem>(guw, "recipe", 2, true);
 		foreach (ShowCanComposeWeaponItem recipe in guw.showCanComposeWeaponItems)
 			recipe.mats = Children<WeaponUpgradeMatIcon>(recipe, "mat", 3, true);
@@ -504,18 +500,39 @@ public partial class GameStart
 			Child<UILabel>(sell, "price", true), Child<UILabel>(sell, "label", true) };
 		// The transcend window: its list of weapons and its informing text.
 		TranscendWeaponWindow tw = ww.transcendWindow = Child<TranscendWeaponWindow>(ww, "transcendWindow", false);
-		tw.udp2 = WeaponList(tw, ww, out tw.grid, out tw.informStrObj);
+		tw.udp2 = WeaponList(tw, ww.udp2.TemplatePrefab, out tw.grid, out tw.informStrObj);
 	}
 
-	// A weapon window's list of the weapon screen's icons in a grid, and its informing text.
-	static UIDraggablePanel2 WeaponList(Component window, WeaponWindow ww, out UIGrid grid, out GameObject informStrObj)
+	// A weapon or artifact window's list of its screen's icons in a grid, and its informing text.
+	static UIDraggablePanel2 WeaponList(Component window, GameObject template, out UIGrid grid, out GameObject informStrObj)
 	{
 		UIDraggablePanel2 udp2 = Child<UIDraggablePanel2>(window, "udp2", true);
-		udp2.TemplatePrefab = ww.udp2.TemplatePrefab;
+		udp2.TemplatePrefab = template;
 		grid = Child<UIGrid>(udp2, "grid", true);
 		udp2.gridObj = grid.gameObject;
 		informStrObj = Child<UILabel>(window, "informStr", false).gameObject;
 		return udp2;
+	}
+
+	// The artifact level-up or grade-up window's list, informing text (shown for a while), two
+	// slots, button and the artifact it shows.
+	static UIDraggablePanel2 ArtifactList(Component window, GameObject icon, string button, out UIGrid grid, out GameObject informStrObj,
+		out ArtifactItem[] slots, out UIWidget[] buttonWidgets, out ShowWeaponItem shown)
+	{
+		UIDraggablePanel2 udp2 = WeaponList(window, icon, out grid, out informStrObj);
+		informStrObj.AddComponent<Timer>();
+		slots = Children<ArtifactItem>(window, "slot", 2, true);
+		buttonWidgets = Buttons<UIWidget>(window, button, 2);
+		shown = ShownItem(window, "showArtifactItem");
+		return udp2;
+	}
+
+	// The weapon or artifact a window shows, with its grade stars.
+	static ShowWeaponItem ShownItem(Component window, string name)
+	{
+		ShowWeaponItem item = Child<ShowWeaponItem>(window, name, true);
+		item.grades = Objects<Transform>(item, "grade", 7);
+		return item;
 	}
 
 	static T[] Children<T>(Component parent, string name, int count, bool active) where T : Component

@@ -18,6 +18,19 @@ public class ArtifactTests
 		return grid.GetComponentsInChildren<ArtifactItem>().Where(ai => ai.myMagicData != null).ToArray();
 	}
 
+	// Puts the first two icons in the window's slots, presses its button (lets) and confirms: the
+	// second is spent.
+	static void Combine(GameRun run, LobbyEventReciever lobby, ArtifactItem[] icons, System.Action lets)
+	{
+		MagicData mat = icons[1].myMagicData;
+		lobby.OnClickArtifact(icons[0]);
+		lobby.OnClickArtifact(icons[1]);
+		lets();
+		LobbyManager.Instance.confirmWindow.OnConfirm();
+		GameRun.Until(() => !run.Account.magics.Any(m => (int)m["tableId"] == mat.magicTableId));
+		UnityPlayer.Run(0.5f);
+	}
+
 	[Fact]
 	public void LevellingUpAnArtifactSpendsGoldAndTheMaterial()
 	{
@@ -29,15 +42,31 @@ public class ArtifactTests
 			ArtifactItem[] icons = Icons(ArtifactLobby.Instance.artifactWindow.levelUpArtifactWindow.grid);
 			MagicData target = icons[0].myMagicData, mat = icons[1].myMagicData;
 			int gold = run.Account.money["gold"];
-			lobby.OnClickArtifact(icons[0]);
-			lobby.OnClickArtifact(icons[1]);
-			lobby.OnLetsLevelUpArtifact();
-			LobbyManager.Instance.confirmWindow.OnConfirm();
-			GameRun.Until(() => !run.Account.magics.Any(m => (int)m["tableId"] == mat.magicTableId));
-			UnityPlayer.Run(0.5f);
+			Combine(run, lobby, icons, lobby.OnLetsLevelUpArtifact);
 			Assert.Equal(1, (int)run.Account.magics.First(m => (int)m["tableId"] == target.magicTableId)["level"]);
 			Assert.Equal(1, target.itemLevel);
 			Assert.True(run.Account.money["gold"] < gold);
+			Assert.Equal(run.Account.money["gold"], PlayerData.Instance.gold.Value);
+			Assert.DoesNotContain(mat, PlayerData.Instance.magicDatas);
+		}
+	}
+
+	[Fact]
+	public void GradingUpTwoArtifactsAtTheirMaxLevelMakesTheNextGradeForGold()
+	{
+		// The account's two first-grade artifacts at their max level.
+		using (GameRun run = LobbyTests.ToLobby(a => a.magics.ForEach(m => m["level"] = MagicDataManager.Instance.GetMagicMaxLevel())))
+		{
+			LobbyEventReciever lobby = ArtifactScreen();
+			lobby.OnGradeUpArtifact();
+			UnityPlayer.Run(0.2f);
+			ArtifactItem[] icons = Icons(ArtifactLobby.Instance.artifactWindow.gradeUpArtifactWindow.grid);
+			MagicData target = icons[0].myMagicData, mat = icons[1].myMagicData;
+			int itemId = target.itemId, gold = run.Account.money["gold"];
+			Combine(run, lobby, icons, lobby.OnLetsGradeUpArtifact);
+			Assert.Equal(itemId + 100, (int)run.Account.magics.First(m => (int)m["tableId"] == target.magicTableId)["itemId"]);
+			Assert.Equal(itemId + 100, target.itemId);
+			Assert.Equal(gold - MagicDataManager.Instance.GetGradeUpPrice(1), run.Account.money["gold"]);
 			Assert.Equal(run.Account.money["gold"], PlayerData.Instance.gold.Value);
 			Assert.DoesNotContain(mat, PlayerData.Instance.magicDatas);
 		}

@@ -5,17 +5,24 @@ using Xunit;
 // The goddess screen, from a returning player's start into the Lobby.
 public class GoddessTests
 {
+	// The goddess screen opened on goddess 1.
+	static GoddessInformWindow FirstGoddess()
+	{
+		LobbyManager.Instance.scene_Main.OnGoToGoddessScene();
+		UnityPlayer.Run(0.5f);
+		GoddessWindow window = GoddessLobby.Instance.goddessWindow;
+		window.showGoddessItems.First(g => g.goddessData != null && g.goddessData.id == 1).OnClick();
+		return window.goddessInformWindow;
+	}
+
 	[Fact]
 	public void PresentingRunesGivesTheGoddessTheirExp()
 	{
 		using (GameRun run = LobbyTests.ToLobby())
 		{
-			LobbyManager.Instance.scene_Main.OnGoToGoddessScene();
-			UnityPlayer.Run(0.5f);
-			GoddessWindow window = GoddessLobby.Instance.goddessWindow;
-			window.showGoddessItems.First(g => g.goddessData != null && g.goddessData.id == 1).OnClick();
-			window.goddessInformWindow.OnShowPresentWindow();
-			GoddessPresentWindow present = window.goddessInformWindow.goddessPresentWindow;
+			GoddessInformWindow inform = FirstGoddess();
+			inform.OnShowPresentWindow();
+			GoddessPresentWindow present = inform.goddessPresentWindow;
 			InventoryItem rune = present.udp2.gridObj.GetComponentsInChildren<InventoryItem>().First(i => i.invenItemData.itemId == 110001);
 			int runes = run.Account.items[110001];
 			rune.OnClick();
@@ -32,6 +39,36 @@ public class GoddessTests
 			Assert.Equal(exp, run.Account.goddess.First(g => g[0] == 1)[2]);
 			Assert.Equal(exp, PlayerData.Instance.GetGoddessData(1).exp);
 			Assert.Equal(left, PlayerData.Instance.invenItemDatas.Where(i => i.itemId == 110001).Sum(i => i.ItemCount));
+		}
+	}
+
+	[Fact]
+	public void TheQuestOfAGoddessWithFullExpTakesItsMaterialsAndRaisesHerLevel()
+	{
+		int[] mats = new GoddessLobby().GetNeedQuestMats(1, 1);
+		// The goddess's exp full and the quest's materials (all items at level 1) in the bag.
+		using (GameRun run = LobbyTests.ToLobby(a =>
+		{
+			a.goddess.First(g => g[0] == 1)[2] = new GoddessLobby().GetGoddessNeedExp(1, 1);
+			for (int i = 0; i < mats.Length; i += 2) a.items[mats[i]] = mats[i + 1];
+		}))
+		{
+			GoddessInformWindow inform = FirstGoddess();
+			inform.OnShowQuestWindow();
+			GoddessQuestWindow quest = inform.goddessQuestWindow;
+			// one material a row, the button open
+			Assert.Equal(mats.Length / 2, quest.grid.GetComponentsInChildren<RewardItem>().Length);
+			Assert.True(quest.compWidgets[0].transform.parent.GetComponent<Collider>().enabled);
+			quest.OnQuest();
+			LobbyManager.Instance.confirmWindow.OnConfirm();
+			GameRun.Until(() => run.Account.goddess.First(g => g[0] == 1)[1] == 2);
+			UnityPlayer.Run(0.5f);
+			Assert.Equal(2, PlayerData.Instance.GetGoddessData(1).level);
+			for (int i = 0; i < mats.Length; i += 2)
+			{
+				Assert.False(run.Account.items.ContainsKey(mats[i]));
+				Assert.Equal(0, PlayerData.Instance.invenItemDatas.Where(d => d.itemId == mats[i]).Sum(d => d.ItemCount));
+			}
 		}
 	}
 }

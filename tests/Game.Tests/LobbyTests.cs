@@ -19,17 +19,17 @@ public class LobbyTests
 	}
 
 	// The Lobby reached; its start-up ends with the day's attendance popup.
-	public static GameRun EnterLobby()
+	public static GameRun EnterLobby(System.Action<GameServer.Account> setup = null)
 	{
-		GameRun run = Login();
+		GameRun run = Login(setup);
 		GameRun.Until(() => Attendance.gameObject.activeSelf);
 		return run;
 	}
 
 	// The Lobby reached, with the attendance popup closed by its close button.
-	public static GameRun ToLobby()
+	public static GameRun ToLobby(System.Action<GameServer.Account> setup = null)
 	{
-		GameRun run = EnterLobby();
+		GameRun run = EnterLobby(setup);
 		GameRun.Live<LobbyEventReciever>().OnCloseParentObj(Attendance.exitButton.gameObject);
 		UnityPlayer.Run(1f);
 		return run;
