@@ -3,6 +3,7 @@ using System;
 /// <summary>
 /// Holds a stage's start time, its duration in hours and its stage ID.
 /// </summary>
+[Serializable]
 public class DescendTimeTable
 {
     public DateTime startTime;

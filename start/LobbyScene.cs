@@ -250,9 +250,16 @@ public partial class GameStart
 			Child<UISprite>(tab, "bg", true);
 			Child<UILabel>(tab, "label", true);
 			climb.scroll[i] = Child<Transform>(climb, "scroll" + i, false).gameObject;
-			climb.udp2[i] = Child<UIDraggablePanel2>(climb.scroll[i].transform, "udp2", true);
-			climb.udp2[i].TemplatePrefab = Template("topRankItem", g => g.AddComponent<TopRankItem>());
+			climb.udp2[i] = ScrollList(climb.scroll[i].transform, Template("topRankItem", g => g.AddComponent<TopRankItem>()));
 		}
+		// Its rank rewards: a row a tier, with its four reward icons.
+		climb.rankRewardWindow = Child<RankRewardsWindow>(climb, "rankRewardWindow", false);
+		climb.rankRewardWindow.udp2 = ScrollList(climb.rankRewardWindow, Template("rankRewardItem", g =>
+		{
+			RankRewardItem row = g.AddComponent<RankRewardItem>();
+			row.rewardItems = new RewardItem[4];
+			for (int i = 0; i < 4; i++) row.rewardItems[i] = NewRewardItem(g);
+		}));
 		AbyssWindow abyss = lm.scene_Abyss = Child<AbyssWindow>(lm, "scene_Abyss", false);
 		abyss.rewardItems = new RewardItem[4];
 		abyss.firstRewardItems = new RewardItem[4];
@@ -261,8 +268,7 @@ public partial class GameStart
 			abyss.rewardItems[i] = NewRewardItem(abyss.gameObject);
 			abyss.firstRewardItems[i] = NewRewardItem(abyss.gameObject);
 		}
-		abyss.udp = Child<UIDraggablePanel2>(abyss, "udp", true);
-		abyss.udp.TemplatePrefab = Template("topRankItem", g => g.AddComponent<TopRankItem>());
+		abyss.udp = ScrollList(abyss, Template("topRankItem", g => g.AddComponent<TopRankItem>()));
 		// Its floor picture (an atlas whose texture the picture replaces) and its two tabs' contents.
 		abyss.illerSprite = Child<UISprite>(abyss, "illerSprite", true);
 		abyss.illerSprite.atlas = Child<UIAtlas>(abyss, "illerAtlas", true);

@@ -81,6 +81,14 @@ namespace UnityEngine
 				&& (t.Namespace == null || !(t.Namespace.StartsWith("System") || t.Namespace.StartsWith("UnityEngine")));
 		}
 
+		// An element type Unity serializes: a primitive, enum, string, engine object or value, or a
+		// [Serializable] class or struct of the scripts.
+		static bool SerializedElement(Type t)
+		{
+			return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || EngineType(t)
+				|| ScriptSerializable(t) || (t.IsValueType && (t.Attributes & TypeAttributes.Serializable) != 0);
+		}
+
 		internal static bool Serialized(FieldInfo f)
 		{
 			if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsNotSerialized) return false;
@@ -151,8 +159,9 @@ namespace UnityEngine
 		// For each script component of g: a null serialized field of a GameObject or Component type
 		// gets an inactive child named after the field (carrying that component type), one of
 		// another asset type a blank asset (not for [HideInInspector] fields); null arrays and lists
-		// become empty, null strings empty, null [Serializable] class fields new objects. A
-		// placeholder's own script gets placeholders too, a few levels deep (a window's labels).
+		// (of an element type Unity serializes) become empty, null strings empty, null [Serializable]
+		// class fields new objects. A placeholder's own script gets placeholders too, a few levels
+		// deep (a window's labels).
 		const int PlaceholderDepth = 3;
 		// What a placeholder carrying a script type holds (UnityPlayer.PlaceholderContent).
 		internal static readonly Dictionary<Type, Action<GameObject>> contents = new Dictionary<Type, Action<GameObject>>();
@@ -216,7 +225,9 @@ namespace UnityEngine
 			}
 			if (ft == typeof(string)) return "";
 			if (ft.IsArray && ft.GetArrayRank() == 1) return Array.CreateInstance(ft.GetElementType(), 0);
-			if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(ft);
+			// a list of a type Unity does not serialize (a plain class of the scripts) stays null
+			if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+				return SerializedElement(ft.GetGenericArguments()[0]) ? Activator.CreateInstance(ft) : null;
 			if (ScriptSerializable(ft) && !ft.IsGenericType)
 			{
 				try { return Activator.CreateInstance(ft, true); }

@@ -33,7 +33,11 @@ public class ChallengeTests
 			GameRun.Until(() => PlayerData.Instance.climbRankTopList.Count > 0);
 			Assert.Equal(1, PlayerData.Instance.climbRankTopList[0].rank);
 			Assert.Equal(run.Account.name, PlayerData.Instance.climbRankTopList[0].climbInform.name);
-			Assert.Contains(climb.udp2[1].gridObj.GetComponentsInChildren<TopRankItem>(true), r => r.nameLabel.text == run.Account.name);
+			// the rows shown (active), the account's among them
+			Assert.Contains(climb.udp2[1].gridObj.GetComponentsInChildren<TopRankItem>(), r => r.nameLabel.text == run.Account.name);
+			// The rank rewards: a row a tier the server gives (three).
+			climb.OnShowRankRewardWindow();
+			GameRun.Until(() => climb.rankRewardWindow.udp2.gridObj.GetComponentsInChildren<RankRewardItem>().Length == 3);
 
 			// This week's climb-top stage starts for 20 hearts.
 			int hearts = run.Account.money["heart"], week = menu.WeekVal;
@@ -55,6 +59,7 @@ public class ChallengeTests
 			GameRun.Until(() => abyss.heartLabel.text == "5" && abyss.rankingDatas.Count > 0);
 			Assert.Equal(run.Account.abyssLevel + 1, SelectStageLobby.Instance.SelectStageId.Value);
 			Assert.Equal(run.Account.name, abyss.rankingDatas[1].userName);
+			Assert.Contains(abyss.udp.gridObj.GetComponentsInChildren<TopRankItem>(), r => r.nameLabel.text == run.Account.name);
 
 			int hearts = run.Account.money["heart"];
 			abyss.GameStart();
