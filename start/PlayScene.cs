@@ -92,7 +92,9 @@ public partial class GameStart
 	{
 		Resources.RegisterPrefab("Characs/Prefabs/charac", g => Unit(g, Character.CharacType.Hero, typeof(Run), typeof(Attack), typeof(EnemyDetector)));
 		Resources.RegisterPrefab("Play/Monsters/Prefabs/mon", g => Unit(g, Character.CharacType.Monster, typeof(Hp), typeof(MonsterRun), typeof(GiveGoldWhenDie)));
-		Resources.RegisterPrefab("Play/Monsters/Prefabs/monBoss", g => Unit(g, Character.CharacType.Monster | Character.CharacType.Boss, typeof(Hp), typeof(MonsterRun), typeof(Boss)));
+		// a boss, and the abyss's nucleus (a boss its stage manager keeps in the pool)
+		foreach (string boss in new[] { "Play/Monsters/Prefabs/monBoss", "Abyss/Prefabs/mon_Nucleus" })
+			Resources.RegisterPrefab(boss, g => Unit(g, Character.CharacType.Monster | Character.CharacType.Boss, typeof(Hp), typeof(MonsterRun), typeof(Boss)));
 		Resources.RegisterPrefab("Characs/Prefabs/characForInform", g => Unit(g, Character.CharacType.Hero | Character.CharacType.ComposeChart, typeof(Run), typeof(Attack), typeof(EnemyDetector)));
 		Resources.RegisterPrefab("Play/UI/Prefabs/StatusUI", g =>
 		{
