@@ -59,9 +59,21 @@ public partial class GameStart
 		// The reward icon prefab (its name differs from its script's).
 		Resources.RegisterPrefab("Lobby/Prefabs/rewardItem", g => RewardItemContent(g.AddComponent<RewardItem>().gameObject));
 
-		// shop: the shop's tab (a toggle over its background sprite) and goods row; the guerrilla
-		// shop's window with its item slots (each with its collider) and its lobby button.
-		Resources.RegisterPrefab("Lobby/Prefabs/ShopTab", g => { g.AddComponent<UIToggle>(); Child<UISprite>(g.transform, "bg", true); });
+		// shop: the shop's tab (a toggle, one of the tabs' group, over its background sprite and
+		// name) whose change calls the tab's OnClickTab with its state and index, and the goods
+		// row; the guerrilla shop's window with its item slots (each with its collider) and its
+		// lobby button.
+		Resources.RegisterPrefab("Lobby/Prefabs/ShopTab", g =>
+		{
+			ShopTab tab = g.GetComponent<ShopTab>();
+			UIToggle toggle = g.AddComponent<UIToggle>();
+			toggle.group = 1;
+			UISprite bg = Child<UISprite>(g.transform, "bg", true);
+			UILabel name = Child<UILabel>(g.transform, "nameLabel", true);
+			SetField(tab, "nameLabel", name);
+			Wire(toggle.onChange, tab, "OnClickTab", new EventDelegate.Parameter { obj = toggle, field = "value" },
+				new EventDelegate.Parameter { obj = tab, field = "index" }, new EventDelegate.Parameter(bg), new EventDelegate.Parameter(name));
+		});
 		PrefabWith<ShopItem>("Lobby/Prefabs/shopItem");
 		Resources.RegisterPrefab("Lobby/Prefabs/GuerrillaShop/Scene_GuerrillaShop", g =>
 		{
@@ -116,8 +128,9 @@ public partial class GameStart
 			lm.rootTf = new GameObject("UI Root").transform;
 			Child<Transform>(lm.rootTf, "Anchor", true);
 			lm.characInformWindow = Child<CharacInformWindow>(lm, "characInformWindow", false).gameObject;
-			// items: the item screens' windows (ItemsContent below).
-			ItemsContent(lm);
+			// items: the item screens' windows (ItemsContent below), whose buttons call the scene's
+			// event receiver.
+			ItemsContent(lm, Root<LobbyEventReciever>());
 			// The web view event's checker, whose button goes on the main window.
 			SetField(Child<WebviewEventChecker>(lm, "webviewEventChecker", true), "buttonParent", lm.scene_Main.transform);
 			// The main window's buttons that the tutorials lock.
@@ -141,7 +154,15 @@ public partial class GameStart
 			// The stage select shows the rewards a chapter can give, one reward icon each.
 			lm.scene_SelectStage = Child<SelectStageWindow>(lm, "scene_SelectStage", false);
 			lm.scene_SelectStage.showCanGetItemObj = NewRewardItem(lm.scene_SelectStage.gameObject).gameObject;
-			Root<LobbyEventReciever>();
+			// Its hint over a locked stage: a label (with its font's material) that fades out.
+			ShowInformWhenOpenItem hint = lm.scene_SelectStage.showInformWhenOpenItem = Child<ShowInformWhenOpenItem>(lm.scene_SelectStage, "showInformWhenOpenItem", false);
+			hint.informLabel = Child<UILabel>(hint, "informLabel", true);
+			hint.informLabel.material = new Material((Shader)null);
+			ColorAnimation fade = hint.informLabel.gameObject.AddComponent<ColorAnimation>();
+			fade.frame = new[] { 0, 80 };
+			fade.brightness = new float[2];
+			fade.color = new[] { Color.white, new Color(1f, 1f, 1f, 0f) };
+			fade.easeType = new ColorAnimation.PosEaseType[2];
 			// The help window: its category list (a button each) and the page shown under it.
 			HelpManager help = Root<HelpManager>();
 			HelpWindow helpWindow = Child<HelpWindow>(help, "window", false);
@@ -171,6 +192,15 @@ public partial class GameStart
 	{
 		Resources.RegisterPrefab("Start/" + name, build);
 		return Resources.Load<GameObject>("Start/" + name);
+	}
+
+	// An event (a button's or toggle's list) wired to target's method with these arguments, as the
+	// inspector wires it.
+	static void Wire(System.Collections.Generic.List<EventDelegate> list, MonoBehaviour target, string method, params EventDelegate.Parameter[] args)
+	{
+		EventDelegate call = new EventDelegate(target, method);
+		for (int i = 0; i < args.Length; i++) call.parameters[i] = args[i];
+		list.Add(call);
 	}
 
 	// Sets a script's private inspector field, as the scene file would.
@@ -209,6 +239,8 @@ public partial class GameStart
 	static void ShopContent(LobbyManager lm)
 	{
 		ShopWindow shop = lm.scene_Shop = Child<ShopWindow>(lm, "scene_Shop", false);
+		// the goods rows' grid
+		shop.grid = Child<UIGrid>(shop, "grid", true);
 		BuyAnimationWindow buy = shop.buyAnimationWindow = Child<BuyAnimationWindow>(shop, "buyAnimationWindow", false);
 		buy.illerMySprite = Child<MySprite>(buy, "illerMySprite", true);
 		buy.illerMySprite.atlas = Child<UIAtlas>(buy, "illerAtlas", true);
@@ -310,7 +342,7 @@ public partial class GameStart
 	// items: the inventory, artifact, ability, skill point, goddess, character and weapon windows'
 	// objects that their scripts index or look up by component: lists, icon and material slots,
 	// buttons (a collider holding its widgets); and the data prefabs they load.
-	static void ItemsContent(LobbyManager lm)
+	static void ItemsContent(LobbyManager lm, LobbyEventReciever receiver)
 	{
 		// The main window's inventory: its four tabs (a collider holding the tab's image and label),
 		// item list, and sell and compose windows with their buttons.
@@ -372,10 +404,11 @@ public partial class GameStart
 		abw.slotTf = Child<Transform>(abw, "slots", true);
 		abw.statusLabel = Child<UILabel>(Child<BoxCollider>(abw, "equipButton", false), "status", true);
 
-		// The skill points' data prefabs (the folder holds only these, with the peak marker): the
-		// skills of the first tab, learnable from level 1, five points each at a medal a point.
+		// The skill points' data prefabs (the folder holds only these, with the peak marker, a plain
+		// marker without the battle's ShowPeak script): the skills of the first tab, learnable from
+		// level 1, five points each at a medal a point.
 		Resources.OnlyRegisteredIn("SkillPoints/Prefabs");
-		Resources.RegisterPrefab("SkillPoints/Prefabs/ShowPeak", g => { });
+		Resources.RegisterPrefab("SkillPoints/Prefabs/ShowPeak", g => Object.DestroyImmediate(g.GetComponent<ShowPeak>()));
 		Resources.RegisterPrefab("SkillPoints/Prefabs/0", g => SkillPoint(g.AddComponent<SP_BonusExp>(), 0).pointPercent = 1f);
 		Resources.RegisterPrefab("SkillPoints/Prefabs/1", g => SkillPoint(g.AddComponent<SP_AtkRate>(), 1).pointPercent = 1f);
 		// The battle's shops: the luck shop and the secret shop (one or the other: each is the
@@ -383,10 +416,11 @@ public partial class GameStart
 		Resources.RegisterPrefab("SkillPoints/Prefabs/2", g => SkillPoint(g.AddComponent<SP_AddLuckShop>(), 2).exceptSkillIds = new[] { 3 });
 		Resources.RegisterPrefab("SkillPoints/Prefabs/3", g => SkillPoint(g.AddComponent<SP_AddSecretShop>(), 3).exceptSkillIds = new[] { 2 });
 		Resources.RegisterPrefab("SkillPoints/Prefabs/4", g => SkillPoint(g.AddComponent<SP_StartSoul>(), 4).soulAmount = 1000);
-		// The skill point screen: its list of skills and its tabs (each an image and a label).
+		// The skill point screen: its list of skills (a click selects one) and its tabs (each an
+		// image and a label).
 		SkillPointWindow spw = lm.scene_SkillPoint = Child<SkillPointWindow>(lm, "scene_SkillPoint", false);
 		spw.udp2 = Child<UIDraggablePanel2>(spw, "udp2", true);
-		spw.udp2.TemplatePrefab = UnityPlayer.Prefab("skillItem", typeof(SkillItem), typeof(UIEventTrigger));
+		spw.udp2.TemplatePrefab = Clicked<SkillItem>("skillItem", receiver, "OnClickSkillPointIcon");
 		spw.udp2.gridObj = Child<UIGrid>(spw.udp2, "grid", true).gameObject;
 		for (int i = 0; i < 2; i++)
 		{
@@ -452,14 +486,14 @@ public partial class GameStart
 		for (int g = 1; g < GameServer.Account.GradeBase.Length; g++)
 			for (int id = GameServer.Account.GradeBase[g]; id < GameServer.Account.GradeBase[g] + GameServer.Account.Jobs; id++)
 				PrefabWith<WeaponBase>("Weapons/Prefabs/" + id);
-		// The weapon icon with its click trigger (which the transcend window rewires), and the
-		// transcend effects by tier.
+		// The weapon icon with its click trigger, and the transcend effects by tier. The weapon
+		// lists' icon in the scene has its click wired (the transcend window rewires it).
 		Resources.RegisterPrefab("Lobby/Prefabs/Weapon/weaponIcon", g => { g.AddComponent<WeaponIconItem>(); g.AddComponent<UIEventTrigger>(); });
 		for (int tier = 1; tier <= 3; tier++)
 			PrefabWith<NGUIParticleSystem>("Lobby/Prefabs/Weapon/effect" + tier);
 		WeaponWindow ww = lm.scene_Weapon = Child<WeaponWindow>(lm, "scene_Weapon", false);
 		ww.udp2 = Child<UIDraggablePanel2>(ww, "udp2", true);
-		ww.udp2.TemplatePrefab = Resources.Load<GameObject>("Lobby/Prefabs/Weapon/weaponIcon");
+		ww.udp2.TemplatePrefab = Clicked<WeaponIconItem>("weaponIcon", receiver, "OnClickWeapon");
 		ww.inventoryGrid = Child<UIGrid>(ww.udp2, "grid", true);
 		ww.udp2.gridObj = ww.inventoryGrid.gameObject;
 		ww.setButtons = new System.Collections.Generic.List<UISprite>(Buttons<UISprite>(ww, "setButton", 3));
@@ -507,6 +541,14 @@ public partial class GameStart
 		// The transcend window: its list of weapons and its informing text.
 		TranscendWeaponWindow tw = ww.transcendWindow = Child<TranscendWeaponWindow>(ww, "transcendWindow", false);
 		tw.udp2 = WeaponList(tw, ww.udp2.TemplatePrefab, out tw.grid, out tw.informStrObj);
+	}
+
+	// A list's row template carrying T, whose click trigger calls the receiver's method with it.
+	static GameObject Clicked<T>(string name, LobbyEventReciever receiver, string method) where T : Component
+	{
+		GameObject row = UnityPlayer.Prefab(name, typeof(T), typeof(UIEventTrigger));
+		Wire(row.GetComponent<UIEventTrigger>().onClick, receiver, method, new EventDelegate.Parameter(row.GetComponent<T>()));
+		return row;
 	}
 
 	// A weapon or artifact window's list of its screen's icons in a grid, and its informing text.

@@ -1,5 +1,5 @@
 // Stand-in for NGUI's EventDelegate: a call to a method of a target script, named by its method
-// name, with one Parameter per argument. Once target and method name are set, reading parameters
+// name, with one Parameter per argument (a value, an object, or an object's field or property). Once target and method name are set, reading parameters
 // gives one slot per argument of that method.
 using System;
 using System.Collections.Generic;
@@ -10,11 +10,13 @@ using Object = UnityEngine.Object;
 [Serializable]
 public class EventDelegate
 {
-	/// <summary>One argument of the call: a fixed value, or an object reference.</summary>
+	/// <summary>One argument of the call: a fixed value, an object reference, or a field or
+	/// property of that object (field), read at the call.</summary>
 	[Serializable]
 	public class Parameter
 	{
 		public Object obj;
+		public string field;
 		[SerializeField] object mValue;
 
 		public Parameter() { }
@@ -27,7 +29,16 @@ public class EventDelegate
 		/// <summary>The value; an engine object given as the value is kept as obj.</summary>
 		public object value
 		{
-			get { return mValue != null ? mValue : (obj ? obj : null); }
+			get
+			{
+				if (mValue != null) return mValue;
+				if (obj && !string.IsNullOrEmpty(this.field))
+				{
+					FieldInfo f = obj.GetType().GetField(this.field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+					return f != null ? f.GetValue(obj) : obj.GetType().GetProperty(this.field).GetValue(obj);
+				}
+				return obj ? obj : null;
+			}
 			set
 			{
 				if (value is Object o) { obj = o; mValue = null; }

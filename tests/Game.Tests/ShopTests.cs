@@ -7,21 +7,22 @@ using Xunit;
 // player's start into the Lobby.
 public class ShopTests
 {
-	// The lobby's shop button opens the shop at a tab; the tab's own button is then pressed.
+	// The lobby's shop button opens the shop at a tab, which lists its goods.
 	static LobbyEventReciever OpenShop(int tab)
 	{
 		LobbyEventReciever lobby = GameRun.Live<LobbyEventReciever>();
 		lobby.OnOpenShop(tab);
 		GameRun.Until(() => ShopLobby.Instance.HasShopGoods && ShopLobby.Instance.shopWindow.gameObject.activeInHierarchy);
 		UnityPlayer.Run(0.5f);
-		PressTab(tab);
+		AssertListed(tab);
 		return lobby;
 	}
 
-	static void PressTab(int tab)
+	// The tab's goods rows are shown.
+	static void AssertListed(int tab)
 	{
-		ShopTab shopTab = Resources.FindObjectsOfTypeAll(typeof(ShopTab)).Cast<ShopTab>().First(t => t.index == tab && t.gameObject.activeInHierarchy);
-		shopTab.OnClickTab(true, tab, shopTab.GetComponentsInChildren<UISprite>(true)[0], shopTab.GetComponentsInChildren<UILabel>(true)[0]);
+		Assert.Equal(ShopLobby.Instance.GetShopGoodsDatas(tab).Select(g => g.id).OrderBy(id => id),
+			ShopLobby.Instance.shopWindow.grid.GetComponentsInChildren<ShopItem>().Select(i => i.id).OrderBy(id => id));
 	}
 
 	// Presses the goods' buy button and the confirm window's yes.
@@ -50,7 +51,7 @@ public class ShopTests
 			int weapons = run.Account.weapons.Count;
 			lobby.OnOpenShop(2);
 			UnityPlayer.Run(1f);
-			PressTab(2);
+			AssertListed(2);
 			Buy(lobby, 3001);
 			Assert.Equal(10000, run.Account.money["gold"]);
 			Assert.Equal(weapons + 1, run.Account.weapons.Count);

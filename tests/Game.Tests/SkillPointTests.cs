@@ -24,7 +24,7 @@ public class SkillPointTests
 			LobbyEventReciever lobby = GameRun.Live<LobbyEventReciever>();
 			SkillItem si = OpenFirstSkill(lobby);
 			int medals = run.Account.money["medal"];
-			lobby.OnClickSkillPointIcon(si);
+			// the tab selected its first skill
 			lobby.OnUpgradeSkill(2);
 			GameRun.Until(() => run.Account.skills.ContainsKey(0));
 			UnityPlayer.Run(0.5f);

@@ -53,7 +53,8 @@ public class WeaponTests
 			LobbyEventReciever lobby = WeaponScreen();
 			WeaponIconItem wii = ListIcons().First();
 			int tableId = wii.weaponData.weaponTableId;
-			lobby.OnClickWeapon(wii);
+			// the icon's own click
+			wii.GetComponent<UIEventTrigger>().OnClick();
 			lobby.OnEquipInWeaponInform();
 			lobby.OnClickLinkWeapon(WeaponLobby.Instance.weaponWindow.selectWeaponWindow.weaponIconItems[2], 2);
 			GameRun.Until(() => run.Account.weaponEquip[2] == tableId);
