@@ -36,8 +36,9 @@ public partial class GameStart
 				f.SetValue(pm, part);
 				BlankArt(part, shown);
 			}
-			BlankFrames("PlayCharacs", GameManager.Instance.playCharacAtlas.Length, GameManager.Instance.GetCharacAtlasIdx);
-			BlankFrames("PlayMonsters", GameManager.Instance.playMonsterAtlas.Length, GameManager.Instance.GetMonsterAtlasIdx);
+			string[] attributes = { "attribute0", "attribute1", "attribute2" };
+			BlankFrames("PlayCharacs", GameManager.Instance.playCharacAtlas.Length, GameManager.Instance.GetCharacAtlasIdx, attributes);
+			BlankFrames("PlayMonsters", GameManager.Instance.playMonsterAtlas.Length, GameManager.Instance.GetMonsterAtlasIdx, attributes);
 		});
 
 		Resources.RegisterPrefab("Play/UI/Prefabs/UI Camera", g =>
@@ -67,6 +68,9 @@ public partial class GameStart
 		});
 		RegisterPlayPrefabs();
 		RegisterPvpPrefabs();
+		// The weapon atlases (Weapons0-14, GameManager.GetWeaponAtlasIdx), loaded once for lobby
+		// and play: the weapons' grade backgrounds, which the status panel's weapon frame shows.
+		BlankFrames("Weapons", 15, id => -1, Array.ConvertAll(Steps(7, 1), g => "bg_Weapon" + g));
 
 		// tutorial: stage 499's story prefab carries the tutorial stage's script.
 		Resources.RegisterPrefab("Play/StageStorys/499", g => g.AddComponent<Stage499>());
@@ -119,9 +123,11 @@ public partial class GameStart
 				Shown<RadialGageSprite>(b.gameObject, "cooltimeGage", 1);
 			Part(status.characUIObj, "GroupButton");
 			ShownParts(characUI, 1);
-			// Shown one at a time, for the focused unit or monster.
+			// the weapon frame shows a grade's background from the weapon atlas
+			characUI.weaponBg.spriteName = "bg_Weapon1";
+			// Shown one at a time, for the focused unit or monster (the unit's, where the tutorial
+			// puts its auto-move button, active).
 			status.monsterUIObj.SetActive(false);
-			status.characUIObj.SetActive(false);
 			ShownParts(status, 1);
 		});
 		foreach (string ev in new[] { "mon_Stone", "mon_E_Crystal", "mon_E_Crip0" })
@@ -266,8 +272,9 @@ public partial class GameStart
 	// pvp: end
 
 	// Missing art: a character or monster atlas (bundles PlayCharacsN, PlayMonstersN) holds a blank
-	// frame under every animation frame name of the ids kept in it.
-	static void BlankFrames(string bundle, int count, Func<int, int> atlasIdx)
+	// frame under every animation frame name of the ids kept in it, and the other names given (the
+	// status panel's attribute icons).
+	static void BlankFrames(string bundle, int count, Func<int, int> atlasIdx, string[] others)
 	{
 		for (int k = 0; k < count; k++)
 		{
@@ -281,6 +288,8 @@ public partial class GameStart
 						foreach (string[][] motion in GameManager.Instance.s_CharAniNames)
 							foreach (string name in motion[id])
 								atlas.spriteList.Add(new UISpriteData { name = name, width = 16, height = 16 });
+				foreach (string name in others)
+					atlas.spriteList.Add(new UISpriteData { name = name, width = 16, height = 16 });
 			});
 		}
 	}
