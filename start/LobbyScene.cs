@@ -9,6 +9,12 @@ public partial class GameStart
 	{
 		// Every reward icon is a copy of the rewardItem prefab.
 		UnityPlayer.PlaceholderContent(typeof(RewardItem), RewardItemContent);
+		// A popup's exit button closes the popup (its parent) through the scene's event receiver.
+		UnityPlayer.PlaceholderContent(typeof(UIEventTrigger), g =>
+		{
+			if (g.name == "exitButton" && lobbyReceiver != null && g.transform.parent.GetComponent<SystemBackBase>() != null)
+				Wire(g.GetComponent<UIEventTrigger>().onClick, lobbyReceiver, "OnCloseParentObj", new EventDelegate.Parameter(g));
+		});
 		// Scene objects that carry a second script beside the one a field names.
 		UnityPlayer.PlaceholderContent(typeof(ChapterRewardItem), g => g.AddComponent<LScaleAnimation>());
 		// The stage window: hearts needed (normal, temple, fast defence hearts and tickets), each
@@ -61,8 +67,8 @@ public partial class GameStart
 
 		// shop: the shop's tab (a toggle, one of the tabs' group, over its background sprite and
 		// name) whose change calls the tab's OnClickTab with its state and index, and the goods
-		// row; the guerrilla shop's window with its item slots (each with its collider) and its
-		// lobby button.
+		// row; the guerrilla shop's window with its item slots (each with its collider and discount
+		// badge) and its lobby button.
 		Resources.RegisterPrefab("Lobby/Prefabs/ShopTab", g =>
 		{
 			ShopTab tab = g.GetComponent<ShopTab>();
@@ -83,6 +89,8 @@ public partial class GameStart
 				GuerrillaShopItem item = Child<GuerrillaShopItem>(w, "item" + i, true);
 				item.gameObject.AddComponent<BoxCollider>();
 				item.rewardItem = NewRewardItem(item.gameObject);
+				// the discount on its own badge, hidden when there is none
+				item.itemDiscountRate = Child<UILabel>(Child<Transform>(item, "discount", true), "rate", true);
 				w.itemList.Add(item);
 			}
 		});
@@ -130,7 +138,7 @@ public partial class GameStart
 			lm.characInformWindow = Child<CharacInformWindow>(lm, "characInformWindow", false).gameObject;
 			// items: the item screens' windows (ItemsContent below), whose buttons call the scene's
 			// event receiver.
-			ItemsContent(lm, Root<LobbyEventReciever>());
+			ItemsContent(lm, lobbyReceiver = Root<LobbyEventReciever>());
 			// The web view event's checker, whose button goes on the main window.
 			SetField(Child<WebviewEventChecker>(lm, "webviewEventChecker", true), "buttonParent", lm.scene_Main.transform);
 			// The main window's buttons that the tutorials lock.
@@ -143,6 +151,9 @@ public partial class GameStart
 			ChatWindow chat = lm.defaultWindow.chatWindow = Child<ChatWindow>(lm.defaultWindow, "chatWindow", true);
 			chat.bigWindow = Child<ChatWin_Child_Big>(chat, "bigWindow", false);
 			chat.bigWindow.chatWindow = chat;
+			// Its text field and its list of lines, shown.
+			chat.bigWindow.input = Child<UIInput>(chat.bigWindow, "input", true);
+			chat.bigWindow.gridTf = Child<UIGrid>(chat.bigWindow, "grid", true).transform;
 			// The short message popup: its text and how long it stays.
 			lm.PopUpObj = Child<PopUpItem>(lm, "PopUpObj", false).gameObject;
 			lm.PopUpObj.AddComponent<Timer>();
@@ -186,6 +197,9 @@ public partial class GameStart
 			ShopContent(lm);
 		});
 	}
+
+	// The Lobby's event receiver, which its buttons call.
+	static LobbyEventReciever lobbyReceiver;
 
 	// A prefab template that the scene's inspector refers to, kept under the start's own path.
 	static GameObject Template(string name, System.Action<GameObject> build)
@@ -365,6 +379,9 @@ public partial class GameStart
 		iw.composeItemWindow = Child<ComposeItemWindow>(iw, "composeItemWindow", false);
 		iw.composeItemWindow.inventoryWindow = iw;
 		iw.composeItemWindow.composeButtonWidgets = Buttons<UIWidget>(iw.composeItemWindow, "composeButton", 2);
+		// Its count slider, whose change shows the count.
+		iw.composeItemWindow.countBar = Child<UISlider>(iw.composeItemWindow, "countBar", true);
+		Wire(iw.composeItemWindow.countBar.onChange, iw.composeItemWindow, "SetCurrentCount");
 
 		// The artifact screen: its list, equip slots, level-up and sell windows with their slots and
 		// buttons, and the artifact inform window's rows.

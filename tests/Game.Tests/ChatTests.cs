@@ -50,6 +50,7 @@ public class ChatTests
 			PomeloClient bob = Enter(run, "bob", 1, m => heard = m);
 
 			header.OpenChatWindow();
+			Assert.True(chat.bigWindow.input.gameObject.activeInHierarchy);
 			chat.bigWindow.input.value = "hello";
 			chat.bigWindow.OnInputData();
 			Until(() => heard != null);
@@ -57,7 +58,8 @@ public class ChatTests
 			Assert.Equal(run.Account.name, heard["from"]);
 
 			bob.request("chat.chatHandler.send", new JsonObject { { "rid", 1 }, { "content", "0|3|2|hi" }, { "from", "bob" }, { "target", "*" } }, _ => { });
-			Until(() => chat.bigWindow.gridTf.GetComponentsInChildren<ChatItem>(true).Any(i => i.chatLabel.text.EndsWith("bob: [-]hi")));
+			// shown in the list
+			Until(() => chat.bigWindow.gridTf.GetComponentsInChildren<ChatItem>().Any(i => i.chatLabel.text.EndsWith("bob: [-]hi")));
 			bob.disconnect();
 		}
 	}

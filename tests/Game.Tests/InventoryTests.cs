@@ -53,6 +53,8 @@ public class InventoryTests
 			iw.OnComposeRune();
 			iw.composeItemWindow.OnPressPlusMinusBtn(true);
 			iw.composeItemWindow.OnReleasePlusMinusBtn(true);
+			// the slider's change shows the count
+			Assert.Equal("x 1", iw.composeItemWindow.resultCountLabel.text);
 			iw.composeItemWindow.OnCompose();
 			LobbyManager.Instance.confirmWindow.OnConfirm();
 			GameRun.Until(() => run.Account.items.ContainsKey(Rune + 1000));

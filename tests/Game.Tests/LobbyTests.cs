@@ -30,7 +30,7 @@ public class LobbyTests
 	public static GameRun ToLobby(System.Action<GameServer.Account> setup = null)
 	{
 		GameRun run = EnterLobby(setup);
-		GameRun.Live<LobbyEventReciever>().OnCloseParentObj(Attendance.exitButton.gameObject);
+		Attendance.exitButton.OnClick();
 		UnityPlayer.Run(1f);
 		return run;
 	}
