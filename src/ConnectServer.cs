@@ -875,7 +875,7 @@ public class ConnectServer : ConnectServerBase
         {
             List<ResourceData> useList = UseList(res, ResourceLogType.Sell_Magic);
             ArtifactLobby.Instance.SuccessSellArtifact(useList, GetList(res, ResourceLogType.Sell_Magic));
-        }, "tableIds", tableIds);
+        }, "isExtraction", ArtifactLobby.Instance.artifactWindow.sellArtifactWindow.IsExtraction, "tableIds", tableIds);
     }
 
     //============================================================================================
@@ -1109,7 +1109,7 @@ public class ConnectServer : ConnectServerBase
         return Send("ReqGetTempleReward", delegate (Dictionary<string, object> res)
         {
             td.lastRecvTime = GetTransData<int>(res, "lastRecvTime");
-            callback(GetList(res, ResourceLogType.TempleCollect));
+            callback(GetListAndAccount(res, ResourceLogType.TempleCollect));
         }, "templeId", td.id);
     }
 

@@ -541,14 +541,6 @@ public partial class GameStart
 		return sp;
 	}
 
-	// count values step, 2 * step, 3 * step, ...
-	static int[] Steps(int count, int step)
-	{
-		int[] arr = new int[count];
-		for (int i = 0; i < count; i++) arr[i] = step * (i + 1);
-		return arr;
-	}
-
 	// An inspector MySecurityInt as Unity's deserializer makes one: without its constructor (which
 	// needs the GameManager running), so with a zero seed.
 	static MySecurityInt Inspector(int value)

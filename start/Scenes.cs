@@ -98,9 +98,9 @@ public partial class GameStart
 			// items: the weapon and artifact tables kept in the inspector (exp and price per level,
 			// value per grade, percents), plainest working values; the prices are the server's.
 			WeaponDataManager wdm = Root<WeaponDataManager>();
-			wdm.needExp = Steps(50, 100); wdm.price = GameServer.Account.WeaponLevelPrice; wdm.weaponValue = GameServer.Account.WeaponValue;
-			wdm.powderValue = GameServer.Account.PowderValue; wdm.gradeUpPrices = Steps(7, 1000);
-			wdm.fcExpPercent = Inspector(100); wdm.sellPercent = Inspector(GameServer.Account.SellPercent); wdm.powderPercent = Inspector(GameServer.Account.PowderPercent);
+			wdm.needExp = GameServer.Account.WeaponNeedExp; wdm.price = GameServer.Account.WeaponLevelPrice; wdm.weaponValue = GameServer.Account.WeaponValue;
+			wdm.powderValue = GameServer.Account.PowderValue; wdm.gradeUpPrices = GameServer.Account.WeaponGradeUpPrices;
+			wdm.fcExpPercent = Inspector(GameServer.Account.FcExpPercent); wdm.sellPercent = Inspector(GameServer.Account.SellPercent); wdm.powderPercent = Inspector(GameServer.Account.PowderPercent);
 			MagicDataManager mdm = Root<MagicDataManager>();
 			mdm.powderValue = GameServer.Account.PowderValue; mdm.powderPercent = Inspector(GameServer.Account.PowderPercent);
 			Root<AbillityManager>();

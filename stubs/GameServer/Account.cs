@@ -34,12 +34,16 @@ namespace GameServer
 		public static readonly int[] WeaponValue = { 100, 200, 300, 400, 500, 600, 700, 800 };
 		public static readonly int[] WeaponLevelPrice = Enumerable.Range(1, 50).Select(lv => 10 * lv).ToArray();
 		public const int SellPercent = 50, PowderPercent = 10;
+		// The weapon exp each level needs, the grade-up gold per grade and the level-up exp percent.
+		public static readonly int[] WeaponNeedExp = Enumerable.Range(1, 50).Select(lv => 100 * lv).ToArray();
+		public static readonly int[] WeaponGradeUpPrices = Enumerable.Range(1, 7).Select(g => 1000 * g).ToArray();
+		public const int FcExpPercent = 100;
 
 		public string userId = "1001";
 		public string name;
 		public uint tutoLevel;
 		public readonly Dictionary<string, int> money = new Dictionary<string, int>();
-		public int level, maxExp, maxHeart, heartPassTime, stageLevel, manaLevel, abyssLevel, chapterReward;
+		public int level, maxExp, maxHeart, heartPassTime, heartTime, stageLevel, manaLevel, abyssLevel, chapterReward;
 		public uint everydayQuest;
 		// Paid refreshes of the guerrilla shop's current list, and that list: item id, count,
 		// cost type, cost, discount rate, bought (1).
@@ -66,6 +70,10 @@ namespace GameServer
 		// The server's notice (empty: none) and its web view event's seconds left (0: none).
 		public string notice = string.Empty;
 		public int webviewEventSeconds;
+		// The best climb-top run (its score columns as ClimbScoreInform reads them; null: none) and
+		// the abyss's summed play seconds.
+		public int[] climbScore;
+		public int abyssPlayTime;
 		int _nextTableId;
 
 		public Account(bool returningPlayer)
@@ -75,7 +83,31 @@ namespace GameServer
 			{
 				name = "Player";
 				tutoLevel = ReturningTutoLevel;
+				PlayedAWhile();
 			}
+		}
+
+		// A player who has played a while: stages 1 to 12 cleared, a climb-top run and an abyss
+		// floor, a max-level red weapon pair (transcend), a max-level artifact pair (grade-up),
+		// goddess 2 with her exp full and her quest's materials (the game's table), medals for
+		// skill points.
+		void PlayedAWhile()
+		{
+			for (int s = 1; s <= 12; s++) { stageClears[s] = 1; stageBestSecs[s] = 300; }
+			stageLevel = 12;
+			climbScore = new[] { 0, 30, 600, 100, 10, 50, 0, 0 };
+			abyssLevel = 1001; abyssPlayTime = 600;
+			for (int i = 0; i < 2; i++)
+			{
+				Dictionary<string, object> wd = NewWeapon(300); wd["level"] = 40; weapons.Add(wd);
+				Dictionary<string, object> md = NewMagic(2); md["level"] = 5; magics.Add(md);
+			}
+			GoddessLobby table = (GoddessLobby)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(GoddessLobby));
+			goddess.Add(new[] { 2, 1, table.GetGoddessNeedExp(2, 1) });
+			int[] mats = table.GetNeedQuestMats(2, 1);
+			for (int i = 0; i + 1 < mats.Length; i += 2)
+				items[mats[i]] = (items.TryGetValue(mats[i], out int n) ? n : 0) + mats[i + 1];
+			money["medal"] = 100;
 		}
 
 		// A new account: no name, tutorial level 0, a starting set of one character and weapon per
@@ -86,7 +118,8 @@ namespace GameServer
 			tutoLevel = 0;
 			money.Clear();
 			money["gold"] = 10000; money["jewel"] = 500; money["powder"] = 100; money["medal"] = 20; money["ticket"] = 5; money["exp"] = 0; money["heart"] = 30;
-			level = 1; maxExp = 100; maxHeart = 30; heartPassTime = 0; stageLevel = 0; manaLevel = 0; abyssLevel = 1000; chapterReward = 0;
+			level = 1; maxExp = 100; maxHeart = 30; heartPassTime = 0; heartTime = Now; stageLevel = 0; manaLevel = 0; abyssLevel = 1000; chapterReward = 0;
+			climbScore = null; abyssPlayTime = 0;
 			everydayQuest = 0; attendanceDay = 0; attendanceDate = DateTime.MinValue;
 			guerrillaResets = 0;
 			NewGuerrillaList(GuerrillaGoods);
@@ -126,9 +159,38 @@ namespace GameServer
 			return arr;
 		}
 
+		// The server's clock (unix seconds) runs with the engine's time, as the client counts its
+		// own, from the process's start; an engine reset's time counts on from where it was.
+		static readonly long Epoch = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		static double _clock;
+		static float _seen;
 		public static int Now
 		{
-			get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
+			get
+			{
+				lock (GradeBase)
+				{
+					float t = UnityEngine.Time.unscaledTime;
+					_clock += t >= _seen ? t - _seen : t;
+					_seen = t;
+					return (int)(Epoch + (long)_clock);
+				}
+			}
+		}
+
+		// Hearts come back as the client counts them (HeartData.UpdateHeartTimer): one for each 180
+		// seconds past once more than 180 have passed, up to maxHeart; time past a full stock is lost.
+		public void CountHearts()
+		{
+			int now = Now;
+			heartPassTime += now - heartTime;
+			heartTime = now;
+			if (heartPassTime > 180)
+			{
+				int add = heartPassTime / 180;
+				heartPassTime -= 180 * add;
+				money["heart"] += Math.Min(add, Math.Max(maxHeart - money["heart"], 0));
+			}
 		}
 
 		// Five options, one for each unlock level 10 to 50 (a red weapon's fifth counts from its

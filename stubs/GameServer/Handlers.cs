@@ -29,7 +29,12 @@ namespace GameServer
 		static readonly Dictionary<int, int> LegendWeapons = new Dictionary<int, int> { { 4, 391 }, { 14, 394 }, { 18, 390 }, { 28, 393 }, { 34, 396 }, { 49, 395 } };
 		// The game's temple table (WorldMapLobby: reward, level-up materials and minutes), an object
 		// made without its constructor, which would take the lobby's world map over.
-		static readonly WorldMapLobby TempleTable = (WorldMapLobby)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(WorldMapLobby));
+		static readonly WorldMapLobby TempleTable = Table<WorldMapLobby>();
+		// The game's weapon, artifact and item tables (WeaponDataManager with the inspector's tables
+		// the start gives it, MagicDataManager, InventoryDataManager), made the same way.
+		static readonly WeaponDataManager WeaponTable = WeaponTableOf();
+		static readonly MagicDataManager MagicTable = Table<MagicDataManager>();
+		static readonly InventoryDataManager ItemTable = Table<InventoryDataManager>();
 		static readonly Dictionary<string, int> Coupons = new Dictionary<string, int> { { "WELCOME", 100 } };
 
 		readonly Account a;
@@ -47,7 +52,7 @@ namespace GameServer
 				{ "ReqGetCharacEvolveData", r => D("evolve", Enumerable.Range(0, 500).Select(id => IsCharac(id) ? Enumerable.Repeat("1\t1\t1", 5).ToArray() : new string[0])) },
 				{ "ReqGetCharacWeaponMagicData", r => D(
 					"weapons", Table().Select(id => new[] { id, 100 * Account.Grade(id), 10 }),
-					"characPrices", Table().Select(id => new[] { id, 1000 * Account.Grade(id), 10 * Account.Grade(id) }),
+					"characPrices", Table().Select(CharacPrices),
 					"characGrades", Enumerable.Range(0, 7).Select(g => new[] { Account.GradeBase[g], Account.GradeBase[g] + Account.Jobs - 1, Account.GradeBase[g] + Account.Jobs }),
 					"weaponGrades", Enumerable.Range(0, 7).Select(g => new[] { Account.GradeBase[g], Account.GradeBase[g] + Account.Jobs - 1 }),
 					"magicGrades", Enumerable.Range(0, 6).Select(g => new[] { Math.Max(g - 1, 0) * 100, Math.Max(g - 1, 0) * 100 + 2 })) },
@@ -60,7 +65,7 @@ namespace GameServer
 					"weapons", a.weapons, "magics", a.magics, "items", Pairs(a.items), "characs", Pairs(a.characs),
 					"weaponGroup", a.weaponGroup, "weaponEquip", a.weaponEquip, "magicGroup", a.magicGroup, "magicEquip", a.magicEquip,
 					"skills", a.skills.Values, "achieves", a.achieves,
-					"climbRank", new[] { 1, 1 })) },
+					"climbRank", ClimbRank())) },
 				{ "ReqGetTempleInforms", r => D("temples", a.temples, "dailyClearCount", 0, "chapterFirstReward", a.chapterReward) },
 				{ "ReqEnterLobbyCheck", r => Merge(State(), D("boosts", new object[0], "events", new object[0], "attendanceDay", Attend(), "attendanceRewards", Attendance, "dailyQuests", DailyQuestList())) },
 				{ "ReqGetPostList", r => D("posts", a.posts) },
@@ -84,11 +89,15 @@ namespace GameServer
 				{ "ReqUpdateTutoLevel", r => { a.tutoLevel = uint.Parse(r["tutoLevel"]); return D("tutoLevel", a.tutoLevel); } },
 				{ "ReqResetUserdata", r => { a.Reset(); return D(); } },
 				{ "ReqCompleteEverydayQuest", r => {
-					int[] q = DailyQuests.First(x => x[0] == Int(r, "idx"));
+					// Only a reached quest not yet received pays (701), an unknown one 700.
+					int[] q = DailyQuests.FirstOrDefault(x => x[0] == Int(r, "idx")) ?? throw new Fail(700);
+					if (!Reached(q[0]) || (a.everydayQuest >> q[0] & 1u) != 0) throw new Fail(701);
 					a.everydayQuest |= 1u << q[0];
 					return D("everydayQuest", a.everydayQuest, "rewards", Give(Key(q[1]), q[2]), "dailyQuests", DailyQuestList()); } },
 				{ "ReqCompleteAchieve", r => {
-					int[] ach = a.achieves.First(x => x[1] == Int(r, "index"));
+					// Only a reached one not yet received (count -1) pays (701), an unknown one 700.
+					int[] ach = a.achieves.FirstOrDefault(x => x[1] == Int(r, "index")) ?? throw new Fail(700);
+					if (ach[2] < ach[3]) throw new Fail(701);
 					ach[2] = -1;
 					return D("rewards", Give(Key(ach[4]), ach[5])); } },
 				{ "ReqGetShopData", r => D("version", 1, "tabs", D("1", "@ShopTab0", "2", "@ShopTab1", "3", "@ShopTab2"),
@@ -96,7 +105,11 @@ namespace GameServer
 				{ "ReqBuyChest", r => Buy(Good(Int(r, "goodsId"))) },
 				{ "ReqBuyResource", r => Buy(Good(Int(r, "goodsId"))) },
 				{ "ReqBuyMana", r => { Dictionary<string, object> uses = Take("gold", Int(r, "price")); a.manaLevel++; return D("uses", uses, "manaLevel", a.manaLevel); } },
-				{ "ReqBuyCharac", r => D("uses", Take(Key(Int(r, "priceType")), Int(r, "price")), "rewards", Give("charac", new[] { Int(r, "characId"), 10 })) },
+				{ "ReqBuyCharac", r => {
+					// The table's price in the currency asked (700 when it has none).
+					int price = CharacPrices(Int(r, "characId")).Skip(1).Select(p => Int(r, "priceType") == (p >= 200000000 ? 5006 : p >= 100000000 ? 5004 : 5000) ? p % 100000000 : -1).FirstOrDefault(p => p >= 0, -1);
+					if (price < 0) throw new Fail(700);
+					return D("uses", Take(Key(Int(r, "priceType")), price), "rewards", Give("charac", new[] { Int(r, "characId"), 10 })); } },
 				{ "ReqCheckBuy", r => { Good(r["productId"]); return D(); } },
 				{ "ReqCheckReceipt", r => {
 					// Only a purchased state (0) with a token delivers (702 otherwise), once per order
@@ -125,7 +138,7 @@ namespace GameServer
 					Dictionary<string, object> uses = Take("item", new[] { Int(r, "itemId"), 1 });
 					a.Post(5000, 1000);
 					return D("presentChest", 1, "uses", uses); } },
-				{ "ReqSellInventoryItem", r => D("uses", Take("item", new[] { Int(r, "itemId"), Int(r, "count") }), "rewards", Give("gold", 10 * Int(r, "count"))) },
+				{ "ReqSellInventoryItem", r => D("uses", Take("item", new[] { Int(r, "itemId"), Int(r, "count") }), "rewards", Give("gold", ItemTable.GetItemPrice(Int(r, "itemId")) * Int(r, "count"))) },
 				{ "ReqComposeRune", r => {
 					// Runes and powder a compose takes, as the game's table: by the rune's tier (its
 					// thousands digit, 1-4, else 0); exp stone pieces (99999) take 10 and 500.
@@ -144,13 +157,22 @@ namespace GameServer
 				{ "ReqEquipMagic", r => Equip(a.magicEquip, Int(r, "idx"), Int(r, "tableId")) },
 				{ "ReqChangeMagicGroup", r => { a.magicGroup = Int(r, "groupIdx"); return D("groupIdx", a.magicGroup); } },
 				{ "ReqLevelUpWeapon", r => {
-					Dictionary<string, object> uses = Take("gold", Int(r, "needGold"), "weapon", Ints(r, "matIds"));
+					// The game's exp and gold of each material at its level (WeaponDataManager's
+					// GetLevelUpMatExp, GetLevelUpMatPrice); the level and exp they bring (GetLevel,
+					// GetExp), the level up to its grade's max, as the window previews.
 					Dictionary<string, object> wd = Find(a.weapons, Int(r, "tableId"));
-					wd["exp"] = (int)wd["exp"] + Ints(r, "matLevels").Sum(lv => 10 * (lv + 1));
-					wd["level"] = 1 + (int)wd["exp"] / 100;
+					List<Dictionary<string, object>> mats = Ints(r, "matIds").Select(id => Find(a.weapons, id)).ToList();
+					int exp = mats.Sum(m => MatExp((int)m["weaponId"], (int)m["level"]));
+					int gold = mats.Sum(m => WeaponTable.GetLevelUpMatPrice(WeaponTable.GetWeaponGrade((int)m["weaponId"]), (int)m["level"]));
+					Dictionary<string, object> uses = Take("gold", gold, "weapon", Ints(r, "matIds"));
+					WeaponData data = new WeaponData(0, (int)wd["weaponId"], (int)wd["level"], (int)wd["exp"], null, null, (int)wd["transcend"]);
+					wd["exp"] = WeaponTable.GetExp(data, exp);
+					wd["level"] = Math.Min(WeaponTable.GetLevel(data, exp), WeaponTable.GetMaxLevel(WeaponTable.GetWeaponGrade(data.weaponId), data.transcendCount));
 					return D("uses", uses, "weapon", wd); } },
 				{ "ReqGradeUpWeapon", r => {
-					Dictionary<string, object> uses = Take("weapon", Ints(r, "matIds"));
+					// The grade-up gold of the weapons' grade, as the window shows.
+					int[] ids = Ints(r, "matIds");
+					Dictionary<string, object> uses = Take("gold", WeaponTable.GetWeaponGradeUpPrice((int)Find(a.weapons, ids[0])["weaponId"]), "weapon", ids);
 					Dictionary<string, object> wd = a.NewWeapon(Int(r, "resultId"));
 					a.weapons.Add(wd);
 					return D("uses", uses, "weapon", wd); } },
@@ -179,12 +201,18 @@ namespace GameServer
 				{ "ReqExtraction", r => SellOne(r, true) },
 				{ "ReqSell", r => SellOne(r, false) },
 				{ "ReqUpgradeArtifact", r => {
-					// The game drops the material from its own list after the answer.
-					Dictionary<string, object> uses = Take("gold", Int(r, "price"));
-					a.magics.Remove(Find(a.magics, Int(r, "matId")));
-					Dictionary<string, object> md = Find(a.magics, Int(r, "tableId"));
-					md["level"] = (int)md["level"] + 1;
-					return D("success", 1, "uses", uses, "magic", md); } },
+					// The game's price of its grade and level, and the chance the window shows
+					// (MagicDataManager.GetLevelUpPercent): the exp the material's grade holds and the
+					// target's stored exp, each out of what its grade needs; a fail stores the
+					// material's exp. The game drops the material from its own list after the answer.
+					Dictionary<string, object> md = Find(a.magics, Int(r, "tableId")), mat = Find(a.magics, Int(r, "matId"));
+					int grade = MagicTable.GetGrade((int)md["itemId"]), need = MagicTable.GetNeedExp(grade), matExp = MagicTable.GetHavingExp(MagicTable.GetGrade((int)mat["itemId"]));
+					Dictionary<string, object> uses = Take("gold", MagicTable.GetLevelUpPrice(grade, (int)md["level"]));
+					a.magics.Remove(mat);
+					bool success = _ran.Next(0, 100) < matExp * 100 / need + (int)md["exp"] * 100 / need;
+					md["level"] = (int)md["level"] + (success ? 1 : 0);
+					md["exp"] = success ? 0 : (int)md["exp"] + matExp;
+					return D("success", success ? 1 : 0, "uses", uses, "magic", md); } },
 				{ "ReqComposeArtifact", r => {
 					Dictionary<string, object> uses = Take("gold", Int(r, "price"));
 					a.magics.Remove(Find(a.magics, Int(r, "matId")));
@@ -193,7 +221,9 @@ namespace GameServer
 					return D("uses", uses, "magic", md); } },
 				{ "ReqSellArtifact", r => {
 					int[] ids = Ints(r, "tableIds");
-					return D("uses", Take("magic", ids), "rewards", Give("gold", 300 * ids.Length)); } },
+					bool isExtraction = Int(r, "isExtraction") > 0;
+					int price = ids.Sum(id => Price(false, Find(a.magics, id), isExtraction));
+					return D("uses", Take("magic", ids), "rewards", Give(isExtraction ? "powder" : "gold", price)); } },
 				{ "ReqGetCanUnlockAbillity", r => Merge(State(), D("cantUnlockSlots", Enumerable.Range(1, 24).Where(i => (a.abillity[0] & (1L << i)) == 0))) },
 				{ "ReqEquipAbillity", r => {
 					int id = Int(r, "abillityId");
@@ -205,7 +235,8 @@ namespace GameServer
 					if (id == 32) { a.maxHeart += 5; res = State(); }
 					return res; } },
 				{ "ReqResetAbillity", r => {
-					Dictionary<string, object> uses = Take("jewel", 50);
+					// The reset pass, or the 10 jewels the window shows (AbillityWindow).
+					Dictionary<string, object> uses = Have(100002) > 0 ? Take("item", new[] { 100002, 1 }) : Take("jewel", 10);
 					a.weapons.RemoveAll(w => LegendWeapons.Values.Contains((int)w["weaponId"]));
 					a.magics.RemoveAll(m => (int)m["itemId"] == 690);
 					if ((a.abillity[3] & (1L << 32)) != 0) a.maxHeart -= 5;
@@ -218,7 +249,8 @@ namespace GameServer
 					a.skills[id] = new[] { id, id, (a.skills.ContainsKey(id) ? a.skills[id][2] : 0) + Int(r, "count") };
 					return D("uses", uses, "skill", a.skills[id]); } },
 				{ "ReqResetSkillPoint", r => {
-					Dictionary<string, object> uses = Take("jewel", 100);
+					// The reset pass, or the 50 jewels the window shows (SkillPointWindow).
+					Dictionary<string, object> uses = Have(100001) > 0 ? Take("item", new[] { 100001, 1 }) : Take("jewel", 50);
 					int spent = a.skills.Values.Sum(s => s[2]);
 					a.skills.Clear();
 					return D("uses", uses, "rewards", Give("medal", spent)); } },
@@ -276,7 +308,12 @@ namespace GameServer
 					Dictionary<string, object> uses = Take(take.ToArray());
 					td[4] = 1; td[6] = 60 * TempleTable.GetTempleNeedLevelUpMinute(td[0], td[1]); td[5] = Account.Now + td[6];
 					return D("uses", uses, "requireTime", td[6], "endTime", td[5]); } },
-				{ "ReqSuccessTempleLvUp", r => { int[] td = a.temples.First(t => t[0] == Int(r, "templeId")); td[1]++; td[4] = 0; td[5] = 0; return D("level", td[1]); } },
+				{ "ReqSuccessTempleLvUp", r => {
+					// Only a running build whose time has passed completes (701).
+					int[] td = a.temples.First(t => t[0] == Int(r, "templeId"));
+					if (td[4] != 1 || td[5] > Account.Now) throw new Fail(701);
+					td[1]++; td[4] = 0; td[5] = 0;
+					return D("level", td[1]); } },
 				{ "ReqGetTempleReward", r => {
 					// What the temple made since its last collection, by the game's table: its rate a
 					// minute (30% more with the temple ability, 0), up to its storage.
@@ -285,15 +322,27 @@ namespace GameServer
 					if (Ability(0)) perMinute += perMinute / 100000f * 30000;
 					int now = Account.Now, made = Math.Min((int)(perMinute / 60f * (now - td[3])), WorldMapLobby.GetTempleMaxStorage(td[0], td[1]));
 					td[3] = now;
-					return D("lastRecvTime", td[3], "rewards", Reward(TempleTable.GetTempleResourceType(td[0]), made)); } },
-				{ "ReqGetClimbRewards", r => Merge(D("rank", new[] { 1, 1 }, "score", new int[8], "totalScore", Int(r, "lastWave") * 100, "bestSecs", Int(r, "seconds"),
-					"rewards", Give("medal", Int(r, "lastWave"))), State()) },
-				{ "ReqGetRanks", r => D("ranks", Int(r, "min") <= 1 ? new[] { MyRank() } : new Dictionary<string, object>[0]) },
-				{ "ReqSearchRank", r => D("ranks", r["name"] == a.name ? new[] { MyRank() } : new Dictionary<string, object>[0]) },
+					return Merge(State(), D("lastRecvTime", td[3], "rewards", Reward(TempleTable.GetTempleResourceType(td[0]), made))); } },
+				{ "ReqGetClimbRewards", r => {
+					// The run's score columns (last flow time, last wave, seconds, then the run's skip
+					// time, compose, kill, stone and quest scores) totalled as the game does
+					// (ClimbScoreInform); the best run is kept and ranked.
+					int[] score = new[] { Int(r, "lastFlowTime"), Int(r, "lastWave"), Int(r, "seconds") }.Concat(Ints(r, "climbTopDatas")).Concat(new int[5]).Take(8).ToArray();
+					if (a.climbScore == null || Total(score) > Total(a.climbScore)) a.climbScore = score;
+					return Merge(D("rank", ClimbRank(), "score", a.climbScore, "totalScore", Total(score), "bestSecs", Int(r, "seconds"),
+						"rewards", Give("medal", Int(r, "lastWave"))), State()); } },
+				{ "ReqGetRanks", r => D("ranks", Int(r, "min") <= 1 && a.climbScore != null ? new[] { MyRank() } : new Dictionary<string, object>[0]) },
+				{ "ReqSearchRank", r => D("ranks", r["name"] == a.name && a.climbScore != null ? new[] { MyRank() } : new Dictionary<string, object>[0]) },
 				{ "ReqGetRankRewardList", r => D("rewards", new[] { new[] { 0, 1, 5004, 300, 5000, 10000 }, new[] { 0, 10, 5004, 100, 5000, 5000 }, new[] { 0, 100, 5000, 1000 } }) },
 				{ "ReqGetAbyssRewardList", r => D("level", a.abyssLevel, "stageCount", 30, "rewards", Enumerable.Range(0, 30).Select(i => new[] { 5004, 10 + i, 5000, 1000 })) },
-				{ "ReqRecvAbyssReward", r => { a.abyssLevel = Math.Max(a.abyssLevel, Int(r, "stageId")); return Merge(State(), D("bestSecs", Int(r, "seconds"), "rewards", Give("jewel", 10))); } },
-				{ "ReqRecvAbyssRanking", r => D("ranks", new[] { D("ranking", 1, "userName", a.name, "floor", a.abyssLevel - 1000, "accuPlayTime", 0, "userLevel", a.level) }) },
+				{ "ReqRecvAbyssReward", r => {
+					// The floor reached and the summed play time are kept.
+					a.abyssLevel = Math.Max(a.abyssLevel, Int(r, "stageId"));
+					a.abyssPlayTime += Int(r, "seconds");
+					return Merge(State(), D("bestSecs", Int(r, "seconds"), "rewards", Give("jewel", 10))); } },
+				// The one account, ranked once it has cleared a floor.
+				{ "ReqRecvAbyssRanking", r => D("ranks", Int(r, "startRank") <= 1 && a.abyssLevel > 1000
+					? new[] { D("ranking", 1, "userName", a.name, "floor", a.abyssLevel - 1000, "accuPlayTime", a.abyssPlayTime, "userLevel", a.level) } : new Dictionary<string, object>[0]) },
 				{ "ReqGetMyClearData", r => D("accuSkillPoint", a.skills.Values.Sum(s => s[2]), "UserExpAccu", a.money["exp"], "stageId", a.stageClears.Keys, "count", a.stageClears.Values) },
 			};
 		}
@@ -303,6 +352,7 @@ namespace GameServer
 			Func<Dictionary<string, string>, Dictionary<string, object>> route;
 			if (!_routes.TryGetValue(protocol, out route))
 				throw new Fail(404);
+			a.CountHearts();
 			return route(req);
 		}
 
@@ -340,6 +390,31 @@ namespace GameServer
 		{
 			return Transcend(Account.WeaponLevelPrice.Take((int)wd["level"]).Sum() * Account.SellPercent / 100 + Account.WeaponValue[Account.Grade((int)wd["weaponId"])], (int)wd["transcend"]);
 		}
+		// A game class's object made without its constructor (a MonoBehaviour's would register it
+		// with the engine), for its tables.
+		static T Table<T>() { return (T)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(T)); }
+		static WeaponDataManager WeaponTableOf()
+		{
+			WeaponDataManager t = Table<WeaponDataManager>();
+			t.needExp = Account.WeaponNeedExp; t.price = Account.WeaponLevelPrice; t.weaponValue = Account.WeaponValue; t.gradeUpPrices = Account.WeaponGradeUpPrices;
+			return t;
+		}
+		// A material's level-up exp as WeaponDataManager.GetLevelUpMatExp counts it (whose exp
+		// weapon check needs the lobby's WeaponLobby): its grade's value and the exp of its levels
+		// at the exp percent, half again for an exp weapon (490-499).
+		static int MatExp(int weaponId, int level)
+		{
+			int exp = (WeaponTable.GetWeaponValue(WeaponTable.GetWeaponGrade(weaponId)) + Account.WeaponNeedExp.Take(level).Sum()) * Account.FcExpPercent / 100;
+			return weaponId >= 490 && weaponId < 500 ? UnityEngine.Mathf.RoundToInt(exp * 1.5f) : exp;
+		}
+		// A character's prices: gold, and jewels marked as the game reads them (100000000 + jewels).
+		static int[] CharacPrices(int id) { return new[] { id, 1000 * Account.Grade(id), 100000000 + 10 * Account.Grade(id) }; }
+		// The server keeps no play progress: only the free heart quests (29, 30) are reached.
+		static bool Reached(int quest) { return quest == 29 || quest == 30; }
+		// A climb-top run's score as the game totals it.
+		static int Total(int[] score) { ClimbScoreInform s = new ClimbScoreInform(score); return s.timeScore + s.totalBonusScore; }
+		// The climb-top rank and the ranked players: the one account, ranked once it has a run.
+		int[] ClimbRank() { return new[] { a.climbScore != null ? 1 : -1, 1 }; }
 		static Dictionary<string, object> Find(List<Dictionary<string, object>> list, int tableId) { return list.FirstOrDefault(x => (int)x["tableId"] == tableId) ?? throw new Fail(701); }
 
 		// The account values ConnectServer.SetAccount reads.
@@ -442,7 +517,6 @@ namespace GameServer
 		static readonly int[][] Attendance = { new[] { 5000, 1000 }, new[] { 5004, 10 }, new[] { 5000, 2000 }, new[] { 5004, 20 }, new[] { 5000, 3000 }, new[] { 5004, 30 }, new[] { 5004, 100 } };
 
 		// The day's quests: index (a bit of everydayQuest once received), reward type and count.
-		// The server keeps no play progress: only the free heart quests (29, 30) are reached.
 		static readonly int[][] DailyQuests = { new[] { 29, 5003, 15 }, new[] { 30, 5003, 15 }, new[] { 0, 5002, 3 }, new[] { 1, 5000, 1500 }, new[] { 2, 5004, 5 } };
 
 		IEnumerable<int[]> DailyQuestList()
@@ -484,21 +558,22 @@ namespace GameServer
 		Dictionary<string, object> SellOne(Dictionary<string, string> r, bool isExtraction)
 		{
 			bool isWeapon = Int(r, "isWeapon") > 0;
-			Dictionary<string, object> x = Find(isWeapon ? a.weapons : a.magics, Int(r, "tableId"));
-			int itemId = (int)x[isWeapon ? "weaponId" : "itemId"], level = (int)x["level"], transcend = isWeapon ? (int)x["transcend"] : 0;
-			int grade = isWeapon ? Account.Grade(itemId) : (itemId >= 600 ? itemId - 100 : itemId) / 100 + 1, price;
+			int price = Price(isWeapon, Find(isWeapon ? a.weapons : a.magics, Int(r, "tableId")), isExtraction);
+			Dictionary<string, object> uses = Take(isWeapon ? "weapon" : "magic", new[] { Int(r, "tableId") });
+			return D("uses", uses, "rewards", Give(isExtraction ? "powder" : "gold", price));
+		}
+
+		int Price(bool isWeapon, Dictionary<string, object> x, bool isExtraction)
+		{
+			int itemId = (int)x[isWeapon ? "weaponId" : "itemId"], transcend = isWeapon ? (int)x["transcend"] : 0;
+			int grade = isWeapon ? Account.Grade(itemId) : MagicTable.GetGrade(itemId);
 			if (isExtraction)
 			{
 				int v = Account.PowderValue[grade];
 				if (Ability(17)) v += (int)Math.Round(v * (30000 / 100000f));
-				price = Powder(v, transcend);
+				return Powder(v, transcend);
 			}
-			else if (isWeapon)
-				price = SellPrice(x);
-			else
-				price = grade < 1 || grade > 5 ? 0 : new[] { 75, 125, 250, 500, 1000 }[grade - 1] + Enumerable.Range(1, level).Sum(i => new[] { 100, 150, 250, 500, 1000 }[grade - 1] + new[] { 50, 100, 250, 500, 1000 }[grade - 1] * i);
-			Dictionary<string, object> uses = Take(isWeapon ? "weapon" : "magic", new[] { Int(r, "tableId") });
-			return D("uses", uses, "rewards", Give(isExtraction ? "powder" : "gold", price));
+			return isWeapon ? SellPrice(x) : MagicTable.GetSellPrice(grade, (int)x["level"]);
 		}
 
 		// Powder of a value, 20% more a transcend, a random amount of the range the windows show.
@@ -556,7 +631,7 @@ namespace GameServer
 		{
 			return D("rank", 1, "name", a.name, "level", a.level, "characId", new[] { 0, 1, 2, 3 }, "characRank", new[] { 1, 1, 1, 1 }, "weaponId", new[] { 0, 1, 2, 3 },
 				"weaponTypes", new[] { new[] { 0 }, new[] { 0 }, new[] { 0 }, new[] { 0 } }, "weaponStats", new[] { new[] { 1 }, new[] { 1 }, new[] { 1 }, new[] { 1 } },
-				"score", new int[8], "transcends", new int[4], "totalScore", 0);
+				"score", a.climbScore, "transcends", new int[4], "totalScore", Total(a.climbScore));
 		}
 	}
 }
