@@ -22,6 +22,16 @@ public class AbilityTests
 			UnityPlayer.Run(0.5f);
 			Assert.Contains(0, PlayerData.Instance.abillityData.usingAbillityIds);
 			Assert.DoesNotContain(window.udp2.gridObj.GetComponentsInChildren<AbillityItem>(), ai => ai.id == 0);
+
+			// The reset takes the jewels the window shows and empties the slots.
+			int jewel = run.Account.money["jewel"], price = int.Parse(window.resetPriceLabel.text);
+			window.OnResetSlot();
+			LobbyManager.Instance.confirmWindow.OnConfirm();
+			GameRun.Until(() => run.Account.abillity[3] == 0);
+			UnityPlayer.Run(0.5f);
+			Assert.Equal(jewel - price, run.Account.money["jewel"]);
+			Assert.Equal(jewel - price, PlayerData.Instance.jewel.Value);
+			Assert.DoesNotContain(0, PlayerData.Instance.abillityData.usingAbillityIds);
 		}
 	}
 }

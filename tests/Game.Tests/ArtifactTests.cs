@@ -27,17 +27,22 @@ public class ArtifactTests
 			lobby.OnLevelUpArtifact();
 			UnityPlayer.Run(0.2f);
 			ArtifactItem[] icons = Icons(ArtifactLobby.Instance.artifactWindow.levelUpArtifactWindow.grid);
-			MagicData target = icons[0].myMagicData, mat = icons[1].myMagicData;
+			// Two level-0 first-grade artifacts: the material's exp is all the target needs, the
+			// window shows a sure chance and the gold of its level.
+			ArtifactItem targetIcon = icons.First(ai => ai.myMagicData.itemId == 0), matIcon = icons.First(ai => ai.myMagicData.itemId == 1);
+			MagicData target = targetIcon.myMagicData, mat = matIcon.myMagicData;
 			int gold = run.Account.money["gold"];
-			lobby.OnClickArtifact(icons[0]);
-			lobby.OnClickArtifact(icons[1]);
+			lobby.OnClickArtifact(targetIcon);
+			lobby.OnClickArtifact(matIcon);
+			Assert.Equal("100%", ArtifactLobby.Instance.artifactWindow.levelUpArtifactWindow.informLabel.text);
+			int price = MagicDataManager.Instance.GetLevelUpPrice(1, 0);
 			lobby.OnLetsLevelUpArtifact();
 			LobbyManager.Instance.confirmWindow.OnConfirm();
 			GameRun.Until(() => !run.Account.magics.Any(m => (int)m["tableId"] == mat.magicTableId));
 			UnityPlayer.Run(0.5f);
 			Assert.Equal(1, (int)run.Account.magics.First(m => (int)m["tableId"] == target.magicTableId)["level"]);
 			Assert.Equal(1, target.itemLevel);
-			Assert.True(run.Account.money["gold"] < gold);
+			Assert.Equal(gold - price, run.Account.money["gold"]);
 			Assert.Equal(run.Account.money["gold"], PlayerData.Instance.gold.Value);
 			Assert.DoesNotContain(mat, PlayerData.Instance.magicDatas);
 		}
@@ -55,11 +60,13 @@ public class ArtifactTests
 			MagicData md = icon.myMagicData;
 			int gold = run.Account.money["gold"];
 			lobby.OnClickArtifact(icon);
+			// The price the sell window shows is paid.
+			int shown = int.Parse(ArtifactLobby.Instance.artifactWindow.sellArtifactWindow.priceLabel.text);
 			lobby.OnLetsSellArtifact();
 			LobbyManager.Instance.confirmWindow.OnConfirm();
 			GameRun.Until(() => !run.Account.magics.Any(m => (int)m["tableId"] == md.magicTableId));
 			UnityPlayer.Run(0.5f);
-			Assert.True(run.Account.money["gold"] > gold);
+			Assert.Equal(gold + shown, run.Account.money["gold"]);
 			Assert.Equal(run.Account.money["gold"], PlayerData.Instance.gold.Value);
 			Assert.DoesNotContain(md, PlayerData.Instance.magicDatas);
 		}

@@ -33,11 +33,13 @@ public class InventoryTests
 			iw.OnSell();
 			iw.itemSellWindow.OnPressPlusMinusBtn(true);
 			iw.itemSellWindow.OnReleasePlusMinusBtn(true);
+			// The price the sell window shows is paid.
+			int shown = int.Parse(iw.itemSellWindow.curPriceLabel.text);
 			iw.itemSellWindow.Sell();
 			LobbyManager.Instance.confirmWindow.OnConfirm();
 			GameRun.Until(() => run.Account.items[Rune] == runes - 1);
 			UnityPlayer.Run(0.5f);
-			Assert.True(run.Account.money["gold"] > gold);
+			Assert.Equal(gold + shown, run.Account.money["gold"]);
 			Assert.Equal(run.Account.money["gold"], PlayerData.Instance.gold.Value);
 			Assert.Equal(runes - 1, Have(Rune));
 		}

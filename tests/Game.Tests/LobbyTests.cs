@@ -240,6 +240,12 @@ public class LobbyTests
 			GameRun.Until(() => row.complete.activeSelf);
 			Assert.Equal(hearts + 15, run.Account.money["heart"]);
 			Assert.False(row.successButton.activeSelf);
+
+			// Asked again, the server refuses: nothing more is paid.
+			GameRun.Live<LobbyEventReciever>().OnGetEverydayQuestReward(row.DataIndex);
+			UnityPlayer.Run(1f);
+			Assert.Equal(hearts + 15, run.Account.money["heart"]);
+			Assert.Equal(hearts + 15, PlayerData.Instance.heart.curHeart);
 		}
 	}
 
@@ -261,6 +267,12 @@ public class LobbyTests
 			UnityPlayer.Run(1f);
 			GameRun.Live<MainWindow>().OnGoToAchievementScene();
 			GameRun.Until(() => AchievementRow(1100) != null && AchievementRow(1100).completeButton.activeSelf);
+			Assert.Equal(jewel + 10, PlayerData.Instance.jewel.Value);
+
+			// Asked again, the server refuses: nothing more is paid.
+			GameRun.Live<LobbyEventReciever>().OnCompleteAchievement(AchievementRow(1100));
+			UnityPlayer.Run(1f);
+			Assert.Equal(jewel + 10, run.Account.money["jewel"]);
 			Assert.Equal(jewel + 10, PlayerData.Instance.jewel.Value);
 		}
 	}

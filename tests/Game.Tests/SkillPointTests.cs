@@ -33,6 +33,17 @@ public class SkillPointTests
 			Assert.Equal(2, PlayerData.Instance.skillLevels[0].exp);
 			Assert.Equal(medals - 2, PlayerData.Instance.medal.Value);
 			Assert.Equal("2/5", si.levelLabel.text);
+
+			// The reset takes the jewels the window shows and gives the medals back.
+			SkillPointWindow window = SkillPointLobby.Instance.skillPointWindow;
+			int jewel = run.Account.money["jewel"], price = int.Parse(window.resetPriceLabel.text);
+			window.OnResetSkillPoint();
+			LobbyManager.Instance.confirmWindow.OnConfirm();
+			GameRun.Until(() => run.Account.skills.Count == 0);
+			UnityPlayer.Run(0.5f);
+			Assert.Equal(jewel - price, run.Account.money["jewel"]);
+			Assert.Equal(jewel - price, PlayerData.Instance.jewel.Value);
+			Assert.Equal(medals, PlayerData.Instance.medal.Value);
 		}
 	}
 

@@ -71,18 +71,27 @@ public class WeaponTests
 			LobbyEventReciever lobby = WeaponScreen();
 			lobby.OnShowLevelUpWeaponTap();
 			WeaponIconItem[] icons = WeaponLobby.Instance.weaponWindow.levelUpWeaponWindow.grid.GetComponentsInChildren<WeaponIconItem>();
-			WeaponData baseWd = icons[0].weaponData, matWd = icons[1].weaponData;
+			// A level-1 first-grade weapon fed the level-1 second-grade one: the window previews
+			// its exp and the level it reaches, and its gold.
+			WeaponIconItem baseIcon = icons.First(w => w.weaponData.weaponId == 2), matIcon = icons.First(w => w.weaponData.weaponId == GameServer.Account.GradeBase[2]);
+			WeaponData baseWd = baseIcon.weaponData, matWd = matIcon.weaponData;
 			int gold = run.Account.money["gold"];
-			lobby.OnClickWeapon(icons[0]);
-			lobby.OnClickWeapon(icons[1]);
+			lobby.OnClickWeapon(baseIcon);
+			lobby.OnClickWeapon(matIcon);
+			LevelUpWeaponWindow window = WeaponLobby.Instance.weaponWindow.levelUpWeaponWindow;
+			string preview = window.showWeaponItem.levelLabel.text, addExp = window.totalAddExpLabel.text;
+			int price = WeaponLobby.Instance.weaponWindow.resultPrice.Value;
 			lobby.OnClickLevelUpWeapon();
 			LobbyManager.Instance.confirmWindow.OnConfirm();
 			GameRun.Until(() => !run.Account.weapons.Any(w => (int)w["tableId"] == matWd.weaponTableId));
 			UnityPlayer.Run(0.5f);
-			Assert.True(run.Account.money["gold"] < gold);
+			Dictionary<string, object> after = run.Account.weapons.First(w => (int)w["tableId"] == baseWd.weaponTableId);
+			Assert.Equal("+400", addExp);
+			Assert.StartsWith("[00ff00]" + (int)after["level"] + "[sup]", preview);
+			Assert.Equal(3, (int)after["level"]);
+			Assert.Equal(gold - price, run.Account.money["gold"]);
 			Assert.Equal(run.Account.money["gold"], PlayerData.Instance.gold.Value);
-			Assert.True(baseWd.exp > 0);
-			Assert.Equal((int)run.Account.weapons.First(w => (int)w["tableId"] == baseWd.weaponTableId)["exp"], baseWd.exp);
+			Assert.Equal((int)after["exp"], baseWd.exp);
 		}
 	}
 
@@ -118,9 +127,11 @@ public class WeaponTests
 			UnityPlayer.Run(0.2f);
 			WeaponIconItem[] icons = WeaponLobby.Instance.weaponWindow.gradeUpWeaponWindow.grid.GetComponentsInChildren<WeaponIconItem>();
 			WeaponIconItem baseIcon = icons.First(w => w.weaponData.weaponId == 0), matIcon = icons.First(w => w.weaponData.weaponId == 1);
-			int baseId = baseIcon.weaponData.weaponTableId, matId = matIcon.weaponData.weaponTableId;
+			int baseId = baseIcon.weaponData.weaponTableId, matId = matIcon.weaponData.weaponTableId, gold = run.Account.money["gold"];
 			lobby.OnClickWeapon(baseIcon);
 			lobby.OnClickWeapon(matIcon);
+			// The gold the window shows is taken.
+			int price = int.Parse(WeaponLobby.Instance.weaponWindow.gradeUpWeaponWindow.showCostItem.priceLabel.text.Replace(",", ""));
 			lobby.OnRealGradeUpWeapon(0);
 			LobbyManager.Instance.confirmWindow.OnConfirm();
 			GameRun.Until(() => run.Account.weapons.Any(w => (int)w["weaponId"] == 10 && (int)w["tableId"] > matId));
@@ -128,18 +139,17 @@ public class WeaponTests
 			Assert.DoesNotContain(run.Account.weapons, w => (int)w["tableId"] == baseId || (int)w["tableId"] == matId);
 			Assert.DoesNotContain(PlayerData.Instance.weaponDatas, w => w.weaponTableId == baseId || w.weaponTableId == matId);
 			Assert.Equal(run.Account.weapons.Count, PlayerData.Instance.weaponDatas.Count);
+			Assert.Equal(gold - price, run.Account.money["gold"]);
+			Assert.Equal(gold - price, PlayerData.Instance.gold.Value);
 		}
 	}
 
 	[Fact]
 	public void TranscendingAMaxLevelRedWeaponSpendsItsPriceAndTheMaterial()
 	{
-		// Two red (grade-6) weapons at their max level, 40; from transcend 0 the game's table
-		// gives 1000 of 1000 points, a sure success, for 50000 gold.
-		using (GameRun run = LobbyTests.Login(a => {
-			a.money["gold"] = 60000;
-			for (int i = 0; i < 2; i++) { Dictionary<string, object> w = a.NewWeapon(300); w["level"] = 40; a.weapons.Add(w); }
-		}))
+		// The returning player's two red (grade-6) weapons at their max level, 40; from transcend 0
+		// the game's table gives 1000 of 1000 points, a sure success, for 50000 gold.
+		using (GameRun run = LobbyTests.Login(a => a.money["gold"] = 60000))
 		{
 			LobbyEventReciever lobby = WeaponScreen();
 			lobby.OnShowTranscendWeaponTap();
