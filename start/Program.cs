@@ -9,7 +9,7 @@ using UnityEngine.SceneManagement;
 
 public static class Program
 {
-	const string Usage = "commands: tap <Component> <Method> [args...] (self: the component's own) | wait <seconds> | show | quit";
+	const string Usage = "commands: tap <Component> <Method> [args...] (self: the component's own, #n: the n-th of the argument's type) | wait <seconds> | show | quit";
 
 	public static void Main(string[] args)
 	{
@@ -54,7 +54,9 @@ public static class Program
 	}
 
 	// Calls a public method of the live component of that type, as the button wired to it would;
-	// the argument self stands for the component's own transform (or other component).
+	// the argument self stands for the component's own transform (or other component, or its
+	// GameObject), #n for the n-th (from 0) live component of the argument's type, as the icon
+	// tapped in a list.
 	static bool Tap(string typeName, string methodName, string[] args)
 	{
 		Type type = typeof(GameManager).Assembly.GetTypes().FirstOrDefault(t => t.Name == typeName);
@@ -69,6 +71,8 @@ public static class Program
 			{
 				for (int i = 0; i < ps.Length; i++)
 					values[i] = args[i] == "self" && typeof(Component).IsAssignableFrom(ps[i].ParameterType) ? target.GetComponent(ps[i].ParameterType)
+						: args[i] == "self" && ps[i].ParameterType == typeof(GameObject) ? target.gameObject
+						: args[i].StartsWith("#") && typeof(Component).IsAssignableFrom(ps[i].ParameterType) ? UnityEngine.Object.FindObjectsOfType(ps[i].ParameterType)[int.Parse(args[i].Substring(1))]
 						: ps[i].ParameterType.IsEnum ? Enum.Parse(ps[i].ParameterType, args[i])
 						: Convert.ChangeType(args[i], ps[i].ParameterType, CultureInfo.InvariantCulture);
 			}

@@ -25,6 +25,17 @@ public class CharacterTests
 			Assert.Equal(run.Account.money["gold"], PlayerData.Instance.gold.Value);
 			Assert.True(GameManager.Instance.characterInform[characId].EvolveExp >= 10);
 			Assert.Equal(characId, CharacBookLobby.Instance.lastShowedCharacId);
+
+			// The second price is in jewels (the game reads its marker): those jewels are taken.
+			int other = characId + 1, jewel = run.Account.money["jewel"], jewels = GameManager.Instance.GetCharacBuyPrice(other)[1] - 100000000;
+			CharacLobby.Instance.TryBuyCharacter(1, other);
+			LobbyManager.Instance.confirmWindow.OnConfirm();
+			GameRun.Until(() => run.Account.characs.ContainsKey(other));
+			UnityPlayer.Run(0.5f);
+			Assert.InRange(jewels, 1, jewel);
+			Assert.Equal(jewel - jewels, run.Account.money["jewel"]);
+			Assert.Equal(gold - price, run.Account.money["gold"]);
+			Assert.Equal(jewel - jewels, PlayerData.Instance.jewel.Value);
 		}
 	}
 

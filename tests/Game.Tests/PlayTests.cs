@@ -227,7 +227,7 @@ public class PlayTests
 	{
 		using (GameRun run = new GameRun(true))
 		{
-			int gold = run.Account.money["gold"], jewel = run.Account.money["jewel"], exp = run.Account.money["exp"], level = run.Account.level;
+			int gold = run.Account.money["gold"], jewel = run.Account.money["jewel"], exp = run.Account.money["exp"], level = run.Account.level, clears = run.Account.stageClears[1];
 			PlayManager pm = StartStage(1);
 			UIEventReceiver ui = GameRun.Live<UIEventReceiver>();
 			pm.OnX2(pm.playUI.x2ButtonSprite.gameObject);
@@ -257,7 +257,7 @@ public class PlayTests
 			Assert.Equal(gold + 500, run.Account.money["gold"]);
 			Assert.Equal(jewel + 10, run.Account.money["jewel"]);
 			Assert.Equal(exp + 150, run.Account.money["exp"] + run.Account.maxExp * (run.Account.level - level));
-			Assert.Equal(1, run.Account.stageClears[1]);
+			Assert.Equal(clears + 1, run.Account.stageClears[1]);
 			GameRun.Until(() => PlayerData.Instance.gold.Value == run.Account.money["gold"], 10);
 			Assert.Contains("@StageClear", LobbyTests.Labels());
 		}
