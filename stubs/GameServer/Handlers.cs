@@ -322,7 +322,7 @@ namespace GameServer
 					if (Ability(0)) perMinute += perMinute / 100000f * 30000;
 					int now = Account.Now, made = Math.Min((int)(perMinute / 60f * (now - td[3])), WorldMapLobby.GetTempleMaxStorage(td[0], td[1]));
 					td[3] = now;
-					return Merge(State(), D("lastRecvTime", td[3], "rewards", Reward(TempleTable.GetTempleResourceType(td[0]), made))); } },
+					return Merge(D("lastRecvTime", td[3], "rewards", Reward(TempleTable.GetTempleResourceType(td[0]), made)), State()); } },
 				{ "ReqGetClimbRewards", r => {
 					// The run's score columns (last flow time, last wave, seconds, then the run's skip
 					// time, compose, kill, stone and quest scores) totalled as the game does
