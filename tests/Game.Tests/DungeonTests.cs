@@ -81,6 +81,12 @@ public class DungeonTests
 			Assert.Equal(1, building.upState);
 			int secs = 60 * WorldMapLobby.Instance.GetTempleNeedLevelUpMinute(1, 2);
 			Assert.InRange(building.lvUpEndTime - GameManager.Instance.CurTime, secs - 10, secs);
+
+			// Its completion before the build's time has passed is refused: the level stays.
+			window.OnLevelUp();
+			UnityPlayer.Run(1f);
+			Assert.Equal(2, run.Account.temples.First(t => t[0] == 1)[1]);
+			Assert.Equal(2, building.level);
 		}
 	}
 }
