@@ -33,6 +33,10 @@ public class ChallengeTests
 			GameRun.Until(() => PlayerData.Instance.climbRankTopList.Count > 0);
 			Assert.Equal(1, PlayerData.Instance.climbRankTopList[0].rank);
 			Assert.Equal(run.Account.name, PlayerData.Instance.climbRankTopList[0].climbInform.name);
+			// Its stored run, totalled as the game totals the columns it shows.
+			ClimbScoreInform shown = PlayerData.Instance.climbRankTopList[0].climbInform.climbScoreInform;
+			Assert.Equal(run.Account.climbScore[1], shown.lastWave);
+			Assert.Equal(shown.timeScore + shown.totalBonusScore, PlayerData.Instance.climbRankTopList[0].timePlusBonusScore);
 			Assert.Contains(climb.udp2[1].gridObj.GetComponentsInChildren<TopRankItem>(true), r => r.nameLabel.text == run.Account.name);
 
 			// This week's climb-top stage starts for 20 hearts.
@@ -55,6 +59,8 @@ public class ChallengeTests
 			GameRun.Until(() => abyss.heartLabel.text == "5" && abyss.rankingDatas.Count > 0);
 			Assert.Equal(run.Account.abyssLevel + 1, SelectStageLobby.Instance.SelectStageId.Value);
 			Assert.Equal(run.Account.name, abyss.rankingDatas[1].userName);
+			Assert.Equal(run.Account.abyssLevel - 1000, abyss.rankingDatas[1].floor);
+			Assert.Equal(run.Account.abyssPlayTime, abyss.rankingDatas[1].accuPlayTime);
 
 			int hearts = run.Account.money["heart"];
 			abyss.GameStart();
