@@ -339,16 +339,20 @@ public partial class GameStart
 		aw.udp2.gridObj = aw.inventoryGrid.gameObject;
 		aw.selectArtifactItems = Children<ArtifactItem>(aw, "slot", MagicDataManager.MAX_SLOT_COUNT, true);
 		LevelUpArtifactWindow law = aw.levelUpArtifactWindow = Child<LevelUpArtifactWindow>(aw, "levelUpArtifactWindow", false);
-		law.udp2 = Child<UIDraggablePanel2>(law, "udp2", true);
-		law.udp2.TemplatePrefab = artifactIcon;
-		law.grid = Child<UIGrid>(law.udp2, "grid", true);
-		law.udp2.gridObj = law.grid.gameObject;
+		law.udp2 = ArtifactList(law, artifactIcon, out law.grid);
 		law.levelUpArtifactItems = Children<ArtifactItem>(law, "slot", 2, true);
 		law.levelUpButtonWidgets = Buttons<UIWidget>(law, "levelUpButton", 2);
-		law.informStrObj = Child<UILabel>(law, "informStr", false).gameObject;
-		law.informStrObj.AddComponent<Timer>();
+		law.informStrObj = InformStr(law);
 		law.showArtifactItem = Child<ShowWeaponItem>(law, "showArtifactItem", true);
 		law.showArtifactItem.grades = Objects<Transform>(law.showArtifactItem, "grade", 7);
+		// The grade-up window: its list of max-level artifacts, its two slots and button.
+		GradeUpArtifactWindow gaw = aw.gradeUpArtifactWindow = Child<GradeUpArtifactWindow>(aw, "gradeUpArtifactWindow", false);
+		gaw.udp2 = ArtifactList(gaw, artifactIcon, out gaw.grid);
+		gaw.gradeUpArtifactItems = Children<ArtifactItem>(gaw, "slot", 2, true);
+		gaw.gradeUpButtonWidgets = Buttons<UIWidget>(gaw, "gradeUpButton", 2);
+		gaw.informStrObj = InformStr(gaw);
+		gaw.showArtifactItem = Child<ShowWeaponItem>(gaw, "showArtifactItem", true);
+		gaw.showArtifactItem.grades = Objects<Transform>(gaw.showArtifactItem, "grade", 7);
 		SellArtifactWindow saw = aw.sellArtifactWindow = Child<SellArtifactWindow>(aw, "sellArtifactWindow", false);
 		saw.sellMatObjs = Objects<ArtifactItem>(saw, "mat", 9);
 		BoxCollider artifactSell = Child<BoxCollider>(saw, "sellButton", true);
@@ -539,6 +543,24 @@ public partial class GameStart
 	{
 		sp.id = id; sp.maxPoint = 5; sp.needPoint = 1;
 		return sp;
+	}
+
+	// A window's scroll list of artifact icons and its grid.
+	static UIDraggablePanel2 ArtifactList(Component window, GameObject icon, out UIGrid grid)
+	{
+		UIDraggablePanel2 udp2 = Child<UIDraggablePanel2>(window, "udp2", true);
+		udp2.TemplatePrefab = icon;
+		grid = Child<UIGrid>(udp2, "grid", true);
+		udp2.gridObj = grid.gameObject;
+		return udp2;
+	}
+
+	// A window's timed inform line, hidden.
+	static GameObject InformStr(Component window)
+	{
+		GameObject informStr = Child<UILabel>(window, "informStr", false).gameObject;
+		informStr.AddComponent<Timer>();
+		return informStr;
 	}
 
 	// An inspector MySecurityInt as Unity's deserializer makes one: without its constructor (which
