@@ -339,20 +339,10 @@ public partial class GameStart
 		aw.udp2.gridObj = aw.inventoryGrid.gameObject;
 		aw.selectArtifactItems = Children<ArtifactItem>(aw, "slot", MagicDataManager.MAX_SLOT_COUNT, true);
 		LevelUpArtifactWindow law = aw.levelUpArtifactWindow = Child<LevelUpArtifactWindow>(aw, "levelUpArtifactWindow", false);
-		law.udp2 = ArtifactList(law, artifactIcon, out law.grid);
-		law.levelUpArtifactItems = Children<ArtifactItem>(law, "slot", 2, true);
-		law.levelUpButtonWidgets = Buttons<UIWidget>(law, "levelUpButton", 2);
-		law.informStrObj = InformStr(law);
-		law.showArtifactItem = Child<ShowWeaponItem>(law, "showArtifactItem", true);
-		law.showArtifactItem.grades = Objects<Transform>(law.showArtifactItem, "grade", 7);
+		law.udp2 = ArtifactDesk(law, artifactIcon, "levelUpButton", out law.grid, out law.levelUpArtifactItems, out law.levelUpButtonWidgets, out law.informStrObj, out law.showArtifactItem);
 		// The grade-up window: its list of max-level artifacts, its two slots and button.
 		GradeUpArtifactWindow gaw = aw.gradeUpArtifactWindow = Child<GradeUpArtifactWindow>(aw, "gradeUpArtifactWindow", false);
-		gaw.udp2 = ArtifactList(gaw, artifactIcon, out gaw.grid);
-		gaw.gradeUpArtifactItems = Children<ArtifactItem>(gaw, "slot", 2, true);
-		gaw.gradeUpButtonWidgets = Buttons<UIWidget>(gaw, "gradeUpButton", 2);
-		gaw.informStrObj = InformStr(gaw);
-		gaw.showArtifactItem = Child<ShowWeaponItem>(gaw, "showArtifactItem", true);
-		gaw.showArtifactItem.grades = Objects<Transform>(gaw.showArtifactItem, "grade", 7);
+		gaw.udp2 = ArtifactDesk(gaw, artifactIcon, "gradeUpButton", out gaw.grid, out gaw.gradeUpArtifactItems, out gaw.gradeUpButtonWidgets, out gaw.informStrObj, out gaw.showArtifactItem);
 		SellArtifactWindow saw = aw.sellArtifactWindow = Child<SellArtifactWindow>(aw, "sellArtifactWindow", false);
 		saw.sellMatObjs = Objects<ArtifactItem>(saw, "mat", 9);
 		BoxCollider artifactSell = Child<BoxCollider>(saw, "sellButton", true);
@@ -545,22 +535,22 @@ public partial class GameStart
 		return sp;
 	}
 
-	// A window's scroll list of artifact icons and its grid.
-	static UIDraggablePanel2 ArtifactList(Component window, GameObject icon, out UIGrid grid)
+	// An artifact level-up or grade-up window's parts: its scroll list of icons and grid, its two
+	// slots and button, its timed inform line (hidden) and the artifact it shows.
+	static UIDraggablePanel2 ArtifactDesk(Component window, GameObject icon, string button, out UIGrid grid, out ArtifactItem[] slots, out UIWidget[] buttons,
+		out GameObject informStr, out ShowWeaponItem show)
 	{
 		UIDraggablePanel2 udp2 = Child<UIDraggablePanel2>(window, "udp2", true);
 		udp2.TemplatePrefab = icon;
 		grid = Child<UIGrid>(udp2, "grid", true);
 		udp2.gridObj = grid.gameObject;
-		return udp2;
-	}
-
-	// A window's timed inform line, hidden.
-	static GameObject InformStr(Component window)
-	{
-		GameObject informStr = Child<UILabel>(window, "informStr", false).gameObject;
+		slots = Children<ArtifactItem>(window, "slot", 2, true);
+		buttons = Buttons<UIWidget>(window, button, 2);
+		informStr = Child<UILabel>(window, "informStr", false).gameObject;
 		informStr.AddComponent<Timer>();
-		return informStr;
+		show = Child<ShowWeaponItem>(window, "showArtifactItem", true);
+		show.grades = Objects<Transform>(show, "grade", 7);
+		return udp2;
 	}
 
 	// An inspector MySecurityInt as Unity's deserializer makes one: without its constructor (which
