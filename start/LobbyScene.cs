@@ -387,8 +387,8 @@ public partial class GameStart
 		}
 
 		// The goddess screen: its list of goddesses, the inform window (five abilities, the present
-		// and quest buttons' labels on colliders) and the present window (gift slots, runes list,
-		// present button).
+		// and quest buttons' labels on colliders), the present window (gift slots, runes list,
+		// present button) and the quest window.
 		PrefabWith<ShowGoddessItem>("Lobby/Prefabs/Goddess/showGoddessItem");
 		GoddessWindow gw = lm.scene_Goddess = Child<GoddessWindow>(lm, "scene_Goddess", false);
 		gw.grid = Child<UIGrid>(gw, "grid", true);
@@ -402,6 +402,13 @@ public partial class GameStart
 		gpw.udp2.TemplatePrefab = UnityPlayer.Prefab("inventoryItem", typeof(InventoryItem));
 		gpw.udp2.gridObj = Child<UIGrid>(gpw.udp2, "grid", true).gameObject;
 		gpw.presentButtonWidgets = Buttons<UIWidget>(gpw, "presentButton", 2);
+		// The quest window: its materials' grid and its quest button.
+		GoddessQuestWindow gqw = giw.goddessQuestWindow = Child<GoddessQuestWindow>(giw, "goddessQuestWindow", false);
+		gqw.grid = Child<UIGrid>(gqw, "grid", true);
+		gqw.compWidgets = Buttons<UIWidget>(gqw, "questButton", 2);
+		// The level-up window a finished quest opens lights the inform window's next ability.
+		giw.goddessLevelUpWindow = Child<GoddessLevelUpWindow>(giw, "goddessLevelUpWindow", false);
+		giw.goddessLevelUpWindow.goddessInformWindow = giw;
 
 		// The character screen's class tabs and icon list; the character inform window's rows.
 		CharacWindow cw = lm.scene_Charac = Child<CharacWindow>(lm, "scene_Charac", false);

@@ -9,7 +9,7 @@ using UnityEngine.SceneManagement;
 
 public static class Program
 {
-	const string Usage = "commands: tap <Component> <Method> [args...] (self: the component's own, #n: the n-th of the argument's type) | wait <seconds> | show | quit";
+	const string Usage = "commands: tap <Component> <Method> [args...] (Component#n: the n-th of its type; self: the component's own, #n: the n-th of the argument's type) | wait <seconds> | show | quit";
 
 	public static void Main(string[] args)
 	{
@@ -56,11 +56,13 @@ public static class Program
 	// Calls a public method of the live component of that type, as the button wired to it would;
 	// the argument self stands for the component's own transform (or other component, or its
 	// GameObject), #n for the n-th (from 0) live component of the argument's type, as the icon
-	// tapped in a list.
+	// tapped in a list; Component#n taps the n-th live component of that type.
 	static bool Tap(string typeName, string methodName, string[] args)
 	{
-		Type type = typeof(GameManager).Assembly.GetTypes().FirstOrDefault(t => t.Name == typeName);
-		Component target = type == null ? null : UnityEngine.Object.FindObjectOfType(type) as Component;
+		string[] named = typeName.Split('#');
+		int nth = 0;
+		Type type = typeof(GameManager).Assembly.GetTypes().FirstOrDefault(t => t.Name == named[0]);
+		Component target = type == null || (named.Length > 1 && !int.TryParse(named[1], out nth)) ? null : UnityEngine.Object.FindObjectsOfType(type).ElementAtOrDefault(nth) as Component;
 		if (target == null) return false;
 		foreach (MethodInfo m in type.GetMethods(BindingFlags.Public | BindingFlags.Instance))
 		{
