@@ -162,13 +162,14 @@ namespace GameServer
 		// The server's clock (unix seconds) runs with the engine's time, as the client counts its
 		// own, from the process's start; an engine reset's time counts on from where it was.
 		static readonly long Epoch = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		static readonly object ClockLock = new object();
 		static double _clock;
 		static float _seen;
 		public static int Now
 		{
 			get
 			{
-				lock (GradeBase)
+				lock (ClockLock)
 				{
 					float t = UnityEngine.Time.unscaledTime;
 					_clock += t >= _seen ? t - _seen : t;

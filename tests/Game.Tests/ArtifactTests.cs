@@ -69,6 +69,23 @@ public class ArtifactTests
 			Assert.Equal(gold + shown, run.Account.money["gold"]);
 			Assert.Equal(run.Account.money["gold"], PlayerData.Instance.gold.Value);
 			Assert.DoesNotContain(md, PlayerData.Instance.magicDatas);
+
+			// Extraction pays powder within the range the window shows, and no gold.
+			lobby.OnSellArtifact(true);
+			UnityPlayer.Run(0.2f);
+			icon = Icons(ArtifactLobby.Instance.artifactWindow.inventoryGrid)[0];
+			md = icon.myMagicData;
+			int powder = run.Account.money["powder"];
+			gold = run.Account.money["gold"];
+			lobby.OnClickArtifact(icon);
+			int[] range = ArtifactLobby.Instance.artifactWindow.sellArtifactWindow.priceLabel.text.Split('~').Select(int.Parse).ToArray();
+			lobby.OnLetsSellArtifact();
+			LobbyManager.Instance.confirmWindow.OnConfirm();
+			GameRun.Until(() => !run.Account.magics.Any(m => (int)m["tableId"] == md.magicTableId));
+			UnityPlayer.Run(0.5f);
+			Assert.InRange(run.Account.money["powder"] - powder, range[0], range[1]);
+			Assert.Equal(gold, run.Account.money["gold"]);
+			Assert.Equal(run.Account.money["powder"], PlayerData.Instance.powder.Value);
 		}
 	}
 
