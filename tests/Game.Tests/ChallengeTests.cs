@@ -33,6 +33,10 @@ public class ChallengeTests
 			GameRun.Until(() => PlayerData.Instance.climbRankTopList.Count > 0);
 			Assert.Equal(1, PlayerData.Instance.climbRankTopList[0].rank);
 			Assert.Equal(run.Account.name, PlayerData.Instance.climbRankTopList[0].climbInform.name);
+			// Its stored run, totalled as the game totals the columns it shows.
+			ClimbScoreInform shown = PlayerData.Instance.climbRankTopList[0].climbInform.climbScoreInform;
+			Assert.Equal(run.Account.climbScore[1], shown.lastWave);
+			Assert.Equal(shown.timeScore + shown.totalBonusScore, PlayerData.Instance.climbRankTopList[0].timePlusBonusScore);
 			// the rows shown (active), the account's among them
 			Assert.Contains(climb.udp2[1].gridObj.GetComponentsInChildren<TopRankItem>(), r => r.nameLabel.text == run.Account.name);
 			// The rank rewards: a row a tier the server gives (three).
@@ -59,6 +63,8 @@ public class ChallengeTests
 			GameRun.Until(() => abyss.heartLabel.text == "5" && abyss.rankingDatas.Count > 0);
 			Assert.Equal(run.Account.abyssLevel + 1, SelectStageLobby.Instance.SelectStageId.Value);
 			Assert.Equal(run.Account.name, abyss.rankingDatas[1].userName);
+			Assert.Equal(run.Account.abyssLevel - 1000, abyss.rankingDatas[1].floor);
+			Assert.Equal(run.Account.abyssPlayTime, abyss.rankingDatas[1].accuPlayTime);
 			Assert.Contains(abyss.udp.gridObj.GetComponentsInChildren<TopRankItem>(), r => r.nameLabel.text == run.Account.name);
 
 			int hearts = run.Account.money["heart"];
