@@ -70,7 +70,7 @@ public partial class GameStart
 		RegisterPvpPrefabs();
 		// The weapon atlases (Weapons0-14, GameManager.GetWeaponAtlasIdx), loaded once for lobby
 		// and play: the weapons' grade backgrounds, which the status panel's weapon frame shows.
-		BlankFrames("Weapons", 15, id => -1, Array.ConvertAll(Steps(7, 1), g => "bg_Weapon" + g));
+		BlankFrames("Weapons", 15, id => -1, new[] { "bg_Weapon1", "bg_Weapon2", "bg_Weapon3", "bg_Weapon4", "bg_Weapon5", "bg_Weapon6", "bg_Weapon7" });
 
 		// tutorial: stage 499's story prefab carries the tutorial stage's script.
 		Resources.RegisterPrefab("Play/StageStorys/499", g => g.AddComponent<Stage499>());
