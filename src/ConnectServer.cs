@@ -225,7 +225,7 @@ public class ConnectServer : ConnectServerBase
             case RewardType.jewel: pd.jewel.Value += amount; if (lm != null) lm.UpdateJewel(); break;
             case RewardType.powder: pd.powder.Value += amount; if (lm != null) lm.UpdatePowder(); break;
             case RewardType.ticket: pd.ticket.Value += amount; if (lm != null) lm.UpdateTicket(); break;
-            case RewardType.medal: pd.medal.Value += amount; if (lm != null) lm.UpdateMedal(); break;
+            case RewardType.medal: pd.medal.Value += amount; break;
             case RewardType.heart: pd.heart.curHeart += amount; if (lm != null) lm.UpdateHeart(); break;
             case RewardType.exp: pd.userLevelData.curExp += amount; break;
         }
@@ -432,7 +432,18 @@ public class ConnectServer : ConnectServerBase
             int[] climb = GetTransData<int[]>(res, "climbRank");
             pd.myClimbRankData = new ClimbRankData(climb[0], climb[1], new int[8]);
             pd.myClimbRankAccuData = new ClimbRankAccuData(climb[0], climb[1], 0, climb[0], climb[1], climb[0], climb[1]);
+            GameManager.Instance.descendTimeTableList.AddRange(TimeTables(res, "descendTimeTable"));
+            GameManager.Instance.constEventTimeTabelList.AddRange(TimeTables(res, "eventTimeTable"));
         }, "uid", uid);
+    }
+
+    // 일정 [시작(서버 초), 시간, 스테이지 id]: 창들이 읽는 기준(서버 시각 + 9시간)으로.
+    List<DescendTimeTable> TimeTables(Dictionary<string, object> res, string key)
+    {
+        List<DescendTimeTable> list = new List<DescendTimeTable>();
+        foreach (int[] t in ToIntArrays(GetTransData<JsonArray>(res, key)))
+            list.Add(new DescendTimeTable(new DateTime(1970, 1, 1).AddSeconds(t[0]).AddHours(9), t[1], t[2]));
+        return list;
     }
 
     public Coroutine WaitGetTempleInforms()
@@ -562,7 +573,11 @@ public class ConnectServer : ConnectServerBase
             foreach (List<AchievementData> list in PlayerData.Instance.achievementData.datas.Values)
                 foreach (AchievementData ad in list)
                     if (ad.index == ai.index)
+                    {
                         ad.currentCount = -1;
+                        ai.SetAchieveInform(ad);
+                    }
+            AchievementLobby.Instance.window.CheckCompleteCount();
         }, "index", ai.index);
     }
 
@@ -616,6 +631,7 @@ public class ConnectServer : ConnectServerBase
         {
             UseList(res, ResourceLogType.LevelUp_Mana);
             SetAccount(res);
+            ArtifactLobby.Instance.UpdateManaInform(true);
         }, "price", price);
     }
 
@@ -1049,7 +1065,7 @@ public class ConnectServer : ConnectServerBase
             foreach (int[] m in ToIntArrays(GetTransData<JsonArray>(res, "monsters")))
                 StageManager.Instance.monsterInform[m[0]] = new MonsterInform(m[1], m[2], m[3] * 0.01f, m[4] * 0.01f, m[5] * 0.01f,
                     new MySecurityFloat(m[6]), new MySecurityFloat(m[7]), new MySecurityFloat(m[8] * 0.01f), m[9]);
-        }, "stageId", stageId, "difficult", PlayerData.Instance.selectedDifficult);
+        }, "stageId", stageId, "difficult", PlayerData.Instance.selectedDifficult, "isLoad", PlayerData.Instance.isLoad);
     }
 
     static List<int> Flatten(List<int[]> arrs)

@@ -5,6 +5,15 @@ using UnityEngine.SceneManagement;
 
 public partial class GameStart
 {
+	// A banner: a sprite whose material takes the banner picture, with its render queue.
+	static MySprite Banner(GameObject g)
+	{
+		MySprite banner = Child<MySprite>(g.transform, "bannerSprite", true);
+		BlankArt(banner, "banner");
+		banner.gameObject.AddComponent<SetRenderQueue>();
+		return banner;
+	}
+
 	void RegisterLobby()
 	{
 		// Every reward icon is a copy of the rewardItem prefab.
@@ -19,6 +28,9 @@ public partial class GameStart
 			si.needHeartsLabel = new UILabel[4];
 			for (int i = 0; i < 4; i++) si.needHeartsLabel[i] = Child<UILabel>(Child<Transform>(si, "needHearts" + i, true), "label", true);
 		});
+		// The banners of the event popup and the special dungeons (the descend stage window's below).
+		UnityPlayer.PlaceholderContent(typeof(ImgNoticeWindow), g => g.GetComponent<ImgNoticeWindow>().bannerSprite = Banner(g));
+		UnityPlayer.PlaceholderContent(typeof(DescendBannerItem), g => g.GetComponent<DescendBannerItem>().bannerSprite = Banner(g));
 		// The attendance window's seven days, a reward icon each.
 		UnityPlayer.PlaceholderContent(typeof(CheckAttendanceWindow), g =>
 		{
@@ -33,7 +45,13 @@ public partial class GameStart
 		});
 		// Six slots for a stage's special rules.
 		UnityPlayer.PlaceholderContent(typeof(NormalWindow), g => g.GetComponent<NormalWindow>().specialInformItems = Children<InformItem>(g.transform, "specialInformItem", 6, true));
-		UnityPlayer.PlaceholderContent(typeof(DescendWindow), g => g.GetComponent<DescendWindow>().specialInformItems = Children<InformItem>(g.transform, "specialInformItem", 6, true));
+		UnityPlayer.PlaceholderContent(typeof(DescendWindow), g =>
+		{
+			DescendWindow w = g.GetComponent<DescendWindow>();
+			w.specialInformItems = Children<InformItem>(g.transform, "specialInformItem", 6, true);
+			w.bannerSprite = Banner(g);
+			w.renderQueue = w.bannerSprite.GetComponent<SetRenderQueue>();
+		});
 		UnityPlayer.PlaceholderContent(typeof(StageWindow), g =>
 			g.GetComponent<StageWindow>().challengeButton = Child<BoxCollider>(g.transform, "challengeButton", true).gameObject);
 

@@ -64,8 +64,13 @@ namespace GameServer
 		public readonly List<int[]> achieves = new List<int[]>();
 		public readonly HashSet<string> usedOrders = new HashSet<string>();
 		// The server's notice (empty: none) and its web view event's seconds left (0: none).
-		public string notice = string.Empty;
+		public string notice;
 		public int webviewEventSeconds;
+		// The schedule, each [start (server seconds), hours, stage id]: the special dungeons that
+		// run (a daily 500-599, a descend 10000-) and the events whose banner popup the lobby
+		// shows (banner page "<id>.txt": 0 and the event's link).
+		public readonly List<int[]> descends = new List<int[]>();
+		public readonly List<int[]> events = new List<int[]>();
 		int _nextTableId;
 
 		public Account(bool returningPlayer)
@@ -117,6 +122,14 @@ namespace GameServer
 			achieves.Clear();
 			achieves.Add(new[] { 0, 1100, 10, 10, 5004, 10 });
 			achieves.Add(new[] { 1, 1200, 0, 5, 5000, 500 });
+			// This week's notice and web view event, and a daily, a descend dungeon and an event
+			// running since an hour ago for three days.
+			notice = "Maintenance on Thursday 04:00-06:00";
+			webviewEventSeconds = 3 * 86400;
+			descends.Clear(); events.Clear();
+			descends.Add(new[] { Now - 3600, 72, 501 });
+			descends.Add(new[] { Now - 3600, 72, 10005 });
+			events.Add(new[] { Now - 3600, 72, 7001 });
 		}
 
 		static int[] Filled(int count, int val)

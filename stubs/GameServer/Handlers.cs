@@ -60,7 +60,7 @@ namespace GameServer
 					"weapons", a.weapons, "magics", a.magics, "items", Pairs(a.items), "characs", Pairs(a.characs),
 					"weaponGroup", a.weaponGroup, "weaponEquip", a.weaponEquip, "magicGroup", a.magicGroup, "magicEquip", a.magicEquip,
 					"skills", a.skills.Values, "achieves", a.achieves,
-					"climbRank", new[] { 1, 1 })) },
+					"climbRank", new[] { 1, 1 }, "descendTimeTable", a.descends, "eventTimeTable", a.events)) },
 				{ "ReqGetTempleInforms", r => D("temples", a.temples, "dailyClearCount", 0, "chapterFirstReward", a.chapterReward) },
 				{ "ReqEnterLobbyCheck", r => Merge(State(), D("boosts", new object[0], "events", new object[0], "attendanceDay", Attend(), "attendanceRewards", Attendance, "dailyQuests", DailyQuestList())) },
 				{ "ReqGetPostList", r => D("posts", a.posts) },
@@ -255,10 +255,13 @@ namespace GameServer
 					gd[1]++; gd[2] -= need;
 					return D("uses", uses, "goddessData", gd); } },
 				{ "ReqGetStageData", r => StageOf(Int(r, "stageId")) },
-				{ "ReqEnterStage", r => { Dictionary<string, object> stage = StageOf(Int(r, "stageId")); return Merge(stage, D("uses", Take("heart", ((int[])stage["heart_bundleId"])[0]))); } },
+				// A resumed run (isLoad) costs nothing, as the lobby's continue shows.
+				{ "ReqEnterStage", r => { Dictionary<string, object> stage = StageOf(Int(r, "stageId")); return Merge(stage, D("uses", Take("heart", Int(r, "isLoad") > 0 ? 0 : ((int[])stage["heart_bundleId"])[0]))); } },
 				{ "ReqFastDefence", r => {
-					Dictionary<string, object> uses = Take("heart", 5, "ticket", 1);
+					// The stage's hearts and the tickets the game asks for them.
 					Dictionary<string, object> stage = Account.Stage(Int(r, "stageId"));
+					int hearts = ((int[])stage["heart_bundleId"])[0];
+					Dictionary<string, object> uses = Take("heart", hearts, "ticket", new StageInformLobby().GetNeedTicketCount(Int(r, "stageId") >= 20000 ? IngameStageType.hidden : IngameStageType.normal, hearts));
 					return Merge(D("uses", uses, "rewards", Give("gold", (int)stage["waveGold"] * Int(r, "totalWave"), "exp", (int)stage["waveExp"] * Int(r, "totalWave"))), State()); } },
 				{ "ReqGetStageRewards", r => StageRewards(r) },
 				{ "ReqGetChapterReward", r => { a.chapterReward |= 1 << Int(r, "chapter"); return D("chapterFirstReward", a.chapterReward, "rewards", Give("jewel", 50)); } },

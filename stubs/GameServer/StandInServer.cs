@@ -3,7 +3,8 @@
 // Protocol to Handlers and answers {"ResultCode":100,"Data":{...}} encrypted the same way, with
 // the fields ConnectServer reads, computed from the request and the one Account it keeps. It also
 // serves version0.txt, answers the anti-cheat post ("0": not added to the blacklist) and the
-// crash-log post, and gives every other page (banners, web view) as a blank page.
+// crash-log post, the account's event banner pages, and gives every other page (banner images,
+// web view) as a blank page.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -104,6 +105,9 @@ namespace GameServer
 					crashLogs.Add(WebUtility.UrlDecode(body));
 					return string.Empty;
 				default:
+					// An event's banner page: open (0) and the link the banner leads to.
+					if (account.events.Exists(e => path == "banner/" + e[2] + ".txt"))
+						return "0\n" + Url + "event" + path.Substring(7, path.Length - 11);
 					return string.Empty;
 			}
 		}
