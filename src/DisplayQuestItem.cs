@@ -65,7 +65,8 @@ public sealed class DisplayQuestItem : DisplayBase
 		print(@"Load!");
 		base.Load();
 
-		UpdateShow();
+		if (gameObject.activeSelf)
+			UpdateShow();
 	}
 
 	public override void MyFixedUpdate()

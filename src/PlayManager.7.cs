@@ -9,6 +9,25 @@ using TaldaNix;
 
 public partial class PlayManager : ManagerBase
 {
+    public void PopPlayObjects(IngameStageType stageType)
+    {
+        ObjectPoolManager.Pop("EventManager", Vector3.zero);
+        ObjectPoolManager.Pop("UICam", Vector3.right * 1000f);
+        if (stageType == IngameStageType.climbTop)
+        {
+            ObjectPoolManager.Pop("ClimbTopManager", Vector3.zero);
+        }
+        for(int i = 0; i < 3; i++)
+        {
+            GameObject go = ObjectPoolManager.NoActivePop("Artifact" + i);
+            if(go != null)
+            {
+                go.SetActive(true);
+            }
+            
+        }
+    }
+
     void Awake()
     {
         // A restore needs all three saved keys: the saved flag above zero and both serialized
@@ -416,23 +435,10 @@ public partial class PlayManager : ManagerBase
         }
 
         // 로딩을 시작하면 그동안 누가부른지모르는 이벤트매니저, 유저인터페이스 및 경우에 따라 클라임탑매니저는 꺼둬서 이 스크립트에서 껏다켯다가 해야함..걱정여부추가
+        // (불러오기면 세이브컨트롤 스크립트가 로딩을 마치고 켠다: PopPlayObjects)
         if (GameManager.Instance.isLoadingIngame == false)
         {
-            ObjectPoolManager.Pop("EventManager", Vector3.zero);
-            ObjectPoolManager.Pop("UICam", Vector3.right * 1000f);
-            if (stageType == IngameStageType.climbTop)
-            {
-                ObjectPoolManager.Pop("ClimbTopManager", Vector3.zero);
-            }
-            for(int i = 0; i < 3; i++)
-            {
-                GameObject go = ObjectPoolManager.NoActivePop("Artifact" + i);
-                if(go != null)
-                {
-                    go.SetActive(true);
-                }
-                
-            }
+            PopPlayObjects(stageType);
         }
 
         // 게임 시작시 캐릭클릭 상태

@@ -105,8 +105,9 @@ public class SaveAndLoad : MonoBehaviour
 
     /// <summary>
     /// What the camera and the finger were doing (the zone in view, camera places, touches and
-    /// drags) belongs to the screen, not to the stage: a resumed stage starts with the camera on
-    /// the field, as Awake sets it.
+    /// drags) and the pauses held (timeCount, timeAmount, PausedTimeVal) belong to the screen, not
+    /// to the stage: a resumed stage starts with the camera on the field, as Awake sets it, and
+    /// its own pauses, as Start counts them.
     /// </summary>
     private static List<string> ScreenStateFields(JsonObject fields)
     {
@@ -114,7 +115,7 @@ public class SaveAndLoad : MonoBehaviour
         foreach (KeyValuePair<string, JsonNode> field in fields)
         {
             string name = field.Key.ToLowerInvariant();
-            if (name == "_location" || name.Contains("cam") || name.Contains("touch") || name.Contains("dragg") || name.Contains("click"))
+            if (name == "_location" || name.Contains("cam") || name.Contains("touch") || name.Contains("dragg") || name.Contains("click") || name == "timecount" || name == "timeamount" || name.Contains("pausedtimeval"))
             {
                 names.Add(field.Key);
             }
@@ -259,6 +260,9 @@ public class SaveAndLoad : MonoBehaviour
             LoadFields(PlayManager.Instance, typeof(PlayManager), (JsonObject)manager["playManager"]);
             LoadQuests(manager["quests"] as JsonArray);
             PlayManager.Instance.UpdateMonCount();
+            // The event manager, the play UI (and the climb-top manager, the artifacts) stay off
+            // while a save loads; the loaded stage turns them on, as a new start does.
+            PlayManager.Instance.PopPlayObjects(GameManager.Instance.GetIngameStageType(PlayManager.Instance.stageId.Value));
         }
         catch (Exception e)
         {

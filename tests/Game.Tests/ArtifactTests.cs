@@ -78,6 +78,10 @@ public class ArtifactTests
 			Assert.Equal(gold - price, run.Account.money["gold"]);
 			Assert.Equal(level + 1, PlayerData.Instance.manaLevel.Value);
 			Assert.Equal(gold - price, PlayerData.Instance.gold.Value);
+			// The screen shows the new level and the next level's price.
+			ArtifactWindow window = ArtifactLobby.Instance.artifactWindow;
+			Assert.Equal(Localization.Get("@Level.") + (level + 1), window.levelSprite.text);
+			Assert.Equal(MagicDataManager.Instance.GetManaLevelUpPrice().ToString(), window.levelUpPriceLabel.text);
 		}
 	}
 }

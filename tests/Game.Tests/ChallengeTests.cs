@@ -41,6 +41,16 @@ public class ChallengeTests
 			GameRun.Until(() => GameRun.Scene == "Play");
 			Assert.Equal(week, GameManager.Instance.curStageId.Value);
 			GameRun.Until(() => run.Account.money["heart"] == hearts - 20);
+
+			// Lost in the first wave: the result screen asks for the run's rewards once, and the medals
+			// it pays come to the account and PlayerData.
+			GameRun.Until(() => PlayManager.Instance.isGameStart && PlayManager.Instance.StageLevel.Value == 1, 20);
+			int medals = run.Account.money["medal"];
+			PlayManager.Instance.GameOver(false);
+			GameRun.Until(() => GameRun.Scene == "Result" && run.Account.money["medal"] != medals, 40);
+			UnityPlayer.Run(3f);
+			Assert.Equal(medals + StageManager.Instance.lastWave.Value, run.Account.money["medal"]);
+			Assert.Equal(run.Account.money["medal"], PlayerData.Instance.medal.Value);
 		}
 	}
 

@@ -10,15 +10,26 @@ public class DungeonTests
 	{
 		// The gold temple (chapter 1) has stored an hour's production since its last collection
 		// (the account's start).
-		using (GameRun run = LobbyTests.Login())
+		using (GameRun run = LobbyTests.ToLobby())
 		{
-			UnityPlayer.Run(3f);
-			// No descend or daily event runs (the server sends none): their banners are closed.
+			// The server's schedule runs a descend and a daily dungeon: their banners are open and
+			// each enters its stage.
 			LobbyManager.Instance.scene_Main.OnGoToSpecialDungeonScene();
 			UnityPlayer.Run(1f);
 			SpecialDungeonWindow dungeons = LobbyManager.Instance.scene_SpecialDungeon;
 			Assert.True(dungeons.gameObject.activeInHierarchy);
-			Assert.All(dungeons.GetComponentsInChildren<SpecialDungeonItem>(), d => Assert.False(d.enterCollider.enabled));
+			SpecialDungeonItem[] banners = dungeons.GetComponentsInChildren<SpecialDungeonItem>();
+			Assert.True(banners[0].enterCollider.enabled && banners[1].enterCollider.enabled);
+			StageItem stage = StageInformLobby.Instance.stageWindow.stageItem;
+			foreach (bool daily in new[] { true, false })
+			{
+				if (daily) dungeons.OnDirectEnterDaily(); else dungeons.OnDirectEnterDescend();
+				UnityPlayer.Run(1f);
+				Assert.Equal(daily ? IngameStageType.daily : IngameStageType.descend, GameManager.Instance.GetIngameStageType(SelectStageLobby.Instance.SelectStageId.Value));
+				Assert.Equal(Localization.Get(daily ? "@DailyDungeon" : "@DescendDungeon"), stage.titleLabel.text);
+				LobbyManager.Instance.PopStage(true);
+				UnityPlayer.Run(1f);
+			}
 			dungeons.OnGoToGuerrillaShopScene();
 			UnityPlayer.Run(1f);
 			Assert.True(GuerrillaShopLobby.Instance.shopWindow.gameObject.activeInHierarchy);

@@ -11,19 +11,34 @@ public class LobbyTests
 	{
 		GameRun run = new GameRun(true);
 		if (setup != null) setup(run.Account);
+		TouchToStart();
+		return run;
+	}
+
+	// The title's touch-to-start pressed: the Lobby is reached.
+	internal static void TouchToStart()
+	{
 		TitleEventReceiver title = GameRun.Live<TitleEventReceiver>();
 		GameRun.Until(() => title.plzTouchObj.activeSelf);
 		title.OnStart();
 		GameRun.Until(() => GameRun.Scene == "Lobby" && MainLobby.Instance != null);
-		return run;
 	}
 
-	// The Lobby reached; its start-up ends with the day's attendance popup.
+	// The Lobby reached; its start-up shows the server's notice (closed by its button), then the
+	// day's attendance popup.
 	public static GameRun EnterLobby()
 	{
 		GameRun run = Login();
+		CloseNotice();
 		GameRun.Until(() => Attendance.gameObject.activeSelf);
 		return run;
+	}
+
+	internal static void CloseNotice()
+	{
+		ConfirmWindow notice = LobbyManager.Instance.confirmWindow;
+		GameRun.Until(() => notice.gameObject.activeSelf);
+		notice.OnConfirm();
 	}
 
 	// The Lobby reached, with the attendance popup closed by its close button.
@@ -250,6 +265,8 @@ public class LobbyTests
 		using (GameRun run = ToLobby())
 		{
 			int jewel = run.Account.money["jewel"];
+			Button_Achievement badge = GameRun.Live<Button_Achievement>();
+			Assert.True(badge.completeObj.activeSelf);
 			GameRun.Live<MainWindow>().OnGoToAchievementScene();
 			AchievementItem row = null;
 			GameRun.Until(() => (row = AchievementRow(1100)) != null);
@@ -257,6 +274,10 @@ public class LobbyTests
 			GameRun.Live<LobbyEventReciever>().OnCompleteAchievement(row);
 			GameRun.Until(() => run.Account.money["jewel"] == jewel + 10);
 			UnityPlayer.Run(1f);
+			// The row shows it received and the lobby's badge has nothing left to claim.
+			Assert.True(row.completeButton.activeSelf);
+			Assert.False(row.recvebutton.activeSelf);
+			Assert.False(badge.completeObj.activeSelf);
 			GameRun.Live<LobbyEventReciever>().OnGoToMainScene();
 			UnityPlayer.Run(1f);
 			GameRun.Live<MainWindow>().OnGoToAchievementScene();

@@ -112,31 +112,6 @@ public class PlayTests
 		}
 	}
 
-	// The app going to the background saves the running stage; started again, the stage comes
-	// back where it was.
-	[Fact]
-	public void APausedStageIsSavedAndResumedAfterARelaunch()
-	{
-		using (GameRun run = new GameRun(true))
-		{
-			PlayManager pm = StartStage(11);
-			GameRun.Until(() => pm.StageLevel.Value == 1 && Monsters >= 3, 20);
-			UnityPlayer.Pause(true);
-			Assert.Equal(1, PlayerPrefs.GetInt("isSaved"));
-			Assert.Equal(11, PlayerPrefs.GetInt("stageId"));
-			int wave = pm.StageLevel.Value, monsters = Monsters, units = Units.Count, flow = pm.FlowTime;
-
-			run.Relaunch();
-			pm = StartStage(PlayerPrefs.GetInt("stageId"));
-			Assert.False(SaveAndLoad.Instance.isLoadFailed);
-			Assert.Equal(wave, pm.StageLevel.Value);
-			Assert.Equal(flow, pm.FlowTime);
-			Assert.Equal(monsters, Monsters);
-			Assert.Equal(units, Units.Count);
-			Assert.Equal(0, PlayerPrefs.GetInt("isSaved"));
-		}
-	}
-
 	[Fact]
 	public void WavesPopMonstersOnTheTimerABossWaveOpensItsPortalAndTheLimitEndsTheGame()
 	{

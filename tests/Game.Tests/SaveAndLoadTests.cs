@@ -37,6 +37,10 @@ public class SaveAndLoadTests : System.IDisposable
         MonsterManager mm = Blank<MonsterManager>();
         mm.monsterList = new List<Character>();
         SetStatic(typeof(MonsterManager), "_instance", mm);
+        // What the play scene keeps off while a save loads.
+        ObjectPoolManager.Initial();
+        ObjectPoolManager.Push("EventManager", new GameObject("EventManager"));
+        ObjectPoolManager.Push("UICam", new GameObject("UICam"));
     }
 
     [Fact]
@@ -103,6 +107,59 @@ public class SaveAndLoadTests : System.IDisposable
         while (load.MoveNext()) { }
         Assert.True(saveAndLoad.isLoadFailed);
         Object.DestroyImmediate(saveAndLoad.gameObject);
+    }
+
+    static int Monsters { get { return MonsterManager.Instance.monsterList.Count; } }
+
+    static int Units { get { return CharacManager.Instance.characList.Count; } }
+
+    // The stop menu's exit saves the running stage 11 and quits. Started again, the lobby offers
+    // the saved run, and its continue resumes it where it was at no cost in hearts; the resumed
+    // stage waits in its stop menu, whose continue runs it and whose stop pauses it again.
+    [Fact]
+    public void AStageLeftFromTheStopMenuIsResumedFromTheLobbysContinue()
+    {
+        using (GameRun run = LobbyTests.ToLobby())
+        {
+            MainLobby.Instance.GameStart(new MySecurityInt(11, MySecurity.MySecurityType.none), new MySecurityInt(0, MySecurity.MySecurityType.none), false, new MySecurityInt(5, MySecurity.MySecurityType.none));
+            GameRun.Until(() => GameRun.Scene == "Play" && PlayManager.Instance != null && PlayManager.Instance.isGameStart);
+            PlayManager pm = PlayManager.Instance;
+            GameRun.Until(() => pm.StageLevel.Value == 1 && Monsters >= 3, 20);
+            UIEventReceiver ui = GameRun.Live<UIEventReceiver>();
+            ui.OnStop(null);
+            Assert.Equal(0f, Time.timeScale);
+            ui.OnExitGame(null);
+            UnityPlayer.Run(1f);
+            Assert.True(UnityPlayer.quit);
+            Assert.Equal(1, PlayerPrefs.GetInt("isSaved"));
+            Assert.Equal(11, PlayerPrefs.GetInt("stageId"));
+            int wave = pm.StageLevel.Value, monsters = Monsters, units = Units, flow = pm.FlowTime, hearts = run.Account.money["heart"];
+
+            run.Relaunch();
+            LobbyTests.TouchToStart();
+            LobbyTests.CloseNotice();
+            GameRun.Until(() => LobbyManager.Instance.savedDataWindow.activeSelf);
+            GameRun.Live<LobbyEventReciever>().OnLoadGame();
+            GameRun.Until(() => GameRun.Scene == "Play" && PlayManager.Instance != null && PlayManager.Instance.isGameStart && !GameManager.Instance.isLoadingIngame);
+            pm = PlayManager.Instance;
+            Assert.False(SaveAndLoad.Instance.isLoadFailed);
+            Assert.Equal(wave, pm.StageLevel.Value);
+            Assert.Equal(flow, pm.FlowTime);
+            Assert.Equal(monsters, Monsters);
+            Assert.Equal(units, Units);
+            Assert.Equal(0, PlayerPrefs.GetInt("isSaved"));
+            Assert.Equal(hearts, run.Account.money["heart"]);
+
+            ui = GameRun.Live<UIEventReceiver>();
+            Assert.True(pm.stopUI.activeSelf);
+            Assert.Equal(0f, Time.timeScale);
+            ui.OnContinue(null);
+            Assert.Equal(1f, Time.timeScale);
+            UnityPlayer.Run(2f);
+            Assert.True(pm.FlowTime > flow);
+            ui.OnStop(null);
+            Assert.Equal(0f, Time.timeScale);
+        }
     }
 
     // Leaves no save and no scene-less managers behind, so a later start opens as usual.
