@@ -73,10 +73,27 @@ public static class Program
 						: Convert.ChangeType(args[i], ps[i].ParameterType, CultureInfo.InvariantCulture);
 			}
 			catch (Exception) { continue; }
-			m.Invoke(target, values);
+			Press(target, m, values);
 			UnityPlayer.Frame();
 			return true;
 		}
 		return false;
+	}
+
+	// The button's trigger: UIEventTrigger.clickAction sees the handler's name and arguments first
+	// and may refuse the call; a handler that throws is logged, as Unity logs it, and play goes on.
+	static void Press(Component target, MethodInfo m, object[] values)
+	{
+		try
+		{
+			if (UIEventTrigger.clickAction != null)
+			{
+				bool isOk = true;
+				UIEventTrigger.clickAction(ref isOk, m.Name, values.Select(v => new EventDelegate.Parameter(v)).ToArray());
+				if (!isOk) return;
+			}
+			m.Invoke(target, values);
+		}
+		catch (Exception e) { Debug.LogException(e); }
 	}
 }

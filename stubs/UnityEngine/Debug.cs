@@ -17,7 +17,7 @@ namespace UnityEngine
 			Write(string.Format(format, args), LogType.Log);
 		}
 
-		internal static void LogException(Exception e)
+		public static void LogException(Exception e)
 		{
 			Exception inner = e is System.Reflection.TargetInvocationException && e.InnerException != null ? e.InnerException : e;
 			Write(inner.GetType().Name + ": " + inner.Message, LogType.Exception, inner.StackTrace ?? "");
