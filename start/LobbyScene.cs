@@ -130,6 +130,7 @@ public partial class GameStart
 			ChatWindow chat = lm.defaultWindow.chatWindow = Child<ChatWindow>(lm.defaultWindow, "chatWindow", true);
 			chat.bigWindow = Child<ChatWin_Child_Big>(chat, "bigWindow", false);
 			chat.bigWindow.chatWindow = chat;
+			chat.bigWindow.gridTf = Child<Transform>(chat.bigWindow, "gridTf", true);
 			// The short message popup: its text and how long it stays.
 			lm.PopUpObj = Child<PopUpItem>(lm, "PopUpObj", false).gameObject;
 			lm.PopUpObj.AddComponent<Timer>();

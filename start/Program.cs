@@ -9,7 +9,8 @@ using UnityEngine.SceneManagement;
 
 public static class Program
 {
-	const string Usage = "commands: tap <Component> <Method> [args...] (self: the component's own) | wait <seconds> | show | quit";
+	const string Usage = "commands: tap <Object> <Method> [args...] | type <Object> <text> | list <Component> | wait <seconds> | show | quit"
+		+ " (Object: a live component's type, Type#n for the n-th as list numbers them; self: the tapped one)";
 
 	public static void Main(string[] args)
 	{
@@ -41,26 +42,65 @@ public static class Program
 			case "show":
 				if (words.Length != 1) return false;
 				Console.WriteLine("scene: " + SceneManager.GetActiveScene().name);
-				// A label shows when the objects above it are active (blank placeholder labels
-				// themselves start inactive).
 				foreach (UILabel label in Resources.FindObjectsOfTypeAll(typeof(UILabel)))
-					if (!string.IsNullOrEmpty(label.text) && (label.transform.parent == null || label.transform.parent.gameObject.activeInHierarchy))
-						Console.WriteLine("  " + label.name + ": " + label.text);
+					if (Shown(label, label.text)) Console.WriteLine("  " + label.name + ": " + label.text);
+				// Play draws its numbers and some texts as sprites (active ones show).
+				foreach (NumberSprite number in UnityEngine.Object.FindObjectsOfType(typeof(NumberSprite)))
+					Console.WriteLine("  " + number.name + ": " + number.curNumber);
+				foreach (MyDynamicStringSprite sprite in UnityEngine.Object.FindObjectsOfType(typeof(MyDynamicStringSprite)))
+					if (!string.IsNullOrEmpty(sprite.text)) Console.WriteLine("  " + sprite.name + ": " + sprite.text);
+				return true;
+			case "list":
+				Type type = words.Length == 2 ? ComponentType(words[1]) : null;
+				if (type == null) return false;
+				Component[] live = UnityEngine.Object.FindObjectsOfType(type).Cast<Component>().ToArray();
+				for (int i = 0; i < live.Length; i++)
+					Console.WriteLine("  " + type.Name + "#" + (i + 1) + " " + live[i].name + ": " + string.Join(" | ",
+						live[i].GetComponentsInChildren<UILabel>(true).Where(l => Shown(l, l.text)).Select(l => l.text)));
+				return true;
+			case "type":
+				// The keyboard puts the line (spaces kept) into the object's text field on the screen.
+				UIInput input = words.Length >= 3 && Live(words[1]) != null ? Live(words[1]).GetComponentsInChildren<UIInput>(true).FirstOrDefault(i => Shown(i, "-")) : null;
+				if (input == null) return false;
+				input.value = string.Join(" ", words.Skip(2));
+				UnityPlayer.Frame();
 				return true;
 			case "tap":
-				return words.Length >= 3 && Tap(words[1], words[2], words.Skip(3).ToArray());
+				Component target = words.Length >= 3 ? Live(words[1]) : null;
+				return target != null && Tap(target, words[2], words.Skip(3).ToArray());
 		}
 		return false;
 	}
 
-	// Calls a public method of the live component of that type, as the button wired to it would;
-	// the argument self stands for the component's own transform (or other component).
-	static bool Tap(string typeName, string methodName, string[] args)
+	// A text shows when it has one and the objects above it are active (blank placeholder labels
+	// themselves start inactive).
+	static bool Shown(Component c, string text)
 	{
-		Type type = typeof(GameManager).Assembly.GetTypes().FirstOrDefault(t => t.Name == typeName);
-		Component target = type == null ? null : UnityEngine.Object.FindObjectOfType(type) as Component;
-		if (target == null) return false;
-		foreach (MethodInfo m in type.GetMethods(BindingFlags.Public | BindingFlags.Instance))
+		return !string.IsNullOrEmpty(text) && (c.transform.parent == null || c.transform.parent.gameObject.activeInHierarchy);
+	}
+
+	static Type ComponentType(string name)
+	{
+		return typeof(GameManager).Assembly.GetTypes().FirstOrDefault(t => t.Name == name && typeof(Component).IsAssignableFrom(t));
+	}
+
+	// The live component a word names: Type (the first) or Type#n (the n-th, from 1).
+	static Component Live(string word)
+	{
+		string[] parts = word.Split('#');
+		Type type = ComponentType(parts[0]);
+		int n = 1;
+		if (type == null || parts.Length > 2 || parts.Length == 2 && !int.TryParse(parts[1], out n)) return null;
+		UnityEngine.Object[] live = UnityEngine.Object.FindObjectsOfType(type);
+		return n >= 1 && n <= live.Length ? (Component)live[n - 1] : null;
+	}
+
+	// Calls a public method of the target, as the button wired to it would. An argument of an
+	// object type is a live object named as the target is (self: the target), given as its
+	// GameObject or its component of that type.
+	static bool Tap(Component target, string methodName, string[] args)
+	{
+		foreach (MethodInfo m in target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
 		{
 			ParameterInfo[] ps = m.GetParameters();
 			if (m.Name != methodName || ps.Length != args.Length) continue;
@@ -68,9 +108,13 @@ public static class Program
 			try
 			{
 				for (int i = 0; i < ps.Length; i++)
-					values[i] = args[i] == "self" && typeof(Component).IsAssignableFrom(ps[i].ParameterType) ? target.GetComponent(ps[i].ParameterType)
-						: ps[i].ParameterType.IsEnum ? Enum.Parse(ps[i].ParameterType, args[i])
-						: Convert.ChangeType(args[i], ps[i].ParameterType, CultureInfo.InvariantCulture);
+				{
+					Type t = ps[i].ParameterType;
+					Component named = typeof(UnityEngine.Object).IsAssignableFrom(t) ? (args[i] == "self" ? target : Live(args[i])) : null;
+					values[i] = named != null ? (t == typeof(GameObject) ? named.gameObject : named.GetComponent(t) ?? throw new ArgumentException(args[i]))
+						: t.IsEnum ? Enum.Parse(t, args[i])
+						: Convert.ChangeType(args[i], t, CultureInfo.InvariantCulture);
+				}
 			}
 			catch (Exception) { continue; }
 			Press(target, m, values);
