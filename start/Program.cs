@@ -9,7 +9,7 @@ using UnityEngine.SceneManagement;
 
 public static class Program
 {
-	const string Usage = "commands: tap <Object> <Method> [args...] | type <Object> <text> | list <Component> | wait <seconds> | show | quit"
+	const string Usage = "commands: tap <Object> <Method> [args...] | type <Object> <text> | list <Component> | wait <seconds> | show | quit | restart"
 		+ " (Object: a live component's type, Type#n for the n-th as list numbers them; self: the tapped one)";
 
 	public static void Main(string[] args)
@@ -22,10 +22,14 @@ public static class Program
 			string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0) continue;
 			if (words[0] == "quit") break;
-			if (!Run(words)) Console.WriteLine(Usage);
+			if (words[0] == "restart" && words.Length == 1)
+			{
+				GameStart.Close();
+				start.Relaunch();
+			}
+			else if (!Run(words)) Console.WriteLine(Usage);
 		}
-		Application.Quit();
-		UnityPlayer.Run(0f); // the player closing: OnApplicationQuit, then every object destroyed
+		GameStart.Close();
 		start.Stop();
 	}
 

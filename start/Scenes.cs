@@ -31,6 +31,24 @@ public partial class GameStart
 		chat.Stop();
 	}
 
+	// The player closing the app: the phone pauses it first (where the game saves a run), then
+	// OnApplicationQuit and every object destroyed.
+	public static void Close()
+	{
+		UnityPlayer.Pause(true);
+		Application.Quit();
+		UnityPlayer.Run(0f);
+	}
+
+	// The app started again after it was closed: a fresh engine from Title, with the PlayerPrefs
+	// file and the server stand-ins (and their account) kept.
+	public void Relaunch()
+	{
+		UnityPlayer.Reset();
+		SceneManager.LoadScene("Title");
+		UnityPlayer.Frame();
+	}
+
 	static int FreePort()
 	{
 		TcpListener l = new TcpListener(IPAddress.Loopback, 0);

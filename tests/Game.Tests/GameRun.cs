@@ -36,13 +36,10 @@ public sealed class GameRun : IDisposable
 		return t;
 	}
 
-	// The app started again after it was closed: a fresh engine from Title, with the PlayerPrefs
-	// file and the server stand-ins (and their account) kept.
+	// The app started again after it was closed (GameStart.Relaunch).
 	public void Relaunch()
 	{
-		UnityPlayer.Reset();
-		SceneManager.LoadScene("Title");
-		UnityPlayer.Frame();
+		start.Relaunch();
 	}
 
 	public void Dispose()
