@@ -260,9 +260,10 @@ public class SaveAndLoad : MonoBehaviour
             LoadFields(PlayManager.Instance, typeof(PlayManager), (JsonObject)manager["playManager"]);
             LoadQuests(manager["quests"] as JsonArray);
             PlayManager.Instance.UpdateMonCount();
-            // The event manager, the play UI (and the climb-top manager, the artifacts) stay off
-            // while a save loads; the loaded stage turns them on, as a new start does.
+            // The event manager, the play UI (and the climb-top manager, the artifacts) and the
+            // mana stay off while a save loads; the loaded stage turns them on, as a new start does.
             PlayManager.Instance.PopPlayObjects(GameManager.Instance.GetIngameStageType(PlayManager.Instance.stageId.Value));
+            ObjectPoolManager.Pop("ManaManager", Vector3.zero);
         }
         catch (Exception e)
         {

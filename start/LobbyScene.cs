@@ -118,7 +118,13 @@ public partial class GameStart
 			w.platformIcon.gameObject.AddComponent<UIEventTrigger>();
 			w.udp2 = ScrollList(w, Template("achievementItem", t => t.AddComponent<AchievementItem>()));
 		});
-		PrefabWith<UIEventTrigger>("Lobby/Prefabs/Achievement/Button_Achievement");
+		// The achievement button, its count on the badge that shows while rewards wait.
+		Resources.RegisterPrefab("Lobby/Prefabs/Achievement/Button_Achievement", g =>
+		{
+			Button_Achievement b = g.AddComponent<UIEventTrigger>().gameObject.GetComponent<Button_Achievement>();
+			b.completeObj = Child<Transform>(b, "completeObj", false).gameObject;
+			b.completeCountLabel = Child<UILabel>(b.completeObj.transform, "completeCountLabel", true);
+		});
 		PrefabWith<UIEventTrigger>("Lobby/Prefabs/Chapters/ChapterTempleItem");
 		PrefabWith<UIEventTrigger>("Lobby/Prefabs/Button_WebviewEvent");
 		PrefabWith<UIEventTrigger>("Lobby/Prefabs/UnLockIcon");

@@ -41,6 +41,7 @@ public class SaveAndLoadTests : System.IDisposable
         ObjectPoolManager.Initial();
         ObjectPoolManager.Push("EventManager", new GameObject("EventManager"));
         ObjectPoolManager.Push("UICam", new GameObject("UICam"));
+        ObjectPoolManager.Push("ManaManager", new GameObject("ManaManager"));
     }
 
     [Fact]
@@ -155,8 +156,10 @@ public class SaveAndLoadTests : System.IDisposable
             Assert.Equal(0f, Time.timeScale);
             ui.OnContinue(null);
             Assert.Equal(1f, Time.timeScale);
-            UnityPlayer.Run(2f);
+            UnityPlayer.Run(5f);
             Assert.True(pm.FlowTime > flow);
+            // The mana runs again.
+            Assert.True(GameRun.Live<ManaManager>().Mana > 0);
             ui.OnStop(null);
             Assert.Equal(0f, Time.timeScale);
         }
