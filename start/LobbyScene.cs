@@ -28,6 +28,8 @@ public partial class GameStart
 			si.needHeartsLabel = new UILabel[4];
 			for (int i = 0; i < 4; i++) si.needHeartsLabel[i] = Child<UILabel>(Child<Transform>(si, "needHearts" + i, true), "label", true);
 		});
+		// The fast defence's result window lays its reward icons out on a grid.
+		UnityPlayer.PlaceholderContent(typeof(StageInformWindow), g => g.GetComponent<StageInformWindow>().rewardItemsParent = Child<UIGrid>(g.transform, "rewardItemsParent", true).transform);
 		// The banners of the event popup and the special dungeons (the descend stage window's below).
 		UnityPlayer.PlaceholderContent(typeof(ImgNoticeWindow), g => g.GetComponent<ImgNoticeWindow>().bannerSprite = Banner(g));
 		UnityPlayer.PlaceholderContent(typeof(DescendBannerItem), g => g.GetComponent<DescendBannerItem>().bannerSprite = Banner(g));

@@ -3,7 +3,7 @@ using Xunit;
 
 public class FastDefenceTests
 {
-	// The server takes the hearts and tickets the confirm window asks for.
+	// The server takes the hearts and tickets the confirm window asks for, once.
 	[Fact]
 	public void FastDefenceOfAClearedStageSpendsTicketsAndHeartsForItsRewards()
 	{
@@ -15,7 +15,7 @@ public class FastDefenceTests
 			GameRun.Live<LobbyEventReciever>().OnFastDefence();
 			LobbyManager.Instance.confirmWindow.OnConfirm();
 			GameRun.Until(() => run.Account.money["heart"] < heart);
-			UnityPlayer.Run(1f);
+			UnityPlayer.Run(3f);
 			Assert.True(run.Account.money["gold"] > gold);
 			Assert.Equal(heart - hearts, run.Account.money["heart"]);
 			Assert.Equal(ticket - tickets, run.Account.money["ticket"]);
