@@ -220,7 +220,8 @@ public class LobbyTests
 	}
 
 	// The server's notice shows first on entering the lobby, then the attendance; the server's
-	// web view event puts its button on the main window, which opens the event's page.
+	// web view event puts its button on the main window, which opens the event's page; the
+	// server's running event shows its banner popup.
 	[Fact]
 	public void TheNoticeAndTheWebViewEvent()
 	{
@@ -237,6 +238,16 @@ public class LobbyTests
 			WebViewObject view = GameRun.Live<WebViewObject>();
 			GameRun.Until(() => view.visibility);
 			Assert.Equal(GameManager.Instance.webviewURL + "?userId=" + run.Account.userId, view.url);
+
+			// The running event's banner popup shows its period; its button opens the link its
+			// banner page gives.
+			GameRun.Live<MainWindow>().ShowEventWindow();
+			ImgNoticeWindow banner = LobbyManager.Instance.imgNoticeWindow;
+			GameRun.Until(() => banner.gameObject.activeSelf);
+			Assert.NotEmpty(banner.periodLabel.text);
+			banner.Connect();
+			GameRun.Until(() => Application.openedURL != null);
+			Assert.Equal(run.start.server.Url + "event" + run.Account.events[0][2], Application.openedURL);
 		}
 	}
 
