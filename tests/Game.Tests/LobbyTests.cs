@@ -11,19 +11,34 @@ public class LobbyTests
 	{
 		GameRun run = new GameRun(true);
 		if (setup != null) setup(run.Account);
+		TouchToStart();
+		return run;
+	}
+
+	// The title's touch-to-start pressed: the Lobby is reached.
+	internal static void TouchToStart()
+	{
 		TitleEventReceiver title = GameRun.Live<TitleEventReceiver>();
 		GameRun.Until(() => title.plzTouchObj.activeSelf);
 		title.OnStart();
 		GameRun.Until(() => GameRun.Scene == "Lobby" && MainLobby.Instance != null);
-		return run;
 	}
 
-	// The Lobby reached; its start-up ends with the day's attendance popup.
+	// The Lobby reached; its start-up shows the server's notice (closed by its button), then the
+	// day's attendance popup.
 	public static GameRun EnterLobby(System.Action<GameServer.Account> setup = null)
 	{
 		GameRun run = Login(setup);
+		CloseNotice();
 		GameRun.Until(() => Attendance.gameObject.activeSelf);
 		return run;
+	}
+
+	internal static void CloseNotice()
+	{
+		ConfirmWindow notice = LobbyManager.Instance.confirmWindow;
+		GameRun.Until(() => notice.gameObject.activeSelf);
+		notice.OnConfirm();
 	}
 
 	// The Lobby reached, with the attendance popup closed by its close button.
@@ -205,7 +220,8 @@ public class LobbyTests
 	}
 
 	// The server's notice shows first on entering the lobby, then the attendance; the server's
-	// web view event puts its button on the main window, which opens the event's page.
+	// web view event puts its button on the main window, which opens the event's page; the
+	// server's running event shows its banner popup.
 	[Fact]
 	public void TheNoticeAndTheWebViewEvent()
 	{
@@ -222,6 +238,16 @@ public class LobbyTests
 			WebViewObject view = GameRun.Live<WebViewObject>();
 			GameRun.Until(() => view.visibility);
 			Assert.Equal(GameManager.Instance.webviewURL + "?userId=" + run.Account.userId, view.url);
+
+			// The running event's banner popup shows its period; its button opens the link its
+			// banner page gives.
+			GameRun.Live<MainWindow>().ShowEventWindow();
+			ImgNoticeWindow banner = LobbyManager.Instance.imgNoticeWindow;
+			GameRun.Until(() => banner.gameObject.activeSelf);
+			Assert.NotEmpty(banner.periodLabel.text);
+			banner.Connect();
+			GameRun.Until(() => Application.openedURL != null);
+			Assert.Equal(run.start.server.Url + "event" + run.Account.events[0][2], Application.openedURL);
 		}
 	}
 
@@ -256,6 +282,8 @@ public class LobbyTests
 		using (GameRun run = ToLobby())
 		{
 			int jewel = run.Account.money["jewel"];
+			Button_Achievement badge = GameRun.Live<Button_Achievement>();
+			Assert.True(badge.completeObj.activeSelf);
 			GameRun.Live<MainWindow>().OnGoToAchievementScene();
 			AchievementItem row = null;
 			GameRun.Until(() => (row = AchievementRow(1100)) != null);
@@ -263,6 +291,10 @@ public class LobbyTests
 			GameRun.Live<LobbyEventReciever>().OnCompleteAchievement(row);
 			GameRun.Until(() => run.Account.money["jewel"] == jewel + 10);
 			UnityPlayer.Run(1f);
+			// The row shows it received and the lobby's badge has nothing left to claim.
+			Assert.True(row.completeButton.activeSelf);
+			Assert.False(row.recvebutton.activeSelf);
+			Assert.False(badge.completeObj.activeSelf);
 			GameRun.Live<LobbyEventReciever>().OnGoToMainScene();
 			UnityPlayer.Run(1f);
 			GameRun.Live<MainWindow>().OnGoToAchievementScene();
