@@ -529,7 +529,14 @@ public class ConnectServer : ConnectServerBase
         return SendWithError("ReqChangeNickname", delegate (Dictionary<string, object> res)
         {
             if (IsOk(res))
+            {
                 PlayerData.Instance.myName = name;
+                // 첫 이름은 튜토리얼의 이름 짓기 단계를 넘긴다 (tutoLevel). 로비 상단과 열린 프로필에 새 이름.
+                SetAccount(res);
+                LobbyManager.Instance.UpdateProfile();
+                if (MainLobby.Instance.mainWindow.myInformWindow.gameObject.activeSelf)
+                    MainLobby.Instance.mainWindow.myInformWindow.Show();
+            }
             callback(IsOk(res), GetTransData<int>(res, "restTicket"));
         }, "name", name);
     }

@@ -55,6 +55,41 @@ public partial class GameStart
 			Child<UISprite>(confirm, "bg", true);
 			g.GetComponent<ChangeNicknameWindow>().confirmButton = confirm.gameObject;
 		});
+		// tutorial: the name window (Tuto1) with its input and its confirm button, as the nickname
+		// window's.
+		Resources.RegisterPrefab("Tutorial/Prefabs/InputNameWindow", g =>
+		{
+			InputNameWindow w = g.GetComponent<InputNameWindow>();
+			w.input = Child<UIInput>(w, "input", true);
+			BoxCollider confirm = Child<BoxCollider>(w, "confirmButton", true);
+			Child<UISprite>(confirm, "bg", true);
+			w.confirmButton = confirm.gameObject;
+		});
+		// tutorial: the dialogs' conversation box (intro, lobby and stages): its line typed out
+		// under objs, the speakers' pictures drawing from an atlas whose material takes the picture,
+		// each with its emphasis animation.
+		Resources.RegisterPrefab("Tutorial/Prefabs/ConversationBox", g =>
+		{
+			ConversationBox box = g.GetComponent<ConversationBox>();
+			box.objs = Child<Transform>(box, "objs", true).gameObject;
+			box.textLabel = Child<UILabel>(box.objs.transform, "textLabel", true);
+			box.writerEffect = box.textLabel.gameObject.AddComponent<TypewriterEffect>();
+			box.illerSprite = Child<UISprite>(box.objs.transform, "illerSprite", true);
+			box.illerSprite2 = Child<UISprite>(box.objs.transform, "illerSprite2", true);
+			LScaleAnimation_Ignore scale = box.textLabel.gameObject.AddComponent<LScaleAnimation_Ignore>();
+			scale.frame = new[] { 0, 30 };
+			scale.localScale = new[] { Vector3.one, Vector3.one };
+			foreach (UISprite iller in new[] { box.illerSprite, box.illerSprite2 })
+			{
+				LPositionAnimation_Ignore move = iller.gameObject.AddComponent<LPositionAnimation_Ignore>();
+				move.frame = scale.frame;
+				move.localPos = new Vector3[2];
+				iller.atlas = Child<UIAtlas>(iller, "atlas", true);
+				iller.atlas.spriteMaterial = new Material((Shader)null);
+			}
+		});
+		// tutorial: the lobby tutorials' spotlight over the button they lead to.
+		Resources.RegisterPrefab("Lobby/Prefabs/SpotLight", g => g.AddComponent<SpotLightImage>());
 
 		// The reward icon prefab (its name differs from its script's).
 		Resources.RegisterPrefab("Lobby/Prefabs/rewardItem", g => RewardItemContent(g.AddComponent<RewardItem>().gameObject));
@@ -115,6 +150,8 @@ public partial class GameStart
 			// The UI root with its anchor, where windows loaded at run time are put.
 			lm.rootTf = new GameObject("UI Root").transform;
 			Child<Transform>(lm.rootTf, "Anchor", true);
+			// tutorial: its camera, the main one (the tutorials' spotlight is sized by it).
+			Child<Camera>(lm.rootTf, "Camera", true).gameObject.tag = "MainCamera";
 			lm.characInformWindow = Child<CharacInformWindow>(lm, "characInformWindow", false).gameObject;
 			// items: the item screens' windows (ItemsContent below).
 			ItemsContent(lm);

@@ -78,9 +78,12 @@ namespace GameServer
 					return D(); } },
 				{ "ReqChangeNickname", r => {
 					if (string.IsNullOrEmpty(r["name"])) throw new Fail(700);
+					// A rename takes a change pass; the first name is the tutorial's naming step and
+					// moves the tutorial level on.
 					if (!string.IsNullOrEmpty(a.name)) Take("item", new[] { 100005, 1 });
+					else a.tutoLevel++;
 					a.name = r["name"];
-					return D("restTicket", Have(100005)); } },
+					return D("restTicket", Have(100005), "tutoLevel", a.tutoLevel); } },
 				{ "ReqUpdateTutoLevel", r => { a.tutoLevel = uint.Parse(r["tutoLevel"]); return D("tutoLevel", a.tutoLevel); } },
 				{ "ReqResetUserdata", r => { a.Reset(); return D(); } },
 				{ "ReqCompleteEverydayQuest", r => {

@@ -160,7 +160,7 @@ public class LobbyTests
 	}
 
 	// The lobby's short message popup's text.
-	static string Popup { get { return LobbyManager.Instance.PopUpObj.GetComponent<PopUpItem>().label.text; } }
+	internal static string Popup { get { return LobbyManager.Instance.PopUpObj.GetComponent<PopUpItem>().label.text; } }
 
 	// The profile shows the name; with the account's change pass its nickname window renames the
 	// account (the pass is used up), and the profile shows the new name.
