@@ -75,6 +75,10 @@ namespace GameServer
 			{
 				name = "Player";
 				tutoLevel = ReturningTutoLevel;
+				// the temples of chapters 1 to 3 (a temple's id is its chapter), last collected an hour
+				// ago (a new player has none: the world map's chapter leads into its stages)
+				for (int t = 1; t <= 3; t++)
+					temples.Add(new[] { t, 1, 0, Now - 3600, 0, 0, 0 });
 			}
 		}
 
@@ -110,9 +114,6 @@ namespace GameServer
 			items[100000] = 3; items[100004] = 2; items[100005] = 1; items[110001] = 12; items[101001] = 6; items[190008] = 1;
 			goddess.Add(new[] { 0, 1, 0 });
 			goddess.Add(new[] { 1, 1, 0 });
-			// the temples of chapters 1 to 3 (a temple's id is its chapter), last collected an hour ago
-			for (int t = 1; t <= 3; t++)
-				temples.Add(new[] { t, 1, 0, Now - 3600, 0, 0, 0 });
 			Post(5004, 100);
 			achieves.Clear();
 			achieves.Add(new[] { 0, 1100, 10, 10, 5004, 10 });

@@ -163,7 +163,7 @@ public class LobbyTests
 	internal static string Popup { get { return LobbyManager.Instance.PopUpObj.GetComponent<PopUpItem>().label.text; } }
 
 	// The profile shows the name; with the account's change pass its nickname window renames the
-	// account (the pass is used up), and the profile shows the new name.
+	// account (the pass is used up), and the profile and the header show the new name.
 	[Fact]
 	public void TheProfileAndANicknameChange()
 	{
@@ -182,9 +182,9 @@ public class LobbyTests
 			UnityPlayer.Run(1f);
 			Assert.Equal("Renamed", PlayerData.Instance.myName);
 			Assert.Equal(0, run.Account.items.TryGetValue(100005, out int passes) ? passes : 0);
-			GameRun.Live<LobbyEventReciever>().OnCloseParentObj(main.myInformWindow.exitButton.gameObject);
-			main.ShowMyInform();
+			// The open profile and the lobby's header show the new name.
 			Assert.StartsWith("Renamed\n", main.myInformWindow.informLabel.text);
+			Assert.Equal("Renamed", main.userNameLabel.text);
 		}
 	}
 

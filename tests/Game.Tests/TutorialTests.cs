@@ -49,7 +49,7 @@ public class TutorialTests
 			UnityPlayer.Run(1f);
 			Assert.True(window.badWordObj.activeSelf);
 			Assert.Equal(1u, run.Account.tutoLevel);
-			Type("tap UIInput set_value Hero");
+			Type("type InputNameWindow Hero");
 			Type("tap InputNameWindow OnInputData");
 			GameRun.Until(() => Object.FindObjectOfType(typeof(Tuto2)) != null, 5f);
 			Assert.Equal(2u, run.Account.tutoLevel);
