@@ -88,8 +88,10 @@ public partial class GameStart
 				iller.atlas.spriteMaterial = new Material((Shader)null);
 			}
 		});
-		// tutorial: the lobby tutorials' spotlight over the button they lead to.
+		// tutorial: the lobby tutorials' spotlight over the button they lead to, and the manager
+		// that starts the weapon, artifact, skill point and shop tutorials (TutorialManager).
 		Resources.RegisterPrefab("Lobby/Prefabs/SpotLight", g => g.AddComponent<SpotLightImage>());
+		Resources.RegisterPrefab("Tutorial/Prefabs/ServeTutorialManager", g => g.AddComponent<TutorialManager>());
 
 		// The reward icon prefab (its name differs from its script's).
 		Resources.RegisterPrefab("Lobby/Prefabs/rewardItem", g => RewardItemContent(g.AddComponent<RewardItem>().gameObject));
