@@ -4,7 +4,7 @@ using Xunit;
 public class IntroTests
 {
 	// A new player ticks both terms, presses start and goes through the intro's story and dialog
-	// into the Play scene's stage 499.
+	// (its line read) into the Play scene's stage 499.
 	internal static void ReachStage499()
 	{
 		GameRun.Until(() => GameRun.Live<TitleEventReceiver>().accessTermsWindowObj.activeSelf);
@@ -16,7 +16,17 @@ public class IntroTests
 		IntroManager intro = GameRun.Live<IntroManager>();
 		GameRun.Until(() => intro.buttonObj.activeSelf);
 		intro.OnStartConversation();
+		NextLine();
 		GameRun.Until(() => GameRun.Scene == "Play" && Object.FindObjectOfType(typeof(Stage499)) != null);
+	}
+
+	// The dialog's line on the conversation box that shows it, read to its end (its two presses).
+	internal static void NextLine()
+	{
+		ConversationBox box = null;
+		GameRun.Until(() => (box = System.Array.Find(Object.FindObjectsOfType(typeof(ConversationBox)), b => ((ConversationBox)b).objs.activeSelf) as ConversationBox) != null);
+		box.OnShowNextButton();
+		box.OnPressNextButton();
 	}
 
 	[Fact]

@@ -23,15 +23,6 @@ public class TutorialTests
 		Assert.True(Program.Run(line.Split(' ')), line);
 	}
 
-	// The conversation box's line read to its end (its two presses).
-	static void NextLine()
-	{
-		ConversationBox box = null;
-		GameRun.Until(() => (box = Object.FindObjectOfType(typeof(ConversationBox)) as ConversationBox) != null && box.objs.activeSelf);
-		Type("tap ConversationBox OnShowNextButton");
-		Type("tap ConversationBox OnPressNextButton");
-	}
-
 	// A new player past stage 499 (the server's account at tutorial level 1, no name) comes into the
 	// lobby's naming step: an empty name is refused, a name moves the level on to Tuto2, whose
 	// filter lets only the world map's button through, then only chapter 1, then leads to stage 1.
@@ -41,7 +32,7 @@ public class TutorialTests
 		using (GameRun run = LobbyTests.Login(a => { a.Reset(); a.tutoLevel = 1; }))
 		{
 			GameRun.Until(() => Object.FindObjectOfType(typeof(Tuto1)) != null);
-			NextLine();
+			IntroTests.NextLine();
 			InputNameWindow window = null;
 			GameRun.Until(() => (window = Object.FindObjectOfType(typeof(InputNameWindow)) as InputNameWindow) != null, 5f);
 			UnityPlayer.Run(1f);
@@ -54,7 +45,7 @@ public class TutorialTests
 			GameRun.Until(() => Object.FindObjectOfType(typeof(Tuto2)) != null, 5f);
 			Assert.Equal(2u, run.Account.tutoLevel);
 			Assert.Equal("Hero", MainLobby.Instance.mainWindow.userNameLabel.text);
-			NextLine();
+			IntroTests.NextLine();
 			UnityPlayer.Run(1f);
 			Type("tap LobbyEventReciever OnGoToCharacScene");
 			Assert.Equal(Localization.Get("#LobbyTutorial_GoAdventure"), LobbyTests.Popup);
