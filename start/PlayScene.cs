@@ -23,6 +23,11 @@ public partial class GameStart
 			// between the field and the story and inventory zones (PortalType order, zone units).
 			pm.mapLimitRect = new Rect[(int)Location.all];
 			for (int i = 0; i < pm.mapLimitRect.Length; i++) pm.mapLimitRect[i] = new Rect(-46f, -46f, 92f, 92f);
+			// The field's camera is the scene's main camera, at the size the touch code scales its
+			// moves to (22.5).
+			pm.MainCam = Child<Camera>(pm, "MainCam", true);
+			pm.MainCam.gameObject.tag = "MainCamera";
+			pm.MainCam.orthographicSize = 22.5f;
 			// The compose chart's tab buttons (one a grade tab), its back button and one more.
 			pm.ComposeChartUIBGCam = Child<Camera>(pm, "ComposeChartUIBGCam", true);
 			GameObject btns = new GameObject("Btns");

@@ -1,20 +1,25 @@
 // The start: plays Unity's part. It starts the server stand-ins, loads the Title scene and reads
 // typed commands, one a line, as a person's taps on the screen.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
 public static class Program
 {
-	const string Usage = "commands: tap <Object> <Method> [args...] | type <Object> <text> | list <Component> | wait <seconds> | show | quit | restart"
-		+ " (Object: a live component's type, Type#n for the n-th as list numbers them; self: the tapped one)";
+	const string Usage = "commands: tap <Object> <Method> [args...] | type <Object> <text> | list <Component> | touch <point> | drag <point> <point> | wait <seconds> | show | quit | restart"
+		+ " (Object: a live component's type, Type#n for the n-th as list numbers them; self: the tapped one; point: x y in screen pixels or an Object)";
 
 	public static void Main(string[] args)
 	{
+		// A PvP build: a stage started from the lobby is a match against another start.
+		DefineManager.IsPvp = args.Contains("--pvp");
 		GameStart start = GameStart.Launch(args.Contains("--returning"));
+		Console.WriteLine("chat server: 127.0.0.1:" + start.chatPort);
 		Console.WriteLine(Usage);
 		string line;
 		while (!UnityPlayer.quit && (line = Console.ReadLine()) != null)
@@ -41,7 +46,10 @@ public static class Program
 		{
 			case "wait":
 				if (words.Length != 2 || !float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds)) return false;
-				UnityPlayer.Run(seconds);
+				// In PvP the other player runs on the clock: frames keep its pace.
+				System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+				float from = Time.unscaledTime;
+				UnityPlayer.RunUntil(() => { while (DefineManager.IsPvp && clock.Elapsed.TotalSeconds < Time.unscaledTime - from) Thread.Sleep(1); return false; }, seconds);
 				return true;
 			case "show":
 				if (words.Length != 1) return false;
@@ -59,7 +67,7 @@ public static class Program
 				if (type == null) return false;
 				Component[] live = UnityEngine.Object.FindObjectsOfType(type).Cast<Component>().ToArray();
 				for (int i = 0; i < live.Length; i++)
-					Console.WriteLine("  " + type.Name + "#" + (i + 1) + " " + live[i].name + ": " + string.Join(" | ",
+					Console.WriteLine("  " + type.Name + "#" + (i + 1) + " " + live[i].name + (Camera.main == null ? "" : " at " + ScreenPoint(live[i])) + ": " + string.Join(" | ",
 						live[i].GetComponentsInChildren<UILabel>(true).Where(l => Shown(l, l.text)).Select(l => l.text)));
 				return true;
 			case "type":
@@ -67,6 +75,21 @@ public static class Program
 				UIInput input = words.Length >= 3 && Live(words[1]) != null ? Live(words[1]).GetComponentsInChildren<UIInput>(true).FirstOrDefault(i => Shown(i, "-")) : null;
 				if (input == null) return false;
 				input.value = string.Join(" ", words.Skip(2));
+				UnityPlayer.Frame();
+				return true;
+			case "touch":
+			case "drag":
+				// A finger lands on the first point (and slides to the second), then lifts.
+				Vector2[] points = Points(words.Skip(1).ToArray());
+				if (points == null || points.Length != (words[0] == "touch" ? 1 : 2)) return false;
+				Input.SetTouch(points[0]);
+				UnityPlayer.Frame();
+				for (int i = 1; points.Length == 2 && i <= 10; i++)
+				{
+					Input.SetTouch(points[0] + (points[1] - points[0]) * (i / 10f));
+					UnityPlayer.Frame();
+				}
+				Input.SetTouch(null);
 				UnityPlayer.Frame();
 				return true;
 			case "tap":
@@ -97,6 +120,29 @@ public static class Program
 		if (type == null || parts.Length > 2 || parts.Length == 2 && !int.TryParse(parts[1], out n)) return null;
 		UnityEngine.Object[] live = UnityEngine.Object.FindObjectsOfType(type);
 		return n >= 1 && n <= live.Length ? (Component)live[n - 1] : null;
+	}
+
+	// Screen points (pixels from the bottom left), each given as x y or as a live object: where the
+	// main camera shows it.
+	static Vector2[] Points(string[] words)
+	{
+		List<Vector2> points = new List<Vector2>();
+		for (int i = 0; i < words.Length; i++)
+		{
+			float x, y;
+			Component c = Live(words[i]);
+			if (c != null && Camera.main != null) points.Add(ScreenPoint(c));
+			else if (i + 1 < words.Length && float.TryParse(words[i], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+				&& float.TryParse(words[++i], NumberStyles.Float, CultureInfo.InvariantCulture, out y)) points.Add(new Vector2(x, y));
+			else return null;
+		}
+		return points.ToArray();
+	}
+
+	static Vector2 ScreenPoint(Component c)
+	{
+		Vector3 p = Camera.main.WorldToScreenPoint(c.transform.position);
+		return new Vector2(Mathf.Round(p.x), Mathf.Round(p.y));
 	}
 
 	// Calls a public method of the target, as the button wired to it would. An argument of an

@@ -11,14 +11,23 @@ public partial class GameStart
 {
 	public GameServer.StandInServer server;
 	public ChatServer.StandInChatServer chat;
+	public int chatPort;
 
 	// Starts the server stand-ins on free ports of 127.0.0.1, registers the scenes and loads Title.
+	// The setting GAME_CHAT_PORT points the game at another start's chat server on this machine
+	// (its gate port) instead of starting one.
 	public static GameStart Launch(bool returningPlayer)
 	{
 		GameStart start = new GameStart();
 		start.server = new GameServer.StandInServer(FreePort(), "0123456789abcdef", returningPlayer).Start();
-		start.chat = new ChatServer.StandInChatServer(0, 0);
-		start.chat.Start();
+		string shared = Environment.GetEnvironmentVariable("GAME_CHAT_PORT");
+		if (string.IsNullOrEmpty(shared))
+		{
+			start.chat = new ChatServer.StandInChatServer(0, 0);
+			start.chat.Start();
+			start.chatPort = start.chat.GatePort;
+		}
+		else start.chatPort = int.Parse(shared);
 		start.Register();
 		// Through the game's scene tracker, which then names Title as a fresh process does.
 		TaldaNix.TaldaNixManager.LoadScene("Title");
@@ -28,7 +37,7 @@ public partial class GameStart
 	public void Stop()
 	{
 		server.Stop();
-		chat.Stop();
+		if (chat != null) chat.Stop();
 	}
 
 	// The player closing the app: the phone pauses it first (where the game saves a run), then
@@ -83,7 +92,7 @@ public partial class GameStart
 	public void Register()
 	{
 		string url = server.Url;
-		PvpServerManager.gatePort = chat.GatePort;
+		PvpServerManager.gatePort = chatPort;
 
 		SceneManager.RegisterScene("Title", () =>
 		{
@@ -95,7 +104,7 @@ public partial class GameStart
 			gm.logServerURL = url;
 			gm.webviewURL = url + "webview";
 			gm.chatURL = "127.0.0.1";
-			gm.chatPort = (ushort)chat.GatePort;
+			gm.chatPort = (ushort)chatPort;
 			gm.iv = server.iv;
 			gm.BlackScissor = UnityPlayer.Prefab("BlackScissor", typeof(Camera));
 			gm.characAtlas = AtlasSlots(gm.GetCharacAtlasIdx);

@@ -37,6 +37,15 @@ namespace UnityEngine
 			else if (held.Remove(button)) releasedAt[button] = UnityPlayer.frameIndex;
 		}
 
+		// A finger on the screen at a point, or lifted (null), as the screen reports it: the one touch
+		// and the mouse Unity makes from it (the pointer there, button 0 held until the finger lifts).
+		public static void SetTouch(Vector2? position)
+		{
+			touches = position == null ? new Touch[0] : new[] { new Touch { position = position.Value } };
+			if (position != null) mousePosition = position.Value;
+			SetMouseButton(0, position != null);
+		}
+
 		public static int touchCount { get { return touches.Length; } }
 
 		public static Touch GetTouch(int index) { return touches[index]; }
