@@ -147,7 +147,7 @@ public static class Program
 
 	// Calls a public method of the target, as the button wired to it would. An argument of an
 	// object type is a live object named as the target is (self: the target), given as its
-	// GameObject or its component of that type.
+	// GameObject or its component of that type (its own, else the first under it).
 	static bool Tap(Component target, string methodName, string[] args)
 	{
 		foreach (MethodInfo m in target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
@@ -161,7 +161,7 @@ public static class Program
 				{
 					Type t = ps[i].ParameterType;
 					Component named = typeof(UnityEngine.Object).IsAssignableFrom(t) ? (args[i] == "self" ? target : Live(args[i])) : null;
-					values[i] = named != null ? (t == typeof(GameObject) ? named.gameObject : named.GetComponent(t) ?? throw new ArgumentException(args[i]))
+					values[i] = named != null ? (t == typeof(GameObject) ? named.gameObject : named.GetComponentsInChildren<Component>(true).FirstOrDefault(t.IsInstanceOfType) ?? throw new ArgumentException(args[i]))
 						: t.IsEnum ? Enum.Parse(t, args[i])
 						: Convert.ChangeType(args[i], t, CultureInfo.InvariantCulture);
 				}
