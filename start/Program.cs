@@ -147,7 +147,8 @@ public static class Program
 
 	// Calls a public method of the target, as the button wired to it would. An argument of an
 	// object type is a live object named as the target is (self: the target), given as its
-	// GameObject or its component of that type (its own, else the first under it).
+	// GameObject or its component of that type (its own, else the first under it); <object>.<field>
+	// is that object's field, bound to it as a button's parameter is (obj and field).
 	static bool Tap(Component target, string methodName, string[] args)
 	{
 		foreach (MethodInfo m in target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
@@ -155,19 +156,29 @@ public static class Program
 			ParameterInfo[] ps = m.GetParameters();
 			if (m.Name != methodName || ps.Length != args.Length) continue;
 			object[] values = new object[ps.Length];
+			EventDelegate.Parameter[] bound = new EventDelegate.Parameter[ps.Length];
 			try
 			{
 				for (int i = 0; i < ps.Length; i++)
 				{
 					Type t = ps[i].ParameterType;
+					int dot = args[i].LastIndexOf('.');
+					Component owner = dot > 0 ? (args[i].Substring(0, dot) == "self" ? target : Live(args[i].Substring(0, dot))) : null;
+					if (owner != null)
+					{
+						bound[i] = new EventDelegate.Parameter { obj = owner, field = args[i].Substring(dot + 1) };
+						values[i] = Convert.ChangeType(bound[i].value, t, CultureInfo.InvariantCulture);
+						continue;
+					}
 					Component named = typeof(UnityEngine.Object).IsAssignableFrom(t) ? (args[i] == "self" ? target : Live(args[i])) : null;
 					values[i] = named != null ? (t == typeof(GameObject) ? named.gameObject : named.GetComponentsInChildren<Component>(true).FirstOrDefault(t.IsInstanceOfType) ?? throw new ArgumentException(args[i]))
 						: t.IsEnum ? Enum.Parse(t, args[i])
 						: Convert.ChangeType(args[i], t, CultureInfo.InvariantCulture);
+					bound[i] = new EventDelegate.Parameter(values[i]);
 				}
 			}
 			catch (Exception) { continue; }
-			Press(target, m, values);
+			Press(target, m, values, bound);
 			UnityPlayer.Frame();
 			return true;
 		}
@@ -176,14 +187,14 @@ public static class Program
 
 	// The button's trigger: UIEventTrigger.clickAction sees the handler's name and arguments first
 	// and may refuse the call; a handler that throws is logged, as Unity logs it, and play goes on.
-	static void Press(Component target, MethodInfo m, object[] values)
+	static void Press(Component target, MethodInfo m, object[] values, EventDelegate.Parameter[] bound)
 	{
 		try
 		{
 			if (UIEventTrigger.clickAction != null)
 			{
 				bool isOk = true;
-				UIEventTrigger.clickAction(ref isOk, m.Name, values.Select(v => new EventDelegate.Parameter(v)).ToArray());
+				UIEventTrigger.clickAction(ref isOk, m.Name, bound);
 				if (!isOk) return;
 			}
 			m.Invoke(target, values);
