@@ -19,6 +19,7 @@ public partial class GameStart
 	public static GameStart Launch(bool returningPlayer)
 	{
 		GameStart start = new GameStart();
+		UIEventTrigger.clickAction = null; // a new process: no tutorial's click filter yet
 		start.server = new GameServer.StandInServer(FreePort(), "0123456789abcdef", returningPlayer).Start();
 		string shared = Environment.GetEnvironmentVariable("GAME_CHAT_PORT");
 		if (string.IsNullOrEmpty(shared))
@@ -54,6 +55,7 @@ public partial class GameStart
 	public void Relaunch()
 	{
 		UnityPlayer.Reset();
+		UIEventTrigger.clickAction = null;
 		SceneManager.LoadScene("Title");
 		UnityPlayer.Frame();
 	}
