@@ -245,17 +245,18 @@ public class ConnectServer : ConnectServerBase
     {
         PlayerData pd = PlayerData.Instance;
         object o;
-        if (res.TryGetValue("userLevel", out o))
-        {
-            int[] lv = GetTransData<int[]>(res, "userLevel");
-            if (pd.userLevelData != null && lv[2] > pd.userLevelData.curLevel)
-                pd.lobbyPopupDataList.Add(new LobbyPopupData(LobbyPopupType.expLevelUp, new int[] { pd.userLevelData.curLevel, lv[2] }));
-            pd.userLevelData = new UserLevelData(lv[0], lv[1], lv[2]);
-        }
+        HeartData preHeart = pd.heart;
         if (res.TryGetValue("heart", out o))
         {
             Dictionary<string, object> h = o as Dictionary<string, object>;
             pd.heart = new HeartData(GetTransData<int>(h, "passTime"), GetTransData<int>(h, "curHeart"), GetTransData<int>(h, "maxHeart"));
+        }
+        if (res.TryGetValue("userLevel", out o))
+        {
+            int[] lv = GetTransData<int[]>(res, "userLevel");
+            if (pd.userLevelData != null && lv[2] > pd.userLevelData.curLevel)
+                pd.lobbyPopupDataList.Add(new LobbyPopupData(LobbyPopupType.expLevelUp, new int[] { pd.userLevelData.curLevel, lv[2], preHeart.curHeart, pd.heart.curHeart, preHeart.maxHeart, pd.heart.maxHeart }));
+            pd.userLevelData = new UserLevelData(lv[0], lv[1], lv[2]);
         }
         if (res.TryGetValue("abillity", out o))
         {

@@ -235,6 +235,12 @@ public class PlayTests
 			Assert.Equal(clears + 1, run.Account.stageClears[1]);
 			GameRun.Until(() => PlayerData.Instance.gold.Value == run.Account.money["gold"], 10);
 			Assert.Contains("@StageClear", LobbyTests.Labels());
+
+			// Back in the lobby, the level-up popup shows the levels' tiers and the hearts.
+			GameRun.Live<ResultEventManager>().OnGoToLobby(null);
+			GameRun.Until(() => LobbyManager.Instance != null && LobbyManager.Instance.userTierUpWindow.gameObject.activeSelf, 30);
+			Assert.Equal("tier" + PlayerData.Instance.GetLevelTier(run.Account.level), LobbyManager.Instance.userTierUpWindow.curTierSprite.spriteName);
+			Assert.Equal(run.Account.maxHeart.ToString(), LobbyManager.Instance.userTierUpWindow.curMaxHeartLabel.text);
 		}
 	}
 }
