@@ -234,7 +234,8 @@ namespace GameServer
 			return new Dictionary<string, object> { { "tableId", _nextTableId++ }, { "itemId", itemId }, { "level", 0 }, { "exp", 0 } };
 		}
 
-		// Grade of a character or weapon id, as the game reads it (1 for ids 0-9, 2 for 10-49, ...).
+		// Grade of a character id (and of a weapon below 390), as the game reads it (1 for ids 0-9, 2
+		// for 10-49, ...); a weapon's is WeaponDataManager.GetWeaponGrade (7 from 390 on).
 		public static int Grade(int id)
 		{
 			int g = 1;

@@ -182,7 +182,7 @@ namespace GameServer
 				{ "ReqSellWeapon", r => {
 					int[] ids = Ints(r, "tableIds");
 					bool isExtraction = Int(r, "isExtraction") > 0;
-					int price = ids.Select(id => Find(a.weapons, id)).Sum(wd => isExtraction ? Powder(Account.PowderValue[Account.Grade((int)wd["weaponId"])], (int)wd["transcend"]) : SellPrice(wd));
+					int price = ids.Select(id => Find(a.weapons, id)).Sum(wd => isExtraction ? Powder(Account.PowderValue[WeaponTable.GetWeaponGrade((int)wd["weaponId"])], (int)wd["transcend"]) : SellPrice(wd));
 					Dictionary<string, object> uses = Take("weapon", ids);
 					return D("uses", uses, "rewards", Give(isExtraction ? "powder" : "gold", price)); } },
 				{ "ReqTranscendUpWeapon", r => {
@@ -394,7 +394,7 @@ namespace GameServer
 		// transcend (rounded each time), as the game's sell window shows.
 		static int SellPrice(Dictionary<string, object> wd)
 		{
-			return Transcend(Account.WeaponLevelPrice.Take((int)wd["level"]).Sum() * Account.SellPercent / 100 + Account.WeaponValue[Account.Grade((int)wd["weaponId"])], (int)wd["transcend"]);
+			return Transcend(Account.WeaponLevelPrice.Take((int)wd["level"]).Sum() * Account.SellPercent / 100 + Account.WeaponValue[WeaponTable.GetWeaponGrade((int)wd["weaponId"])], (int)wd["transcend"]);
 		}
 		// A game class's object made without its constructor (a MonoBehaviour's would register it
 		// with the engine), for its tables.
@@ -572,7 +572,7 @@ namespace GameServer
 		int Price(bool isWeapon, Dictionary<string, object> x, bool isExtraction)
 		{
 			int itemId = (int)x[isWeapon ? "weaponId" : "itemId"], transcend = isWeapon ? (int)x["transcend"] : 0;
-			int grade = isWeapon ? Account.Grade(itemId) : MagicTable.GetGrade(itemId);
+			int grade = isWeapon ? WeaponTable.GetWeaponGrade(itemId) : MagicTable.GetGrade(itemId);
 			if (isExtraction)
 			{
 				int v = Account.PowderValue[grade];

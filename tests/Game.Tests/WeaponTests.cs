@@ -23,12 +23,13 @@ public class WeaponTests
 	[Fact]
 	public void SellingAWeaponPaysItsPriceIntoTheAccountAndTheGoldLabel()
 	{
-		using (GameRun run = LobbyTests.ToLobby())
+		// An exp weapon (499: grade 7, as every weapon from 390 on) is sold.
+		using (GameRun run = LobbyTests.ToLobby(a => a.weapons.Add(a.NewWeapon(499))))
 		{
 			LobbyEventReciever lobby = WeaponScreen();
 			int weapons = run.Account.weapons.Count, gold = run.Account.money["gold"];
 			lobby.OnShowSellWeaponTap(false);
-			WeaponIconItem wii = ListIcons().First();
+			WeaponIconItem wii = ListIcons().First(w => w.weaponData.weaponId == 499);
 			int tableId = wii.weaponData.weaponTableId;
 			lobby.OnClickWeapon(wii);
 			int shown = int.Parse(WeaponLobby.Instance.weaponWindow.sellWeaponWindow.priceLabel.text);
