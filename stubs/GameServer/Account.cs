@@ -254,8 +254,9 @@ namespace GameServer
 				{ "waveTimer", Filled(10, 40) }, { "bossWave", new[] { 4, 9 } }, { "startGenCharacs", new[] { 100, 100, 101, 102 } },
 				{ "monPath", new[] { new[] { -300, 200, 300, 200, 300, -200, -300, -200, -300, 200 } } },
 				{ "characPos", new[] { -100, 50, 0, 50, 100, 50, -100, -50, 0, -50, 100, -50 } },
-				// one monster a wave: index (wave - 1), id, attribute, scale%, lift%, shadow%, hp, def, speed%, gold
-				{ "monsters", Enumerable.Range(0, 10).Select(w => new[] { w, 301 + w, w % 3, 100, 675, 80, 100 * chapter * (w + 1), w, 250, 10 }) } };
+				// one monster a wave: index (wave - 1), id, attribute, scale%, lift%, shadow%, hp, def, speed%, gold;
+				// an abyss floor (1000-1999) adds its nucleus (390, AbyssStageManager's) at index 10
+				{ "monsters", Enumerable.Range(0, stageId / 1000 == 1 ? 11 : 10).Select(w => new[] { w, w < 10 ? 301 + w : 390, w % 3, 100, 675, 80, 100 * chapter * (w + 1), w, 250, 10 }) } };
 		}
 	}
 }

@@ -290,8 +290,9 @@ namespace GameServer
 					gd[1]++; gd[2] -= need;
 					return D("uses", uses, "goddessData", gd); } },
 				{ "ReqGetStageData", r => StageOf(Int(r, "stageId")) },
-				// A resumed run (isLoad) costs nothing, as the lobby's continue shows.
-				{ "ReqEnterStage", r => { Dictionary<string, object> stage = StageOf(Int(r, "stageId")); return Merge(stage, D("uses", Take("heart", Int(r, "isLoad") > 0 ? 0 : ((int[])stage["heart_bundleId"])[0]))); } },
+				// A resumed run (isLoad) and an abyss floor already cleared cost nothing, as the lobby's
+				// continue and the abyss window show.
+				{ "ReqEnterStage", r => { Dictionary<string, object> stage = StageOf(Int(r, "stageId")); return Merge(stage, D("uses", Take("heart", Int(r, "isLoad") > 0 || Int(r, "stageId") / 1000 == 1 && Int(r, "stageId") <= a.abyssLevel ? 0 : ((int[])stage["heart_bundleId"])[0]))); } },
 				{ "ReqFastDefence", r => {
 					// The stage's hearts and the tickets the game asks for them.
 					Dictionary<string, object> stage = Account.Stage(Int(r, "stageId"));

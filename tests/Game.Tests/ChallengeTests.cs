@@ -63,7 +63,7 @@ public class ChallengeTests
 	}
 
 	[Fact]
-	public void TheAbyssOffersTheNextFloorListsItsRankingAndStartsThatFloor()
+	public void TheAbyssOffersTheNextFloorListsItsRankingStartsAClearedOneFreeAndSummonsItsNucleus()
 	{
 		using (GameRun run = LobbyTests.ToLobby())
 		{
@@ -77,11 +77,20 @@ public class ChallengeTests
 			Assert.Equal(run.Account.abyssPlayTime, abyss.rankingDatas[1].accuPlayTime);
 			Assert.Contains(abyss.udp.gridObj.GetComponentsInChildren<TopRankItem>(), r => r.nameLabel.text == run.Account.name);
 
+			// The floor below, cleared, shows no heart cost and starts for none.
+			abyss.OnNext(true);
+			GameRun.Until(() => abyss.heartLabel.text == "0");
 			int hearts = run.Account.money["heart"];
 			abyss.GameStart();
 			GameRun.Until(() => GameRun.Scene == "Play");
-			Assert.Equal(run.Account.abyssLevel + 1, GameManager.Instance.curStageId.Value);
-			Assert.Equal(hearts - 5, run.Account.money["heart"]);
+			Assert.Equal(run.Account.abyssLevel, GameManager.Instance.curStageId.Value);
+			Assert.Equal(hearts, run.Account.money["heart"]);
+
+			// The summoned nucleus comes out with the floor's data for it.
+			GameRun.Until(() => PlayManager.Instance.isGameStart, 20);
+			AbyssStageManager.Instance.ClickedSummonNucleus();
+			GameRun.Until(() => Object.FindObjectsOfType(typeof(Boss)).Cast<Boss>().Any(b => b.name == "mon_Nucleus"), 10);
+			Assert.Equal(StageManager.Instance.monsterInform[StageManager.Instance.totalWave].monId, GameObject.Find("mon_Nucleus").GetComponent<Character>().id);
 		}
 	}
 }
