@@ -1156,7 +1156,9 @@ public class ConnectServer : ConnectServerBase
             List<ResourceData> rewards = GetListAndAccount(res, ResourceLogType.NormalStage);
             int[] rank = GetTransData<int[]>(res, "rank");
             PlayerData.Instance.myClimbRankData = new ClimbRankData(rank[0], rank[1], GetTransData<int[]>(res, "score"));
-            ResultManager.ClimbTopResultData result = new ResultManager.ClimbTopResultData(GetTransData<int>(res, "totalScore"), PlayerData.Instance.myClimbRankData.climbScoreInform);
+            // 결과 화면은 이번 판의 점수(보낸 열 그대로)를 보인다. 응답의 score는 랭크의 최고 기록.
+            int[] runScore = { lastFlowTime.Value, lastWave.Value, seconds.Value, climbTopDatas[0].Value, climbTopDatas[1].Value, climbTopDatas[2].Value, climbTopDatas[3].Value, climbTopDatas[4].Value };
+            ResultManager.ClimbTopResultData result = new ResultManager.ClimbTopResultData(GetTransData<int>(res, "totalScore"), new ClimbScoreInform(runScore));
             ResultManager.Instance.SuccessGetRewardData(false, GetTransData<int>(res, "bestSecs"), rewards, result);
         }, "isClear", isClear, "stageId", stageId, "lastWave", lastWave, "mainSkillType", mainSkillType, "getSoul", getSoul, "getDarkSoul", getDarkSoul,
             "useSoul", useSoul, "useDarkSoul", useDarkSoul, "seconds", seconds, "lastFlowTime", lastFlowTime, "mvpCharacIds", mvpCharacIds, "climbTopDatas", climbTopDatas);

@@ -59,6 +59,10 @@ public class ChallengeTests
 			UnityPlayer.Run(3f);
 			Assert.Equal(medals + StageManager.Instance.lastWave.Value, run.Account.money["medal"]);
 			Assert.Equal(run.Account.money["medal"], PlayerData.Instance.medal.Value);
+			// It shows this run's score, the total the server gave it (the account's best is higher).
+			ClimbScoreInform best = new ClimbScoreInform(run.Account.climbScore);
+			Assert.True(ResultManager.Instance.totalScore < best.timeScore + best.totalBonusScore);
+			Assert.Equal(LobbyManager.Instance.Number2DotNumberStr(ResultManager.Instance.totalScore), ResultManager.Instance.stageResultInformWindow.inform_Climb.totalScoreLabel.text);
 		}
 	}
 
