@@ -59,11 +59,15 @@ public class ChallengeTests
 			UnityPlayer.Run(3f);
 			Assert.Equal(medals + StageManager.Instance.lastWave.Value, run.Account.money["medal"]);
 			Assert.Equal(run.Account.money["medal"], PlayerData.Instance.medal.Value);
+			// It shows this run's score, the total the server gave it (the account's best is higher).
+			ClimbScoreInform best = new ClimbScoreInform(run.Account.climbScore);
+			Assert.True(ResultManager.Instance.totalScore < best.timeScore + best.totalBonusScore);
+			Assert.Equal(LobbyManager.Instance.Number2DotNumberStr(ResultManager.Instance.totalScore), ResultManager.Instance.stageResultInformWindow.inform_Climb.totalScoreLabel.text);
 		}
 	}
 
 	[Fact]
-	public void TheAbyssOffersTheNextFloorListsItsRankingAndStartsThatFloor()
+	public void TheAbyssOffersTheNextFloorListsItsRankingStartsAClearedOneFreeAndSummonsItsNucleus()
 	{
 		using (GameRun run = LobbyTests.ToLobby())
 		{
@@ -77,11 +81,20 @@ public class ChallengeTests
 			Assert.Equal(run.Account.abyssPlayTime, abyss.rankingDatas[1].accuPlayTime);
 			Assert.Contains(abyss.udp.gridObj.GetComponentsInChildren<TopRankItem>(), r => r.nameLabel.text == run.Account.name);
 
+			// The floor below, cleared, shows no heart cost and starts for none.
+			abyss.OnNext(true);
+			GameRun.Until(() => abyss.heartLabel.text == "0");
 			int hearts = run.Account.money["heart"];
 			abyss.GameStart();
 			GameRun.Until(() => GameRun.Scene == "Play");
-			Assert.Equal(run.Account.abyssLevel + 1, GameManager.Instance.curStageId.Value);
-			Assert.Equal(hearts - 5, run.Account.money["heart"]);
+			Assert.Equal(run.Account.abyssLevel, GameManager.Instance.curStageId.Value);
+			Assert.Equal(hearts, run.Account.money["heart"]);
+
+			// The summoned nucleus comes out with the floor's data for it.
+			GameRun.Until(() => PlayManager.Instance.isGameStart, 20);
+			AbyssStageManager.Instance.ClickedSummonNucleus();
+			GameRun.Until(() => Object.FindObjectsOfType(typeof(Boss)).Cast<Boss>().Any(b => b.name == "mon_Nucleus"), 10);
+			Assert.Equal(StageManager.Instance.monsterInform[StageManager.Instance.totalWave].monId, GameObject.Find("mon_Nucleus").GetComponent<Character>().id);
 		}
 	}
 }
