@@ -35,6 +35,9 @@ namespace GameServer
 		static readonly WeaponDataManager WeaponTable = WeaponTableOf();
 		static readonly MagicDataManager MagicTable = Table<MagicDataManager>();
 		static readonly InventoryDataManager ItemTable = Table<InventoryDataManager>();
+		// The game's story-stage table (WorldMapLobby's, which its Init fills as it takes over the
+		// lobby's world map): the lobby's own, kept from a request sent while it lives.
+		static WorldMapLobby Story;
 		static readonly Dictionary<string, int> Coupons = new Dictionary<string, int> { { "WELCOME", 100 } };
 
 		readonly Account a;
@@ -359,6 +362,7 @@ namespace GameServer
 			if (!_routes.TryGetValue(protocol, out route))
 				throw new Fail(404);
 			a.CountHearts();
+			Story = WorldMapLobby.Instance ?? Story;
 			return route(req);
 		}
 
@@ -629,6 +633,14 @@ namespace GameServer
 				a.stageBestSecs[stageId] = a.stageBestSecs.ContainsKey(stageId) ? Math.Min(a.stageBestSecs[stageId], secs) : secs;
 				isFinal = stageId >= a.stageLevel;
 				a.stageLevel = Math.Max(a.stageLevel, stageId);
+				// A clear of the tutorial level's story stage (where it has none, of any stage) moves the
+				// level on to the next one the game's story table gives a story stage, top bits kept.
+				int lv = (int)(a.tutoLevel & 0x0FFFFFFF), next = lv + 1;
+				if (lv >= 2 && lv < 100 && stageId >= Story.GetStageIdForGenStory(lv))
+				{
+					while (next < 100 && Story.GetStageIdForGenStory(next) == 0) next++;
+					a.tutoLevel += (uint)(next - lv);
+				}
 			}
 			return Merge(State(), D("isFinalStageClear", isFinal ? 1 : 0, "bestSecs", Have(a.stageBestSecs, stageId), "rewards", rewards));
 		}
