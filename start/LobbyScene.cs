@@ -545,12 +545,13 @@ public partial class GameStart
 		cw.classIllerSprite.spriteName = "classIller";
 		cw.classIllerSprite.gameObject.AddComponent<SetRenderQueue>();
 		cw.udp2 = Child<UIDraggablePanel2>(cw, "udp2", true);
-		cw.udp2.TemplatePrefab = UnityPlayer.Prefab("characIcon", typeof(CharacIconItem));
+		cw.udp2.TemplatePrefab = UnityPlayer.Prefab("characIcon", typeof(CharacIconItem), typeof(BoolID));
 		cw.udp2.gridObj = Child<UIGrid>(cw.udp2, "grid", true).gameObject;
 		cw.characRankUpInformWindow = Child<CharacRankUpInformWindow>(cw, "characRankUpInformWindow", false);
 		cw.characRankUpInformWindow.grades = Objects<Transform>(cw.characRankUpInformWindow, "grade", 7);
 		cw.openedCharacWindow = Child<OpenedCharacWindow>(cw, "openedCharacWindow", false);
 		cw.openedCharacWindow.grades = Children<Transform>(cw.openedCharacWindow, "grade", 7, true);
+		cw.openedCharacWindow.exitButton = Child<UIEventTrigger>(cw.openedCharacWindow, "exitButton", true);
 		CharacInformWindow ciw = lm.characInformWindow.GetComponent<CharacInformWindow>();
 		ciw.character = Child<LobbyCharacSprite>(ciw, "character", true);
 		ciw.character.gameObject.AddComponent<Character>();
