@@ -56,7 +56,7 @@ namespace UnityEngine
 				if (c is Transform || c.destroyed) continue;
 				Component n = UnityPlayer.NewComponent(c.GetType());
 				n.go = dst;
-				dst.components.Add(n);
+				lock (dst.components) dst.components.Add(n);
 				if (c is Behaviour b) ((Behaviour)n).SetEnabledQuiet(b.enabled);
 				if (n is MonoBehaviour mb) UnityPlayer.AddBehaviour(mb);
 				map[c] = n;
@@ -160,8 +160,9 @@ namespace UnityEngine
 		// gets an inactive child named after the field (carrying that component type), one of
 		// another asset type a blank asset (not for [HideInInspector] fields); null arrays and lists
 		// (of an element type Unity serializes) become empty, null strings empty, null [Serializable]
-		// class fields new objects. A placeholder's own script gets placeholders too, a few levels
-		// deep (a window's labels).
+		// class fields new objects (as Unity makes them, also without a parameterless constructor, and
+		// their own such fields filled alike). A placeholder's own script gets placeholders too, a few
+		// levels deep (a window's labels).
 		const int PlaceholderDepth = 3;
 		// What a placeholder carrying a script type holds (UnityPlayer.PlaceholderContent).
 		internal static readonly Dictionary<Type, Action<GameObject>> contents = new Dictionary<Type, Action<GameObject>>();
@@ -230,8 +231,14 @@ namespace UnityEngine
 				return SerializedElement(ft.GetGenericArguments()[0]) ? Activator.CreateInstance(ft) : null;
 			if (ScriptSerializable(ft) && !ft.IsGenericType)
 			{
-				try { return Activator.CreateInstance(ft, true); }
+				object n;
+				try { n = Activator.CreateInstance(ft, true); }
+				catch (MissingMethodException) { n = RuntimeHelpers.GetUninitializedObject(ft); }
 				catch (Exception) { return null; }
+				foreach (FieldInfo nf in ft.GetFields(Fields))
+					if (Serialized(nf) && nf.GetValue(n) == null && !typeof(Object).IsAssignableFrom(nf.FieldType) && depth < PlaceholderDepth)
+						nf.SetValue(n, Blank(nf, owner, depth + 1));
+				return n;
 			}
 			return null;
 		}

@@ -113,7 +113,7 @@ namespace UnityEngine
 		{
 			DestroySceneObjects(true);
 			foreach (GameObject g in objects.ToArray()) MarkDestroyed(g);
-			objects.Clear();
+			lock (objects) objects.Clear();
 			behaviours.Clear();
 			toDestroy.Clear();
 			lock (requests) requests.Clear();
@@ -158,31 +158,34 @@ namespace UnityEngine
 
 		internal static void Register(GameObject g)
 		{
-			objects.Add(g);
+			lock (objects) objects.Add(g);
 			if (building) built.Add(g);
 		}
 
 		internal static void Unregister(GameObject g)
 		{
-			objects.Remove(g);
+			lock (objects) objects.Remove(g);
 			if (built != null) built.Remove(g);
 		}
 
 		internal static List<GameObject> AllGameObjects()
 		{
 			List<GameObject> list = new List<GameObject>();
-			foreach (GameObject g in objects) if (!g.destroyed) list.Add(g);
+			lock (objects) foreach (GameObject g in objects) if (!g.destroyed) list.Add(g);
 			return list;
 		}
 
-		// Objects of that type on active GameObjects (as FindObjectOfType sees them), or on all.
+		// Objects of that type on active GameObjects (as FindObjectOfType sees them), or on all. The
+		// lists are read and changed under their locks: a socket thread's handler may look up too.
 		internal static IEnumerable<Object> LiveObjects(Type type, bool includeInactive = false)
 		{
 			foreach (GameObject g in AllGameObjects())
 			{
 				if (!includeInactive && !g.activeInHierarchy) continue;
 				if (type.IsInstanceOfType(g)) yield return g;
-				foreach (Component c in g.components.ToArray())
+				Component[] components;
+				lock (g.components) components = g.components.ToArray();
+				foreach (Component c in components)
 					if (!c.destroyed && type.IsInstanceOfType(c)) yield return c;
 			}
 		}
@@ -227,7 +230,7 @@ namespace UnityEngine
 					AddComponent(g, rc.type);
 			Component c = NewComponent(type);
 			c.go = g;
-			g.components.Add(c);
+			lock (g.components) g.components.Add(c);
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null)
 			{
@@ -361,7 +364,7 @@ namespace UnityEngine
 			{
 				if (c is MonoBehaviour mb) DestroyBehaviour(mb);
 				c.destroyed = true;
-				if (c.gameObject != null) c.gameObject.components.Remove(c);
+				if (c.gameObject != null) lock (c.gameObject.components) c.gameObject.components.Remove(c);
 				return;
 			}
 			o.destroyed = true;
@@ -392,7 +395,7 @@ namespace UnityEngine
 				c.destroyed = true;
 			}
 			g.destroyed = true;
-			objects.Remove(g);
+			lock (objects) objects.Remove(g);
 			foreach (Transform t in g.transform.children.ToArray())
 				DestroyTree(t.gameObject);
 		}
