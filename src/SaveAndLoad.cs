@@ -359,12 +359,27 @@ public class SaveAndLoad : MonoBehaviour
             return;
         }
         FieldInfo frameField = typeof(DisplayQuestItem).GetField("_frameCount", FIELD_FLAGS);
+        FieldInfo endField = typeof(DisplayBase).GetField("_endTimeFrame", FIELD_FLAGS);
+        FieldInfo waitField = typeof(DisplayBase).GetField("_waitDelTimeFrame", FIELD_FLAGS);
         foreach (JsonNode node in quests)
         {
             JsonObject q = (JsonObject)node;
             Srlz_QuestInform inform = new Srlz_QuestInform(new MySecurityInt((int)q["questType"]),
                 (RewardsType)(int)q["rewardType"], new MySecurityInt((int)q["rewardCount"]));
-            int id = DisplayManager.Instance.DisplayQuest(inform);
+            // A boss's quest (type below 390) is shown again by the loaded boss's pop, tied to that
+            // boss: it takes the saved time instead of a second one.
+            int id = -1;
+            foreach (DisplayQuestItem item in FindObjectsOfType(typeof(DisplayQuestItem)))
+            {
+                if (inform.questType.Value < 390 && item.questInform.questType.Value == inform.questType.Value)
+                {
+                    id = item.id;
+                }
+            }
+            if (id < 0)
+            {
+                id = DisplayManager.Instance.DisplayQuest(inform);
+            }
             if (id < 0)
             {
                 continue;
@@ -374,6 +389,10 @@ public class SaveAndLoad : MonoBehaviour
                 if (item.id == id)
                 {
                     frameField.SetValue(item, (int)q["frameCount"]);
+                    // Shown as long as the quest has left (and DisplayQuest's 90 frames after), also
+                    // when it was shown before the stage's timer came back.
+                    endField.SetValue(item, PlayManager.Instance.TimerFrame + (int)q["frameCount"]);
+                    waitField.SetValue(item, PlayManager.Instance.TimerFrame + (int)q["frameCount"] + 90);
                     break;
                 }
             }
