@@ -114,9 +114,12 @@ public class SaveAndLoadTests : System.IDisposable
 
     static int Units { get { return CharacManager.Instance.characList.Count; } }
 
-    // The stop menu's exit saves the running stage 11 and quits. Started again, the lobby offers
-    // the saved run, and its continue resumes it where it was at no cost in hearts; the resumed
-    // stage waits in its stop menu, whose continue runs it and whose stop pauses it again.
+    static int Quests { get { return Object.FindObjectsOfType(typeof(DisplayQuestItem)).Length; } }
+
+    // The stop menu's exit saves the running stage 11 (its boss out, with the boss's quest) and
+    // quits. Started again, the lobby offers the saved run, and its continue resumes it where it
+    // was at no cost in hearts, the boss's quest shown once; the resumed stage waits in its stop
+    // menu, whose continue runs it and whose stop pauses it again.
     [Fact]
     public void AStageLeftFromTheStopMenuIsResumedFromTheLobbysContinue()
     {
@@ -125,7 +128,7 @@ public class SaveAndLoadTests : System.IDisposable
             MainLobby.Instance.GameStart(new MySecurityInt(11, MySecurity.MySecurityType.none), new MySecurityInt(0, MySecurity.MySecurityType.none), false, new MySecurityInt(5, MySecurity.MySecurityType.none));
             GameRun.Until(() => GameRun.Scene == "Play" && PlayManager.Instance != null && PlayManager.Instance.isGameStart);
             PlayManager pm = PlayManager.Instance;
-            GameRun.Until(() => pm.StageLevel.Value == 1 && Monsters >= 3, 20);
+            GameRun.Until(() => pm.bossCharac != null && Quests == 1, 300);
             UIEventReceiver ui = GameRun.Live<UIEventReceiver>();
             ui.OnStop(null);
             Assert.Equal(0f, Time.timeScale);
@@ -150,6 +153,7 @@ public class SaveAndLoadTests : System.IDisposable
             Assert.Equal(units, Units);
             Assert.Equal(0, PlayerPrefs.GetInt("isSaved"));
             Assert.Equal(hearts, run.Account.money["heart"]);
+            Assert.Equal(1, Quests);
 
             ui = GameRun.Live<UIEventReceiver>();
             Assert.True(pm.stopUI.activeSelf);
@@ -158,6 +162,7 @@ public class SaveAndLoadTests : System.IDisposable
             Assert.Equal(1f, Time.timeScale);
             UnityPlayer.Run(5f);
             Assert.True(pm.FlowTime > flow);
+            Assert.Equal(1, Quests);
             // The mana runs again.
             Assert.True(GameRun.Live<ManaManager>().Mana > 0);
             ui.OnStop(null);
