@@ -56,7 +56,7 @@ public partial class GameStart
 	{
 		UnityPlayer.Reset();
 		UIEventTrigger.clickAction = null;
-		SceneManager.LoadScene("Title");
+		TaldaNix.TaldaNixManager.LoadScene("Title");
 		UnityPlayer.Frame();
 	}
 
