@@ -570,6 +570,9 @@ public partial class GameStart
 		for (int g = 1; g < GameServer.Account.GradeBase.Length; g++)
 			for (int id = GameServer.Account.GradeBase[g]; id < GameServer.Account.GradeBase[g] + GameServer.Account.Jobs; id++)
 				PrefabWith<WeaponBase>("Weapons/Prefabs/" + id);
+		// And the legend weapons (390-396) the abilities give, which the weapon inform window reads.
+		for (int id = 390; id < 397; id++)
+			PrefabWith<WeaponBase>("Weapons/Prefabs/" + id);
 		// The weapon icon with its click trigger, and the transcend effects by tier. The weapon
 		// lists' icon in the scene has its click wired (the transcend window rewires it).
 		Resources.RegisterPrefab("Lobby/Prefabs/Weapon/weaponIcon", g => { g.AddComponent<WeaponIconItem>(); g.AddComponent<UIEventTrigger>(); });
