@@ -233,6 +233,8 @@ namespace GameServer
 				{ "ReqGetCanUnlockAbillity", r => Merge(State(), D("cantUnlockSlots", Enumerable.Range(1, 24).Where(i => (a.abillity[0] & (1L << i)) == 0))) },
 				{ "ReqEquipAbillity", r => {
 					int id = Int(r, "abillityId");
+					// Only an owned ability equips (701).
+					if ((a.abillity[id < 64 ? 1 : 2] & 1L << (id % 64)) == 0) throw new Fail(701);
 					a.abillity[id < 64 ? 3 : 4] |= 1L << (id % 64);
 					Dictionary<string, object> res = State();
 					// Abilities that give a legend weapon or artifact, or more hearts.

@@ -23,6 +23,14 @@ public class AbilityTests
 			Assert.Contains(0, PlayerData.Instance.abillityData.usingAbillityIds);
 			Assert.DoesNotContain(window.udp2.gridObj.GetComponentsInChildren<AbillityItem>(), ai => ai.id == 0);
 
+			// One the account doesn't own is refused (701) and stays off.
+			window.UpdateABInform(5);
+			window.OnLetsEquip();
+			LobbyManager.Instance.confirmWindow.OnConfirm();
+			UnityPlayer.Run(1f);
+			Assert.Equal(1L, run.Account.abillity[3]);
+			Assert.DoesNotContain(5, PlayerData.Instance.abillityData.usingAbillityIds);
+
 			// The reset takes the jewels the window shows and empties the slots.
 			int jewel = run.Account.money["jewel"], price = int.Parse(window.resetPriceLabel.text);
 			window.OnResetSlot();
