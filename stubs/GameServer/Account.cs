@@ -234,14 +234,10 @@ namespace GameServer
 			return new Dictionary<string, object> { { "tableId", _nextTableId++ }, { "itemId", itemId }, { "level", 0 }, { "exp", 0 } };
 		}
 
-		// Grade of a character id (and of a weapon below 390), as the game reads it (1 for ids 0-9, 2
-		// for 10-49, ...); a weapon's is WeaponDataManager.GetWeaponGrade (7 from 390 on).
-		public static int Grade(int id)
-		{
-			int g = 1;
-			while (g + 1 < GradeBase.Length && id >= GradeBase[g + 1]) g++;
-			return g;
-		}
+		// Grade of a character id (and of a weapon below 390), the game's GameManager.GetCharacGrade
+		// (a GameManager made without its constructor); a weapon's is WeaponDataManager.GetWeaponGrade.
+		static readonly GameManager CharacTable = (GameManager)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(GameManager));
+		public static int Grade(int id) { return CharacTable.GetCharacGrade(id); }
 
 		// A stage costs 5 hearts, a climb-top stage (600-699) 20.
 		public static Dictionary<string, object> Stage(int stageId)
