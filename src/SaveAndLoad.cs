@@ -10,8 +10,8 @@ using UnityEngine;
 /// Saves a running stage when the player leaves the game and resumes it on the next start.
 /// The save goes to PlayerPrefs: "isSaved" (1 while a save waits), "stageId", "version" (the
 /// lobby drops a save made by another version), "managerData" (PlayManager's own values: wave,
-/// timers, souls, upgrades, the used tiles, ... and the quests on display) and "data" (the units
-/// on the field: characters with their place and attack, monsters with their place on the path
+/// timers, souls, upgrades, the used tiles, ..., the quests on display and the mana) and "data"
+/// (the units on the field: characters with their place and attack, monsters with their place on the path
 /// and hp, and the buffs of each as BuffSerializer). Both are JSON.
 /// Before a save, preSaveAction lets units take off what must not be kept (effects, callbacks,
 /// counts) and afterSaveAction puts it back. PlayManager's Start runs Load when the scene opened
@@ -71,6 +71,7 @@ public class SaveAndLoad : MonoBehaviour
             }
             manager["playManager"] = playManager;
             manager["quests"] = SaveQuests();
+            manager["mana"] = SaveFields(ManaManager.Instance, typeof(ManaManager));
             managerData = manager.ToJsonString();
 
             JsonObject units = new JsonObject();
@@ -263,7 +264,7 @@ public class SaveAndLoad : MonoBehaviour
             // The event manager, the play UI (and the climb-top manager, the artifacts) and the
             // mana stay off while a save loads; the loaded stage turns them on, as a new start does.
             PlayManager.Instance.PopPlayObjects(GameManager.Instance.GetIngameStageType(PlayManager.Instance.stageId.Value));
-            ObjectPoolManager.Pop("ManaManager", Vector3.zero);
+            LoadFields(ObjectPoolManager.Pop("ManaManager", Vector3.zero).GetComponent<ManaManager>(), typeof(ManaManager), (JsonObject)manager["mana"]);
         }
         catch (Exception e)
         {

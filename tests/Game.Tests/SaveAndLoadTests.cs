@@ -41,7 +41,7 @@ public class SaveAndLoadTests : System.IDisposable
         ObjectPoolManager.Initial();
         ObjectPoolManager.Push("EventManager", new GameObject("EventManager"));
         ObjectPoolManager.Push("UICam", new GameObject("UICam"));
-        ObjectPoolManager.Push("ManaManager", new GameObject("ManaManager"));
+        ObjectPoolManager.Push("ManaManager", new GameObject("ManaManager").AddComponent<ManaManager>().gameObject);
     }
 
     [Fact]
@@ -131,6 +131,7 @@ public class SaveAndLoadTests : System.IDisposable
             GameRun.Until(() => pm.bossCharac != null && Quests == 1, 300);
             UIEventReceiver ui = GameRun.Live<UIEventReceiver>();
             ui.OnStop(null);
+            int mana = GameRun.Live<ManaManager>().Mana;
             Assert.Equal(0f, Time.timeScale);
             ui.OnExitGame(null);
             UnityPlayer.Run(1f);
@@ -154,6 +155,7 @@ public class SaveAndLoadTests : System.IDisposable
             Assert.Equal(0, PlayerPrefs.GetInt("isSaved"));
             Assert.Equal(hearts, run.Account.money["heart"]);
             Assert.Equal(1, Quests);
+            Assert.Equal(mana, GameRun.Live<ManaManager>().Mana);
 
             ui = GameRun.Live<UIEventReceiver>();
             Assert.True(pm.stopUI.activeSelf);
