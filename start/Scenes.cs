@@ -19,7 +19,6 @@ public partial class GameStart
 	public static GameStart Launch(bool returningPlayer)
 	{
 		GameStart start = new GameStart();
-		UIEventTrigger.clickAction = null; // a new process: no tutorial's click filter yet
 		start.server = new GameServer.StandInServer(FreePort(), "0123456789abcdef", returningPlayer).Start();
 		string shared = Environment.GetEnvironmentVariable("GAME_CHAT_PORT");
 		if (string.IsNullOrEmpty(shared))
@@ -30,8 +29,7 @@ public partial class GameStart
 		}
 		else start.chatPort = int.Parse(shared);
 		start.Register();
-		// Through the game's scene tracker, which then names Title as a fresh process does.
-		TaldaNix.TaldaNixManager.LoadScene("Title");
+		OpenTitle();
 		return start;
 	}
 
@@ -55,9 +53,16 @@ public partial class GameStart
 	public void Relaunch()
 	{
 		UnityPlayer.Reset();
+		OpenTitle();
+		UnityPlayer.Frame();
+	}
+
+	// A new process opens Title: no tutorial's click filter yet, and Title named through the game's
+	// scene tracker, as a fresh process names it.
+	static void OpenTitle()
+	{
 		UIEventTrigger.clickAction = null;
 		TaldaNix.TaldaNixManager.LoadScene("Title");
-		UnityPlayer.Frame();
 	}
 
 	static int FreePort()

@@ -30,11 +30,13 @@ namespace GameServer
 		// The game's temple table (WorldMapLobby: reward, level-up materials and minutes), an object
 		// made without its constructor, which would take the lobby's world map over.
 		static readonly WorldMapLobby TempleTable = Table<WorldMapLobby>();
-		// The game's weapon, artifact and item tables (WeaponDataManager with the inspector's tables
-		// the start gives it, MagicDataManager, InventoryDataManager), made the same way.
+		// The game's weapon, artifact, item and stage tables (WeaponDataManager with the inspector's
+		// tables the start gives it, MagicDataManager, InventoryDataManager, StageInformLobby's ticket
+		// count), made the same way.
 		static readonly WeaponDataManager WeaponTable = WeaponTableOf();
 		static readonly MagicDataManager MagicTable = Table<MagicDataManager>();
 		static readonly InventoryDataManager ItemTable = Table<InventoryDataManager>();
+		static readonly StageInformLobby StageTable = Table<StageInformLobby>();
 		// The game's story-stage table (WorldMapLobby's, which its Init fills as it takes over the
 		// lobby's world map): the lobby's own, kept from a request sent while it lives.
 		static WorldMapLobby Story;
@@ -302,7 +304,7 @@ namespace GameServer
 					// The stage's hearts and the tickets the game asks for them.
 					Dictionary<string, object> stage = Account.Stage(Int(r, "stageId"));
 					int hearts = ((int[])stage["heart_bundleId"])[0];
-					Dictionary<string, object> uses = Take("heart", hearts, "ticket", new StageInformLobby().GetNeedTicketCount(Int(r, "stageId") >= 20000 ? IngameStageType.hidden : IngameStageType.normal, hearts));
+					Dictionary<string, object> uses = Take("heart", hearts, "ticket", StageTable.GetNeedTicketCount(Int(r, "stageId") >= 20000 ? IngameStageType.hidden : IngameStageType.normal, hearts));
 					return Merge(D("uses", uses, "rewards", Give("gold", (int)stage["waveGold"] * Int(r, "totalWave"), "exp", (int)stage["waveExp"] * Int(r, "totalWave"))), State()); } },
 				{ "ReqGetStageRewards", r => StageRewards(r) },
 				{ "ReqGetChapterReward", r => { a.chapterReward |= 1 << Int(r, "chapter"); return D("chapterFirstReward", a.chapterReward, "rewards", Give("jewel", 50)); } },
