@@ -77,8 +77,15 @@ public partial class GameStart
 		// and play: the weapons' grade backgrounds, which the status panel's weapon frame shows.
 		BlankFrames("Weapons", 15, id => -1, new[] { "bg_Weapon1", "bg_Weapon2", "bg_Weapon3", "bg_Weapon4", "bg_Weapon5", "bg_Weapon6", "bg_Weapon7" });
 
-		// tutorial: stage 499's story prefab carries the tutorial stage's script.
-		Resources.RegisterPrefab("Play/StageStorys/499", g => g.AddComponent<Stage499>());
+		// The stages' story prefabs (PlayManager loads Play/StageStorys/<stage id>, else StageDialog):
+		// a stage with its own script carries it (Stage<id>, stages 11-20 Stage11_20, 22-30
+		// Stage22_30); the folder holds nothing else.
+		foreach (int id in new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 21, 31, 68, 499, 602 })
+			Resources.RegisterPrefab("Play/StageStorys/" + id, g => g.AddComponent(typeof(GameManager).Assembly.GetType("Stage" + id)));
+		foreach (int id in System.Linq.Enumerable.Range(11, 20))
+			if (id != 21) Resources.RegisterPrefab("Play/StageStorys/" + id, g => g.AddComponent(id <= 20 ? typeof(Stage11_20) : typeof(Stage22_30)));
+		Resources.RegisterPrefab("Play/StageStorys/StageDialog", g => g.AddComponent<StageDialog>());
+		Resources.OnlyRegisteredIn("Play/StageStorys");
 		// tutorial: the auto-move button the tutorial heroes get, with its label.
 		Resources.RegisterPrefab("Play/UI/Prefabs/BaseButton", g =>
 		{

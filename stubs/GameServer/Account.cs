@@ -239,14 +239,21 @@ namespace GameServer
 		static readonly GameManager CharacTable = (GameManager)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(GameManager));
 		public static int Grade(int id) { return CharacTable.GetCharacGrade(id); }
 
+		// Stage 1, the first tutorial's stage, also gives the three characters the next tutorial
+		// (Tuto3) needs owned to sell Valkyrie (100) for gold: her compose chart row, 50, and her
+		// materials, 61 and 52 (ComposeChartManager), 10 souls each (owned).
+		static readonly int[] TutoHeroes = { 50, 61, 52 };
+
 		// A stage costs 5 hearts, a climb-top stage (600-699) 20.
 		public static Dictionary<string, object> Stage(int stageId)
 		{
 			int chapter = stageId / 10 + 1;
+			int[] heroes = stageId == 1 ? TutoHeroes : new int[0];
 			return new Dictionary<string, object> {
 				{ "heart_bundleId", new[] { stageId / 100 == 6 ? 20 : 5, 0 } }, { "tw_ml_wmc_if", new[] { 10, 60, 10, 60 } }, { "waveExp", 10 * chapter }, { "waveGold", 50 * chapter },
-				{ "clearConditionType", new[] { 0, 1, 2 } }, { "rewardId", new[] { 5000, 5004, 5001 } }, { "rewardCount", new[] { 500 * chapter, 10, 50 * chapter } },
-				{ "clearConditionIdx", new[] { 0, 1, 2 } }, { "clearCount", 0 }, { "firstBonusCount", 2 }, { "special", new int[0][] }, { "bossSkills", new int[0][] },
+				{ "clearConditionType", new[] { 0, 1, 2 }.Concat(heroes.Select(h => 0)).ToArray() }, { "rewardId", new[] { 5000, 5004, 5001 }.Concat(heroes).ToArray() },
+				{ "rewardCount", new[] { 500 * chapter, 10, 50 * chapter }.Concat(heroes.Select(h => 10)).ToArray() },
+				{ "clearConditionIdx", new[] { 0, 1, 2 }.Concat(heroes.Select(h => 0)).ToArray() }, { "clearCount", 0 }, { "firstBonusCount", 2 }, { "special", new int[0][] }, { "bossSkills", new int[0][] },
 				{ "waveTimer", Filled(10, 40) }, { "bossWave", new[] { 4, 9 } }, { "startGenCharacs", new[] { 100, 100, 101, 102 } },
 				{ "monPath", new[] { new[] { -300, 200, 300, 200, 300, -200, -300, -200, -300, 200 } } },
 				{ "characPos", new[] { -100, 50, 0, 50, 100, 50, -100, -50, 0, -50, 100, -50 } },

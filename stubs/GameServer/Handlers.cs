@@ -629,7 +629,7 @@ namespace GameServer
 			List<object> got = new List<object> { "gold", (int)stage["waveGold"] * waves, "exp", (int)stage["waveExp"] * waves };
 			int[] ids = (int[])stage["rewardId"], counts = (int[])stage["rewardCount"], conditions = (int[])stage["clearConditionIdx"];
 			for (int i = 0; isClear && i < ids.Length; i++)
-				if (conditions[i] != 0 || (ids[i] != 5000 && ids[i] != 5001)) got.AddRange(new object[] { Key(ids[i]), counts[i] });
+				if (conditions[i] != 0 || (ids[i] != 5000 && ids[i] != 5001)) got.AddRange(ids[i] < 500 ? new object[] { "charac", new[] { ids[i], counts[i] } } : new object[] { Key(ids[i]), counts[i] });
 			Dictionary<string, object> rewards = Give(got.ToArray());
 			bool isFinal = false;
 			if (isClear)
