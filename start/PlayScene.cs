@@ -92,6 +92,8 @@ public partial class GameStart
 			g.AddComponent<MyUIButton>();
 			Part(g, "label", typeof(MyDynamicStringSprite));
 		});
+		// tutorial: the stage tutorials' spotlight (PlayManager.GetSpotLightImage).
+		Resources.RegisterPrefab("Play/UI/Prefabs/SpotLight", g => g.AddComponent<SpotLightImage>());
 		// The heroes' skill and buff effects: pooled objects (ObjBase) that the skills make ahead
 		// (D0_SkillBase.PreInitFireObj); the heroes' attack particles are the shots of the units that
 		// shoot (Attack.ShootObj).

@@ -103,6 +103,8 @@ namespace GameServer
 		void PlayedAWhile()
 		{
 			for (int s = 1; s <= 12; s++) { stageClears[s] = 1; stageBestSecs[s] = 300; }
+			// stage 1's heroes and Valkyrie (100), bought in Tuto3: stage 3's chart leads to her
+			foreach (int c in TutoHeroes.Concat(new[] { 100 })) characs[c] = 10;
 			stageLevel = 12;
 			climbScore = new[] { 0, 30, 600, 100, 10, 50, 0, 0 };
 			abyssLevel = 1001; abyssPlayTime = 600;
