@@ -94,6 +94,15 @@ public partial class GameStart
 		});
 		// tutorial: the stage tutorials' spotlight (PlayManager.GetSpotLightImage).
 		Resources.RegisterPrefab("Play/UI/Prefabs/SpotLight", g => g.AddComponent<SpotLightImage>());
+		// tutorial: the recommended recipe, its result and up to five materials with pluses between
+		Resources.RegisterPrefab("Play/ComposeChart/RecommendComposeChartItem", g =>
+		{
+			RecommendComposeChartItem item = g.GetComponent<RecommendComposeChartItem>();
+			item.composeIcons = Shown<ComposeIcon>(g, "composeIcon", 6);
+			foreach (ComposeIcon icon in item.composeIcons) { icon.gameObject.AddComponent<BoxCollider2D>(); ShownParts(icon, 0); }
+			item.plusObjs = new GameObject[5];
+			for (int i = 0; i < item.plusObjs.Length; i++) item.plusObjs[i] = Part(g, "plus" + i);
+		});
 		// The heroes' skill and buff effects: pooled objects (ObjBase) that the skills make ahead
 		// (D0_SkillBase.PreInitFireObj); the heroes' attack particles are the shots of the units that
 		// shoot (Attack.ShootObj).
