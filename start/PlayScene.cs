@@ -32,7 +32,15 @@ public partial class GameStart
 			pm.ComposeChartUIBGCam = Child<Camera>(pm, "ComposeChartUIBGCam", true);
 			GameObject btns = new GameObject("Btns");
 			btns.transform.SetParent(pm.ComposeChartUIBGCam.transform, false);
-			for (int i = 0; i < 8; i++) Child<Transform>(btns.transform, "Btn" + i, true);
+			// (a tab shows itself selected by its sprite and lifts its label, ComposeChartManager.ChangeTapBtn)
+			for (int i = 0; i < 8; i++)
+			{
+				Transform btn = Child<Transform>(btns.transform, "Btn" + i, true);
+				BlankArt(btn.gameObject.AddComponent<UICharacterSprite>(), "Btn");
+				Part(btn.gameObject, "label");
+			}
+			// tutorial: the last one closes the chart (MyUIButton, which the stage tutorials' button hook sees)
+			Button(btns.transform.GetChild(7).gameObject, "OnExitComposeChart", pm.uiEventReceiver);
 			pm.portalPoses = new[] { new Vector2(-40f, 0f), new Vector2(30f, 0f), new Vector2(40f, 0f), new Vector2(-30f, 0f) };
 			foreach (string shown in new[] { "ShowFiveSecondsDamage", "ShowOneSecondsDamage", "storyzoneArrowSprite" })
 			{
@@ -63,6 +71,7 @@ public partial class GameStart
 			// exit buttons.
 			foreach (string b in new[] { "Button_Arrange", "Button_ComposeChart" })
 				BlankArt(Part(g.transform.FindChild("Upper").gameObject, b, typeof(UICharacterSprite), typeof(BoxCollider2D)).GetComponent<UICharacterSprite>(), b);
+			Button(g.transform.FindChild("Upper").FindChild("Button_ComposeChart").gameObject, "OnShowComposeChart", PlayManager.Instance.uiEventReceiver);
 			Part(ui.stopUI, "ExitButtons");
 			Part(g, "Artifacts");
 			// pvp: the PvP layout hides the wave number's slash, shrinks the timer's background and
@@ -94,6 +103,22 @@ public partial class GameStart
 		});
 		// tutorial: the stage tutorials' spotlight (PlayManager.GetSpotLightImage).
 		Resources.RegisterPrefab("Play/UI/Prefabs/SpotLight", g => g.AddComponent<SpotLightImage>());
+		// The compose chart's row: the result and up to five materials, each tracked on a tap (the
+		// result is the icons' last child, UIEventReceiver.OnTrackingCharac), and four pluses.
+		Resources.RegisterPrefab("Play/ComposeChart/ComposeChartItem", g =>
+		{
+			ComposeChartItem item = g.GetComponent<ComposeChartItem>();
+			GameObject icons = Part(g, "icons");
+			item.composeIcons = new ComposeIcon[6];
+			for (int i = item.composeIcons.Length - 1; i >= 0; i--)
+			{
+				item.composeIcons[i] = Part(icons, "composeIcon" + i, typeof(ComposeIcon)).GetComponent<ComposeIcon>();
+				ShownParts(item.composeIcons[i], 0);
+				Button(item.composeIcons[i].gameObject, "OnTrackingCharac", PlayManager.Instance.uiEventReceiver);
+			}
+			item.plusObjs = new GameObject[4];
+			for (int i = 0; i < item.plusObjs.Length; i++) item.plusObjs[i] = Part(g, "plus" + i);
+		});
 		// tutorial: the recommended recipe, its result and up to five materials with pluses between
 		Resources.RegisterPrefab("Play/ComposeChart/RecommendComposeChartItem", g =>
 		{
@@ -390,6 +415,14 @@ public partial class GameStart
 			BlankArt(parts[i], name);
 		}
 		return parts;
+	}
+
+	// A play button (MyUIButton) calling the UI receiver's method, through PlayManager's button hook.
+	static void Button(GameObject g, string method, UIEventReceiver receiver)
+	{
+		MyUIButton button = g.AddComponent<MyUIButton>();
+		button.comp = receiver;
+		button.methodName = method;
 	}
 
 	// A child of a prefab being registered, carrying the given components.
