@@ -244,7 +244,13 @@ public partial class GameStart
 			// the result and up to five materials, with a plus between them
 			text.composeMats = new ComposeMat[6];
 			for (int i = 0; i < text.composeMats.Length; i++)
+			{
 				ShownParts(text.composeMats[i] = Part(g, "composeMat" + i, typeof(ComposeMat)).GetComponent<ComposeMat>(), 1);
+				// a press composes (ComposeMat.OnPress), through PlayManager's button hook
+				MyUIButtonDown press = text.composeMats[i].gameObject.AddComponent<MyUIButtonDown>();
+				press.comp = text.composeMats[i];
+				press.methodName = "OnPress";
+			}
 			text.plus = new GameObject[5];
 			for (int i = 0; i < text.plus.Length; i++) text.plus[i] = Part(g, "plus" + i);
 			ShownParts(text, 1);

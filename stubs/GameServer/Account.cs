@@ -103,8 +103,9 @@ namespace GameServer
 		void PlayedAWhile()
 		{
 			for (int s = 1; s <= 12; s++) { stageClears[s] = 1; stageBestSecs[s] = 300; }
-			// stage 1's heroes and Valkyrie (100), bought in Tuto3: stage 3's chart leads to her
-			foreach (int c in TutoHeroes.Concat(new[] { 100 })) characs[c] = 10;
+			// stage 1's heroes, Valkyrie (100), bought in Tuto3, and the units stages 3 and 4 lead
+			// to compose (10, 22, 50, 100; 11): a unit not owned is not composed into
+			foreach (int c in TutoHeroes.Concat(new[] { 100, 10, 22, 11 })) characs[c] = 10;
 			stageLevel = 12;
 			climbScore = new[] { 0, 30, 600, 100, 10, 50, 0, 0 };
 			abyssLevel = 1001; abyssPlayTime = 600;
@@ -246,6 +247,10 @@ namespace GameServer
 		// materials, 61 and 52 (ComposeChartManager), 10 souls each (owned).
 		static readonly int[] TutoHeroes = { 50, 61, 52 };
 
+		// Stages 3 and 4, tutorials, also open with the materials of the units their scripts lead the
+		// player to compose (Stage3: 1+3, 6+3, 10+22+6, 50+61+52; Stage4: 1+4), as units 100 + id.
+		static readonly Dictionary<int, int[]> TutoUnits = new Dictionary<int, int[]> { { 3, new[] { 103, 106, 103, 106, 161, 152 } }, { 4, new[] { 104 } } };
+
 		// A stage costs 5 hearts, a climb-top stage (600-699) 20.
 		public static Dictionary<string, object> Stage(int stageId)
 		{
@@ -256,7 +261,7 @@ namespace GameServer
 				{ "clearConditionType", new[] { 0, 1, 2 }.Concat(heroes.Select(h => 0)).ToArray() }, { "rewardId", new[] { 5000, 5004, 5001 }.Concat(heroes).ToArray() },
 				{ "rewardCount", new[] { 500 * chapter, 10, 50 * chapter }.Concat(heroes.Select(h => 10)).ToArray() },
 				{ "clearConditionIdx", new[] { 0, 1, 2 }.Concat(heroes.Select(h => 0)).ToArray() }, { "clearCount", 0 }, { "firstBonusCount", 2 }, { "special", new int[0][] }, { "bossSkills", new int[0][] },
-				{ "waveTimer", Filled(10, 40) }, { "bossWave", new[] { 4, 9 } }, { "startGenCharacs", new[] { 100, 100, 101, 102 } },
+				{ "waveTimer", Filled(10, 40) }, { "bossWave", new[] { 4, 9 } }, { "startGenCharacs", new[] { 100, 100, 101, 102 }.Concat(TutoUnits.TryGetValue(stageId, out int[] units) ? units : new int[0]).ToArray() },
 				{ "monPath", new[] { new[] { -300, 200, 300, 200, 300, -200, -300, -200, -300, 200 } } },
 				{ "characPos", new[] { -100, 50, 0, 50, 100, 50, -100, -50, 0, -50, 100, -50 } },
 				// one monster a wave: index (wave - 1), id, attribute, scale%, lift%, shadow%, hp, def, speed%, gold;

@@ -13,7 +13,8 @@ public class CharacterTests
 			LobbyEventReciever lobby = GameRun.Live<LobbyEventReciever>();
 			lobby.OnGoToCharacScene();
 			UnityPlayer.Run(0.5f);
-			int characId = GameServer.Account.GradeBase[2];
+			// the first grade-2 character not owned, nor the one after it
+			int characId = Enumerable.Range(GameServer.Account.GradeBase[2], GameServer.Account.Jobs).First(id => !run.Account.characs.ContainsKey(id) && !run.Account.characs.ContainsKey(id + 1));
 			int gold = run.Account.money["gold"], price = GameManager.Instance.GetCharacBuyPrice(characId)[0];
 			Assert.False(run.Account.characs.ContainsKey(characId));
 			CharacLobby.Instance.TryBuyCharacter(0, characId);
