@@ -132,6 +132,9 @@ public partial class GameStart
 		// (D0_SkillBase.PreInitFireObj); the heroes' attack particles are the shots of the units that
 		// shoot (Attack.ShootObj).
 		Resources.RegisterPrefab("Play/Particles/SkillParticles/Prefabs/*", g => g.AddComponent<ObjBase>());
+		// those the heroes' straight shots fly (FireStraightFlyObj, TimerFireStraightFlyObj)
+		foreach (string shot in new[] { "swordEnergy", "swordEnergy_1", "swordEnergy_Red", "naturalEnergy", "guardEnergy", "baniEnergy", "PS373" })
+			Resources.RegisterPrefab("Play/Particles/SkillParticles/Prefabs/" + shot, g => g.AddComponent<StraightFlyObject>());
 		// a buff's or debuff's mark on the unit it lands on (Buff: its kind, level and timer); the
 		// folder's buffCounter is the units' buff count
 		Resources.RegisterPrefab("Play/Particles/BufParticles/Prefabs/*", g => { if (g.GetComponent<BuffCounter>() == null) g.AddComponent<Buff>(); });
@@ -171,6 +174,9 @@ public partial class GameStart
 				Shown<RadialGageSprite>(b.gameObject, "cooltimeGage", 1);
 			Part(status.characUIObj, "GroupButton");
 			ShownParts(characUI, 1);
+			// a press on a compose material that doesn't compose lists that unit's materials (ShowMatsItem)
+			characUI.showMatsItem.composeMats = Shown<ComposeMat>(characUI.showMatsItem.gameObject, "composeMat", 6);
+			foreach (ComposeMat mat in characUI.showMatsItem.composeMats) ShownParts(mat, 0);
 			// the weapon frame shows a grade's background from the weapon atlas
 			characUI.weaponBg.spriteName = "bg_Weapon1";
 			// Shown one at a time, for the focused unit or monster (the unit's, where the tutorial
