@@ -128,10 +128,10 @@ public partial class GameStart
 			item.plusObjs = new GameObject[5];
 			for (int i = 0; i < item.plusObjs.Length; i++) item.plusObjs[i] = Part(g, "plus" + i);
 		});
-		// The heroes' skill and buff effects: pooled objects (ObjBase) that the skills make ahead
-		// (D0_SkillBase.PreInitFireObj); the heroes' attack particles are the shots of the units that
-		// shoot (Attack.ShootObj).
-		Resources.RegisterPrefab("Play/Particles/SkillParticles/Prefabs/*", g => g.AddComponent<ObjBase>());
+		// The heroes' skill and buff effects: pooled objects (ObjBase, one set on its unit drawn above
+		// it: SortingOrder) that the skills make ahead (D0_SkillBase.PreInitFireObj); the heroes'
+		// attack particles are the shots of the units that shoot (Attack.ShootObj).
+		Resources.RegisterPrefab("Play/Particles/SkillParticles/Prefabs/*", g => Pooled(g, typeof(SortingOrder)));
 		// those the heroes' straight shots fly (FireStraightFlyObj, TimerFireStraightFlyObj)
 		foreach (string shot in new[] { "swordEnergy", "swordEnergy_1", "swordEnergy_Red", "naturalEnergy", "guardEnergy", "baniEnergy", "PS373" })
 			Resources.RegisterPrefab("Play/Particles/SkillParticles/Prefabs/" + shot, g => g.AddComponent<StraightFlyObject>());
