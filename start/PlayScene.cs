@@ -86,6 +86,16 @@ public partial class GameStart
 			if (id != 21) Resources.RegisterPrefab("Play/StageStorys/" + id, g => g.AddComponent(id <= 20 ? typeof(Stage11_20) : typeof(Stage22_30)));
 		Resources.RegisterPrefab("Play/StageStorys/StageDialog", g => g.AddComponent<StageDialog>());
 		Resources.OnlyRegisteredIn("Play/StageStorys");
+		// tutorial stages: the spotlight over the play screen (PlayManager.GetSpotLightImage).
+		Resources.RegisterPrefab("Play/UI/Prefabs/SpotLight", g => g.AddComponent<SpotLightImage>());
+		// tutorial stages: the suggested recipe (the result and up to six materials, a plus between them).
+		Resources.RegisterPrefab("Play/ComposeChart/RecommendComposeChartItem", g =>
+		{
+			RecommendComposeChartItem item = g.GetComponent<RecommendComposeChartItem>();
+			item.composeIcons = Shown<ComposeIcon>(g, "composeIcon", 7);
+			foreach (ComposeIcon icon in item.composeIcons) ShownParts(icon.gameObject.AddComponent<BoxCollider2D>().GetComponent<ComposeIcon>(), 0);
+			item.plusObjs = System.Array.ConvertAll(Shown<Transform>(g, "plus", 6), t => t.gameObject);
+		});
 		// tutorial: the auto-move button the tutorial heroes get, with its label.
 		Resources.RegisterPrefab("Play/UI/Prefabs/BaseButton", g =>
 		{
@@ -159,7 +169,7 @@ public partial class GameStart
 			Resources.RegisterPrefab("Play/UI/Prefabs/" + display, g => ShownParts(g.GetComponent<DisplayBase>(), 1));
 		// a quest's clear or fail stamp
 		Resources.RegisterPrefab("Play/UI/Prefabs/QuestResult", g => BlankArt(Pooled(g, typeof(UICharacterSprite))[0], "Fail"));
-		Resources.RegisterPrefab("Characs/Prefabs/upgradeShop", g => Unit(g, Character.CharacType.None));
+		Resources.RegisterPrefab("Characs/Prefabs/upgradeShop", g => { Unit(g, Character.CharacType.None); g.tag = "Player"; });
 		Resources.RegisterPrefab("Play/UI/Prefabs/shadow", g => BlankArt(g.AddComponent<UICharacterSprite>(), "shadow"));
 		Resources.RegisterPrefab("Play/UI/Prefabs/hpGage", g => BlankArt(g.AddComponent<HpGageSprite>(), "hpGage"));
 		// The unit sprites come with a character's name set (the setter of CharacName only takes a
