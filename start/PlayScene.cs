@@ -32,7 +32,13 @@ public partial class GameStart
 			pm.ComposeChartUIBGCam = Child<Camera>(pm, "ComposeChartUIBGCam", true);
 			GameObject btns = new GameObject("Btns");
 			btns.transform.SetParent(pm.ComposeChartUIBGCam.transform, false);
-			for (int i = 0; i < 8; i++) Child<Transform>(btns.transform, "Btn" + i, true);
+			// A tab is a sprite over its label (ComposeChartManager.ChangeTapBtn raises the label).
+			for (int i = 0; i < 8; i++)
+			{
+				UICharacterSprite tab = Child<UICharacterSprite>(btns.transform, "Btn" + i, true);
+				BlankArt(tab, "Btn");
+				Part(tab.gameObject, "label");
+			}
 			pm.portalPoses = new[] { new Vector2(-40f, 0f), new Vector2(30f, 0f), new Vector2(40f, 0f), new Vector2(-30f, 0f) };
 			foreach (string shown in new[] { "ShowFiveSecondsDamage", "ShowOneSecondsDamage", "storyzoneArrowSprite" })
 			{
