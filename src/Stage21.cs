@@ -55,8 +55,8 @@ public class Stage21 : MonoBehaviour
 		yield return new WaitForSeconds(4);
 		yield return new WaitForSeconds(1);
 		int myStageLevel = PlayerData.Instance.GetMyMaxStageLevel();
-		// Runs only on first arrival. With a max level of 21 or higher the tutorial plays, and
-		// below that movement is unblocked at once.
+		// Runs only on first arrival. With a max level of 21 or lower the tutorial plays, and
+		// above that movement is unblocked at once.
 		if (StageId >= myStageLevel)
 		{
 			dialogMng.RunDialogs("Stage21_Start");
