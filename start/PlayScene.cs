@@ -95,14 +95,22 @@ public partial class GameStart
 			if (id != 21) Resources.RegisterPrefab("Play/StageStorys/" + id, g => g.AddComponent(id <= 20 ? typeof(Stage11_20) : typeof(Stage22_30)));
 		Resources.RegisterPrefab("Play/StageStorys/StageDialog", g => g.AddComponent<StageDialog>());
 		Resources.OnlyRegisteredIn("Play/StageStorys");
+		// tutorial stages: the spotlight over the play screen (PlayManager.GetSpotLightImage).
+		Resources.RegisterPrefab("Play/UI/Prefabs/SpotLight", g => g.AddComponent<SpotLightImage>());
+		// tutorial stages: the suggested recipe (the result and up to six materials, a plus between them).
+		Resources.RegisterPrefab("Play/ComposeChart/RecommendComposeChartItem", g =>
+		{
+			RecommendComposeChartItem item = g.GetComponent<RecommendComposeChartItem>();
+			item.composeIcons = Shown<ComposeIcon>(g, "composeIcon", 7);
+			foreach (ComposeIcon icon in item.composeIcons) ShownParts(icon.gameObject.AddComponent<BoxCollider2D>().GetComponent<ComposeIcon>(), 0);
+			item.plusObjs = System.Array.ConvertAll(Shown<Transform>(g, "plus", 6), t => t.gameObject);
+		});
 		// tutorial: the auto-move button the tutorial heroes get, with its label.
 		Resources.RegisterPrefab("Play/UI/Prefabs/BaseButton", g =>
 		{
 			g.AddComponent<MyUIButton>();
 			Part(g, "label", typeof(MyDynamicStringSprite));
 		});
-		// tutorial: the stage tutorials' spotlight (PlayManager.GetSpotLightImage).
-		Resources.RegisterPrefab("Play/UI/Prefabs/SpotLight", g => g.AddComponent<SpotLightImage>());
 		// The compose chart's row: the result and up to five materials, each tracked on a tap (the
 		// result is the icons' last child, UIEventReceiver.OnTrackingCharac), and four pluses.
 		Resources.RegisterPrefab("Play/ComposeChart/ComposeChartItem", g =>
@@ -117,15 +125,6 @@ public partial class GameStart
 				Button(item.composeIcons[i].gameObject, "OnTrackingCharac", PlayManager.Instance.uiEventReceiver);
 			}
 			item.plusObjs = new GameObject[4];
-			for (int i = 0; i < item.plusObjs.Length; i++) item.plusObjs[i] = Part(g, "plus" + i);
-		});
-		// tutorial: the recommended recipe, its result and up to five materials with pluses between
-		Resources.RegisterPrefab("Play/ComposeChart/RecommendComposeChartItem", g =>
-		{
-			RecommendComposeChartItem item = g.GetComponent<RecommendComposeChartItem>();
-			item.composeIcons = Shown<ComposeIcon>(g, "composeIcon", 6);
-			foreach (ComposeIcon icon in item.composeIcons) { icon.gameObject.AddComponent<BoxCollider2D>(); ShownParts(icon, 0); }
-			item.plusObjs = new GameObject[5];
 			for (int i = 0; i < item.plusObjs.Length; i++) item.plusObjs[i] = Part(g, "plus" + i);
 		});
 		// The heroes' skill and buff effects: pooled objects (ObjBase, one set on its unit drawn above
@@ -201,7 +200,7 @@ public partial class GameStart
 			Resources.RegisterPrefab("Play/UI/Prefabs/" + display, g => ShownParts(g.GetComponent<DisplayBase>(), 1));
 		// a quest's clear or fail stamp
 		Resources.RegisterPrefab("Play/UI/Prefabs/QuestResult", g => BlankArt(Pooled(g, typeof(UICharacterSprite))[0], "Fail"));
-		Resources.RegisterPrefab("Characs/Prefabs/upgradeShop", g => Unit(g, Character.CharacType.None));
+		Resources.RegisterPrefab("Characs/Prefabs/upgradeShop", g => { Unit(g, Character.CharacType.None); g.tag = "Player"; });
 		Resources.RegisterPrefab("Play/UI/Prefabs/shadow", g => BlankArt(g.AddComponent<UICharacterSprite>(), "shadow"));
 		Resources.RegisterPrefab("Play/UI/Prefabs/hpGage", g => BlankArt(g.AddComponent<HpGageSprite>(), "hpGage"));
 		// The unit sprites come with a character's name set (the setter of CharacName only takes a
