@@ -48,7 +48,8 @@ public partial class GameStart
 
 		Resources.RegisterPrefab("Play/UI/Prefabs/UI Camera", g =>
 		{
-			g.AddComponent<Camera>();
+			// at the field camera's scale (the status panel 14.5 below the centre is on screen)
+			g.AddComponent<Camera>().orthographicSize = 22.5f;
 			PlayUI ui = g.AddComponent<PlayUI>();
 			ShownParts(ui, 2);
 			Pulse(ui.showWaveInformItem.timerSprite.gameObject.AddComponent<LScaleAnimation>());
@@ -92,6 +93,20 @@ public partial class GameStart
 			g.AddComponent<MyUIButton>();
 			Part(g, "label", typeof(MyDynamicStringSprite));
 		});
+		// tutorial: the finger hint's image and its two turns, pressing (from 0) and lifting.
+		Resources.RegisterPrefab("Tutorial/Prefabs/FingerPoint", g =>
+		{
+			GameObject image = Part(g, "fingerImage");
+			foreach (float z in new[] { 0f, 30f })
+			{
+				LRotationAnimation turn = image.AddComponent<LRotationAnimation>();
+				turn.localEulerAngle = new[] { Vector3.forward * z, Vector3.forward * (30f - z) };
+				turn.frame = new[] { 0, 15 };
+				turn.easeType = new PosEaseType[2];
+				turn.enabled = false;
+			}
+			SetField(g.GetComponent<FingerPoint>(), "fingerImage", image);
+		});
 		// The heroes' skill and buff effects: pooled objects (ObjBase) that the skills make ahead
 		// (D0_SkillBase.PreInitFireObj); the heroes' attack particles are the shots of the units that
 		// shoot (Attack.ShootObj).
@@ -133,7 +148,11 @@ public partial class GameStart
 			characUI.skillButtons = Shown<UICharacterSprite>(status.characUIObj, "skillButton", 4);
 			foreach (UICharacterSprite b in characUI.skillButtons)
 				Shown<RadialGageSprite>(b.gameObject, "cooltimeGage", 1);
-			Part(status.characUIObj, "GroupButton");
+			// The unit's group, move and sell buttons, where the second tutorial stage's hints point
+			// (Stage2: UI units of a 1080-high screen from its centre), pressed by a touch there.
+			characUI.groupBtn = PlayButton(status.characUIObj, "GroupButton", typeof(MyUIButton), "OnJoinGroup", -820f, -445f);
+			characUI.moveButton = PlayButton(status.characUIObj, "moveButton", typeof(MyUIButtonDown), "OnMove", -600f, -485f);
+			characUI.sellButton = PlayButton(status.characUIObj, "sellButton", typeof(MyUIButton), "OnSell", -385f, -445f);
 			ShownParts(characUI, 1);
 			// the weapon frame shows a grade's background from the weapon atlas
 			characUI.weaponBg.spriteName = "bg_Weapon1";
@@ -188,6 +207,8 @@ public partial class GameStart
 			g.AddComponent<ID>();
 			BlankArt(Part(g, "pressed", typeof(UICharacterSprite)).GetComponent<UICharacterSprite>(), "Button_Group_P");
 			BlankArt(g.AddComponent<UICharacterSprite>(), "Button_Group");
+			// the group's selected unit's icon, drawn on the button
+			BlankArt(g.AddComponent<GroupCharacIcon>().characIcon = Part(g, "characIcon", typeof(UICharacterSprite)).GetComponent<UICharacterSprite>(), "characIcon");
 		});
 		Resources.RegisterPrefab("Play/Monsters/Prefabs/monPortal", g => g.AddComponent<ChildScaleDown>());
 		foreach (string path in new[] { "Play/Particles/genEffect", "Play/Particles/teleportEffect", "Play/Particles/DieParticles/Prefabs/dieParticle",
@@ -379,6 +400,19 @@ public partial class GameStart
 			BlankArt(parts[i], name);
 		}
 		return parts;
+	}
+
+	// A play button of the status panel (which the play UI's camera shows 14.5 below its centre,
+	// 24 UI units a unit): a press calls the method on the play's receiver, through the play's
+	// button hook first (PlayManager.buttonClickAction).
+	static GameObject PlayButton(GameObject parent, string name, Type press, string method, float uiX, float uiY)
+	{
+		GameObject g = Part(parent, name, press, typeof(BoxCollider2D));
+		g.transform.localPosition = new Vector3(uiX / 24f, uiY / 24f + 14.5f, 0f);
+		g.GetComponent<BoxCollider2D>().size = new Vector2(5f, 3f);
+		press.GetField("methodName").SetValue(g.GetComponent(press), method);
+		press.GetField("comp").SetValue(g.GetComponent(press), UIEventReceiver.Instance);
+		return g;
 	}
 
 	// A child of a prefab being registered, carrying the given components.
