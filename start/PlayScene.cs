@@ -178,7 +178,8 @@ public partial class GameStart
 			Resources.RegisterPrefab("Play/UI/Prefabs/" + display, g => ShownParts(g.GetComponent<DisplayBase>(), 1));
 		// a quest's clear or fail stamp
 		Resources.RegisterPrefab("Play/UI/Prefabs/QuestResult", g => BlankArt(Pooled(g, typeof(UICharacterSprite))[0], "Fail"));
-		Resources.RegisterPrefab("Characs/Prefabs/upgradeShop", g => Unit(g, Character.CharacType.None));
+		// the shops (gambler, upgraders) are touched as units are: their status panel offers their buys
+		Resources.RegisterPrefab("Characs/Prefabs/upgradeShop", g => { Unit(g, Character.CharacType.None); g.tag = "Player"; });
 		Resources.RegisterPrefab("Play/UI/Prefabs/shadow", g => BlankArt(g.AddComponent<UICharacterSprite>(), "shadow"));
 		Resources.RegisterPrefab("Play/UI/Prefabs/hpGage", g => BlankArt(g.AddComponent<HpGageSprite>(), "hpGage"));
 		// The unit sprites come with a character's name set (the setter of CharacName only takes a

@@ -244,10 +244,6 @@ namespace GameServer
 		// materials, 61 and 52 (ComposeChartManager), 10 souls each (owned).
 		static readonly int[] TutoHeroes = { 50, 61, 52 };
 
-		// Stage 2, the second tutorial's stage, opens with the unit its script leads (6, Stage2.cs)
-		// in place of the third kind.
-		static readonly int[] Stage2Units = { 100, 100, 101, 106 };
-
 		// A stage costs 5 hearts, a climb-top stage (600-699) 20.
 		public static Dictionary<string, object> Stage(int stageId)
 		{
@@ -258,7 +254,8 @@ namespace GameServer
 				{ "clearConditionType", new[] { 0, 1, 2 }.Concat(heroes.Select(h => 0)).ToArray() }, { "rewardId", new[] { 5000, 5004, 5001 }.Concat(heroes).ToArray() },
 				{ "rewardCount", new[] { 500 * chapter, 10, 50 * chapter }.Concat(heroes.Select(h => 10)).ToArray() },
 				{ "clearConditionIdx", new[] { 0, 1, 2 }.Concat(heroes.Select(h => 0)).ToArray() }, { "clearCount", 0 }, { "firstBonusCount", 2 }, { "special", new int[0][] }, { "bossSkills", new int[0][] },
-				{ "waveTimer", Filled(10, 40) }, { "bossWave", new[] { 4, 9 } }, { "startGenCharacs", stageId == 2 ? Stage2Units : new[] { 100, 100, 101, 102 } },
+				// stage 2, the second tutorial's stage, opens with the unit its script leads (6, Stage2)
+				{ "waveTimer", Filled(10, 40) }, { "bossWave", new[] { 4, 9 } }, { "startGenCharacs", new[] { 100, 100, 101, stageId == 2 ? 106 : 102 } },
 				{ "monPath", new[] { new[] { -300, 200, 300, 200, 300, -200, -300, -200, -300, 200 } } },
 				{ "characPos", new[] { -100, 50, 0, 50, 100, 50, -100, -50, 0, -50, 100, -50 } },
 				// one monster a wave: index (wave - 1), id, attribute, scale%, lift%, shadow%, hp, def, speed%, gold;
