@@ -33,6 +33,10 @@ public partial class GameStart
 			GameObject btns = new GameObject("Btns");
 			btns.transform.SetParent(pm.ComposeChartUIBGCam.transform, false);
 			for (int i = 0; i < 8; i++) Child<Transform>(btns.transform, "Btn" + i, true);
+			// tutorial: the chart's close button (a touch calls its MyUIButton, through the stage scripts' click filter)
+			MyUIButton exit = Child<MyUIButton>(pm.ComposeChartUIBGCam, "Button_ExitComposeChart", true);
+			exit.comp = pm.uiEventReceiver;
+			exit.methodName = "OnExitComposeChart";
 			pm.portalPoses = new[] { new Vector2(-40f, 0f), new Vector2(30f, 0f), new Vector2(40f, 0f), new Vector2(-30f, 0f) };
 			foreach (string shown in new[] { "ShowFiveSecondsDamage", "ShowOneSecondsDamage", "storyzoneArrowSprite" })
 			{
@@ -60,9 +64,13 @@ public partial class GameStart
 			BlankArt(stop.specialRuleSprite, "specialRuleSprite");
 			Part(Part(g, "Upper"), "FastForwardButton");
 			// tutorial: the tutorial stages grey the arrange and compose chart buttons and hide the
-			// exit buttons.
+			// exit buttons; the compose chart button opens the chart (its MyUIButton, through the
+			// stage scripts' click filter).
 			foreach (string b in new[] { "Button_Arrange", "Button_ComposeChart" })
 				BlankArt(Part(g.transform.FindChild("Upper").gameObject, b, typeof(UICharacterSprite), typeof(BoxCollider2D)).GetComponent<UICharacterSprite>(), b);
+			MyUIButton chart = g.transform.FindChild("Upper").FindChild("Button_ComposeChart").gameObject.AddComponent<MyUIButton>();
+			chart.comp = PlayManager.Instance.uiEventReceiver;
+			chart.methodName = "OnShowComposeChart";
 			Part(ui.stopUI, "ExitButtons");
 			Part(g, "Artifacts");
 			// pvp: the PvP layout hides the wave number's slash, shrinks the timer's background and
@@ -96,6 +104,9 @@ public partial class GameStart
 		// (D0_SkillBase.PreInitFireObj); the heroes' attack particles are the shots of the units that
 		// shoot (Attack.ShootObj).
 		Resources.RegisterPrefab("Play/Particles/SkillParticles/Prefabs/*", g => g.AddComponent<ObjBase>());
+		// the shots the straight-flying skills fire ((Timer)FireStraightFlyObj: unit 10's swordEnergy...)
+		foreach (string shot in new[] { "swordEnergy", "swordEnergy_1", "swordEnergy_Red", "naturalEnergy", "guardEnergy", "baniEnergy", "PS373" })
+			Resources.RegisterPrefab("Play/Particles/SkillParticles/Prefabs/" + shot, g => Pooled(g, typeof(StraightFlyObject)));
 		// a buff's or debuff's mark on the unit it lands on (Buff: its kind, level and timer); the
 		// folder's buffCounter is the units' buff count
 		Resources.RegisterPrefab("Play/Particles/BufParticles/Prefabs/*", g => { if (g.GetComponent<BuffCounter>() == null) g.AddComponent<Buff>(); });
@@ -111,6 +122,15 @@ public partial class GameStart
 		// a boss, and the abyss's nucleus (a boss its stage manager keeps in the pool)
 		foreach (string boss in new[] { "Play/Monsters/Prefabs/monBoss", "Abyss/Prefabs/mon_Nucleus" })
 			Resources.RegisterPrefab(boss, g => Unit(g, Character.CharacType.Monster | Character.CharacType.Boss, typeof(Hp), typeof(MonsterRun), typeof(Boss)));
+		// a row of the compose chart: the result, the row's unit and up to three materials, with
+		// the plus signs between them
+		Resources.RegisterPrefab("Play/ComposeChart/ComposeChartItem", g =>
+		{
+			ComposeChartItem item = g.GetComponent<ComposeChartItem>();
+			item.composeIcons = Shown<ComposeIcon>(g, "composeIcon", 5);
+			foreach (ComposeIcon icon in item.composeIcons) ShownParts(icon, 0);
+			item.plusObjs = Array.ConvertAll(Shown<Transform>(g, "plus", 3), p => p.gameObject);
+		});
 		Resources.RegisterPrefab("Characs/Prefabs/characForInform", g => Unit(g, Character.CharacType.Hero | Character.CharacType.ComposeChart, typeof(Run), typeof(Attack), typeof(EnemyDetector)));
 		Resources.RegisterPrefab("Play/UI/Prefabs/StatusUI", g =>
 		{
@@ -159,7 +179,8 @@ public partial class GameStart
 			Resources.RegisterPrefab("Play/UI/Prefabs/" + display, g => ShownParts(g.GetComponent<DisplayBase>(), 1));
 		// a quest's clear or fail stamp
 		Resources.RegisterPrefab("Play/UI/Prefabs/QuestResult", g => BlankArt(Pooled(g, typeof(UICharacterSprite))[0], "Fail"));
-		Resources.RegisterPrefab("Characs/Prefabs/upgradeShop", g => Unit(g, Character.CharacType.None));
+		// the shops (gambler, upgraders) are touched as units are: their status panel offers their buys
+		Resources.RegisterPrefab("Characs/Prefabs/upgradeShop", g => { Unit(g, Character.CharacType.None); g.tag = "Player"; });
 		Resources.RegisterPrefab("Play/UI/Prefabs/shadow", g => BlankArt(g.AddComponent<UICharacterSprite>(), "shadow"));
 		Resources.RegisterPrefab("Play/UI/Prefabs/hpGage", g => BlankArt(g.AddComponent<HpGageSprite>(), "hpGage"));
 		// The unit sprites come with a character's name set (the setter of CharacName only takes a

@@ -94,6 +94,8 @@ namespace GameServer
 				for (int t = 1; t <= 3; t++)
 					temples.Add(new[] { t, 1, 0, Now - 3600, 0, 0, 0 });
 			}
+			else
+				characs[TutoComposed] = 10;
 		}
 
 		// A player who has played a while: stages 1 to 12 cleared, a climb-top run and an abyss
@@ -243,18 +245,23 @@ namespace GameServer
 		// (Tuto3) needs owned to sell Valkyrie (100) for gold: her compose chart row, 50, and her
 		// materials, 61 and 52 (ComposeChartManager), 10 souls each (owned).
 		static readonly int[] TutoHeroes = { 50, 61, 52 };
+		// The first tutorial (Stage1) has the unit 1 it brings out composed with a 3 into 10
+		// (ComposeChartManager): stage 1 opens with a 3, and a new player's book has 10 grown. Its
+		// last wave is 3, whose timer it holds (Stage1._BlockGameOver) for the field to be cleared.
+		const int TutoComposed = 10, TutoWaves = 3;
 
 		// A stage costs 5 hearts, a climb-top stage (600-699) 20.
 		public static Dictionary<string, object> Stage(int stageId)
 		{
 			int chapter = stageId / 10 + 1;
 			int[] heroes = stageId == 1 ? TutoHeroes : new int[0];
+			int waves = stageId == 1 ? TutoWaves : 10;
 			return new Dictionary<string, object> {
-				{ "heart_bundleId", new[] { stageId / 100 == 6 ? 20 : 5, 0 } }, { "tw_ml_wmc_if", new[] { 10, 60, 10, 60 } }, { "waveExp", 10 * chapter }, { "waveGold", 50 * chapter },
+				{ "heart_bundleId", new[] { stageId / 100 == 6 ? 20 : 5, 0 } }, { "tw_ml_wmc_if", new[] { waves, 60, 10, 60 } }, { "waveExp", 10 * chapter }, { "waveGold", 50 * chapter },
 				{ "clearConditionType", new[] { 0, 1, 2 }.Concat(heroes.Select(h => 0)).ToArray() }, { "rewardId", new[] { 5000, 5004, 5001 }.Concat(heroes).ToArray() },
 				{ "rewardCount", new[] { 500 * chapter, 10, 50 * chapter }.Concat(heroes.Select(h => 10)).ToArray() },
 				{ "clearConditionIdx", new[] { 0, 1, 2 }.Concat(heroes.Select(h => 0)).ToArray() }, { "clearCount", 0 }, { "firstBonusCount", 2 }, { "special", new int[0][] }, { "bossSkills", new int[0][] },
-				{ "waveTimer", Filled(10, 40) }, { "bossWave", new[] { 4, 9 } }, { "startGenCharacs", new[] { 100, 100, 101, 102 } },
+				{ "waveTimer", Filled(waves, 40) }, { "bossWave", new[] { 4, 9 } }, { "startGenCharacs", new[] { 100, stageId == 1 ? 103 : 100, 101, 102 } },
 				{ "monPath", new[] { new[] { -300, 200, 300, 200, 300, -200, -300, -200, -300, 200 } } },
 				{ "characPos", new[] { -100, 50, 0, 50, 100, 50, -100, -50, 0, -50, 100, -50 } },
 				// one monster a wave: index (wave - 1), id, attribute, scale%, lift%, shadow%, hp, def, speed%, gold;

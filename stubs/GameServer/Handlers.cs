@@ -38,8 +38,10 @@ namespace GameServer
 		static readonly InventoryDataManager ItemTable = Table<InventoryDataManager>();
 		static readonly StageInformLobby StageTable = Table<StageInformLobby>();
 		// The game's story-stage table (WorldMapLobby's, which its Init fills as it takes over the
-		// lobby's world map): the lobby's own, kept from a request sent while it lives.
+		// lobby's world map): the lobby's own, kept from a request sent while it lives, as a copy
+		// (the lobby's OnDestroy clears its fields, DestroyLink).
 		static WorldMapLobby Story;
+		static readonly System.Reflection.MethodInfo KeptCopy = typeof(object).GetMethod("MemberwiseClone", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 		static readonly Dictionary<string, int> Coupons = new Dictionary<string, int> { { "WELCOME", 100 } };
 
 		readonly Account a;
@@ -367,7 +369,8 @@ namespace GameServer
 			if (!_routes.TryGetValue(protocol, out route))
 				throw new Fail(404);
 			a.CountHearts();
-			Story = WorldMapLobby.Instance ?? Story;
+			if (WorldMapLobby.Instance != null)
+				Story = (WorldMapLobby)KeptCopy.Invoke(WorldMapLobby.Instance, null);
 			return route(req);
 		}
 

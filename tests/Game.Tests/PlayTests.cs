@@ -19,6 +19,11 @@ public class PlayTests
 
 	static int Monsters { get { return MonsterManager.Instance.monsterList.Count; } }
 
+	// A stage whose story prefab adds nothing (StageDialog with no dialog file) and whose server
+	// numbers are chapter 1's, for the play tests that are not about a tutorial; stage 1 runs the
+	// first tutorial (Stage1).
+	internal const int PlainStage = 0;
+
 	internal static GameObject Button(int id)
 	{
 		GameObject b = new GameObject("button");
@@ -50,7 +55,7 @@ public class PlayTests
 	{
 		using (GameRun run = new GameRun(true))
 		{
-			PlayManager pm = StartStage(1);
+			PlayManager pm = StartStage(PlainStage);
 			GameRun.Until(() => Units.Count == 4, 10);
 			Character unit = Units[0];
 			GameRun.Until(() => !unit.run.IsRunning, 5);
@@ -87,7 +92,7 @@ public class PlayTests
 			// Only units grown in the book (evolve exp 10) can be composed into: this player has
 			// grown unit 18.
 			run.Account.characs[18] = 10;
-			PlayManager pm = StartStage(1);
+			PlayManager pm = StartStage(PlainStage);
 			GameRun.Until(() => Units.Count == 4, 10);
 			Assert.Equal(new[] { 0, 0, 1, 2 }, Units.Select(u => u.id).OrderBy(i => i));
 
@@ -117,7 +122,7 @@ public class PlayTests
 	{
 		using (GameRun run = new GameRun(true))
 		{
-			PlayManager pm = StartStage(1);
+			PlayManager pm = StartStage(PlainStage);
 			StageManager sm = StageManager.Instance;
 			Assert.Equal(0, pm.StageLevel.Value);
 			// Nobody will fight: the opening units are sold before the first wave.
@@ -160,14 +165,15 @@ public class PlayTests
 				GameRun.Until(() => pm.IsPoppingMonsters || pm.timerStatus == (int)PlayManager.TimerStatus.GAMEOVER, 2);
 			}
 			Assert.True(Monsters - pm.EventObjCount > sm.MaxMonCount.Value);
-			int lastWave = pm.StageLevel.Value, gold = run.Account.money["gold"], exp = run.Account.money["exp"];
+			int lastWave = pm.StageLevel.Value, gold = run.Account.money["gold"], exp = run.Account.money["exp"], level = run.Account.level;
+			System.Collections.Generic.Dictionary<string, object> table = GameServer.Account.Stage(PlainStage);
 
 			// The game-over screen leads to the result screen, which asks the server for the
 			// waves' rewards: they are added to the account and to PlayerData.
 			GameRun.Until(() => GameRun.Scene == "Result", 30);
 			GameRun.Until(() => run.Account.money["gold"] != gold, 10);
-			Assert.Equal(gold + 50 * lastWave, run.Account.money["gold"]);
-			Assert.Equal(exp + 10 * lastWave, run.Account.money["exp"]);
+			Assert.Equal(gold + (int)table["waveGold"] * lastWave, run.Account.money["gold"]);
+			Assert.Equal(exp + (int)table["waveExp"] * lastWave, run.Account.money["exp"] + run.Account.maxExp * (run.Account.level - level));
 			GameRun.Until(() => PlayerData.Instance.gold.Value == run.Account.money["gold"], 10);
 		}
 	}
@@ -192,18 +198,21 @@ public class PlayTests
 		}
 	}
 
-	// Stage 1 played to its end at the speed button's 1.5x: the soul the kills give goes to the
+	// A stage played to its end at the speed button's 1.5x: the soul the kills give goes to the
 	// grade upgrader (grade 1, the opening units' grade), the first boss's dark soul to the
 	// gambler's unit (a unit of a higher grade, if it wins). The last boss killed clears the
 	// stage; the result screen shows the clear, and the server gives the waves' gold and exp, the
 	// clear's rewards (the jewels and exp the lobby lists) and records the clear.
 	[Fact]
-	public void TheArmyGrownWithTheSoulItEarnsClearsStage1AndTheResultGivesTheClearRewards()
+	public void TheArmyGrownWithTheSoulItEarnsClearsTheStageAndTheResultGivesTheClearRewards()
 	{
 		using (GameRun run = new GameRun(true))
 		{
-			int gold = run.Account.money["gold"], jewel = run.Account.money["jewel"], exp = run.Account.money["exp"], level = run.Account.level, clears = run.Account.stageClears[1];
-			PlayManager pm = StartStage(1);
+			int gold = run.Account.money["gold"], jewel = run.Account.money["jewel"], exp = run.Account.money["exp"], level = run.Account.level, clears;
+			run.Account.stageClears.TryGetValue(PlainStage, out clears);
+			System.Collections.Generic.Dictionary<string, object> table = GameServer.Account.Stage(PlainStage);
+			int waves = ((int[])table["waveTimer"]).Length;
+			PlayManager pm = StartStage(PlainStage);
 			UIEventReceiver ui = GameRun.Live<UIEventReceiver>();
 			pm.OnX2(pm.playUI.x2ButtonSprite.gameObject);
 			Assert.Equal(1.5f, Time.timeScale);
@@ -223,16 +232,16 @@ public class PlayTests
 				if (pm.DarkSoul >= 3) press(pm.gamblerTf, 1);
 				if (pm.Soul >= upgrades[0][2]) press(pm.gradeUpgraderTf, 0);
 			}
-			Assert.Equal(10, pm.StageLevel.Value);
+			Assert.Equal(waves, pm.StageLevel.Value);
 			Assert.Equal(2, pm.bossKillCount.Value);
 			Assert.Equal(0, Monsters - pm.EventObjCount);
 
 			GameRun.Until(() => GameRun.Scene == "Result", 30);
 			GameRun.Until(() => run.Account.money["jewel"] != jewel, 10);
-			Assert.Equal(gold + 500, run.Account.money["gold"]);
-			Assert.Equal(jewel + 10, run.Account.money["jewel"]);
-			Assert.Equal(exp + 150, run.Account.money["exp"] + run.Account.maxExp * (run.Account.level - level));
-			Assert.Equal(clears + 1, run.Account.stageClears[1]);
+			Assert.Equal(gold + (int)table["waveGold"] * waves, run.Account.money["gold"]);
+			Assert.Equal(jewel + ((int[])table["rewardCount"])[1], run.Account.money["jewel"]);
+			Assert.Equal(exp + (int)table["waveExp"] * waves + ((int[])table["rewardCount"])[2], run.Account.money["exp"] + run.Account.maxExp * (run.Account.level - level));
+			Assert.Equal(clears + 1, run.Account.stageClears[PlainStage]);
 			GameRun.Until(() => PlayerData.Instance.gold.Value == run.Account.money["gold"], 10);
 			Assert.Contains("@StageClear", LobbyTests.Labels());
 

@@ -23,13 +23,31 @@ public class TutorialTests
 		Assert.True(Program.Run(line.Split(' ')), line);
 	}
 
-	// A new player past stage 499 (the server's account at tutorial level 1, no name) comes into the
-	// lobby's naming step: an empty name is refused, a name moves the level on to Tuto2, whose
-	// filter lets only the world map's button through, then only chapter 1, then leads to stage 1.
-	[Fact]
-	public void ANewPlayerIsNamedAndTuto2LeadsToTheWorldMap()
+	// A touch on the screen where the main camera shows a point above the object's foot.
+	static void Touch(Transform tf, float up)
 	{
-		using (GameRun run = LobbyTests.Login(a => { a.Reset(); a.tutoLevel = 1; }))
+		Vector3 p = Camera.main.WorldToScreenPoint(tf.position + Vector3.up * up);
+		Type("touch " + Mathf.Round(p.x) + " " + Mathf.Round(p.y));
+	}
+
+	// Stage 1's tutorial notice on the screen.
+	static bool Notice(string key)
+	{
+		return System.Array.Exists(Object.FindObjectsOfType(typeof(MyDynamicStringSprite)), s => ((MyDynamicStringSprite)s).text == Localization.Get(key));
+	}
+
+	// A new player past stage 499 (the server's account at tutorial level 1, no name, the book a
+	// new account starts with: 10 grown) comes into the lobby's naming step: an empty name is
+	// refused, a name moves the level on to Tuto2, whose filter lets only the world map's button
+	// through, then only chapter 1, then leads to stage 1. Stage 1 runs the first tutorial
+	// (Stage1) step by step to its clear: the line read, the unit 1 it brings out, a unit moved, a
+	// kill, the grade upgrader touched, the next wave, that unit 1 composed with the 3 into 10,
+	// the compose chart opened and closed, the last wave cleared; the clear moves the level on to
+	// 3 and gives the characters Tuto3 needs.
+	[Fact]
+	public void ANewPlayerIsNamedAndTuto2LeadsToTheWorldMapAndStage1sTutorialToItsClear()
+	{
+		using (GameRun run = LobbyTests.Login(a => { a.Reset(); a.tutoLevel = 1; a.characs[10] = 10; }))
 		{
 			GameRun.Until(() => Object.FindObjectOfType(typeof(Tuto1)) != null);
 			IntroTests.NextLine();
@@ -57,6 +75,41 @@ public class TutorialTests
 			Type("tap WorldMapWindow OnEnterChapter 1");
 			Type("tap LobbyEventReciever OnGoToCharacScene");
 			Assert.Equal(Localization.Get("#LobbyTutorial_SelectStage1"), LobbyTests.Popup);
+
+			Type("tap SelectStageItem#7 OnEnterStage self.stageId self");
+			UnityPlayer.Run(1f);
+			Type("tap LobbyEventReciever OnGameStart");
+			GameRun.Until(() => Object.FindObjectOfType(typeof(Stage1)) != null && PlayManager.Instance.isGameStart, 30f);
+			PlayManager pm = PlayManager.Instance;
+			System.Collections.Generic.List<Character> units = CharacManager.Instance.characList;
+			IntroTests.NextLine();
+			GameRun.Until(() => Notice("#Tutorial1_MoveCharac"), 5f);
+			Assert.Equal(2, units.FindAll(u => u.id == 1).Count);
+			Assert.Equal((int)PlayManager.TimerStatus.GAMEOVER, pm.timerStatus);
+			Type("drag 640 355 800 300");
+			GameRun.Until(() => Notice("#Tutorial1_SelectSoulShop"), 15f);
+			Assert.Equal(1, pm.StageLevel.Value);
+			UnityPlayer.Run(2f);
+			Touch(pm.gradeUpgraderTf, 0f);
+			GameRun.Until(() => Notice("#Tutorial1_Compose"), 50f);
+			Assert.Equal(2, pm.StageLevel.Value);
+			UnityPlayer.Run(2f);
+			Character one = units.Find(u => u.id == 1);
+			Touch(one.tf, one.height * 0.5f);
+			Type("tap UIEventReceiver OnCompose ShowComposeText#1");
+			GameRun.Until(() => Notice("#Tutorial1_TouchComposeChart"), 5f);
+			Assert.Equal(10, one.id);
+			Type("tap MyUIButton#1 Invoke");
+			UnityPlayer.Run(1f);
+			Assert.True(pm.IsShowingCCC);
+			Type("tap MyUIButton#1 Invoke");
+			Assert.False(pm.IsShowingCCC);
+			GameRun.Until(() => pm.timerStatus == (int)PlayManager.TimerStatus.GAMEOVER && System.Array.Exists(Object.FindObjectsOfType(typeof(ConversationBox)), b => ((ConversationBox)b).objs.activeSelf), 120f);
+			IntroTests.NextLine();
+			GameRun.Until(() => run.Account.tutoLevel == 3u, 30f);
+			Assert.Equal(1, run.Account.stageClears[1]);
+			foreach (int c in new[] { 50, 61, 52 })
+				Assert.True(run.Account.characs.ContainsKey(c));
 		}
 	}
 
