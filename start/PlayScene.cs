@@ -69,7 +69,8 @@ public partial class GameStart
 			BlankArt(stop.specialRuleSprite, "specialRuleSprite");
 			Part(Part(g, "Upper"), "FastForwardButton");
 			// tutorial: the tutorial stages grey the arrange and compose chart buttons and hide the
-			// exit buttons.
+			// exit buttons; the compose chart button opens the chart (its MyUIButton, through the
+			// stage scripts' click filter).
 			foreach (string b in new[] { "Button_Arrange", "Button_ComposeChart" })
 				BlankArt(Part(g.transform.FindChild("Upper").gameObject, b, typeof(UICharacterSprite), typeof(BoxCollider2D)).GetComponent<UICharacterSprite>(), b);
 			Button(g.transform.FindChild("Upper").FindChild("Button_ComposeChart").gameObject, "OnShowComposeChart", PlayManager.Instance.uiEventReceiver);

@@ -123,7 +123,7 @@ namespace GameServer
 		}
 
 		// A new account: no name, tutorial level 0, a starting set of one character and weapon per
-		// job, two artifacts, a few items and one post.
+		// job (and the 10 the first tutorial composes), two artifacts, a few items and one post.
 		public void Reset()
 		{
 			name = string.Empty;
@@ -147,6 +147,7 @@ namespace GameServer
 				characs[job] = 10;
 				weapons.Add(NewWeapon(job));
 			}
+			characs[TutoComposed] = 10;
 			weapons.Add(NewWeapon(GradeBase[2]));
 			// Two first-grade weapons at their max level (5), which grade up together.
 			for (int id = 0; id < 2; id++) { Dictionary<string, object> wd = NewWeapon(id); wd["level"] = 5; weapons.Add(wd); }
@@ -246,6 +247,10 @@ namespace GameServer
 		// (Tuto3) needs owned to sell Valkyrie (100) for gold: her compose chart row, 50, and her
 		// materials, 61 and 52 (ComposeChartManager), 10 souls each (owned).
 		static readonly int[] TutoHeroes = { 50, 61, 52 };
+		// The first tutorial (Stage1) has the unit 1 it brings out composed with a 3 into 10
+		// (ComposeChartManager): stage 1 opens with a 3, and a new player's book has 10 grown. Its
+		// last wave is 3, whose timer it holds (Stage1._BlockGameOver) for the field to be cleared.
+		const int TutoComposed = 10, TutoWaves = 3;
 
 		// Stages 3 and 4, tutorials, also open with the materials of the units their scripts lead the
 		// player to compose (Stage3: 1+3, 6+3, 10+22+6, 50+61+52; Stage4: 1+4), as units 100 + id.
@@ -256,13 +261,14 @@ namespace GameServer
 		{
 			int chapter = stageId / 10 + 1;
 			int[] heroes = stageId == 1 ? TutoHeroes : new int[0];
+			int waves = stageId == 1 ? TutoWaves : 10;
 			return new Dictionary<string, object> {
-				{ "heart_bundleId", new[] { stageId / 100 == 6 ? 20 : 5, 0 } }, { "tw_ml_wmc_if", new[] { 10, 60, 10, 60 } }, { "waveExp", 10 * chapter }, { "waveGold", 50 * chapter },
+				{ "heart_bundleId", new[] { stageId / 100 == 6 ? 20 : 5, 0 } }, { "tw_ml_wmc_if", new[] { waves, 60, 10, 60 } }, { "waveExp", 10 * chapter }, { "waveGold", 50 * chapter },
 				{ "clearConditionType", new[] { 0, 1, 2 }.Concat(heroes.Select(h => 0)).ToArray() }, { "rewardId", new[] { 5000, 5004, 5001 }.Concat(heroes).ToArray() },
 				{ "rewardCount", new[] { 500 * chapter, 10, 50 * chapter }.Concat(heroes.Select(h => 10)).ToArray() },
 				{ "clearConditionIdx", new[] { 0, 1, 2 }.Concat(heroes.Select(h => 0)).ToArray() }, { "clearCount", 0 }, { "firstBonusCount", 2 }, { "special", new int[0][] }, { "bossSkills", new int[0][] },
 				// stage 2, the second tutorial's stage, opens with the unit its script leads (6, Stage2)
-				{ "waveTimer", Filled(10, 40) }, { "bossWave", new[] { 4, 9 } }, { "startGenCharacs", new[] { 100, 100, 101, stageId == 2 ? 106 : 102 }.Concat(TutoUnits.TryGetValue(stageId, out int[] units) ? units : new int[0]).ToArray() },
+				{ "waveTimer", Filled(waves, 40) }, { "bossWave", new[] { 4, 9 } }, { "startGenCharacs", new[] { 100, stageId == 1 ? 103 : 100, 101, stageId == 2 ? 106 : 102 }.Concat(TutoUnits.TryGetValue(stageId, out int[] units) ? units : new int[0]).ToArray() },
 				{ "monPath", new[] { new[] { -300, 200, 300, 200, 300, -200, -300, -200, -300, 200 } } },
 				{ "characPos", new[] { -100, 50, 0, 50, 100, 50, -100, -50, 0, -50, 100, -50 } },
 				// one monster a wave: index (wave - 1), id, attribute, scale%, lift%, shadow%, hp, def, speed%, gold;

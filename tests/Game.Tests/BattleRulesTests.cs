@@ -3,13 +3,12 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The battle's rules in stage 1 started from the Lobby: damage, buffs, the gambler's gambles.
+// The battle's rules in a stage started from the Lobby (one with no tutorial): damage, buffs, the gambler's gambles.
 public class BattleRulesTests
 {
 	static PlayManager Stage(GameRun run)
 	{
-		LobbyTests.StartStage1(run);
-		GameRun.Until(() => GameRun.Scene == "Play" && PlayManager.Instance != null && PlayManager.Instance.isGameStart);
+		PlayTests.Play(PlayTests.PlainStage);
 		GameRun.Until(() => CharacManager.Instance.characList.Count == 4, 10);
 		return PlayManager.Instance;
 	}

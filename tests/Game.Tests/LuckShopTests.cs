@@ -7,7 +7,7 @@ using Xunit;
 public class LuckShopTests
 {
 	// In the Lobby, the skill point screen's shop perk (a point) and start soul (5 points, 5000
-	// soul) are learnt, then stage 1 is started from the world map.
+	// soul) are learnt, then a stage with no tutorial is started.
 	internal static PlayManager PlayWith(GameRun run, int shopSkill)
 	{
 		LobbyEventReciever lobby = GameRun.Live<LobbyEventReciever>();
@@ -24,8 +24,7 @@ public class LuckShopTests
 		}
 		lobby.OnGoToMainScene();
 		UnityPlayer.Run(0.5f);
-		LobbyTests.StartStage1(run);
-		GameRun.Until(() => GameRun.Scene == "Play" && PlayManager.Instance != null && PlayManager.Instance.isGameStart);
+		PlayTests.Play(PlayTests.PlainStage);
 		return PlayManager.Instance;
 	}
 
