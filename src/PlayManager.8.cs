@@ -695,12 +695,15 @@ public partial class PlayManager : ManagerBase
             _soundingCount--;
         }
 
+        // The clock PauseThread measures a pause by, kept every frame: a pause held by a tutorial's
+        // line, not the stop menu, counts as well.
+        CurUnscaledTime = Time.unscaledTime;
+
         // When paused, FixedUpdate no longer drives touches, so menus are served from here using
         // only the UI camera position. _isClicked tracks the press, separate from
         // _isTouchingScreen.
         if (isStoped == true)
         {
-            CurUnscaledTime = Time.unscaledTime;
 
             if (Input.touchCount == 1)
             {
