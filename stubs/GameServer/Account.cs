@@ -251,6 +251,8 @@ namespace GameServer
 		// (ComposeChartManager): stage 1 opens with a 3, and a new player's book has 10 grown. Its
 		// last wave is 3, whose timer it holds (Stage1._BlockGameOver) for the field to be cleared.
 		const int TutoComposed = 10, TutoWaves = 3;
+		// The second tutorial's stage (Stage2) waits for wave 11 (its last step, CheckBoss).
+		const int Tuto2Waves = 11;
 
 		// Stages 3 and 4, tutorials, also open with the materials of the units their scripts lead the
 		// player to compose (Stage3: 1+3, 6+3, 10+22+6, 50+61+52; Stage4: 1+4), as units 100 + id.
@@ -261,7 +263,7 @@ namespace GameServer
 		{
 			int chapter = stageId / 10 + 1;
 			int[] heroes = stageId == 1 ? TutoHeroes : new int[0];
-			int waves = stageId == 1 ? TutoWaves : 10;
+			int waves = stageId == 1 ? TutoWaves : stageId == 2 ? Tuto2Waves : 10;
 			return new Dictionary<string, object> {
 				{ "heart_bundleId", new[] { stageId / 100 == 6 ? 20 : 5, 0 } }, { "tw_ml_wmc_if", new[] { waves, 60, 10, 60 } }, { "waveExp", 10 * chapter }, { "waveGold", 50 * chapter },
 				{ "clearConditionType", new[] { 0, 1, 2 }.Concat(heroes.Select(h => 0)).ToArray() }, { "rewardId", new[] { 5000, 5004, 5001 }.Concat(heroes).ToArray() },
@@ -272,8 +274,10 @@ namespace GameServer
 				{ "monPath", new[] { new[] { -300, 200, 300, 200, 300, -200, -300, -200, -300, 200 } } },
 				{ "characPos", new[] { -100, 50, 0, 50, 100, 50, -100, -50, 0, -50, 100, -50 } },
 				// one monster a wave: index (wave - 1), id, attribute, scale%, lift%, shadow%, hp, def, speed%, gold;
-				// an abyss floor (1000-1999) adds its nucleus (390, AbyssStageManager's) at index 10
-				{ "monsters", Enumerable.Range(0, stageId / 1000 == 1 ? 11 : 10).Select(w => new[] { w, w < 10 ? 301 + w : 390, w % 3, 100, 675, 80, 100 * chapter * (w + 1), w, 250, 10 }) } };
+				// an abyss floor (1000-1999) adds its nucleus (390, AbyssStageManager's) at index 10;
+				// hp is 100 * chapter at the first wave and grows 10 * chapter * (id's last digit + 1) a wave
+				// (the chapter's last stage, id 9, 19, ..., 100 * chapter a wave), so the early stages are easier
+				{ "monsters", Enumerable.Range(0, stageId / 1000 == 1 ? 11 : waves).Select(w => new[] { w, stageId / 1000 == 1 && w == 10 ? 390 : 301 + w, w % 3, 100, 675, 80, 10 * chapter * (10 + (stageId % 10 + 1) * w), w, 250, 10 }) } };
 		}
 	}
 }
