@@ -15,6 +15,8 @@ public partial class GameStart
 			// The six steps of the result animation, shown one after another.
 			rm.aniObjs = new GameObject[6];
 			for (int i = 0; i < rm.aniObjs.Length; i++) rm.aniObjs[i] = Child<Transform>(rm, "aniObj" + i, false).gameObject;
+			// The grid of the reward icons, shown with the third step.
+			rm.conditionGrid = Child<UIGrid>(rm.aniObjs[2].transform, "conditionGrid", true);
 			Root<LobbySoundManager>();
 			// The player's rank badge jumps and turns when the level goes up.
 			rm.resultUserRankItem = Child<ResultUserRankItem>(rm, "resultUserRankItem", true);

@@ -206,7 +206,7 @@ public class PlayTests
 	// A stage played to its end at the speed button's 1.5x: the soul the kills give goes to the
 	// grade upgrader (grade 1, the opening units' grade), the first boss's dark soul to the
 	// gambler's unit (a unit of a higher grade, if it wins). The last boss killed clears the
-	// stage; the result screen shows the clear, and the server gives the waves' gold and exp, the
+	// stage; the result screen shows the clear and reveals the rewards' icons, and the server gives the waves' gold and exp, the
 	// clear's rewards (the jewels and exp the lobby lists) and records the clear.
 	[Fact]
 	public void TheArmyGrownWithTheSoulItEarnsClearsTheStageAndTheResultGivesTheClearRewards()
@@ -249,6 +249,7 @@ public class PlayTests
 			Assert.Equal(clears + 1, run.Account.stageClears[PlainStage]);
 			GameRun.Until(() => PlayerData.Instance.gold.Value == run.Account.money["gold"], 10);
 			Assert.Contains("@StageClear", LobbyTests.Labels());
+			GameRun.Until(() => Resources.FindObjectsOfTypeAll(typeof(RewardItem)).Cast<RewardItem>().Any(r => r.rewardType == (int)RewardType.gold && r.gameObject.activeInHierarchy), 10);
 
 			// Back in the lobby, the level-up popup shows the levels' tiers and the hearts.
 			GameRun.Live<ResultEventManager>().OnGoToLobby(null);
