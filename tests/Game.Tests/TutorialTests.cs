@@ -161,6 +161,7 @@ public class TutorialTests
 			IntroTests.NextLine();
 			UnityPlayer.Run(1f);
 			Type("tap LobbyEventReciever OnClickWeapon WeaponIconItem#10");
+			UnityPlayer.Run(1f);
 			Type("tap LobbyEventReciever OnEquipInWeaponInform");
 			Type("tap LobbyEventReciever OnClickLinkWeapon WeaponIconItem#3 2");
 			GameRun.Until(() => run.Account.tutoLevel == 0x8000000Au, 5f);
@@ -172,6 +173,7 @@ public class TutorialTests
 			IntroTests.NextLine();
 			UnityPlayer.Run(1f);
 			Type("tap LobbyEventReciever OnClickArtifact ArtifactItem#5");
+			UnityPlayer.Run(1f);
 			Type("tap LobbyEventReciever OnEquipInArtifactInform");
 			Type("tap LobbyEventReciever OnClickLinkArtifact 0 ArtifactItem#1");
 			GameRun.Until(() => run.Account.tutoLevel == 0xC000000Au, 5f);
