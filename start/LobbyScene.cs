@@ -484,25 +484,15 @@ public partial class GameStart
 		abw.slotTf = Child<Transform>(abw, "slots", true);
 		abw.statusLabel = Child<UILabel>(Child<BoxCollider>(abw, "equipButton", false), "status", true);
 
-		// The skill points' data prefabs (the folder holds only these, with the peak marker, a plain
-		// marker without the battle's ShowPeak script): the skills of the first tab, learnable from
-		// level 1, five points each at a medal a point.
-		Resources.OnlyRegisteredIn("SkillPoints/Prefabs");
-		Resources.RegisterPrefab("SkillPoints/Prefabs/ShowPeak", g => Object.DestroyImmediate(g.GetComponent<ShowPeak>()));
-		Resources.RegisterPrefab("SkillPoints/Prefabs/0", g => SkillPoint(g.AddComponent<SP_BonusExp>(), 0).pointPercent = 1f);
-		Resources.RegisterPrefab("SkillPoints/Prefabs/1", g => SkillPoint(g.AddComponent<SP_AtkRate>(), 1).pointPercent = 1f);
-		// The battle's shops: the luck shop and the secret shop (one or the other: each is the
-		// stage's main skill), and start soul, 1000 a point.
-		Resources.RegisterPrefab("SkillPoints/Prefabs/2", g => SkillPoint(g.AddComponent<SP_AddLuckShop>(), 2).exceptSkillIds = new[] { 3 });
-		Resources.RegisterPrefab("SkillPoints/Prefabs/3", g => SkillPoint(g.AddComponent<SP_AddSecretShop>(), 3).exceptSkillIds = new[] { 2 });
-		Resources.RegisterPrefab("SkillPoints/Prefabs/4", g => SkillPoint(g.AddComponent<SP_StartSoul>(), 4).soulAmount = 1000);
+		// The skill points' data prefabs (start/SkillPointPrefabs.cs).
+		RegisterSkillPoints();
 		// The skill point screen: its list of skills (a click selects one) and its tabs (each an
 		// image and a label).
 		SkillPointWindow spw = lm.scene_SkillPoint = Child<SkillPointWindow>(lm, "scene_SkillPoint", false);
 		spw.udp2 = Child<UIDraggablePanel2>(spw, "udp2", true);
 		spw.udp2.TemplatePrefab = Clicked<SkillItem>("skillItem", receiver, "OnClickSkillPointIcon");
 		spw.udp2.gridObj = Child<UIGrid>(spw.udp2, "grid", true).gameObject;
-		for (int i = 0; i < 2; i++)
+		for (int i = 0; i < 9; i++)
 		{
 			Transform tap = Child<Transform>(spw, "Tap" + i, true);
 			Child<UISprite>(tap, "image", true);
@@ -688,12 +678,6 @@ public partial class GameStart
 	static T[] Buttons<T>(Component parent, string name, int count) where T : Component
 	{
 		return Children<T>(Child<BoxCollider>(parent, name, true), "widget", count, true);
-	}
-
-	static T SkillPoint<T>(T sp, int id) where T : SkillPointBase
-	{
-		sp.id = id; sp.maxPoint = 5; sp.needPoint = 1;
-		return sp;
 	}
 
 	// An inspector MySecurityInt as Unity's deserializer makes one: without its constructor (which
