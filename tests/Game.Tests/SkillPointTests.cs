@@ -5,15 +5,15 @@ using Xunit;
 // The skill point screen, from a returning player's start into the Lobby.
 public class SkillPointTests
 {
-	// The skill point screen's first tab, and its skill 0 in the list.
-	static SkillItem OpenFirstSkill(LobbyEventReciever lobby)
+	// The skill point screen's tab of a skill (its id's hundreds), and that skill in the list.
+	static SkillItem OpenSkill(LobbyEventReciever lobby, int id)
 	{
 		lobby.OnGoToSkillPointScene();
 		UnityPlayer.Run(0.5f);
 		SkillPointWindow window = SkillPointLobby.Instance.skillPointWindow;
-		window.OnTap(true, 0, window.transform.Find("Tap0"));
+		window.OnTap(true, id / 100, window.transform.Find("Tap" + id / 100));
 		UnityPlayer.Run(0.2f);
-		return window.udp2.gridObj.GetComponentsInChildren<SkillItem>().First(s => s.skillPointBase.id == 0);
+		return window.udp2.gridObj.GetComponentsInChildren<SkillItem>().First(s => s.skillPointBase.id == id);
 	}
 
 	[Fact]
@@ -22,7 +22,7 @@ public class SkillPointTests
 		using (GameRun run = LobbyTests.ToLobby())
 		{
 			LobbyEventReciever lobby = GameRun.Live<LobbyEventReciever>();
-			SkillItem si = OpenFirstSkill(lobby);
+			SkillItem si = OpenSkill(lobby, 0);
 			int medals = run.Account.money["medal"];
 			// the tab selected its first skill
 			lobby.OnUpgradeSkill(2);
@@ -54,7 +54,7 @@ public class SkillPointTests
 		using (GameRun run = LobbyTests.ToLobby())
 		{
 			LobbyEventReciever lobby = GameRun.Live<LobbyEventReciever>();
-			SkillItem si = OpenFirstSkill(lobby);
+			SkillItem si = OpenSkill(lobby, 0);
 			lobby.OnClickSkillPointIcon(si);
 			lobby.OnUpgradeSkill(si.skillPointBase.maxPoint);
 			GameRun.Until(() => run.Account.skills.ContainsKey(0));
@@ -73,6 +73,25 @@ public class SkillPointTests
 			Assert.False(run.Account.skills.ContainsKey(1));
 			Assert.Equal(medals, run.Account.money["medal"]);
 			Assert.Equal(medals, PlayerData.Instance.medal.Value);
+		}
+	}
+
+	// A skill of the fourth tab, open at the player's level 15: a unit at the start of every stage
+	// (a 20% chance a point), learnt to its max, gives a unit beside the stage's four.
+	[Fact]
+	public void ALearntSkillActsInAStage()
+	{
+		using (GameRun run = LobbyTests.ToLobby(a => a.level = 15))
+		{
+			LobbyEventReciever lobby = GameRun.Live<LobbyEventReciever>();
+			SkillItem si = OpenSkill(lobby, 305);
+			lobby.OnClickSkillPointIcon(si);
+			lobby.OnUpgradeSkill(si.skillPointBase.maxPoint);
+			GameRun.Until(() => PlayerData.Instance.skillLevels.ContainsKey(305));
+			lobby.OnGoToMainScene();
+			UnityPlayer.Run(0.5f);
+			PlayTests.Play(PlayTests.PlainStage);
+			GameRun.Until(() => CharacManager.Instance.characList.Count == 5, 10);
 		}
 	}
 }
