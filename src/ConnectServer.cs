@@ -261,7 +261,11 @@ public class ConnectServer : ConnectServerBase
         if (res.TryGetValue("abillity", out o))
         {
             long[] ab = GetTransData<long[]>(res, "abillity");
-            pd.abillityData = new AbillityData((int)ab[0], ab[1], ab[2], ab[3], ab[4]);
+            if (pd.abillityData == null)
+                pd.abillityData = new AbillityData((int)ab[0], ab[1], ab[2], ab[3], ab[4]);
+            pd.abillityData.ResetOpenedSlot((int)ab[0]);
+            pd.abillityData.UpdateBundle(ab[1], ab[2]);
+            pd.abillityData.UpdateUsingBundle(ab[3], ab[4]);
         }
         if (res.TryGetValue("stageLevel", out o))
             pd.StageLevel = new MySecurityInt(GetTransData<int>(res, "stageLevel"), MySecurity.MySecurityType.none);
@@ -937,7 +941,7 @@ public class ConnectServer : ConnectServerBase
         return Send("ReqResetAbillity", delegate (Dictionary<string, object> res)
         {
             UseList(res, ResourceLogType.Reset_Abillity);
-            List<int> usedIds = PlayerData.Instance.abillityData.usingAbillityIds;
+            List<int> usedIds = new List<int>(PlayerData.Instance.abillityData.usingAbillityIds);
             SetAccount(res);
             foreach (int abillityId in usedIds)
                 ApplyAbillity(AbillityManager.CallType.release, abillityId, res);

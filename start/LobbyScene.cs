@@ -475,14 +475,16 @@ public partial class GameStart
 		aiw.statusLabels = Children<UILabel>(aiw, "status", 6, true);
 		aiw.gradeUnits = Objects<Transform>(aiw, "grade", 7);
 
-		// The ability screen: its list of abilities, slot column and equip button (the status label
-		// on a collider).
+		// The ability screen: its list of abilities, slot column, equip button and slot window's open
+		// button (each status label on a collider).
 		AbillityWindow abw = lm.scene_Abillity = Child<AbillityWindow>(lm, "scene_Abillity", false);
 		abw.udp2 = Child<UIDraggablePanel2>(abw, "udp2", true);
 		abw.udp2.TemplatePrefab = UnityPlayer.Prefab("abillityItem", typeof(AbillityItem));
 		abw.udp2.gridObj = Child<UIGrid>(abw.udp2, "grid", true).gameObject;
 		abw.slotTf = Child<Transform>(abw, "slots", true);
 		abw.statusLabel = Child<UILabel>(Child<BoxCollider>(abw, "equipButton", false), "status", true);
+		abw.openSlotWindow = Child<OpenAbillitySlotWindow>(abw, "openSlotWindow", false);
+		abw.openSlotWindow.label_Status = Child<UILabel>(Child<BoxCollider>(abw.openSlotWindow, "openButton", true), "status", true);
 
 		// The skill points' data prefabs (the folder holds only these, with the peak marker, a plain
 		// marker without the battle's ShowPeak script): the skills of the first tab, learnable from

@@ -37,6 +37,10 @@ namespace GameServer
 		static readonly MagicDataManager MagicTable = Table<MagicDataManager>();
 		static readonly InventoryDataManager ItemTable = Table<InventoryDataManager>();
 		static readonly StageInformLobby StageTable = Table<StageInformLobby>();
+		// The game's ability slot table (AbillityLobby: unlock conditions and materials) and climb-top
+		// rank floors (ClimbTopLobby), made the same way.
+		static readonly AbillityLobby SlotTable = Table<AbillityLobby>();
+		static readonly ClimbTopLobby ClimbTable = Table<ClimbTopLobby>();
 		// The game's story-stage table (WorldMapLobby's, which its Init fills as it takes over the
 		// lobby's world map): the lobby's own, kept from a request sent while it lives, as a copy
 		// (the lobby's OnDestroy clears its fields, DestroyLink).
@@ -234,7 +238,7 @@ namespace GameServer
 					bool isExtraction = Int(r, "isExtraction") > 0;
 					int price = ids.Sum(id => Price(false, Find(a.magics, id), isExtraction));
 					return D("uses", Take("magic", ids), "rewards", Give(isExtraction ? "powder" : "gold", price)); } },
-				{ "ReqGetCanUnlockAbillity", r => Merge(State(), D("cantUnlockSlots", Enumerable.Range(1, 24).Where(i => (a.abillity[0] & (1L << i)) == 0))) },
+				{ "ReqGetCanUnlockAbillity", r => Merge(State(), D("cantUnlockSlots", Enumerable.Range(1, 24).Where(i => (a.abillity[0] & (1L << i)) == 0 && Unmet(i)))) },
 				{ "ReqEquipAbillity", r => {
 					int id = Int(r, "abillityId");
 					// Only an owned ability equips (701).
@@ -254,7 +258,13 @@ namespace GameServer
 					if ((a.abillity[3] & (1L << 32)) != 0) a.maxHeart -= 5;
 					a.abillity[3] = 0; a.abillity[4] = 0;
 					return Merge(State(), D("uses", uses)); } },
-				{ "ReqOpenSlot", r => { Dictionary<string, object> uses = Take("jewel", 100); a.abillity[0] |= 1L << Int(r, "slotIdx"); return Merge(State(), D("uses", uses)); } },
+				{ "ReqOpenSlot", r => {
+					// The game's materials of the slot (none for some), once its condition is met (701).
+					int slot = Int(r, "slotIdx");
+					if (Unmet(slot)) throw new Fail(701);
+					Dictionary<string, object> uses = Take(Mats(SlotTable.GetUnLockMats(slot)));
+					a.abillity[0] |= 1L << slot;
+					return Merge(State(), D("uses", uses)); } },
 				{ "ReqUpdateSkillLevel", r => {
 					Dictionary<string, object> uses = Take("medal", Int(r, "needPoint") * Int(r, "count"));
 					int id = Int(r, "skillId");
@@ -397,6 +407,30 @@ namespace GameServer
 		static IEnumerable<int> Table() { return Enumerable.Range(1, 6).SelectMany(g => Enumerable.Range(Account.GradeBase[g], Account.Jobs)); }
 		static bool IsCharac(int id) { return Table().Contains(id); }
 		static string Key(int rewardType) { return rewardType == 5000 ? "gold" : rewardType == 5001 ? "exp" : rewardType == 5002 ? "ticket" : rewardType == 5003 ? "heart" : rewardType == 5004 ? "jewel" : rewardType == 5005 ? "medal" : rewardType == 5006 ? "powder" : "item"; }
+		// Whether the account misses an ability slot's unlock condition (the game's table): a level,
+		// a character, a goddess, a climb-top rank floor, a package (none is sold), a stage's clears,
+		// the skill points spent.
+		bool Unmet(int slot)
+		{
+			UnLockCondition c = SlotTable.GetUnLockCondition(slot);
+			int floor = ClimbTable.GetRankFloor(ClimbRank()[0], ClimbRank()[1]);
+			return c.unLockType switch {
+				UnLockType.reachExpRank => a.level < c.value,
+				UnLockType.ownCharac => !a.characs.ContainsKey(c.value),
+				UnLockType.ownGoddess => a.goddess.All(g => g[0] != c.value),
+				UnLockType.reachBestClimbTopRank => floor < 1 || floor > c.value,
+				UnLockType.clearSpecificStageCount => Have(a.stageClears, c.value) < c.value2,
+				UnLockType.accuSkillPoint => a.skills.Values.Sum(s => s[2]) < c.value,
+				_ => c.unLockType == UnLockType.checkBoughtPackage };
+		}
+		// A game table's materials (pairs of a RewardType or an item id and a count; null: none) as
+		// Take's pairs.
+		static object[] Mats(int[] mats)
+		{
+			IEnumerable<int> at = Enumerable.Range(0, (mats ?? new int[0]).Length / 2).Select(i => i * 2);
+			return at.Where(i => mats[i] < 100000).SelectMany(i => new object[] { Key(mats[i]), mats[i + 1] })
+				.Concat(new object[] { "item", at.Where(i => mats[i] >= 100000).SelectMany(i => new[] { mats[i], mats[i + 1] }).ToArray() }).ToArray();
+		}
 		bool Ability(int id) { return (a.abillity[id < 64 ? 3 : 4] & 1L << (id % 64)) != 0; }
 		// A reward of a type (a RewardType or an item id) and count.
 		Dictionary<string, object> Reward(int type, int count) { return Key(type) == "item" ? Give("item", new[] { type, count }) : Give(Key(type), count); }

@@ -13,6 +13,18 @@ public class AbilityTests
 			LobbyManager.Instance.scene_Main.OnGoToAbillityScene();
 			UnityPlayer.Run(0.5f);
 			AbillityWindow window = AbillityLobby.Instance.abillityWindow;
+			// Slot 1 asks a level the account lacks: no window; slot 5 opens at the price its window
+			// shows (the game's table).
+			AbillityItem[] slots = window.slotTf.GetComponentsInChildren<AbillityItem>();
+			slots[1].OnMyClick();
+			Assert.Equal(Localization.Get("@AbilityBuyX"), slots[1].nameLabel.text);
+			Assert.False(window.openSlotWindow.gameObject.activeSelf);
+			slots[5].OnMyClick();
+			int jewels = run.Account.money["jewel"], shown = int.Parse(window.openSlotWindow.GetComponentInChildren<RewardItem>().rewardAmoutLabel.text.Split('/')[1]);
+			window.openSlotWindow.OnLetsStartLevelUp();
+			GameRun.Until(() => (run.Account.abillity[0] & 1L << 5) != 0);
+			UnityPlayer.Run(0.5f);
+			Assert.Equal(jewels - shown, run.Account.money["jewel"]);
 			AbillityItem item = window.udp2.gridObj.GetComponentsInChildren<AbillityItem>().First(ai => ai.id == 0);
 			item.OnMyClick();
 			Assert.Equal(Localization.Get("@AbilityEquip"), window.statusLabel.text);
@@ -22,6 +34,7 @@ public class AbilityTests
 			UnityPlayer.Run(0.5f);
 			Assert.Contains(0, PlayerData.Instance.abillityData.usingAbillityIds);
 			Assert.DoesNotContain(window.udp2.gridObj.GetComponentsInChildren<AbillityItem>(), ai => ai.id == 0);
+			Assert.Equal(new[] { 1, 2, 3 }, PlayerData.Instance.abillityData.cantUnlockSlots.Take(3));
 
 			// One the account doesn't own is refused (701) and stays off.
 			window.UpdateABInform(5);
