@@ -1021,6 +1021,7 @@ public class ConnectServer : ConnectServerBase
         return Send("ReqQuestGoddess", delegate (Dictionary<string, object> res)
         {
             List<ResourceData> useList = UseList(res, ResourceLogType.Goddess_LevelUp);
+            SetAccount(res);
             GoddessLobby.Instance.goddessWindow.goddessInformWindow.goddessQuestWindow.SuccessQuest(useList, GoddessResult(res));
         }, "goddessId", gd.id);
     }

@@ -307,7 +307,10 @@ namespace GameServer
 					take.AddRange(new object[] { "item", items.ToArray(), "weapon", weapons.ToArray() });
 					Dictionary<string, object> uses = Take(take.ToArray());
 					gd[1]++; gd[2] -= need;
-					return D("uses", uses, "goddessData", gd); } },
+					// and gives the ability her new level shows (GoddessLevelUpWindow)
+					int ab = (gd[0] - 1) * 5 + gd[1] - 1;
+					a.abillity[ab < 64 ? 1 : 2] |= 1L << (ab % 64);
+					return Merge(State(), D("uses", uses, "goddessData", gd)); } },
 				{ "ReqGetStageData", r => StageOf(Int(r, "stageId")) },
 				// A resumed run (isLoad) and an abyss floor already cleared cost nothing, as the lobby's
 				// continue and the abyss window show.

@@ -46,9 +46,11 @@ public class GoddessTests
 	public void TheQuestOfAGoddessWithFullExpTakesItsMaterialsAndRaisesHerLevel()
 	{
 		int[] mats = new GoddessLobby().GetNeedQuestMats(1, 1);
-		// The goddess's exp full and the quest's materials (all items at level 1) in the bag.
+		// The goddess's exp full, her level 1's ability only, and the quest's materials (all items at
+		// level 1) in the bag.
 		using (GameRun run = LobbyTests.ToLobby(a =>
 		{
+			a.abillity[1] = 1;
 			a.goddess.First(g => g[0] == 1)[2] = new GoddessLobby().GetGoddessNeedExp(1, 1);
 			for (int i = 0; i < mats.Length; i += 2) a.items[mats[i]] = mats[i + 1];
 		}))
@@ -64,6 +66,8 @@ public class GoddessTests
 			GameRun.Until(() => run.Account.goddess.First(g => g[0] == 1)[1] == 2);
 			UnityPlayer.Run(0.5f);
 			Assert.Equal(2, PlayerData.Instance.GetGoddessData(1).level);
+			// her level 2's ability in the ability list
+			Assert.Contains(1, PlayerData.Instance.abillityData.restAbillityIds);
 			for (int i = 0; i < mats.Length; i += 2)
 			{
 				Assert.False(run.Account.items.ContainsKey(mats[i]));
