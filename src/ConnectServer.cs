@@ -225,7 +225,7 @@ public class ConnectServer : ConnectServerBase
             case RewardType.jewel: pd.jewel.Value += amount; if (lm != null) lm.UpdateJewel(); break;
             case RewardType.powder: pd.powder.Value += amount; if (lm != null) lm.UpdatePowder(); break;
             case RewardType.ticket: pd.ticket.Value += amount; if (lm != null) lm.UpdateTicket(); break;
-            case RewardType.medal: pd.medal.Value += amount; break;
+            case RewardType.medal: pd.medal.Value += amount; if (SkillPointLobby.Instance != null) lm.UpdateMedal(); break;
             case RewardType.heart: pd.heart.curHeart += amount; if (lm != null) lm.UpdateHeart(); break;
             case RewardType.exp: pd.userLevelData.curExp += amount; break;
         }

@@ -44,6 +44,7 @@ public class SkillPointTests
 			Assert.Equal(jewel - price, run.Account.money["jewel"]);
 			Assert.Equal(jewel - price, PlayerData.Instance.jewel.Value);
 			Assert.Equal(medals, PlayerData.Instance.medal.Value);
+			Assert.Equal(medals.ToString(), window.havingPointLabel.text);
 		}
 	}
 
