@@ -195,7 +195,10 @@ public class ConnectServer : ConnectServerBase
                         int[] idCount = GetTransData<int[]>(ja, i);
                         if (type == RewardType.item)
                         {
-                            InventoryDataManager.Instance.ReceiveItem(idCount[0], sign * idCount[1], false);
+                            if (sign > 0)
+                                InventoryDataManager.Instance.ReceiveItem(idCount[0], idCount[1], false);
+                            else
+                                InventoryDataManager.Instance.ConsumeItem(idCount[0], idCount[1]);
                         }
                         else
                         {

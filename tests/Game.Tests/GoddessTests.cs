@@ -71,7 +71,7 @@ public class GoddessTests
 			for (int i = 0; i < mats.Length; i += 2)
 			{
 				Assert.False(run.Account.items.ContainsKey(mats[i]));
-				Assert.Equal(0, PlayerData.Instance.invenItemDatas.Where(d => d.itemId == mats[i]).Sum(d => d.ItemCount));
+				Assert.DoesNotContain(PlayerData.Instance.invenItemDatas, d => d.itemId == mats[i]);
 			}
 		}
 	}

@@ -83,7 +83,7 @@ public class InventoryTests
 			GameRun.Until(() => run.Account.posts.Count == posts + 1);
 			UnityPlayer.Run(0.5f);
 			Assert.False(run.Account.items.ContainsKey(PrizeTicket));
-			Assert.Equal(0, Have(PrizeTicket));
+			Assert.DoesNotContain(PlayerData.Instance.invenItemDatas, i => i.itemId == PrizeTicket);
 		}
 	}
 }
