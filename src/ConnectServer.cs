@@ -195,7 +195,10 @@ public class ConnectServer : ConnectServerBase
                         int[] idCount = GetTransData<int[]>(ja, i);
                         if (type == RewardType.item)
                         {
-                            InventoryDataManager.Instance.ReceiveItem(idCount[0], sign * idCount[1], false);
+                            if (sign > 0)
+                                InventoryDataManager.Instance.ReceiveItem(idCount[0], idCount[1], false);
+                            else
+                                InventoryDataManager.Instance.ConsumeItem(idCount[0], idCount[1]);
                         }
                         else
                         {
@@ -225,7 +228,7 @@ public class ConnectServer : ConnectServerBase
             case RewardType.jewel: pd.jewel.Value += amount; if (lm != null) lm.UpdateJewel(); break;
             case RewardType.powder: pd.powder.Value += amount; if (lm != null) lm.UpdatePowder(); break;
             case RewardType.ticket: pd.ticket.Value += amount; if (lm != null) lm.UpdateTicket(); break;
-            case RewardType.medal: pd.medal.Value += amount; break;
+            case RewardType.medal: pd.medal.Value += amount; if (SkillPointLobby.Instance != null) lm.UpdateMedal(); break;
             case RewardType.heart: pd.heart.curHeart += amount; if (lm != null) lm.UpdateHeart(); break;
             case RewardType.exp: pd.userLevelData.curExp += amount; break;
         }
@@ -261,7 +264,11 @@ public class ConnectServer : ConnectServerBase
         if (res.TryGetValue("abillity", out o))
         {
             long[] ab = GetTransData<long[]>(res, "abillity");
-            pd.abillityData = new AbillityData((int)ab[0], ab[1], ab[2], ab[3], ab[4]);
+            if (pd.abillityData == null)
+                pd.abillityData = new AbillityData((int)ab[0], ab[1], ab[2], ab[3], ab[4]);
+            pd.abillityData.ResetOpenedSlot((int)ab[0]);
+            pd.abillityData.UpdateBundle(ab[1], ab[2]);
+            pd.abillityData.UpdateUsingBundle(ab[3], ab[4]);
         }
         if (res.TryGetValue("stageLevel", out o))
             pd.StageLevel = new MySecurityInt(GetTransData<int>(res, "stageLevel"), MySecurity.MySecurityType.none);
@@ -937,7 +944,7 @@ public class ConnectServer : ConnectServerBase
         return Send("ReqResetAbillity", delegate (Dictionary<string, object> res)
         {
             UseList(res, ResourceLogType.Reset_Abillity);
-            List<int> usedIds = PlayerData.Instance.abillityData.usingAbillityIds;
+            List<int> usedIds = new List<int>(PlayerData.Instance.abillityData.usingAbillityIds);
             SetAccount(res);
             foreach (int abillityId in usedIds)
                 ApplyAbillity(AbillityManager.CallType.release, abillityId, res);
@@ -1017,6 +1024,7 @@ public class ConnectServer : ConnectServerBase
         return Send("ReqQuestGoddess", delegate (Dictionary<string, object> res)
         {
             List<ResourceData> useList = UseList(res, ResourceLogType.Goddess_LevelUp);
+            SetAccount(res);
             GoddessLobby.Instance.goddessWindow.goddessInformWindow.goddessQuestWindow.SuccessQuest(useList, GoddessResult(res));
         }, "goddessId", gd.id);
     }
