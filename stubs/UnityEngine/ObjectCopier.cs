@@ -189,9 +189,10 @@ namespace UnityEngine
 		static object Blank(FieldInfo f, GameObject owner, int depth)
 		{
 			Type ft = f.FieldType;
-			// [HideInInspector] references are set by code, never in a scene: they stay null.
+			// [HideInInspector] references are set by code, never in a scene: they stay null; so does
+			// one of any component (type Component), which the scripts resolve when it is None.
 			bool hidden = f.IsDefined(typeof(HideInInspector), true);
-			if (!hidden && (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)))
+			if (!hidden && (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && ft != typeof(Component))))
 			{
 				GameObject p = new GameObject(f.Name);
 				p.asset = owner.asset;
