@@ -62,10 +62,10 @@ namespace GameServer
 					"characPrices", Table().Select(CharacPrices),
 					"characGrades", Enumerable.Range(0, 7).Select(g => new[] { Account.GradeBase[g], Account.GradeBase[g] + Account.Jobs - 1, Account.GradeBase[g] + Account.Jobs }),
 					"weaponGrades", Enumerable.Range(0, 7).Select(g => new[] { Account.GradeBase[g], Account.GradeBase[g] + Account.Jobs - 1 }),
-					"magicGrades", Enumerable.Range(0, 6).Select(g => new[] { Math.Max(g - 1, 0) * 100, Math.Max(g - 1, 0) * 100 + 2 })) },
+					"magicGrades", Enumerable.Range(0, 6).Select(g => new[] { Math.Max(g - 1, 0) * 100, Math.Max(g - 1, 0) * 100 + 4 })) },
 				// The characters of each grade and the compose chart's two menu entries, 407 and 408.
 				// every character id the game names (0-389, as the compose chart), the grade-1 specials and the shops
-				{ "ReqGetCharacData", r => D("characs", Enumerable.Range(0, 390).Concat(new[] { 407, 408, 450, 451, 452, 453 }).Select(id => new[] { id, id % Account.Jobs, id % 3, id % 2, 0, id % 5, 100, 2000, 100, 250, 60, 20, 0, 30, 1000 * Account.Grade(id), 5 })) },
+				{ "ReqGetCharacData", r => D("characs", Enumerable.Range(0, 390).Concat(new[] { 407, 408, 409, 450, 451, 452, 453 }).Select(id => new[] { id, id % Account.Jobs, id % 3, id % 2, 0, id % 5, 100, 2000, 100, 250, 60, 20, 0, 30, 1000 * Account.Grade(id), 5 })) },
 				{ "ReqGetMonsterInform", r => D("monsters", Enumerable.Range(0, 500).Select(id => new[] { id, 100, 100 })) },
 				{ "ReqGetMyData", r => Merge(State(), D("name", a.name, "gold", a.money["gold"], "jewel", a.money["jewel"], "powder", a.money["powder"],
 					"medal", a.money["medal"], "ticket", a.money["ticket"], "everydayQuest", a.everydayQuest, "monthlyCard", 0,
