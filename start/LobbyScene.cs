@@ -448,10 +448,7 @@ public partial class GameStart
 
 		// The artifact screen: its list, equip slots, level-up and sell windows with their slots and
 		// buttons, and the artifact inform window's rows.
-		// The artifacts' prefabs (ids 0-2, the first grade) carry their skill, whose values the
-		// inform window shows.
-		for (int id = 0; id < 3; id++)
-			Resources.RegisterPrefab("Artifacts/InGame/Prefabs/" + id, g => g.AddComponent<ArtifactSkillBase>());
+		RegisterArtifacts();
 		GameObject artifactIcon = UnityPlayer.Prefab("artifactIcon", typeof(ArtifactItem));
 		ArtifactWindow aw = lm.scene_Artifact = Child<ArtifactWindow>(lm, "scene_Artifact", false);
 		aw.udp2 = Child<UIDraggablePanel2>(aw, "udp2", true);

@@ -75,7 +75,9 @@ public partial class GameStart
 				BlankArt(Part(g.transform.FindChild("Upper").gameObject, b, typeof(UICharacterSprite), typeof(BoxCollider2D)).GetComponent<UICharacterSprite>(), b);
 			Button(g.transform.FindChild("Upper").FindChild("Button_ComposeChart").gameObject, "OnShowComposeChart", PlayManager.Instance.uiEventReceiver);
 			Part(ui.stopUI, "ExitButtons");
-			Part(g, "Artifacts");
+			// the three artifact slots, down the screen's right edge (UI units of 16 pixels)
+			GameObject artifacts = Part(g, "Artifacts");
+			for (int i = 0; i < 3; i++) Part(artifacts, i.ToString()).transform.localPosition = new Vector3(37f, 4f - 4f * i, 0f);
 			// pvp: the PvP layout hides the wave number's slash, shrinks the timer's background and
 			// parks the auto-skip control.
 			ui.showWaveInformItem.stageLevelSlashTf = Part(ui.showWaveInformItem.gameObject, "stageLevelSlash", typeof(MeshRenderer)).transform;

@@ -140,4 +140,27 @@ public class ArtifactTests
 			Assert.Equal(MagicDataManager.Instance.GetManaLevelUpPrice().ToString(), window.levelUpPriceLabel.text);
 		}
 	}
+
+	// An equipped artifact in a stage: a touch on its slot (pressed and released) fires its skill
+	// for its mana once it is charged; artifact 1 trades the stage's soul for a dark soul.
+	[Fact]
+	public void AnEquippedArtifactTouchedInAStageSpendsItsManaOnItsSkill()
+	{
+		using (GameRun run = LobbyTests.ToLobby(a => a.magicEquip[0] = (int)a.magics.First(m => (int)m["itemId"] == 1)["tableId"]))
+		{
+			PlayManager pm = PlayTests.Play(PlayTests.PlainStage);
+			ArtifactSkillBase artifact = pm.artifactSkillBases[0];
+			Assert.IsType<AF_ActiveTradeGoldToJewel>(artifact);
+			GameRun.Until(() => artifact.isCanFire && !artifact.isEmptyMana && pm.Soul >= 10);
+			int mana = ManaManager.Instance.Mana, soul = pm.Soul, darkSoul = pm.DarkSoul;
+			Input.touches = new[] { new Touch { position = pm.UICam.WorldToScreenPoint(artifact.transform.position) } };
+			UnityPlayer.Frame();
+			Input.touches = new Touch[0];
+			UnityPlayer.Frame();
+			Assert.Equal(mana - artifact.ResultNeedManaAmount, ManaManager.Instance.Mana);
+			Assert.Equal(soul - 10, pm.Soul);
+			Assert.Equal(darkSoul + 1, pm.DarkSoul);
+			Assert.False(artifact.isCanFire);
+		}
+	}
 }
