@@ -56,10 +56,12 @@ namespace GameServer
 				{ "ReqResourceLog", r => D() },
 				{ "ReqPurchaseLog", r => D() },
 				{ "ReqSuccessEffectPreCheck", r => D() },
-				{ "ReqGetCharacEvolveData", r => D("evolve", Enumerable.Range(0, 500).Select(id => IsCharac(id) ? Enumerable.Repeat("1\t1\t1", 5).ToArray() : new string[0])) },
+				// Every character of grades 1-6 (0-389, GameManager.GetCharacGrade) has its evolve lines and
+				// prices, also those outside the grade ranges below that a stage gives (61) or the book lists.
+				{ "ReqGetCharacEvolveData", r => D("evolve", Enumerable.Range(0, 390).Select(id => Enumerable.Repeat("1\t1\t1", 5).ToArray())) },
 				{ "ReqGetCharacWeaponMagicData", r => D(
 					"weapons", Table().Select(id => new[] { id, 100 * Account.Grade(id), 10 }),
-					"characPrices", Table().Select(CharacPrices),
+					"characPrices", Enumerable.Range(0, 390).Select(CharacPrices),
 					"characGrades", Enumerable.Range(0, 7).Select(g => new[] { Account.GradeBase[g], Account.GradeBase[g] + Account.Jobs - 1, Account.GradeBase[g] + Account.Jobs }),
 					"weaponGrades", Enumerable.Range(0, 7).Select(g => new[] { Account.GradeBase[g], Account.GradeBase[g] + Account.Jobs - 1 }),
 					"magicGrades", Enumerable.Range(0, 6).Select(g => new[] { Math.Max(g - 1, 0) * 100, Math.Max(g - 1, 0) * 100 + 2 })) },
@@ -395,7 +397,6 @@ namespace GameServer
 		}
 		static IEnumerable<int[]> Pairs(Dictionary<int, int> d) { return d.Select(kv => new[] { kv.Key, kv.Value }); }
 		static IEnumerable<int> Table() { return Enumerable.Range(1, 6).SelectMany(g => Enumerable.Range(Account.GradeBase[g], Account.Jobs)); }
-		static bool IsCharac(int id) { return Table().Contains(id); }
 		static string Key(int rewardType) { return rewardType == 5000 ? "gold" : rewardType == 5001 ? "exp" : rewardType == 5002 ? "ticket" : rewardType == 5003 ? "heart" : rewardType == 5004 ? "jewel" : rewardType == 5005 ? "medal" : rewardType == 5006 ? "powder" : "item"; }
 		bool Ability(int id) { return (a.abillity[id < 64 ? 3 : 4] & 1L << (id % 64)) != 0; }
 		// A reward of a type (a RewardType or an item id) and count.

@@ -70,8 +70,9 @@ public class CharacterTests
 		}
 	}
 
-	// From the character screen's icon into the book's inform window, whose special exp stone
-	// window spends a pass for 50 exp.
+	// From the character screen's icon of 61 (stage 1 gives it; outside the server's grade-3
+	// range, 50-57) into the book's inform window, whose special exp stone window spends a pass
+	// for 50 exp.
 	[Fact]
 	public void AnExpStoneInTheBookAddsExpForAPass()
 	{
@@ -80,8 +81,8 @@ public class CharacterTests
 			LobbyEventReciever lobby = GameRun.Live<LobbyEventReciever>();
 			lobby.OnGoToCharacScene();
 			UnityPlayer.Run(0.5f);
-			lobby.OnCharacTap(true, 0, CharacLobby.Instance.characWindow.taps[0].transform);
-			CharacIconItem icon = CharacLobby.Instance.characWindow.udp2.GetComponentsInChildren<CharacIconItem>().First(c => run.Account.characs.ContainsKey(c.characId));
+			lobby.OnCharacTap(true, 61 % GameServer.Account.Jobs, CharacLobby.Instance.characWindow.taps[61 % GameServer.Account.Jobs].transform);
+			CharacIconItem icon = CharacLobby.Instance.characWindow.udp2.GetComponentsInChildren<CharacIconItem>().First(c => c.characId == 61);
 			int characId = icon.characId, exp = run.Account.characs[characId], passes = run.Account.items[100004];
 			lobby.OnClickCharac(null, icon);
 			GameRun.Until(() => CharacBookLobby.Instance.characInformWindow.gameObject.activeSelf);
