@@ -190,6 +190,12 @@ public class LobbyTests
 			ChangeNicknameWindow nick = null;
 			GameRun.Until(() => (nick = ChangeNicknameWindow.Instance) != null);
 			nick.ShowInputWindow();
+			// A name with a word of the bad-word list is refused.
+			nick.input.value = "나는바보";
+			UnityPlayer.Run(1f);
+			nick.OnInputData();
+			UnityPlayer.Run(1f);
+			Assert.True(nick.badWordObj.activeSelf);
 			nick.input.value = "Renamed";
 			UnityPlayer.Run(1f);
 			nick.OnInputData();
