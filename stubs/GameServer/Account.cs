@@ -86,7 +86,7 @@ namespace GameServer
 			Reset();
 			if (returningPlayer)
 			{
-				name = "Player";
+				name = GooglePlayGames.PlayGamesPlatform.PlayerIdSetting;
 				tutoLevel = ReturningTutoLevel;
 				PlayedAWhile();
 				// the temples of chapters 1 to 3 (a temple's id is its chapter), last collected an hour
@@ -96,17 +96,18 @@ namespace GameServer
 			}
 		}
 
-		// A player who has played a while: stages 1 to 12 cleared, a climb-top run and an abyss
-		// floor, a max-level red weapon pair (transcend), a max-level artifact pair (grade-up),
-		// goddess 2 with her exp full and her quest's materials (the game's table), medals for
-		// skill points.
+		// A player who has played a while: stages 1 to 76 cleared (the temples open, SelectStageItem),
+		// a climb-top run and an abyss floor, a max-level red weapon pair and the gold of its first
+		// transcend, a max-level artifact pair (grade-up), goddess 2 with her exp full and her
+		// quest's materials and the gold temple's first level-up materials (the game's tables),
+		// medals for skill points.
 		void PlayedAWhile()
 		{
-			for (int s = 1; s <= 12; s++) { stageClears[s] = 1; stageBestSecs[s] = 300; }
+			for (int s = 1; s <= 76; s++) { stageClears[s] = 1; stageBestSecs[s] = 300; }
 			// stage 1's heroes, Valkyrie (100), bought in Tuto3, and the units stages 3 and 4 lead
 			// to compose (10, 22, 50, 100; 11): a unit not owned is not composed into
 			foreach (int c in TutoHeroes.Concat(new[] { 100, 10, 22, 11 })) characs[c] = 10;
-			stageLevel = 12;
+			stageLevel = 76;
 			climbScore = new[] { 0, 30, 600, 100, 10, 50, 0, 0 };
 			abyssLevel = 1001; abyssPlayTime = 600;
 			for (int i = 0; i < 2; i++)
@@ -116,9 +117,12 @@ namespace GameServer
 			}
 			GoddessLobby table = (GoddessLobby)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(GoddessLobby));
 			goddess.Add(new[] { 2, 1, table.GetGoddessNeedExp(2, 1) });
-			int[] mats = table.GetNeedQuestMats(2, 1);
-			for (int i = 0; i + 1 < mats.Length; i += 2)
-				items[mats[i]] = (items.TryGetValue(mats[i], out int n) ? n : 0) + mats[i + 1];
+			money["gold"] += TranscendPrices[0];
+			WorldMapLobby temple = (WorldMapLobby)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(WorldMapLobby));
+			foreach (int[] mats in new[] { table.GetNeedQuestMats(2, 1), temple.GetTempleNeedLevelUpMats(1, 1) })
+				for (int i = 0; i + 1 < mats.Length; i += 2)
+					if (mats[i] == 5000) money["gold"] += mats[i + 1];
+					else items[mats[i]] = (items.TryGetValue(mats[i], out int n) ? n : 0) + mats[i + 1];
 			money["medal"] = 100;
 		}
 

@@ -45,7 +45,7 @@ public class CharacterTests
 	[Fact]
 	public void ACharacterIsNotBoughtWithTooLittleGoldOrTwice()
 	{
-		using (GameRun run = LobbyTests.ToLobby())
+		using (GameRun run = LobbyTests.ToLobby(a => a.money["gold"] = 10000))
 		{
 			GameRun.Live<LobbyEventReciever>().OnGoToCharacScene();
 			UnityPlayer.Run(0.5f);

@@ -59,45 +59,44 @@ public class DungeonTests
 	[Fact]
 	public void ATemplesLevelUpSpendsItsCostAndStartsItsBuild()
 	{
-		// A player far enough for the temples (stage 79 opens them), the gold temple at level 2 and
-		// just collected, with its level-up materials.
-		using (GameRun run = LobbyTests.Login(a => { a.stageLevel = 80; a.temples[0] = new[] { 1, 2, 0, GameServer.Account.Now, 0, 0, 0 }; a.money["gold"] = 30000; a.items[111004] = 40; a.items[101000] = 30; a.items[102000] = 10; }))
+		// The returning player is far enough for the temples (within 3 of stage 79) and holds the
+		// gold temple's (level 1) level-up materials.
+		using (GameRun run = LobbyTests.Login())
 		{
 			UnityPlayer.Run(3f);
-			// World map, chapter 1, its temple (stage 2100).
+			// World map, chapter 1 (the first tap collects its temple's store), its temple (stage 2100).
 			GameRun.Live<MainWindow>().OnGoToWorldMap();
 			UnityPlayer.Run(2f);
-			GameRun.Live<WorldMapWindow>().OnEnterChapter(1);
-			UnityPlayer.Run(1f);
+			for (int i = 0; i < 2; i++) { GameRun.Live<WorldMapWindow>().OnEnterChapter(1); UnityPlayer.Run(1f); }
 			SelectStageItem temple = Object.FindObjectsOfType(typeof(SelectStageItem)).Cast<SelectStageItem>().First(i => i.stageId == 2100);
 			temple.OnEnterStage(temple.stageId, temple.transform);
 			UnityPlayer.Run(2f);
 			TempleWindow window = StageInformLobby.Instance.stageWindow.stageItem.templeWindow;
 			Assert.True(window.gameObject.activeInHierarchy);
 
-			// Level 2 to 3 takes the gold and items the window shows.
+			// Level 1 to 2 takes the gold and items the window shows.
 			window.OnShow();
 			Assert.True(window.templeLevelUpWindow.label_StatusLabel.transform.parent.GetComponent<Collider>().enabled);
 			RewardItem[] cost = window.templeLevelUpWindow.grid.GetComponentsInChildren<RewardItem>(true).Where(c => c.gameObject.activeSelf).ToArray();
-			int gold = 30000 - int.Parse(cost.Single(c => c.rewardType == 5000).rewardAmoutLabel.text.Split('/')[1]);
+			int gold = run.Account.money["gold"] - int.Parse(cost.Single(c => c.rewardType == 5000).rewardAmoutLabel.text.Split('/')[1]);
 			window.templeLevelUpWindow.OnLetsStartLevelUp();
 			UnityPlayer.Run(2f);
 			Assert.Equal(gold, run.Account.money["gold"]);
 			Assert.Equal(gold, PlayerData.Instance.gold.Value);
-			Assert.Equal(4, cost.Length);
+			Assert.Equal(3, cost.Length);
 			Assert.All(cost.Where(c => c.rewardType != 5000), c => Assert.False(run.Account.items.ContainsKey(c.rewardType)));
 			// The build runs its time (the game's table) on the temple's timer.
 			Assert.True(window.restTimeSlider.gameObject.activeSelf);
 			TempleData building = PlayerData.Instance.templeDatas.First(t => t.id == 1);
 			Assert.Equal(1, building.upState);
-			int secs = 60 * WorldMapLobby.Instance.GetTempleNeedLevelUpMinute(1, 2);
+			int secs = 60 * WorldMapLobby.Instance.GetTempleNeedLevelUpMinute(1, 1);
 			Assert.InRange(building.lvUpEndTime - GameManager.Instance.CurTime, secs - 10, secs);
 
 			// Its completion before the build's time has passed is refused: the level stays.
 			window.OnLevelUp();
 			UnityPlayer.Run(1f);
-			Assert.Equal(2, run.Account.temples.First(t => t[0] == 1)[1]);
-			Assert.Equal(2, building.level);
+			Assert.Equal(1, run.Account.temples.First(t => t[0] == 1)[1]);
+			Assert.Equal(1, building.level);
 		}
 	}
 }

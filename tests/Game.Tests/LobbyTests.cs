@@ -65,7 +65,7 @@ public class LobbyTests
 		using (GameRun run = EnterLobby())
 		{
 			string[] labels = Labels();
-			Assert.Contains(run.Account.name, labels);
+			Assert.Contains(GooglePlayGames.PlayGamesPlatform.PlayerIdSetting, labels);
 			Assert.Contains(LobbyManager.Instance.Number2DotNumberStr(run.Account.money["gold"]), labels);
 			Assert.Contains(LobbyManager.Instance.Number2DotNumberStr(run.Account.money["jewel"]), labels);
 			Assert.Contains(run.Account.money["heart"] + "/" + run.Account.maxHeart, labels);

@@ -42,10 +42,10 @@ public class ShopTests
 			LobbyEventReciever lobby = OpenShop(1);
 			Buy(lobby, 2001);
 			Assert.Equal(490, run.Account.money["jewel"]);
-			Assert.Equal(11000, run.Account.money["gold"]);
+			Assert.Equal(67000, run.Account.money["gold"]);
 			Assert.Equal(490, PlayerData.Instance.jewel.Value);
-			Assert.Equal(11000, PlayerData.Instance.gold.Value);
-			Assert.Equal(LobbyManager.Instance.Number2DotNumberStr(11000), LobbyManager.Instance.defaultWindow.showGoldLabel.text);
+			Assert.Equal(67000, PlayerData.Instance.gold.Value);
+			Assert.Equal(LobbyManager.Instance.Number2DotNumberStr(67000), LobbyManager.Instance.defaultWindow.showGoldLabel.text);
 
 			// Tab 2: a chest for 1000 gold gives a weapon.
 			int weapons = run.Account.weapons.Count;
@@ -53,10 +53,10 @@ public class ShopTests
 			UnityPlayer.Run(1f);
 			AssertListed(2);
 			Buy(lobby, 3001);
-			Assert.Equal(10000, run.Account.money["gold"]);
+			Assert.Equal(66000, run.Account.money["gold"]);
 			Assert.Equal(weapons + 1, run.Account.weapons.Count);
 			Assert.True(LobbyManager.Instance.scene_Shop.buyAnimationWindow.gameObject.activeSelf);
-			Assert.Equal(10000, PlayerData.Instance.gold.Value);
+			Assert.Equal(66000, PlayerData.Instance.gold.Value);
 			Assert.Equal(run.Account.weapons.Count, PlayerData.Instance.weaponDatas.Count);
 		}
 	}
@@ -119,7 +119,7 @@ public class ShopTests
 
 			// Item 0 (one 101001) for the gold it shows; the server remembers it bought, as the list
 			// shows after a relaunch.
-			int id = shop.itemList[0].ItemData.itemId, have = run.Account.items.TryGetValue(id, out int n) ? n : 0, gold = 10000 - int.Parse(shop.itemList[0].itemCost.text);
+			int id = shop.itemList[0].ItemData.itemId, have = run.Account.items.TryGetValue(id, out int n) ? n : 0, gold = 66000 - int.Parse(shop.itemList[0].itemCost.text);
 			shop.OnClickItem(0);
 			LobbyManager.Instance.confirmWindow.OnConfirm();
 			UnityPlayer.Run(2f);

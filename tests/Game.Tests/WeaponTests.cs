@@ -150,8 +150,9 @@ public class WeaponTests
 	public void TranscendingAMaxLevelRedWeaponSpendsItsPriceAndTheMaterial()
 	{
 		// The returning player's two red (grade-6) weapons at their max level, 40; from transcend 0
-		// the game's table gives 1000 of 1000 points, a sure success, for 50000 gold.
-		using (GameRun run = LobbyTests.Login(a => a.money["gold"] = 60000))
+		// the game's table gives 1000 of 1000 points, a sure success, for 50000 gold, which the
+		// account holds without buying gold.
+		using (GameRun run = LobbyTests.Login())
 		{
 			LobbyEventReciever lobby = WeaponScreen();
 			lobby.OnShowTranscendWeaponTap();
@@ -164,8 +165,8 @@ public class WeaponTests
 			GameRun.Until(() => run.Account.weapons.Count(w => (int)w["weaponId"] == 300) == 1);
 			UnityPlayer.Run(0.5f);
 			Assert.Equal(1, (int)run.Account.weapons.First(w => (int)w["tableId"] == baseWd.weaponTableId)["transcend"]);
-			Assert.Equal(10000, run.Account.money["gold"]);
-			Assert.Equal(10000, PlayerData.Instance.gold.Value);
+			Assert.Equal(16000, run.Account.money["gold"]);
+			Assert.Equal(16000, PlayerData.Instance.gold.Value);
 			Assert.Equal(1, baseWd.transcendCount);
 			Assert.DoesNotContain(matWd, PlayerData.Instance.weaponDatas);
 		}
