@@ -65,7 +65,7 @@ public class LobbyTests
 		using (GameRun run = EnterLobby())
 		{
 			string[] labels = Labels();
-			Assert.Contains(run.Account.name, labels);
+			Assert.Contains(GooglePlayGames.PlayGamesPlatform.PlayerIdSetting, labels);
 			Assert.Contains(LobbyManager.Instance.Number2DotNumberStr(run.Account.money["gold"]), labels);
 			Assert.Contains(LobbyManager.Instance.Number2DotNumberStr(run.Account.money["jewel"]), labels);
 			Assert.Contains(run.Account.money["heart"] + "/" + run.Account.maxHeart, labels);
@@ -190,6 +190,12 @@ public class LobbyTests
 			ChangeNicknameWindow nick = null;
 			GameRun.Until(() => (nick = ChangeNicknameWindow.Instance) != null);
 			nick.ShowInputWindow();
+			// A name with a word of the bad-word list is refused.
+			nick.input.value = "나는바보";
+			UnityPlayer.Run(1f);
+			nick.OnInputData();
+			UnityPlayer.Run(1f);
+			Assert.True(nick.badWordObj.activeSelf);
 			nick.input.value = "Renamed";
 			UnityPlayer.Run(1f);
 			nick.OnInputData();
