@@ -18,11 +18,15 @@ public partial class GameStart
 	{
 		// Every reward icon is a copy of the rewardItem prefab.
 		UnityPlayer.PlaceholderContent(typeof(RewardItem), RewardItemContent);
-		// A popup's exit button closes the popup (its parent) through the scene's event receiver.
+		// A popup's exit button, shown with it, closes the popup (its parent) through the scene's
+		// event receiver.
 		UnityPlayer.PlaceholderContent(typeof(UIEventTrigger), g =>
 		{
 			if (g.name == "exitButton" && lobbyReceiver != null && g.transform.parent.GetComponent<SystemBackBase>() != null)
+			{
+				g.SetActive(true);
 				Wire(g.GetComponent<UIEventTrigger>().onClick, lobbyReceiver, "OnCloseParentObj", new EventDelegate.Parameter(g));
+			}
 		});
 		// Scene objects that carry a second script beside the one a field names.
 		UnityPlayer.PlaceholderContent(typeof(ChapterRewardItem), g => g.AddComponent<LScaleAnimation>());
@@ -67,10 +71,12 @@ public partial class GameStart
 			OptionWindow w = g.GetComponent<OptionWindow>();
 			w.notiCheck = new GameObject[3];
 			for (int i = 0; i < 3; i++) w.notiCheck[i] = Child<Transform>(w, "notiCheck" + i, true).gameObject;
-			// Its coupon window, with the code's input and its close button.
+			// Its coupon window, opened by the coupon button, with the code's input and its close button.
 			CouponManager coupon = Child<CouponManager>(w, "couponWindow", false);
+			Wire(Child<UIEventTrigger>(w, "couponButton", true).onClick, coupon, "ShowWindow");
 			coupon.input = Child<UIInput>(coupon, "input", true);
 			coupon.exitButton = Child<UIEventTrigger>(coupon, "exitButton", true);
+			Wire(coupon.exitButton.onClick, coupon, "OnCloseWindow");
 		});
 		// The nickname window's confirm button (a collider over its sprite).
 		Resources.RegisterPrefab("Lobby/Prefabs/Main/ChangeNicknameWindow", g =>

@@ -73,7 +73,9 @@ public class LobbyTests
 			Assert.Equal(1, run.Account.attendanceDay);
 			Assert.Contains(run.Account.posts, p => p[2] == 5000 && p[3] == 1000);
 			Assert.Equal(5000, Attendance.shownItemList[0].rewardType);
-			GameRun.Live<LobbyEventReciever>().OnCloseParentObj(Attendance.exitButton.gameObject);
+			// Its exit button shows with it and closes it.
+			Assert.True(Attendance.exitButton.gameObject.activeInHierarchy);
+			Attendance.exitButton.OnClick();
 			UnityPlayer.Run(1f);
 			Assert.False(Attendance.gameObject.activeSelf);
 			Assert.Empty(PlayerData.Instance.lobbyPopupDataList);
@@ -164,13 +166,12 @@ public class LobbyTests
 		}
 	}
 
-	// Enters a code in the option window's coupon window.
+	// Enters a code in the coupon window, opened by the option window's coupon button.
 	static void Coupon(string code, System.Func<bool> answered)
 	{
-		CouponManager coupon = GameRun.Live<OptionWindow>().GetComponentsInChildren<CouponManager>(true)[0];
-		coupon.ShowWindow();
-		coupon.input.value = code;
-		coupon.OnReceive();
+		GameRun.Live<OptionWindow>().GetComponentsInChildren<UIEventTrigger>().First(b => b.onClick.Exists(d => d.methodName == "ShowWindow")).OnClick();
+		Assert.True(Program.Run(new[] { "type", "CouponManager", code }));
+		Assert.True(Program.Run(new[] { "tap", "CouponManager", "OnReceive" }));
 		GameRun.Until(answered);
 	}
 
