@@ -148,7 +148,8 @@ public static class Program
 	// Calls a public method of the target, as the button wired to it would. An argument of an
 	// object type is a live object named as the target is (self: the target), given as its
 	// GameObject or its component of that type (its own, else the first under it); <object>.<field>
-	// is that object's field, bound to it as a button's parameter is (obj and field).
+	// is that object's field (an object in it given alike), bound to it as a button's parameter is
+	// (obj and field).
 	static bool Tap(Component target, string methodName, string[] args)
 	{
 		foreach (MethodInfo m in target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
@@ -167,11 +168,12 @@ public static class Program
 					if (owner != null)
 					{
 						bound[i] = new EventDelegate.Parameter { obj = owner, field = args[i].Substring(dot + 1) };
-						values[i] = Convert.ChangeType(bound[i].value, t, CultureInfo.InvariantCulture);
+						values[i] = bound[i].value is Component field && typeof(UnityEngine.Object).IsAssignableFrom(t) ? Given(field, t)
+							: Convert.ChangeType(bound[i].value, t, CultureInfo.InvariantCulture);
 						continue;
 					}
 					Component named = typeof(UnityEngine.Object).IsAssignableFrom(t) ? (args[i] == "self" ? target : Live(args[i])) : null;
-					values[i] = named != null ? (t == typeof(GameObject) ? named.gameObject : named.GetComponentsInChildren<Component>(true).FirstOrDefault(t.IsInstanceOfType) ?? throw new ArgumentException(args[i]))
+					values[i] = named != null ? Given(named, t)
 						: t.IsEnum ? Enum.Parse(t, args[i])
 						: Convert.ChangeType(args[i], t, CultureInfo.InvariantCulture);
 					bound[i] = new EventDelegate.Parameter(values[i]);
@@ -185,10 +187,21 @@ public static class Program
 		return false;
 	}
 
-	// The button's trigger: UIEventTrigger.clickAction sees the handler's name and arguments first
-	// and may refuse the call; a handler that throws is logged, as Unity logs it, and play goes on.
+	// An object given for a parameter of type t.
+	static object Given(Component c, Type t)
+	{
+		return t == typeof(GameObject) ? c.gameObject : c.GetComponentsInChildren<Component>(true).FirstOrDefault(t.IsInstanceOfType) ?? throw new ArgumentException(c.name);
+	}
+
+	// The button's trigger: NGUI sends no click to a disabled collider, so a handler whose wired
+	// buttons all have theirs off refuses; UIEventTrigger.clickAction sees the handler's name and
+	// arguments first and may refuse the call; a handler that throws is logged, as Unity logs it,
+	// and play goes on.
 	static void Press(Component target, MethodInfo m, object[] values, EventDelegate.Parameter[] bound)
 	{
+		Collider[] wired = UnityEngine.Object.FindObjectsOfType(typeof(UIEventTrigger)).Cast<UIEventTrigger>()
+			.Where(b => b.onClick.Any(d => d.target == target && d.methodName == m.Name)).Select(b => b.GetComponent<Collider>()).ToArray();
+		if (wired.Length > 0 && wired.All(c => c != null && !c.enabled)) return;
 		try
 		{
 			if (UIEventTrigger.clickAction != null)

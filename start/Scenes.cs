@@ -127,7 +127,12 @@ public partial class GameStart
 			cs.showConnecting_NoBlack = Child<ShowConnectingItem>(cs, "showConnecting_NoBlack", true);
 			Root<LobbyManager>();
 			TitleEventReceiver title = Root<TitleEventReceiver>();
-			title.accessTermsWindowObj = Child<AccessTermsWindow>(title, "accessTermsWindow", false).gameObject;
+			AccessTermsWindow terms = Child<AccessTermsWindow>(title, "accessTermsWindow", false);
+			title.accessTermsWindowObj = terms.gameObject;
+			// Its start button, off until both terms are ticked (OnCheck turns its collider on).
+			terms.collider = Child<BoxCollider>(terms, "startButton", true);
+			terms.collider.enabled = false;
+			Wire(terms.collider.gameObject.AddComponent<UIEventTrigger>().onClick, terms, "OnStart");
 			title.parentTf = Child<Transform>(title, "parentTf", true);
 			// items: the weapon and artifact tables kept in the inspector (exp and price per level,
 			// value per grade, percents), plainest working values; the prices are the server's.

@@ -219,7 +219,7 @@ public class PlayTests
 			int waves = ((int[])table["waveTimer"]).Length;
 			PlayManager pm = StartStage(PlainStage);
 			UIEventReceiver ui = GameRun.Live<UIEventReceiver>();
-			pm.OnX2(pm.playUI.x2ButtonSprite.gameObject);
+			Assert.True(Program.Run("tap UIEventReceiver OnX2 PlayUI.x2ButtonSprite".Split(' ')));
 			Assert.Equal(1.5f, Time.timeScale);
 			GameRun.Until(() => Units.Count == 4, 10);
 			Func<Transform, int, bool> press = (tf, idx) =>

@@ -15,6 +15,10 @@ public class TitleTests
 			Assert.Equal(0u, PlayerData.Instance.tutoLevel);
 			Assert.True(GameManager.Instance.characterInform.Count(c => c != null) > 1);
 			Assert.Contains(GameManager.Instance.monsterInform, m => m != null);
+			// One term ticked: the start button's collider is off, its tap refused.
+			Assert.True(Program.Run("tap AccessTermsWindow OnCheck 0 true".Split(' ')));
+			Assert.True(Program.Run("tap AccessTermsWindow OnStart".Split(' ')));
+			Assert.True(title.accessTermsWindowObj.activeSelf);
 		}
 	}
 
