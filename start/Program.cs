@@ -99,11 +99,10 @@ public static class Program
 		return false;
 	}
 
-	// A text shows when it has one and the objects above it are active (blank placeholder labels
-	// themselves start inactive).
+	// A text shows when it has one and its object is active in the hierarchy.
 	static bool Shown(Component c, string text)
 	{
-		return !string.IsNullOrEmpty(text) && (c.transform.parent == null || c.transform.parent.gameObject.activeInHierarchy);
+		return !string.IsNullOrEmpty(text) && c.gameObject.activeInHierarchy;
 	}
 
 	static Type ComponentType(string name)

@@ -100,6 +100,9 @@ public partial class GameStart
 	{
 		string url = server.Url;
 		PvpServerManager.gatePort = chatPort;
+		// A label or a text field that a field names stands on its window, shown with it: the code
+		// hides one by its own object.
+		foreach (Type t in new[] { typeof(UILabel), typeof(UIInput) }) UnityPlayer.PlaceholderContent(t, g => g.SetActive(true));
 
 		SceneManager.RegisterScene("Title", () =>
 		{

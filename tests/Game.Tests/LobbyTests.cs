@@ -52,11 +52,11 @@ public class LobbyTests
 
 	static CheckAttendanceWindow Attendance { get { return MainLobby.Instance.mainWindow.checkAttendanceWindow; } }
 
-	// The texts the screen shows: labels whose parent is active (as the start's "show").
+	// The texts the screen shows: labels active in the hierarchy (as the start's "show").
 	public static string[] Labels()
 	{
 		return Resources.FindObjectsOfTypeAll(typeof(UILabel)).Cast<UILabel>()
-			.Where(l => l.transform.parent == null || l.transform.parent.gameObject.activeInHierarchy).Select(l => l.text).ToArray();
+			.Where(l => l.gameObject.activeInHierarchy).Select(l => l.text).ToArray();
 	}
 
 	[Fact]
