@@ -100,6 +100,9 @@ public partial class GameStart
 	{
 		string url = server.Url;
 		PvpServerManager.gatePort = chatPort;
+		// A label or a text field that a field names stands on its window, shown with it: the code
+		// hides one by its own object.
+		foreach (Type t in new[] { typeof(UILabel), typeof(UIInput) }) UnityPlayer.PlaceholderContent(t, g => g.SetActive(true));
 
 		SceneManager.RegisterScene("Title", () =>
 		{
@@ -127,7 +130,12 @@ public partial class GameStart
 			cs.showConnecting_NoBlack = Child<ShowConnectingItem>(cs, "showConnecting_NoBlack", true);
 			Root<LobbyManager>();
 			TitleEventReceiver title = Root<TitleEventReceiver>();
-			title.accessTermsWindowObj = Child<AccessTermsWindow>(title, "accessTermsWindow", false).gameObject;
+			AccessTermsWindow terms = Child<AccessTermsWindow>(title, "accessTermsWindow", false);
+			title.accessTermsWindowObj = terms.gameObject;
+			// Its start button, off until both terms are ticked (OnCheck turns its collider on).
+			terms.collider = Child<BoxCollider>(terms, "startButton", true);
+			terms.collider.enabled = false;
+			Wire(terms.collider.gameObject.AddComponent<UIEventTrigger>().onClick, terms, "OnStart");
 			title.parentTf = Child<Transform>(title, "parentTf", true);
 			// items: the weapon and artifact tables kept in the inspector (exp and price per level,
 			// value per grade, percents), plainest working values; the prices are the server's.
