@@ -273,11 +273,12 @@ namespace GameServer
 				{ "waveTimer", Filled(waves, 40) }, { "bossWave", new[] { 4, 9 } }, { "startGenCharacs", new[] { 100, stageId == 1 ? 103 : 100, 101, stageId == 2 ? 106 : 102 }.Concat(TutoUnits.TryGetValue(stageId, out int[] units) ? units : new int[0]).ToArray() },
 				{ "monPath", new[] { new[] { -300, 200, 300, 200, 300, -200, -300, -200, -300, 200 } } },
 				{ "characPos", new[] { -100, 50, 0, 50, 100, 50, -100, -50, 0, -50, 100, -50 } },
-				// one monster a wave: index (wave - 1), id, attribute, scale%, lift%, shadow%, hp, def, speed%, gold;
+				// one monster a wave: index (wave - 1), id (its index: the row PvP looks a monster up by, as
+				// PvpMonsterManager does), attribute, scale%, lift%, shadow%, hp, def, speed%, gold;
 				// an abyss floor (1000-1999) adds its nucleus (390, AbyssStageManager's) at index 10;
 				// hp is 100 * chapter at the first wave and grows 10 * chapter * (id's last digit + 1) a wave
 				// (the chapter's last stage, id 9, 19, ..., 100 * chapter a wave), so the early stages are easier
-				{ "monsters", Enumerable.Range(0, stageId / 1000 == 1 ? 11 : waves).Select(w => new[] { w, stageId / 1000 == 1 && w == 10 ? 390 : 301 + w, w % 3, 100, 675, 80, 10 * chapter * (10 + (stageId % 10 + 1) * w), w, 250, 10 }) } };
+				{ "monsters", Enumerable.Range(0, stageId / 1000 == 1 ? 11 : waves).Select(w => new[] { w, stageId / 1000 == 1 && w == 10 ? 390 : w, w % 3, 100, 675, 80, 10 * chapter * (10 + (stageId % 10 + 1) * w), w, 250, 10 }) } };
 		}
 	}
 }

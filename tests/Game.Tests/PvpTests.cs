@@ -38,18 +38,24 @@ public class PvpTests
 				ChatTests.Until(() => PvpServerManager.Instance.isGameStart);
 				ChatTests.Until(() => { lock (heard) return heard.Any(m => m["type"].ToString() == "1"); });
 
-				// Both send game bytes. Its bytes: the frame header, then "game end, I lost"; this player wins.
+				// Both send game bytes. Its bytes: the frame header, its wave-2 monster's pop (a wave
+				// ahead: this side's copy of its monster is looked up by that id), then "game end, I
+				// lost"; this player wins.
 				PvpHeader.PvpSend pvpSend = new PvpHeader.PvpSend();
 				List<byte> bytes = new List<byte>();
 				byte curByte = 0;
 				int curCipher = 0;
+				int monIdx = System.Array.FindIndex(Singleton<PvpMonsterManager>.Instance.pvpMonRunArr, r => r != null), monId = StageManager.Instance.monsterInform[1].monId;
 				pvpSend.EncryptData(5, PlayManager.Instance.TimerFrame, ref bytes, ref curByte, ref curCipher);
+				foreach (int[] field in new[] { new[] { 2, 2 }, new[] { 2, 1 }, new[] { 2, monIdx }, new[] { 1, 1 }, new[] { 1, 0 }, new[] { 3, monId }, new[] { 2, 0 } })
+					pvpSend.EncryptData(field[0], field[1], ref bytes, ref curByte, ref curCipher);
 				pvpSend.EncryptData(2, 1, ref bytes, ref curByte, ref curCipher);
 				pvpSend.EncryptData(1, 0, ref bytes, ref curByte, ref curCipher);
 				pvpSend.AddLastByteToList(ref bytes, ref curByte, ref curCipher);
 				Send(bob, new JsonObject { { "type", 1 }, { "data", bytes.ToArray() } });
 				ChatTests.Until(() => PlayManager.Instance.IsGameEnd && PlayManager.Instance.gameOverObj != null);
 				Assert.StartsWith("GameClearObj", PlayManager.Instance.gameOverObj.name);
+				Assert.Equal(monId, Singleton<PvpMonsterManager>.Instance.pvpMonArr[monIdx].id);
 				GameRun.Until(() => GameRun.Scene == "Result");
 				bob.disconnect();
 			}
