@@ -254,9 +254,12 @@ namespace GameServer
 		// The second tutorial's stage (Stage2) waits for wave 11 (its last step, CheckBoss).
 		const int Tuto2Waves = 11;
 
-		// Stages 3 and 4, tutorials, also open with the materials of the units their scripts lead the
-		// player to compose (Stage3: 1+3, 6+3, 10+22+6, 50+61+52; Stage4: 1+4), as units 100 + id.
-		static readonly Dictionary<int, int[]> TutoUnits = new Dictionary<int, int[]> { { 3, new[] { 103, 106, 103, 106, 161, 152 } }, { 4, new[] { 104 } } };
+		// The stages' opening units, as units 100 + id: 0, 0, 1 and 2 (key 0); the tutorial stages'
+		// with the units their scripts lead: stage 1 a 3 (Stage1 composes it), stage 2 its unit 6
+		// (Stage2), stages 3 and 4 also the materials of the units they lead the player to compose
+		// (Stage3: 1+3, 6+3, 10+22+6, 50+61+52; Stage4: 1+4).
+		static readonly Dictionary<int, int[]> TutoUnits = new Dictionary<int, int[]> { { 0, new[] { 100, 100, 101, 102 } }, { 1, new[] { 100, 103, 101, 102 } },
+			{ 2, new[] { 100, 100, 101, 106 } }, { 3, new[] { 100, 100, 101, 102, 103, 106, 103, 106, 161, 152 } }, { 4, new[] { 100, 100, 101, 102, 104 } } };
 
 		// A stage costs 5 hearts, a climb-top stage (600-699) 20.
 		public static Dictionary<string, object> Stage(int stageId)
@@ -269,8 +272,7 @@ namespace GameServer
 				{ "clearConditionType", new[] { 0, 1, 2 }.Concat(heroes.Select(h => 0)).ToArray() }, { "rewardId", new[] { 5000, 5004, 5001 }.Concat(heroes).ToArray() },
 				{ "rewardCount", new[] { 500 * chapter, 10, 50 * chapter }.Concat(heroes.Select(h => 10)).ToArray() },
 				{ "clearConditionIdx", new[] { 0, 1, 2 }.Concat(heroes.Select(h => 0)).ToArray() }, { "clearCount", 0 }, { "firstBonusCount", 2 }, { "special", new int[0][] }, { "bossSkills", new int[0][] },
-				// stage 2, the second tutorial's stage, opens with the unit its script leads (6, Stage2)
-				{ "waveTimer", Filled(waves, 40) }, { "bossWave", new[] { 4, 9 } }, { "startGenCharacs", new[] { 100, stageId == 1 ? 103 : 100, 101, stageId == 2 ? 106 : 102 }.Concat(TutoUnits.TryGetValue(stageId, out int[] units) ? units : new int[0]).ToArray() },
+				{ "waveTimer", Filled(waves, 40) }, { "bossWave", new[] { 4, 9 } }, { "startGenCharacs", TutoUnits.TryGetValue(stageId, out int[] units) ? units : TutoUnits[0] },
 				{ "monPath", new[] { new[] { -300, 200, 300, 200, 300, -200, -300, -200, -300, 200 } } },
 				{ "characPos", new[] { -100, 50, 0, 50, 100, 50, -100, -50, 0, -50, 100, -50 } },
 				// one monster a wave: index (wave - 1), id (its index: the row PvP looks a monster up by, as
