@@ -39,8 +39,8 @@ namespace GameServer
 		static readonly StageInformLobby StageTable = Table<StageInformLobby>();
 		// The game's story-stage table (WorldMapLobby's, which its Init fills as it takes over the
 		// lobby's world map): the lobby's own, kept from a request sent while it lives, as a copy
-		// (the lobby's OnDestroy clears its fields, DestroyLink).
-		static WorldMapLobby Story;
+		// (the lobby's OnDestroy clears its fields, DestroyLink) taken once a live lobby.
+		static WorldMapLobby Story, StoryOf;
 		static readonly System.Reflection.MethodInfo KeptCopy = typeof(object).GetMethod("MemberwiseClone", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 		static readonly Dictionary<string, int> Coupons = new Dictionary<string, int> { { "WELCOME", 100 } };
 
@@ -369,8 +369,8 @@ namespace GameServer
 			if (!_routes.TryGetValue(protocol, out route))
 				throw new Fail(404);
 			a.CountHearts();
-			if (WorldMapLobby.Instance != null)
-				Story = (WorldMapLobby)KeptCopy.Invoke(WorldMapLobby.Instance, null);
+			if (WorldMapLobby.Instance != null && WorldMapLobby.Instance != StoryOf)
+				Story = (WorldMapLobby)KeptCopy.Invoke(StoryOf = WorldMapLobby.Instance, null);
 			return route(req);
 		}
 
