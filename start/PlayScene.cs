@@ -133,6 +133,8 @@ public partial class GameStart
 		// it: SortingOrder) that the skills make ahead (D0_SkillBase.PreInitFireObj); the heroes'
 		// attack particles are the shots of the units that shoot (Attack.ShootObj).
 		Resources.RegisterPrefab("Play/Particles/SkillParticles/Prefabs/*", g => Pooled(g, typeof(SortingOrder)));
+		// a boss's black hole (Mon_BlackHoleGenerator), which stuns the heroes around it when shot
+		Resources.RegisterPrefab("Play/Particles/SkillParticles/Prefabs/_boss_BlackHole", g => Pooled(g, typeof(SortingOrder), typeof(BlackHole)));
 		// those the heroes' straight shots fly (FireStraightFlyObj, TimerFireStraightFlyObj)
 		foreach (string shot in new[] { "swordEnergy", "swordEnergy_1", "swordEnergy_Red", "naturalEnergy", "guardEnergy", "baniEnergy", "PS373" })
 			Resources.RegisterPrefab("Play/Particles/SkillParticles/Prefabs/" + shot, g => g.AddComponent<StraightFlyObject>());

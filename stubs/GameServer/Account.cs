@@ -260,6 +260,17 @@ namespace GameServer
 		// (Stage3: 1+3, 6+3, 10+22+6, 50+61+52; Stage4: 1+4).
 		static readonly Dictionary<int, int[]> TutoUnits = new Dictionary<int, int[]> { { 0, new[] { 100, 100, 101, 102 } }, { 1, new[] { 100, 103, 101, 102 } },
 			{ 2, new[] { 100, 100, 101, 106 } }, { 3, new[] { 100, 100, 101, 102, 103, 106, 103, 106, 161, 152 } }, { 4, new[] { 100, 100, 101, 102, 104 } } };
+		// The bosses' skills, each as PlayManager.GetMonSkillFromArrayData reads it (its id, then its
+		// values: frames, percents, counts, a BuffType or DebuffType; a monster's haste, defence and
+		// magic resistance are debuffs of a negative level), in the order its switch lists them;
+		// from stage 11 on (after the tutorial stages) wave 5's and wave 10's bosses carry them
+		// in turn, two a stage (stages 11 to 30 carry each).
+		static readonly int[][] BossSkills = {
+			new[] { 901 }, new[] { 902, 1200, 2 }, new[] { 903, 50, -50 }, new[] { 904, 50, 50 }, new[] { 905, 30, 600 }, new[] { 906, 2 }, new[] { 907, 30, 600 },
+			new[] { 908, 30, 5 }, new[] { 909, 7, 20 }, new[] { 910, 3, 20 }, new[] { 911, 21, 20 }, new[] { 912, 23, 20 }, new[] { 913, 11, 20 }, new[] { 914, 19, 20 },
+			new[] { 915, 600, 10, 1 }, new[] { 916, 20 }, new[] { 917 }, new[] { 918, 900, 1, 120 }, new[] { 919, 900 }, new[] { 920 }, new[] { 921, 8, -20 }, new[] { 922 },
+			new[] { 926, 8 }, new[] { 307, 1 }, new[] { 308, -20 }, new[] { 309, -20 }, new[] { 306, -20 }, new[] { 313 }, new[] { 314 }, new[] { 315 }, new[] { 317 },
+			new[] { 318 }, new[] { 319 }, new[] { 320 }, new[] { 985, 7, 10, 20 }, new[] { 986, 7, 10, 20 }, new[] { 987, 3, 10, 20 }, new[] { 988, 3, 10, 20 }, new[] { 989, 17, 10, 20 } };
 
 		// A stage costs 5 hearts, a climb-top stage (600-699) 20.
 		public static Dictionary<string, object> Stage(int stageId)
@@ -271,7 +282,8 @@ namespace GameServer
 				{ "heart_bundleId", new[] { stageId / 100 == 6 ? 20 : 5, 0 } }, { "tw_ml_wmc_if", new[] { waves, 60, 10, 60 } }, { "waveExp", 10 * chapter }, { "waveGold", 50 * chapter },
 				{ "clearConditionType", new[] { 0, 1, 2 }.Concat(heroes.Select(h => 0)).ToArray() }, { "rewardId", new[] { 5000, 5004, 5001 }.Concat(heroes).ToArray() },
 				{ "rewardCount", new[] { 500 * chapter, 10, 50 * chapter }.Concat(heroes.Select(h => 10)).ToArray() },
-				{ "clearConditionIdx", new[] { 0, 1, 2 }.Concat(heroes.Select(h => 0)).ToArray() }, { "clearCount", 0 }, { "firstBonusCount", 2 }, { "special", new int[0][] }, { "bossSkills", new int[0][] },
+				{ "clearConditionIdx", new[] { 0, 1, 2 }.Concat(heroes.Select(h => 0)).ToArray() }, { "clearCount", 0 }, { "firstBonusCount", 2 }, { "special", new int[0][] },
+				{ "bossSkills", stageId > 10 && stageId < 500 ? new[] { 0, 1 }.Select(b => BossSkills[(2 * (stageId - 11) + b) % BossSkills.Length]).ToArray() : new int[0][] },
 				{ "waveTimer", Filled(waves, 40) }, { "bossWave", new[] { 4, 9 } }, { "startGenCharacs", TutoUnits.TryGetValue(stageId, out int[] units) ? units : TutoUnits[0] },
 				{ "monPath", new[] { new[] { -300, 200, 300, 200, 300, -200, -300, -200, -300, 200 } } },
 				{ "characPos", new[] { -100, 50, 0, 50, 100, 50, -100, -50, 0, -50, 100, -50 } },

@@ -122,12 +122,14 @@ public class PlayTests
 		}
 	}
 
+	// Stage 11 (2-1): its first boss carries the server's first boss skill, which makes the other
+	// monsters immune to damage.
 	[Fact]
 	public void WavesPopMonstersOnTheTimerABossWaveOpensItsPortalAndTheLimitEndsTheGame()
 	{
 		using (GameRun run = new GameRun(true))
 		{
-			PlayManager pm = StartStage(PlainStage);
+			PlayManager pm = StartStage(11);
 			StageManager sm = StageManager.Instance;
 			Assert.Equal(0, pm.StageLevel.Value);
 			// Nobody will fight: the opening units are sold before the first wave.
@@ -161,6 +163,7 @@ public class PlayTests
 			GameRun.Until(() => MonsterManager.Instance.monsterList.Any(m => m.hp.isBoss), 5);
 			Assert.Equal(sm.monsterInform[sm.bossWave[0]].monId, MonsterManager.Instance.monsterList.First(m => m.hp.isBoss).id);
 			Assert.Equal(1, MonsterManager.Instance.monsterList.Count(m => m.hp.isBoss));
+			GameRun.Until(() => MonsterManager.Instance.monsterList.Where(m => !m.hp.isBoss).All(m => m.Buffs.Any(b => b.debuffType == DebuffType.antiDamage)), 1);
 
 			// With nobody fighting, the field fills up until the count passes the limit: game over.
 			while (pm.timerStatus != (int)PlayManager.TimerStatus.GAMEOVER)
@@ -171,7 +174,7 @@ public class PlayTests
 			}
 			Assert.True(Monsters - pm.EventObjCount > sm.MaxMonCount.Value);
 			int lastWave = pm.StageLevel.Value, gold = run.Account.money["gold"], exp = run.Account.money["exp"], level = run.Account.level;
-			System.Collections.Generic.Dictionary<string, object> table = GameServer.Account.Stage(PlainStage);
+			System.Collections.Generic.Dictionary<string, object> table = GameServer.Account.Stage(11);
 
 			// The game-over screen leads to the result screen, which asks the server for the
 			// waves' rewards: they are added to the account and to PlayerData.
