@@ -207,6 +207,8 @@ public partial class GameStart
 		});
 		foreach (string ev in new[] { "mon_Stone", "mon_E_Crystal", "mon_E_Crip0" })
 			Resources.RegisterPrefab("Play/Event/Prefabs/" + ev, g => Unit(g, Character.CharacType.Monster | Character.CharacType.Event, typeof(Hp), typeof(MonsterRun), typeof(GiveGoldWhenDie)));
+		// a special stage's rules, shown from the stop menu (SpecialStageManager)
+		Resources.RegisterPrefab("Play/UI/Prefabs/ShowSpecialInform", g => ShownParts(g.AddComponent<ShowSpecialInformItem>(), 0));
 		Resources.RegisterPrefab("Play/UI/Prefabs/ShowGoal", g =>
 		{
 			g.GetComponent<ShowGoal>().moveArrow = Part(g, "moveArrow", typeof(SlicedSprite));

@@ -271,6 +271,10 @@ namespace GameServer
 			new[] { 915, 600, 10, 1 }, new[] { 916, 20 }, new[] { 917 }, new[] { 918, 900, 1, 120 }, new[] { 919, 900 }, new[] { 920 }, new[] { 921, 8, -20 }, new[] { 922 },
 			new[] { 926, 8 }, new[] { 307, 1 }, new[] { 308, -20 }, new[] { 309, -20 }, new[] { 306, -20 }, new[] { 313 }, new[] { 314 }, new[] { 315 }, new[] { 317 },
 			new[] { 318 }, new[] { 319 }, new[] { 320 }, new[] { 985, 7, 10, 20 }, new[] { 986, 7, 10, 20 }, new[] { 987, 3, 10, 20 }, new[] { 988, 3, 10, 20 }, new[] { 989, 17, 10, 20 } };
+		// The special dungeons' rules (a daily 500-599, a descend 10000-), as SpecialStageManager reads
+		// them: at most 8 units and the grade upgrade 20% cheaper (1), knights' attack +10 (2), and
+		// from wave 1 every second wave's monsters elite with hp regen (3).
+		static readonly string[][] Specials = { new[] { "1", "1,8", "3,20" }, new[] { "2", "3,1,10" }, new[] { "3", "1,1,2,7,50" } };
 
 		// A stage costs 5 hearts, a climb-top stage (600-699) 20.
 		public static Dictionary<string, object> Stage(int stageId)
@@ -282,7 +286,8 @@ namespace GameServer
 				{ "heart_bundleId", new[] { stageId / 100 == 6 ? 20 : 5, 0 } }, { "tw_ml_wmc_if", new[] { waves, 60, 10, 60 } }, { "waveExp", 10 * chapter }, { "waveGold", 50 * chapter },
 				{ "clearConditionType", new[] { 0, 1, 2 }.Concat(heroes.Select(h => 0)).ToArray() }, { "rewardId", new[] { 5000, 5004, 5001 }.Concat(heroes).ToArray() },
 				{ "rewardCount", new[] { 500 * chapter, 10, 50 * chapter }.Concat(heroes.Select(h => 10)).ToArray() },
-				{ "clearConditionIdx", new[] { 0, 1, 2 }.Concat(heroes.Select(h => 0)).ToArray() }, { "clearCount", 0 }, { "firstBonusCount", 2 }, { "special", new int[0][] },
+				{ "clearConditionIdx", new[] { 0, 1, 2 }.Concat(heroes.Select(h => 0)).ToArray() }, { "clearCount", 0 }, { "firstBonusCount", 2 },
+				{ "special", stageId / 100 == 5 || stageId / 10000 == 1 ? Specials : new string[0][] },
 				{ "bossSkills", stageId > 10 && stageId < 500 ? new[] { 0, 1 }.Select(b => BossSkills[(2 * (stageId - 11) + b) % BossSkills.Length]).ToArray() : new int[0][] },
 				{ "waveTimer", Filled(waves, 40) }, { "bossWave", new[] { 4, 9 } }, { "startGenCharacs", TutoUnits.TryGetValue(stageId, out int[] units) ? units : TutoUnits[0] },
 				{ "monPath", new[] { new[] { -300, 200, 300, 200, 300, -200, -300, -200, -300, 200 } } },

@@ -13,7 +13,7 @@ public class DungeonTests
 		using (GameRun run = LobbyTests.ToLobby())
 		{
 			// The server's schedule runs a descend and a daily dungeon: their banners are open and
-			// each enters its stage.
+			// each enters its stage, whose window shows its special rules' kinds.
 			LobbyManager.Instance.scene_Main.OnGoToSpecialDungeonScene();
 			UnityPlayer.Run(1f);
 			SpecialDungeonWindow dungeons = LobbyManager.Instance.scene_SpecialDungeon;
@@ -27,6 +27,7 @@ public class DungeonTests
 				UnityPlayer.Run(1f);
 				Assert.Equal(daily ? IngameStageType.daily : IngameStageType.descend, GameManager.Instance.GetIngameStageType(SelectStageLobby.Instance.SelectStageId.Value));
 				Assert.Equal(Localization.Get(daily ? "@DailyDungeon" : "@DescendDungeon"), stage.titleLabel.text);
+				Assert.Equal(new[] { "icon_Special1", "icon_Special2", "icon_Special3" }, stage.descendWindow.specialInformItems.Where(i => i.gameObject.activeSelf).Select(i => i.iconSprite.spriteName));
 				LobbyManager.Instance.PopStage(true);
 				UnityPlayer.Run(1f);
 			}
