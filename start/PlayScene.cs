@@ -135,6 +135,8 @@ public partial class GameStart
 		// it: SortingOrder) that the skills make ahead (D0_SkillBase.PreInitFireObj); the heroes'
 		// attack particles are the shots of the units that shoot (Attack.ShootObj).
 		Resources.RegisterPrefab("Play/Particles/SkillParticles/Prefabs/*", g => Pooled(g, typeof(SortingOrder)));
+		// a boss's black hole (Mon_BlackHoleGenerator), which stuns the heroes around it when shot
+		Resources.RegisterPrefab("Play/Particles/SkillParticles/Prefabs/_boss_BlackHole", g => Pooled(g, typeof(SortingOrder), typeof(BlackHole)));
 		// those the heroes' straight shots fly (FireStraightFlyObj, TimerFireStraightFlyObj)
 		foreach (string shot in new[] { "swordEnergy", "swordEnergy_1", "swordEnergy_Red", "naturalEnergy", "guardEnergy", "baniEnergy", "PS373" })
 			Resources.RegisterPrefab("Play/Particles/SkillParticles/Prefabs/" + shot, g => g.AddComponent<StraightFlyObject>());
@@ -207,6 +209,8 @@ public partial class GameStart
 		});
 		foreach (string ev in new[] { "mon_Stone", "mon_E_Crystal", "mon_E_Crip0" })
 			Resources.RegisterPrefab("Play/Event/Prefabs/" + ev, g => Unit(g, Character.CharacType.Monster | Character.CharacType.Event, typeof(Hp), typeof(MonsterRun), typeof(GiveGoldWhenDie)));
+		// a special stage's rules, shown from the stop menu (SpecialStageManager)
+		Resources.RegisterPrefab("Play/UI/Prefabs/ShowSpecialInform", g => ShownParts(g.AddComponent<ShowSpecialInformItem>(), 0));
 		Resources.RegisterPrefab("Play/UI/Prefabs/ShowGoal", g =>
 		{
 			g.GetComponent<ShowGoal>().moveArrow = Part(g, "moveArrow", typeof(SlicedSprite));
