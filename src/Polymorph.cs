@@ -185,12 +185,12 @@ public sealed class Polymorph : D1_SkillAttackBase
             {
                     _skillConditionType,
                     false,
-                    FinalPercent.Value }, null, null));
+                    FinalPercent.Value, null, null, null, null }, null, null));
 
         list.Add(new InformData(
             SkillInformType.InformA,
             "Str_Inform",
-            new object[] { },
+            new object[] { null, null, null, null },
             this.GetType(),
             this));
 

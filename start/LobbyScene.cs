@@ -190,8 +190,9 @@ public partial class GameStart
 		{
 			// shop: the play manager, which outside play keeps lobby characters' skills (the abyss
 			// boss's skill icons, the character book's attack); it wakes before the lobby manager,
-			// whose Awake sets the time scale back to 1 after it.
-			Root<PlayManager>();
+			// whose Awake sets the time scale back to 1 after it. One buff particle a buff kind, as in
+			// Play.
+			Root<PlayManager>().MAX_BUFF_TYPE_COUNT = 19;
 			LobbyManager lm = Root<LobbyManager>();
 			// The UI root with its anchor, where windows loaded at run time are put.
 			lm.rootTf = new GameObject("UI Root").transform;
@@ -555,6 +556,8 @@ public partial class GameStart
 		CharacInformWindow ciw = lm.characInformWindow.GetComponent<CharacInformWindow>();
 		ciw.character = Child<LobbyCharacSprite>(ciw, "character", true);
 		ciw.character.gameObject.AddComponent<Character>();
+		// and its attack, which the skills shown hook
+		ciw.character.gameObject.AddComponent<Attack>();
 		ciw.grades = Children<Transform>(ciw, "grade", 7, true);
 		ciw.skillIcons = Children<UISprite>(ciw, "skillIcon", 4, true);
 		ciw.tapObjs = Objects<Transform>(ciw, "tap", 3);

@@ -56,7 +56,8 @@ namespace GameServer
 				{ "ReqResourceLog", r => D() },
 				{ "ReqPurchaseLog", r => D() },
 				{ "ReqSuccessEffectPreCheck", r => D() },
-				{ "ReqGetCharacEvolveData", r => D("evolve", Enumerable.Range(0, 500).Select(id => IsCharac(id) ? Enumerable.Repeat("1\t1\t1", 5).ToArray() : new string[0])) },
+				// every character's (0-389, as ReqGetCharacData's) five evolve levels
+				{ "ReqGetCharacEvolveData", r => D("evolve", Enumerable.Range(0, 500).Select(id => id < 390 ? Enumerable.Repeat("1\t1\t1", 5).ToArray() : new string[0])) },
 				{ "ReqGetCharacWeaponMagicData", r => D(
 					"weapons", Table().Select(id => new[] { id, 100 * Account.Grade(id), 10 }),
 					"characPrices", Table().Select(CharacPrices),
@@ -395,7 +396,6 @@ namespace GameServer
 		}
 		static IEnumerable<int[]> Pairs(Dictionary<int, int> d) { return d.Select(kv => new[] { kv.Key, kv.Value }); }
 		static IEnumerable<int> Table() { return Enumerable.Range(1, 6).SelectMany(g => Enumerable.Range(Account.GradeBase[g], Account.Jobs)); }
-		static bool IsCharac(int id) { return Table().Contains(id); }
 		static string Key(int rewardType) { return rewardType == 5000 ? "gold" : rewardType == 5001 ? "exp" : rewardType == 5002 ? "ticket" : rewardType == 5003 ? "heart" : rewardType == 5004 ? "jewel" : rewardType == 5005 ? "medal" : rewardType == 5006 ? "powder" : "item"; }
 		bool Ability(int id) { return (a.abillity[id < 64 ? 3 : 4] & 1L << (id % 64)) != 0; }
 		// A reward of a type (a RewardType or an item id) and count.

@@ -95,6 +95,24 @@ public class CharacterTests
 			Assert.Equal(passes - 1, run.Account.items[100004]);
 			Assert.Equal(exp + 50, GameManager.Instance.characterInform[characId].EvolveExp);
 			Assert.Equal(passes - 1, PlayerData.Instance.invenItemDatas.First(i => i.itemId == 100004).ItemCount);
+
+			// Every character's inform window opens and closes (its skills hook the window's
+			// character's attack and the buff particles), with no exception logged.
+			bool thrown = false;
+			Application.logMessageReceived += (text, stack, type) => thrown |= type == LogType.Exception;
+			for (int tab = 0; tab < GameServer.Account.Jobs; tab++)
+			{
+				lobby.OnCharacTap(true, tab, CharacLobby.Instance.characWindow.taps[tab].transform);
+				foreach (CharacIconItem each in CharacLobby.Instance.characWindow.udp2.GetComponentsInChildren<CharacIconItem>())
+				{
+					CharacBookLobby.Instance.ShutDownCharacInform();
+					Assert.False(CharacBookLobby.Instance.characInformWindow.gameObject.activeSelf);
+					lobby.OnClickCharac(null, each);
+					GameRun.Until(() => CharacBookLobby.Instance.characInformWindow.gameObject.activeSelf, 2);
+					UnityPlayer.Run(0.1f);
+				}
+			}
+			Assert.False(thrown);
 		}
 	}
 }
