@@ -385,6 +385,8 @@ public partial class GameStart
 		abyss.illerSprite.atlas.spriteMaterial = new Material(new Shader());
 		abyss.dungeonListUIs = new[] { Child<Transform>(abyss, "dungeonList", true).gameObject, Child<Transform>(abyss, "bossSkills", true).gameObject };
 		abyss.rankingListUIs = new[] { abyss.udp.gameObject };
+		// Its tabs: the floors and the ranking.
+		for (int i = 0; i < 2; i++) Tab(abyss, "tab", i, 3, "OnTapRank");
 		// The special dungeons' three banners (descend, daily, black market), a serialized private
 		// field as the scene file sets it.
 		SpecialDungeonWindow dungeons = lm.scene_SpecialDungeon = Child<SpecialDungeonWindow>(lm, "scene_SpecialDungeon", false);
@@ -504,11 +506,7 @@ public partial class GameStart
 		spw.udp2.TemplatePrefab = Clicked<SkillItem>("skillItem", receiver, "OnClickSkillPointIcon");
 		spw.udp2.gridObj = Child<UIGrid>(spw.udp2, "grid", true).gameObject;
 		for (int i = 0; i < 2; i++)
-		{
-			Transform tap = Child<Transform>(spw, "Tap" + i, true);
-			Child<UISprite>(tap, "image", true);
-			Child<UILabel>(tap, "label", true);
-		}
+			Tab(spw, "Tap", i, 2, "OnTap").startsActive = i == 0; // the first on, as the screen opens
 
 		// The goddess screen: its list of goddesses, the inform window (five abilities, the present
 		// and quest buttons' labels on colliders), the present window (gift slots, runes list,
@@ -671,6 +669,18 @@ public partial class GameStart
 		ShowWeaponItem item = Child<ShowWeaponItem>(window, name, true);
 		item.grades = Objects<Transform>(item, "grade", 7);
 		return item;
+	}
+
+	// A window's tab: a toggle of the group, over its image and label, whose change calls the
+	// window's method with its state, its index and itself.
+	static UIToggle Tab(MonoBehaviour window, string name, int i, int group, string method)
+	{
+		UIToggle tab = Child<UIToggle>(window, name + i, true);
+		tab.group = group;
+		Wire(tab.onChange, window, method, new EventDelegate.Parameter { obj = tab, field = "value" }, new EventDelegate.Parameter(i), new EventDelegate.Parameter(tab.transform));
+		Child<UISprite>(tab, "image", true);
+		Child<UILabel>(tab, "label", true);
+		return tab;
 	}
 
 	static T[] Children<T>(Component parent, string name, int count, bool active) where T : Component

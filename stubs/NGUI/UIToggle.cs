@@ -1,6 +1,7 @@
 // Stand-in for NGUI's UIToggle: an on/off button. A click flips it; toggles sharing a group number
 // (not 0) work as radio buttons: turning one on turns the others off, and clicking the one that is
-// on leaves it on unless optionCanBeNone. Each change of value runs onChange.
+// on leaves it on unless optionCanBeNone. Each change of value runs onChange; one that starts active
+// turns on at its Start.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -11,6 +12,7 @@ public class UIToggle : MonoBehaviour
 	// Inspector data.
 	public int group = 0;
 	public bool optionCanBeNone = false;
+	public bool startsActive = false;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
 	[SerializeField] bool mIsActive = false;
@@ -22,6 +24,11 @@ public class UIToggle : MonoBehaviour
 		{
 			if (group == 0 || value || optionCanBeNone) Set(value);
 		}
+	}
+
+	void Start()
+	{
+		if (startsActive) value = true;
 	}
 
 	void OnEnable()

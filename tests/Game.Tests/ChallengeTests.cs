@@ -80,6 +80,11 @@ public class ChallengeTests
 			Assert.Equal(run.Account.abyssLevel - 1000, abyss.rankingDatas[1].floor);
 			Assert.Equal(run.Account.abyssPlayTime, abyss.rankingDatas[1].accuPlayTime);
 			Assert.Contains(abyss.udp.gridObj.GetComponentsInChildren<TopRankItem>(), r => r.nameLabel.text == run.Account.name);
+			// Its floors' tab hides the ranking, its ranking's tab shows it again.
+			abyss.OnTapRank(true, 0, abyss.transform.Find("tab0"));
+			Assert.False(abyss.udp.gameObject.activeSelf);
+			abyss.OnTapRank(true, 1, abyss.transform.Find("tab1"));
+			Assert.True(abyss.udp.gameObject.activeSelf);
 
 			// The floor below, cleared, shows no heart cost and starts for none.
 			abyss.OnNext(true);

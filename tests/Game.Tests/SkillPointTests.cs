@@ -5,15 +5,12 @@ using Xunit;
 // The skill point screen, from a returning player's start into the Lobby.
 public class SkillPointTests
 {
-	// The skill point screen's first tab, and its skill 0 in the list.
+	// The skill point screen, which opens on its first tab, and its skill 0 in the list.
 	static SkillItem OpenFirstSkill(LobbyEventReciever lobby)
 	{
 		lobby.OnGoToSkillPointScene();
 		UnityPlayer.Run(0.5f);
-		SkillPointWindow window = SkillPointLobby.Instance.skillPointWindow;
-		window.OnTap(true, 0, window.transform.Find("Tap0"));
-		UnityPlayer.Run(0.2f);
-		return window.udp2.gridObj.GetComponentsInChildren<SkillItem>().First(s => s.skillPointBase.id == 0);
+		return SkillPointLobby.Instance.skillPointWindow.udp2.gridObj.GetComponentsInChildren<SkillItem>().First(s => s.skillPointBase.id == 0);
 	}
 
 	[Fact]
