@@ -486,6 +486,9 @@ public partial class GameStart
 		abw.udp2.gridObj = Child<UIGrid>(abw.udp2, "grid", true).gameObject;
 		abw.slotTf = Child<Transform>(abw, "slots", true);
 		abw.statusLabel = Child<UILabel>(Child<BoxCollider>(abw, "equipButton", false), "status", true);
+		// Its slot window's open button, as the equip button.
+		abw.openSlotWindow = Child<OpenAbillitySlotWindow>(abw, "openSlotWindow", false);
+		abw.openSlotWindow.label_Status = Child<UILabel>(Child<BoxCollider>(abw.openSlotWindow, "openButton", true), "status", true);
 
 		// The skill points' data prefabs (the folder holds only these, with the peak marker, a plain
 		// marker without the battle's ShowPeak script): the skills of the first tab, learnable from

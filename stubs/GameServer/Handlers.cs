@@ -30,13 +30,14 @@ namespace GameServer
 		// The game's temple table (WorldMapLobby: reward, level-up materials and minutes), an object
 		// made without its constructor, which would take the lobby's world map over.
 		static readonly WorldMapLobby TempleTable = Table<WorldMapLobby>();
-		// The game's weapon, artifact, item and stage tables (WeaponDataManager with the inspector's
-		// tables the start gives it, MagicDataManager, InventoryDataManager, StageInformLobby's ticket
-		// count), made the same way.
+		// The game's weapon, artifact, item, stage and ability slot tables (WeaponDataManager with the
+		// inspector's tables the start gives it, MagicDataManager, InventoryDataManager,
+		// StageInformLobby's ticket count, AbillityLobby), made the same way.
 		static readonly WeaponDataManager WeaponTable = WeaponTableOf();
 		static readonly MagicDataManager MagicTable = Table<MagicDataManager>();
 		static readonly InventoryDataManager ItemTable = Table<InventoryDataManager>();
 		static readonly StageInformLobby StageTable = Table<StageInformLobby>();
+		static readonly AbillityLobby SlotTable = Table<AbillityLobby>();
 		// The game's story-stage table (WorldMapLobby's, which its Init fills as it takes over the
 		// lobby's world map): the lobby's own, kept from a request sent while it lives, as a copy
 		// (the lobby's OnDestroy clears its fields, DestroyLink).
@@ -235,7 +236,10 @@ namespace GameServer
 					bool isExtraction = Int(r, "isExtraction") > 0;
 					int price = ids.Sum(id => Price(false, Find(a.magics, id), isExtraction));
 					return D("uses", Take("magic", ids), "rewards", Give(isExtraction ? "powder" : "gold", price)); } },
-				{ "ReqGetCanUnlockAbillity", r => Merge(State(), D("cantUnlockSlots", Enumerable.Range(1, 24).Where(i => (a.abillity[0] & (1L << i)) == 0))) },
+				// The locked slots not yet for sale: those with a condition in the game's table
+				// (AbillityLobby), of which only the user level is checked (the others count as unmet).
+				{ "ReqGetCanUnlockAbillity", r => Merge(State(), D("cantUnlockSlots", Enumerable.Range(1, 24).Where(i => (a.abillity[0] & (1L << i)) == 0
+					&& SlotTable.GetUnLockCondition(i) is UnLockCondition c && c.unLockType != UnLockType.none && (c.unLockType != UnLockType.reachExpRank || a.level < c.value)))) },
 				{ "ReqEquipAbillity", r => {
 					int id = Int(r, "abillityId");
 					// Only an owned ability equips (701).

@@ -40,6 +40,12 @@ public class AbilityTests
 			Assert.Equal(jewel - price, run.Account.money["jewel"]);
 			Assert.Equal(jewel - price, PlayerData.Instance.jewel.Value);
 			Assert.DoesNotContain(0, PlayerData.Instance.abillityData.usingAbillityIds);
+
+			// A locked slot with no condition (4) is for sale: its window lists its materials.
+			AbillityItem slot = window.slotTf.GetComponentsInChildren<AbillityItem>().First(s => s.nameLabel.text == Localization.Get("@AbilityBuyO"));
+			slot.OnMyClick();
+			Assert.True(window.openSlotWindow.gameObject.activeSelf);
+			Assert.Equal(Localization.Get("@OpenAbility"), window.openSlotWindow.label_Status.text);
 		}
 	}
 }
