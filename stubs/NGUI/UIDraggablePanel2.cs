@@ -19,6 +19,8 @@ public class UIDraggablePanel2 : MonoBehaviour
 	public System.Action onStoppedMoving;
 
 	readonly List<UIListItem> mItems = new List<UIListItem>();
+	// Rows an Init left over, hidden, that the next Init shows and fills again.
+	readonly List<UIListItem> mSpare = new List<UIListItem>();
 	ChangeIndexDelegate mCallback;
 	int mHeadIndex = 0;
 	Vector3 mOrigin;
@@ -74,24 +76,21 @@ public class UIDraggablePanel2 : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Shows count rows. isStartFirst (the default) starts over: the rows are made anew from the
-	/// template, the list goes back to its top and every row is filled (isUpdateAll true). Without
-	/// it the rows and the position stay, rows are added or removed to match count, and the kept
-	/// rows are filled with isUpdateAll false (new ones with true).
+	/// Shows count rows: the rows made stay, rows beyond count are hidden and shown again (or new
+	/// ones made from the template) when count grows. isStartFirst (the default) starts over: the
+	/// list goes back to its top and every row is filled (isUpdateAll true). Without it the
+	/// position stays and the kept rows are filled with isUpdateAll false (the others with true).
 	/// </summary>
 	public void Init(int count, ChangeIndexDelegate callback, bool isStartFirst = true)
 	{
 		KeepOrigin();
 		mCallback = callback;
-		if (isStartFirst)
-		{
-			RemoveItems(0);
-			SetScroll(0f);
-		}
-		else RemoveItems(count < 0 ? 0 : count);
+		if (isStartFirst) SetScroll(0f);
+		RemoveItems(count < 0 ? 0 : count, false);
 
 		int kept = mItems.Count;
-		for (int i = kept; i < count; i++) mItems.Add(MakeItem(i));
+		for (int i = kept; i < count; i++) mItems.Add(SpareOrNew(i));
+		if (isStartFirst) kept = 0;
 		Layout(0);
 		mHeadIndex = HeadFromScroll();
 
@@ -99,6 +98,18 @@ public class UIDraggablePanel2 : MonoBehaviour
 			if (mCallback != null) mCallback(mItems[i], i, i >= kept);
 
 		if (initAction != null) initAction();
+	}
+
+	UIListItem SpareOrNew(int index)
+	{
+		mSpare.RemoveAll(s => s.Target == null);
+		if (mSpare.Count == 0) return MakeItem(index);
+		UIListItem item = mSpare[mSpare.Count - 1];
+		mSpare.RemoveAt(mSpare.Count - 1);
+		item.Index = index;
+		item.Target.name = index.ToString();
+		item.Target.SetActive(true);
+		return item;
 	}
 
 	UIListItem MakeItem(int index)
@@ -135,16 +146,27 @@ public class UIDraggablePanel2 : MonoBehaviour
 		}
 	}
 
-	// Destroys the rows from index `from` on; they leave gridObj at once.
-	void RemoveItems(int from)
+	// Takes the rows from index `from` on off the list: hidden as spares, or destroyed (with the
+	// spares; they leave gridObj at once).
+	void RemoveItems(int from, bool destroy)
 	{
 		for (int i = mItems.Count - 1; i >= from; i--)
 		{
-			GameObject go = mItems[i].Target;
+			UIListItem item = mItems[i];
 			mItems.RemoveAt(i);
-			if (go == null) continue;
-			go.transform.SetParent(null);
-			Destroy(go);
+			if (item.Target == null) continue;
+			item.Target.SetActive(false);
+			mSpare.Add(item);
+		}
+		if (destroy)
+		{
+			foreach (UIListItem item in mSpare)
+				if (item.Target != null)
+				{
+					item.Target.transform.SetParent(null);
+					Destroy(item.Target);
+				}
+			mSpare.Clear();
 		}
 		if (mHeadIndex >= mItems.Count) mHeadIndex = 0;
 	}
@@ -152,7 +174,7 @@ public class UIDraggablePanel2 : MonoBehaviour
 	/// <summary>Destroys every row; isResetPosition (the default) also takes the list back to its top.</summary>
 	public void RemoveAll(bool isResetPosition = true)
 	{
-		RemoveItems(0);
+		RemoveItems(0, true);
 		mHeadIndex = 0;
 		if (isResetPosition) SetScroll(0f);
 	}

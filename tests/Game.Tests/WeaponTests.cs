@@ -168,6 +168,13 @@ public class WeaponTests
 			Assert.Equal(10000, PlayerData.Instance.gold.Value);
 			Assert.Equal(1, baseWd.transcendCount);
 			Assert.DoesNotContain(matWd, PlayerData.Instance.weaponDatas);
+
+			// Closed, it gives its list's icons (kept as the list is filled again) their clicks back.
+			bool thrown = false;
+			Application.logMessageReceived += (text, stack, type) => thrown |= type == LogType.Exception;
+			lobby.OnShutdownTranscendWeaponTap();
+			Assert.False(tw.gameObject.activeSelf);
+			Assert.False(thrown);
 		}
 	}
 
