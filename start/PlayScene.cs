@@ -216,7 +216,7 @@ public partial class GameStart
 			mark.motionCount = 1;
 			mark.spriteOrientation = SpriteObjBase.SpriteOrientation.MiddleCenter;
 		});
-		foreach (string display in new[] { "DisplayQuestItem", "DisplayNoticeItem", "DisplaySkillMonItem" })
+		foreach (string display in new[] { "DisplayQuestItem", "DisplayNoticeItem", "DisplaySkillMonItem", "DisplayPvpSummonItem" })
 			Resources.RegisterPrefab("Play/UI/Prefabs/" + display, g => ShownParts(g.GetComponent<DisplayBase>(), 1));
 		// a quest's clear or fail stamp
 		Resources.RegisterPrefab("Play/UI/Prefabs/QuestResult", g => BlankArt(Pooled(g, typeof(UICharacterSprite))[0], "Fail"));

@@ -38,16 +38,12 @@ public class PvpTests
 				ChatTests.Until(() => PvpServerManager.Instance.isGameStart);
 				ChatTests.Until(() => { lock (heard) return heard.Any(m => m["type"].ToString() == "1"); });
 
-				// Both send game bytes. Its bytes: the frame header, then "game end, I lost"; this player wins.
-				PvpHeader.PvpSend pvpSend = new PvpHeader.PvpSend();
-				List<byte> bytes = new List<byte>();
-				byte curByte = 0;
-				int curCipher = 0;
-				pvpSend.EncryptData(5, PlayManager.Instance.TimerFrame, ref bytes, ref curByte, ref curCipher);
-				pvpSend.EncryptData(2, 1, ref bytes, ref curByte, ref curCipher);
-				pvpSend.EncryptData(1, 0, ref bytes, ref curByte, ref curCipher);
-				pvpSend.AddLastByteToList(ref bytes, ref curByte, ref curCipher);
-				Send(bob, new JsonObject { { "type", 1 }, { "data", bytes.ToArray() } });
+				// Both send game bytes. Its summon of a grade-2 unit (10, into its slot 1 at cell 1, 1)
+				// is shown here.
+				SendGame(bob, 2, 11, 2, 1, 3, 10, 1, 0, 2, 1, 2, 1);
+				ChatTests.Until(() => Object.FindObjectsOfType(typeof(DisplayPvpSummonItem)).Cast<DisplayPvpSummonItem>().Any(d => d.nameLabel.Text == GameManager.Instance.GetCharacName(10)));
+				// Then "game end, I lost": this player wins.
+				SendGame(bob, 2, 1, 1, 0);
 				ChatTests.Until(() => PlayManager.Instance.IsGameEnd && PlayManager.Instance.gameOverObj != null);
 				Assert.StartsWith("GameClearObj", PlayManager.Instance.gameOverObj.name);
 				GameRun.Until(() => GameRun.Scene == "Result");
@@ -58,6 +54,20 @@ public class PvpTests
 		{
 			DefineManager.IsPvp = false;
 		}
+	}
+
+	// Game bytes: the frame header, then each value in its count of digits (digits, value, ...).
+	static void SendGame(PomeloClient client, params int[] values)
+	{
+		PvpHeader.PvpSend pvpSend = new PvpHeader.PvpSend();
+		List<byte> bytes = new List<byte>();
+		byte curByte = 0;
+		int curCipher = 0;
+		pvpSend.EncryptData(5, PlayManager.Instance.TimerFrame, ref bytes, ref curByte, ref curCipher);
+		for (int i = 0; i + 1 < values.Length; i += 2)
+			pvpSend.EncryptData(values[i], values[i + 1], ref bytes, ref curByte, ref curCipher);
+		pvpSend.AddLastByteToList(ref bytes, ref curByte, ref curCipher);
+		Send(client, new JsonObject { { "type", 1 }, { "data", bytes.ToArray() } });
 	}
 
 	static void Send(PomeloClient client, JsonObject message)
