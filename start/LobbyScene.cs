@@ -48,6 +48,8 @@ public partial class GameStart
 			EverydayQuestWindow w = g.GetComponent<EverydayQuestWindow>();
 			w.listItemPref = Resources.Load<GameObject>("Lobby/Prefabs/EverydayQuest/EverydayQuestListItem");
 			w.questGrid = Child<UIGrid>(g.transform, "questGrid", true);
+			// the count of rewards to receive on its badge
+			w.canReceiveCountLabel = LabelOn(w, "showCanReceiveObj", "canReceiveCountLabel", false, out w.showCanReceiveObj);
 		});
 		// Six slots for a stage's special rules.
 		UnityPlayer.PlaceholderContent(typeof(NormalWindow), g => g.GetComponent<NormalWindow>().specialInformItems = Children<InformItem>(g.transform, "specialInformItem", 6, true));
@@ -146,8 +148,12 @@ public partial class GameStart
 				item.rewardItem = NewRewardItem(item.gameObject);
 				// the discount on its own badge, hidden when there is none
 				item.itemDiscountRate = Child<UILabel>(Child<Transform>(item, "discount", true), "rate", true);
+				// the sold-out mark of a bought slot
+				LabelOn(item, "itemSoldOut", "label", false, out item.itemSoldOut).text = "@SoldOut";
 				w.itemList.Add(item);
 			}
+			// the refresh's cost on its button
+			w.refreshCost = LabelOn(w, "refreshBtnNode", "refreshCost", true, out w.refreshBtnNode);
 		});
 		PrefabWith<UIEventTrigger>("Lobby/Prefabs/GuerrillaShop/Button_GuerrillaShop");
 		// A chest's card: its face turning (first child), its rise and growth, six grade stars, its
@@ -174,6 +180,12 @@ public partial class GameStart
 			w.platformIcon = Child<UISprite>(w, "platformIcon", true);
 			w.platformIcon.gameObject.AddComponent<UIEventTrigger>();
 			w.udp2 = ScrollList(w, Template("achievementItem", t => t.AddComponent<AchievementItem>()));
+		});
+		// The achievement window's category button, its count on its badge.
+		Resources.RegisterPrefab("Lobby/Prefabs/Achievement/AchieveCategoryBtn", g =>
+		{
+			AchieveCategoryBtn b = g.GetComponent<AchieveCategoryBtn>();
+			b.completeCountLabel = LabelOn(b, "completeObj", "completeCountLabel", false, out b.completeObj);
 		});
 		// The achievement button, its count on the badge that shows while rewards wait.
 		Resources.RegisterPrefab("Lobby/Prefabs/Achievement/Button_Achievement", g =>
@@ -672,6 +684,13 @@ public partial class GameStart
 		ShowWeaponItem item = Child<ShowWeaponItem>(window, name, true);
 		item.grades = Objects<Transform>(item, "grade", 7);
 		return item;
+	}
+
+	// A label on an object of its own (a badge, a mark, a button) that the code shows and hides.
+	static UILabel LabelOn(Component parent, string name, string label, bool active, out GameObject obj)
+	{
+		obj = Child<Transform>(parent, name, active).gameObject;
+		return Child<UILabel>(obj.transform, label, true);
 	}
 
 	// A window's tab: a toggle of the group, over its image and label, whose change calls the

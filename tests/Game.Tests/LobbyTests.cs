@@ -261,6 +261,8 @@ public class LobbyTests
 			GameRun.Live<LobbyEventReciever>().OnShowEverydayQuestWindow();
 			EverydayQuestListItem row = Object.FindObjectsOfType(typeof(EverydayQuestListItem)).Cast<EverydayQuestListItem>().Single(i => i.DataIndex == 29);
 			Assert.True(row.successButton.activeSelf);
+			EverydayQuestWindow window = GameRun.Live<EverydayQuestWindow>();
+			Assert.True(window.canReceiveCountLabel.gameObject.activeInHierarchy);
 			int hearts = run.Account.money["heart"];
 			GameRun.Live<LobbyEventReciever>().OnGetEverydayQuestReward(row.DataIndex);
 			GameRun.Until(() => row.complete.activeSelf);
@@ -272,6 +274,11 @@ public class LobbyTests
 			UnityPlayer.Run(1f);
 			Assert.Equal(hearts + 15, run.Account.money["heart"]);
 			Assert.Equal(hearts + 15, PlayerData.Instance.heart.curHeart);
+
+			// The last reward received, the window's badge and its count go.
+			foreach (EverydayQuestListItem other in Object.FindObjectsOfType(typeof(EverydayQuestListItem)).Cast<EverydayQuestListItem>().Where(i => i.successButton.activeSelf))
+				GameRun.Live<LobbyEventReciever>().OnGetEverydayQuestReward(other.DataIndex);
+			GameRun.Until(() => !window.canReceiveCountLabel.gameObject.activeInHierarchy);
 		}
 	}
 
@@ -288,6 +295,8 @@ public class LobbyTests
 			AchievementItem row = null;
 			GameRun.Until(() => (row = AchievementRow(1100)) != null);
 			Assert.True(row.recvebutton.activeSelf);
+			AchieveCategoryBtn category = GameRun.Live<AchieveCategoryBtn>();
+			Assert.True(category.completeCountLabel.gameObject.activeInHierarchy);
 			GameRun.Live<LobbyEventReciever>().OnCompleteAchievement(row);
 			GameRun.Until(() => run.Account.money["jewel"] == jewel + 10);
 			UnityPlayer.Run(1f);
@@ -295,6 +304,7 @@ public class LobbyTests
 			Assert.True(row.completeButton.activeSelf);
 			Assert.False(row.recvebutton.activeSelf);
 			Assert.False(badge.completeObj.activeSelf);
+			Assert.False(category.completeCountLabel.gameObject.activeInHierarchy);
 			GameRun.Live<LobbyEventReciever>().OnGoToMainScene();
 			UnityPlayer.Run(1f);
 			GameRun.Live<MainWindow>().OnGoToAchievementScene();

@@ -145,6 +145,15 @@ public class ShopTests
 			Assert.Equal(450, run.Account.money["jewel"]);
 			Assert.Equal(450, PlayerData.Instance.jewel.Value);
 			Assert.Equal("100", shop.refreshCost.text);
+			// The third refresh is the last: the button and its cost go.
+			Assert.True(shop.refreshCost.gameObject.activeInHierarchy);
+			for (int i = 0; i < 2; i++)
+			{
+				shop.OnClickRefreshList();
+				LobbyManager.Instance.confirmWindow.OnConfirm();
+				UnityPlayer.Run(2f);
+			}
+			Assert.False(shop.refreshCost.gameObject.activeInHierarchy);
 		}
 	}
 }
