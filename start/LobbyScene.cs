@@ -52,6 +52,8 @@ public partial class GameStart
 			EverydayQuestWindow w = g.GetComponent<EverydayQuestWindow>();
 			w.listItemPref = Resources.Load<GameObject>("Lobby/Prefabs/EverydayQuest/EverydayQuestListItem");
 			w.questGrid = Child<UIGrid>(g.transform, "questGrid", true);
+			// the count of rewards to receive on its badge
+			w.canReceiveCountLabel = LabelOn(w, "showCanReceiveObj", "canReceiveCountLabel", false, out w.showCanReceiveObj);
 		});
 		// Six slots for a stage's special rules.
 		UnityPlayer.PlaceholderContent(typeof(NormalWindow), g => g.GetComponent<NormalWindow>().specialInformItems = Children<InformItem>(g.transform, "specialInformItem", 6, true));
@@ -152,8 +154,12 @@ public partial class GameStart
 				item.rewardItem = NewRewardItem(item.gameObject);
 				// the discount on its own badge, hidden when there is none
 				item.itemDiscountRate = Child<UILabel>(Child<Transform>(item, "discount", true), "rate", true);
+				// the sold-out mark of a bought slot
+				LabelOn(item, "itemSoldOut", "label", false, out item.itemSoldOut).text = "@SoldOut";
 				w.itemList.Add(item);
 			}
+			// the refresh's cost on its button
+			w.refreshCost = LabelOn(w, "refreshBtnNode", "refreshCost", true, out w.refreshBtnNode);
 		});
 		PrefabWith<UIEventTrigger>("Lobby/Prefabs/GuerrillaShop/Button_GuerrillaShop");
 		// A chest's card: its face turning (first child), its rise and growth, six grade stars, its
@@ -181,6 +187,12 @@ public partial class GameStart
 			w.platformIcon.gameObject.AddComponent<UIEventTrigger>();
 			w.udp2 = ScrollList(w, Template("achievementItem", t => t.AddComponent<AchievementItem>()));
 		});
+		// The achievement window's category button, its count on its badge.
+		Resources.RegisterPrefab("Lobby/Prefabs/Achievement/AchieveCategoryBtn", g =>
+		{
+			AchieveCategoryBtn b = g.GetComponent<AchieveCategoryBtn>();
+			b.completeCountLabel = LabelOn(b, "completeObj", "completeCountLabel", false, out b.completeObj);
+		});
 		// The achievement button, its count on the badge that shows while rewards wait.
 		Resources.RegisterPrefab("Lobby/Prefabs/Achievement/Button_Achievement", g =>
 		{
@@ -196,8 +208,9 @@ public partial class GameStart
 		{
 			// shop: the play manager, which outside play keeps lobby characters' skills (the abyss
 			// boss's skill icons, the character book's attack); it wakes before the lobby manager,
-			// whose Awake sets the time scale back to 1 after it.
-			Root<PlayManager>();
+			// whose Awake sets the time scale back to 1 after it. One buff particle a buff kind, as in
+			// Play.
+			Root<PlayManager>().MAX_BUFF_TYPE_COUNT = 19;
 			LobbyManager lm = Root<LobbyManager>();
 			// The UI root with its anchor, where windows loaded at run time are put.
 			lm.rootTf = new GameObject("UI Root").transform;
@@ -390,6 +403,8 @@ public partial class GameStart
 		abyss.illerSprite.atlas.spriteMaterial = new Material(new Shader());
 		abyss.dungeonListUIs = new[] { Child<Transform>(abyss, "dungeonList", true).gameObject, Child<Transform>(abyss, "bossSkills", true).gameObject };
 		abyss.rankingListUIs = new[] { abyss.udp.gameObject };
+		// Its tabs: the floors and the ranking.
+		for (int i = 0; i < 2; i++) Tab(abyss, "tab", i, 3, "OnTapRank");
 		// The special dungeons' three banners (descend, daily, black market), a serialized private
 		// field as the scene file sets it.
 		SpecialDungeonWindow dungeons = lm.scene_SpecialDungeon = Child<SpecialDungeonWindow>(lm, "scene_SpecialDungeon", false);
@@ -498,11 +513,7 @@ public partial class GameStart
 		spw.udp2.TemplatePrefab = Clicked<SkillItem>("skillItem", receiver, "OnClickSkillPointIcon");
 		spw.udp2.gridObj = Child<UIGrid>(spw.udp2, "grid", true).gameObject;
 		for (int i = 0; i < 9; i++)
-		{
-			Transform tap = Child<Transform>(spw, "Tap" + i, true);
-			Child<UISprite>(tap, "image", true);
-			Child<UILabel>(tap, "label", true);
-		}
+			Tab(spw, "Tap", i, 2, "OnTap").startsActive = i == 0; // the first on, as the screen opens
 
 		// The goddess screen: its list of goddesses, the inform window (five abilities, the present
 		// and quest buttons' labels on colliders), the present window (gift slots, runes list,
@@ -550,6 +561,8 @@ public partial class GameStart
 		CharacInformWindow ciw = lm.characInformWindow.GetComponent<CharacInformWindow>();
 		ciw.character = Child<LobbyCharacSprite>(ciw, "character", true);
 		ciw.character.gameObject.AddComponent<Character>();
+		// and its attack, which the skills shown hook
+		ciw.character.gameObject.AddComponent<Attack>();
 		ciw.grades = Children<Transform>(ciw, "grade", 7, true);
 		ciw.skillIcons = Children<UISprite>(ciw, "skillIcon", 4, true);
 		ciw.tapObjs = Objects<Transform>(ciw, "tap", 3);
@@ -663,6 +676,25 @@ public partial class GameStart
 		ShowWeaponItem item = Child<ShowWeaponItem>(window, name, true);
 		item.grades = Objects<Transform>(item, "grade", 7);
 		return item;
+	}
+
+	// A label on an object of its own (a badge, a mark, a button) that the code shows and hides.
+	static UILabel LabelOn(Component parent, string name, string label, bool active, out GameObject obj)
+	{
+		obj = Child<Transform>(parent, name, active).gameObject;
+		return Child<UILabel>(obj.transform, label, true);
+	}
+
+	// A window's tab: a toggle of the group, over its image and label, whose change calls the
+	// window's method with its state, its index and itself.
+	static UIToggle Tab(MonoBehaviour window, string name, int i, int group, string method)
+	{
+		UIToggle tab = Child<UIToggle>(window, name + i, true);
+		tab.group = group;
+		Wire(tab.onChange, window, method, new EventDelegate.Parameter { obj = tab, field = "value" }, new EventDelegate.Parameter(i), new EventDelegate.Parameter(tab.transform));
+		Child<UISprite>(tab, "image", true);
+		Child<UILabel>(tab, "label", true);
+		return tab;
 	}
 
 	static T[] Children<T>(Component parent, string name, int count, bool active) where T : Component

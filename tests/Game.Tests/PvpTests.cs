@@ -38,21 +38,14 @@ public class PvpTests
 				ChatTests.Until(() => PvpServerManager.Instance.isGameStart);
 				ChatTests.Until(() => { lock (heard) return heard.Any(m => m["type"].ToString() == "1"); });
 
-				// Both send game bytes. Its bytes: the frame header, its wave-2 monster's pop (a wave
-				// ahead: this side's copy of its monster is looked up by that id), then "game end, I
-				// lost"; this player wins.
-				PvpHeader.PvpSend pvpSend = new PvpHeader.PvpSend();
-				List<byte> bytes = new List<byte>();
-				byte curByte = 0;
-				int curCipher = 0;
+				// Both send game bytes. Its summon of a grade-2 unit (10, into its slot 1 at cell 1, 1)
+				// is shown here.
+				SendGame(bob, 2, 11, 2, 1, 3, 10, 1, 0, 2, 1, 2, 1);
+				ChatTests.Until(() => Object.FindObjectsOfType(typeof(DisplayPvpSummonItem)).Cast<DisplayPvpSummonItem>().Any(d => d.nameLabel.Text == GameManager.Instance.GetCharacName(10)));
+				// Then its wave-2 monster's pop (a wave ahead: this side's copy of its monster is looked
+				// up by that id) and "game end, I lost": this player wins.
 				int monIdx = System.Array.FindIndex(Singleton<PvpMonsterManager>.Instance.pvpMonRunArr, r => r != null), monId = StageManager.Instance.monsterInform[1].monId;
-				pvpSend.EncryptData(5, PlayManager.Instance.TimerFrame, ref bytes, ref curByte, ref curCipher);
-				foreach (int[] field in new[] { new[] { 2, 2 }, new[] { 2, 1 }, new[] { 2, monIdx }, new[] { 1, 1 }, new[] { 1, 0 }, new[] { 3, monId }, new[] { 2, 0 } })
-					pvpSend.EncryptData(field[0], field[1], ref bytes, ref curByte, ref curCipher);
-				pvpSend.EncryptData(2, 1, ref bytes, ref curByte, ref curCipher);
-				pvpSend.EncryptData(1, 0, ref bytes, ref curByte, ref curCipher);
-				pvpSend.AddLastByteToList(ref bytes, ref curByte, ref curCipher);
-				Send(bob, new JsonObject { { "type", 1 }, { "data", bytes.ToArray() } });
+				SendGame(bob, 2, 2, 2, 1, 2, monIdx, 1, 1, 1, 0, 3, monId, 2, 0, 2, 1, 1, 0);
 				ChatTests.Until(() => PlayManager.Instance.IsGameEnd && PlayManager.Instance.gameOverObj != null);
 				Assert.StartsWith("GameClearObj", PlayManager.Instance.gameOverObj.name);
 				Assert.Equal(monId, Singleton<PvpMonsterManager>.Instance.pvpMonArr[monIdx].id);
@@ -64,6 +57,20 @@ public class PvpTests
 		{
 			DefineManager.IsPvp = false;
 		}
+	}
+
+	// Game bytes: the frame header, then each value in its count of digits (digits, value, ...).
+	static void SendGame(PomeloClient client, params int[] values)
+	{
+		PvpHeader.PvpSend pvpSend = new PvpHeader.PvpSend();
+		List<byte> bytes = new List<byte>();
+		byte curByte = 0;
+		int curCipher = 0;
+		pvpSend.EncryptData(5, PlayManager.Instance.TimerFrame, ref bytes, ref curByte, ref curCipher);
+		for (int i = 0; i + 1 < values.Length; i += 2)
+			pvpSend.EncryptData(values[i], values[i + 1], ref bytes, ref curByte, ref curCipher);
+		pvpSend.AddLastByteToList(ref bytes, ref curByte, ref curCipher);
+		Send(client, new JsonObject { { "type", 1 }, { "data", bytes.ToArray() } });
 	}
 
 	static void Send(PomeloClient client, JsonObject message)

@@ -5,14 +5,18 @@ using Xunit;
 // The skill point screen, from a returning player's start into the Lobby.
 public class SkillPointTests
 {
-	// The skill point screen's tab of a skill (its id's hundreds), and that skill in the list.
+	// The skill point screen, which opens on its first tab, and a skill in the list of its tab (its
+	// id's hundreds, tapped when not the first).
 	static SkillItem OpenSkill(LobbyEventReciever lobby, int id)
 	{
 		lobby.OnGoToSkillPointScene();
 		UnityPlayer.Run(0.5f);
 		SkillPointWindow window = SkillPointLobby.Instance.skillPointWindow;
-		window.OnTap(true, id / 100, window.transform.Find("Tap" + id / 100));
-		UnityPlayer.Run(0.2f);
+		if (id >= 100)
+		{
+			window.OnTap(true, id / 100, window.transform.Find("Tap" + id / 100));
+			UnityPlayer.Run(0.2f);
+		}
 		return window.udp2.gridObj.GetComponentsInChildren<SkillItem>().First(s => s.skillPointBase.id == id);
 	}
 
