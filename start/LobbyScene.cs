@@ -34,6 +34,9 @@ public partial class GameStart
 			si.needHeartsLabel = new UILabel[4];
 			for (int i = 0; i < 4; i++) si.needHeartsLabel[i] = Child<UILabel>(Child<Transform>(si, "needHearts" + i, true), "label", true);
 		});
+		// Its life and difficulty slots (in its scroll view); a resource boost's icon on the main window.
+		Resources.RegisterPrefab("Lobby/Prefabs/StageInform/difficultyItem", g => { g.AddComponent<DifficultyItem>(); g.AddComponent<UIDragScrollView>(); });
+		PrefabWith<BoostItem>("Lobby/Prefabs/Boost/boostItem");
 		// The banners of the event popup and the special dungeons (the descend stage window's below).
 		UnityPlayer.PlaceholderContent(typeof(ImgNoticeWindow), g => g.GetComponent<ImgNoticeWindow>().bannerSprite = Banner(g));
 		UnityPlayer.PlaceholderContent(typeof(DescendBannerItem), g => g.GetComponent<DescendBannerItem>().bannerSprite = Banner(g));

@@ -152,7 +152,8 @@ public partial class GameStart
 		});
 		// a buff's or debuff's mark on the unit it lands on (Buff: its kind, level and timer); the
 		// folder's buffCounter is the units' buff count
-		Resources.RegisterPrefab("Play/Particles/BufParticles/Prefabs/*", g => { if (g.GetComponent<BuffCounter>() == null) g.AddComponent<Buff>(); });
+		Resources.RegisterPrefab("Play/Particles/BufParticles/Prefabs/*", g => g.AddComponent<Buff>());
+		Resources.RegisterPrefab("Play/Particles/BufParticles/Prefabs/buffCounter", g => ShownParts(g.AddComponent<BuffCounter>(), 0));
 		Resources.RegisterPrefab("Play/Particles/CharacParticles/Prefabs/*", g => g.AddComponent<ShootObj>());
 	}
 
@@ -218,6 +219,16 @@ public partial class GameStart
 		});
 		foreach (string display in new[] { "DisplayQuestItem", "DisplayNoticeItem", "DisplaySkillMonItem" })
 			Resources.RegisterPrefab("Play/UI/Prefabs/" + display, g => ShownParts(g.GetComponent<DisplayBase>(), 1));
+		// an equipped weapon's row in the weapon inform window: its name, bonuses and icon over its
+		// grade's background, both drawn from the weapon atlases
+		Resources.RegisterPrefab("Play/UI/Prefabs/weaponInformItem", g =>
+		{
+			WeaponInformItem item = g.AddComponent<WeaponInformItem>();
+			ShownParts(item, 0);
+			item.weaponIcon.isIcon = item.bgIcon.isIcon = true;
+			item.bgIcon.atlas = Resources.Load<GameObject>("Weapons0").GetComponent<UIAtlas>();
+			item.bgIcon.spriteName = "bg_Weapon1";
+		});
 		// a quest's clear or fail stamp
 		Resources.RegisterPrefab("Play/UI/Prefabs/QuestResult", g => BlankArt(Pooled(g, typeof(UICharacterSprite))[0], "Fail"));
 		// the shops (gambler, upgraders) are touched as units are: their status panel offers their buys

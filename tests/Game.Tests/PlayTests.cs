@@ -207,12 +207,14 @@ public class PlayTests
 	// grade upgrader (grade 1, the opening units' grade), the first boss's dark soul to the
 	// gambler's unit (a unit of a higher grade, if it wins). The last boss killed clears the
 	// stage; the result screen shows the clear and reveals the rewards' icons, and the server gives the waves' gold and exp, the
-	// clear's rewards (the jewels and exp the lobby lists) and records the clear.
+	// clear's rewards (the jewels and exp the lobby lists) and records the clear. The player has a
+	// weapon equipped (its row in the play's weapon inform window).
 	[Fact]
 	public void TheArmyGrownWithTheSoulItEarnsClearsTheStageAndTheResultGivesTheClearRewards()
 	{
 		using (GameRun run = new GameRun(true))
 		{
+			run.Account.weaponEquip[0] = (int)run.Account.weapons[0]["tableId"];
 			int gold = run.Account.money["gold"], jewel = run.Account.money["jewel"], exp = run.Account.money["exp"], level = run.Account.level, clears;
 			run.Account.stageClears.TryGetValue(PlainStage, out clears);
 			System.Collections.Generic.Dictionary<string, object> table = GameServer.Account.Stage(PlainStage);
