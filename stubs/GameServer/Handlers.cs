@@ -58,7 +58,7 @@ namespace GameServer
 				{ "ReqSuccessEffectPreCheck", r => D() },
 				{ "ReqGetCharacEvolveData", r => D("evolve", Enumerable.Range(0, 500).Select(id => IsCharac(id) ? Enumerable.Repeat("1\t1\t1", 5).ToArray() : new string[0])) },
 				{ "ReqGetCharacWeaponMagicData", r => D(
-					"weapons", Table().Select(id => new[] { id, 100 * Account.Grade(id), 10 }),
+					"weapons", Table().Select(id => new[] { id, 100 * Account.Grade(id), 10 }).Concat(Enumerable.Range(390, 7).Select(id => new[] { id, 700, 10 })),
 					"characPrices", Table().Select(CharacPrices),
 					"characGrades", Enumerable.Range(0, 7).Select(g => new[] { Account.GradeBase[g], Account.GradeBase[g] + Account.Jobs - 1, Account.GradeBase[g] + Account.Jobs }),
 					"weaponGrades", Enumerable.Range(0, 7).Select(g => new[] { Account.GradeBase[g], Account.GradeBase[g] + Account.Jobs - 1 }),
@@ -206,7 +206,9 @@ namespace GameServer
 				{ "ReqChangeWeaponOption", r => {
 					Dictionary<string, object> uses = Take("item", new[] { 100000, 1 });
 					Dictionary<string, object> wd = Find(a.weapons, Int(r, "tableId"));
-					wd["type"] = Enumerable.Range(0, 4).Select(i => _ran.Next(0, 8)).ToArray();
+					// new rows: a type every random bonus knows (0-6) and a stat (0-250, which the bonuses scale by 40)
+					wd["type"] = Enumerable.Range(0, 4).Select(i => _ran.Next(0, 7)).ToArray();
+					wd["stat"] = Enumerable.Range(0, 4).Select(i => _ran.Next(0, 251)).ToArray();
 					return D("uses", uses, "weapon", wd); } },
 				{ "ReqExtraction", r => SellOne(r, true) },
 				{ "ReqSell", r => SellOne(r, false) },
