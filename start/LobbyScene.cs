@@ -569,13 +569,8 @@ public partial class GameStart
 		ciw.composeMatIcons = Children<CharacIconItem>(ciw, "composeMat", 5, false);
 		Child<SpecialExpStoneWindow>(ciw, "specialExpStoneWindow", true);
 
-		// Each weapon's prefab carries the weapon itself (its first WeaponBase; no bonus skills).
-		for (int g = 1; g < GameServer.Account.GradeBase.Length; g++)
-			for (int id = GameServer.Account.GradeBase[g]; id < GameServer.Account.GradeBase[g] + GameServer.Account.Jobs; id++)
-				PrefabWith<WeaponBase>("Weapons/Prefabs/" + id);
-		// And the legend weapons (390-396) the abilities give, which the weapon inform window reads.
-		for (int id = 390; id < 397; id++)
-			PrefabWith<WeaponBase>("Weapons/Prefabs/" + id);
+		// Each weapon's prefab carries the weapon itself and its bonuses (start/WeaponPrefabs.cs).
+		RegisterWeapons();
 		// The weapon icon with its click trigger, and the transcend effects by tier. The weapon
 		// lists' icon in the scene has its click wired (the transcend window rewires it).
 		Resources.RegisterPrefab("Lobby/Prefabs/Weapon/weaponIcon", g => { g.AddComponent<WeaponIconItem>(); g.AddComponent<UIEventTrigger>(); });
@@ -588,10 +583,12 @@ public partial class GameStart
 		ww.udp2.gridObj = ww.inventoryGrid.gameObject;
 		ww.setButtons = new System.Collections.Generic.List<UISprite>(Buttons<UISprite>(ww, "setButton", 3));
 		// The weapon inform window: its grade sprites, change option window (four stat rows each
-		// side), equip buttons (with the sell button) and five stat rows (stat and grade labels).
+		// side), equip buttons (with the sell button) and five stat rows (stat, grade and condition
+		// labels).
 		ww.weaponInformWindow = Child<WeaponInformWindow>(ww, "weaponInformWindow", false);
 		ww.weaponInformWindow.statLabels = new UILabel[5];
 		ww.weaponInformWindow.gradeLabels = new UILabel[5];
+		ww.weaponInformWindow.conditionLabels = new UILabel[5];
 		ww.weaponInformWindow.totalGradeSprite = Children<UISprite>(ww.weaponInformWindow, "totalGrade", 2, true);
 		ww.weaponInformWindow.changeOptionWindow = Child<ChangeWeaponOptionWindow>(ww.weaponInformWindow, "changeOptionWindow", false);
 		ww.weaponInformWindow.changeOptionWindow.curStatItems = Children<WeaponStatItem>(ww.weaponInformWindow.changeOptionWindow, "cur", 4, true);
@@ -603,6 +600,7 @@ public partial class GameStart
 			Transform row = Child<Transform>(ww.weaponInformWindow, "stat" + i, true);
 			ww.weaponInformWindow.statLabels[i] = Child<UILabel>(row, "stat", true);
 			ww.weaponInformWindow.gradeLabels[i] = Child<UILabel>(row, "grade", true);
+			ww.weaponInformWindow.conditionLabels[i] = Child<UILabel>(row, "condition", true);
 		}
 		ww.selectWeaponWindow = Child<SelectWeaponWindow>(ww, "selectWeaponWindow", true);
 		ww.selectWeaponWindow.weaponIconItems = Children<WeaponIconItem>(ww.selectWeaponWindow, "slot", 8, true);

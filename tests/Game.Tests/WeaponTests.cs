@@ -171,6 +171,19 @@ public class WeaponTests
 		}
 	}
 
+	// The returning player's red weapon (level 40) equipped: in a stage its bonus of level 10
+	// (WP_ExpandMaxCharacCount) lets the field hold that many more units.
+	[Fact]
+	public void AnEquippedWeaponsBonusActsInAStage()
+	{
+		using (GameRun run = LobbyTests.ToLobby(a => a.weaponEquip[0] = (int)a.weapons.First(w => (int)w["weaponId"] == 300)["tableId"]))
+		{
+			PlayManager pm = PlayTests.Play(PlayTests.PlainStage);
+			WP_ExpandMaxCharacCount bonus = Resources.Load<GameObject>("Weapons/Prefabs/300").GetComponent<WP_ExpandMaxCharacCount>();
+			Assert.Equal(pm.baseStartMaxCharacExistCount.Value + bonus.amount, pm.MaxCharacExistCount);
+		}
+	}
+
 	// Taps the transcend list's icon at idx (as its click trigger calls the window).
 	static WeaponData Tap(TranscendWeaponWindow tw, int idx)
 	{
