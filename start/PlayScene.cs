@@ -40,7 +40,7 @@ public partial class GameStart
 				Part(btn.gameObject, "label");
 			}
 			// tutorial: the last one closes the chart (MyUIButton, which the stage tutorials' button hook sees)
-			Button(btns.transform.GetChild(7).gameObject, "OnExitComposeChart", pm.uiEventReceiver);
+			Press<MyUIButton>(btns.transform.GetChild(7).gameObject, "OnExitComposeChart", pm.uiEventReceiver);
 			pm.portalPoses = new[] { new Vector2(-40f, 0f), new Vector2(30f, 0f), new Vector2(40f, 0f), new Vector2(-30f, 0f) };
 			foreach (string shown in new[] { "ShowFiveSecondsDamage", "ShowOneSecondsDamage", "storyzoneArrowSprite" })
 			{
@@ -73,7 +73,7 @@ public partial class GameStart
 			// stage scripts' click filter).
 			foreach (string b in new[] { "Button_Arrange", "Button_ComposeChart" })
 				BlankArt(Part(g.transform.FindChild("Upper").gameObject, b, typeof(UICharacterSprite), typeof(BoxCollider2D)).GetComponent<UICharacterSprite>(), b);
-			Button(g.transform.FindChild("Upper").FindChild("Button_ComposeChart").gameObject, "OnShowComposeChart", PlayManager.Instance.uiEventReceiver);
+			Press<MyUIButton>(g.transform.FindChild("Upper").FindChild("Button_ComposeChart").gameObject, "OnShowComposeChart", PlayManager.Instance.uiEventReceiver);
 			Part(ui.stopUI, "ExitButtons");
 			Part(g, "Artifacts");
 			// pvp: the PvP layout hides the wave number's slash, shrinks the timer's background and
@@ -124,7 +124,7 @@ public partial class GameStart
 			{
 				item.composeIcons[i] = Part(icons, "composeIcon" + i, typeof(ComposeIcon)).GetComponent<ComposeIcon>();
 				ShownParts(item.composeIcons[i], 0);
-				Button(item.composeIcons[i].gameObject, "OnTrackingCharac", PlayManager.Instance.uiEventReceiver);
+				Press<MyUIButton>(item.composeIcons[i].gameObject, "OnTrackingCharac", PlayManager.Instance.uiEventReceiver);
 			}
 			item.plusObjs = new GameObject[4];
 			for (int i = 0; i < item.plusObjs.Length; i++) item.plusObjs[i] = Part(g, "plus" + i);
@@ -189,9 +189,9 @@ public partial class GameStart
 				Shown<RadialGageSprite>(b.gameObject, "cooltimeGage", 1);
 			// The unit's group, move and sell buttons, where the second tutorial stage's hints point
 			// (Stage2: UI units of a 1080-high screen from its centre), pressed by a touch there.
-			characUI.groupBtn = PlayButton(status.characUIObj, "GroupButton", typeof(MyUIButton), "OnJoinGroup", -820f, -445f);
-			characUI.moveButton = PlayButton(status.characUIObj, "moveButton", typeof(MyUIButtonDown), "OnMove", -600f, -485f);
-			characUI.sellButton = PlayButton(status.characUIObj, "sellButton", typeof(MyUIButton), "OnSell", -385f, -445f);
+			characUI.groupBtn = PlayButton<MyUIButton>(status.characUIObj, "GroupButton", "OnJoinGroup", -820f, -445f);
+			characUI.moveButton = PlayButton<MyUIButtonDown>(status.characUIObj, "moveButton", "OnMove", -600f, -485f);
+			characUI.sellButton = PlayButton<MyUIButton>(status.characUIObj, "sellButton", "OnSell", -385f, -445f);
 			ShownParts(characUI, 1);
 			// a press on a compose material that doesn't compose lists that unit's materials (ShowMatsItem)
 			characUI.showMatsItem.composeMats = Shown<ComposeMat>(characUI.showMatsItem.gameObject, "composeMat", 6);
@@ -275,9 +275,7 @@ public partial class GameStart
 			{
 				ShownParts(text.composeMats[i] = Part(g, "composeMat" + i, typeof(ComposeMat)).GetComponent<ComposeMat>(), 1);
 				// a press composes (ComposeMat.OnPress), through PlayManager's button hook
-				MyUIButtonDown press = text.composeMats[i].gameObject.AddComponent<MyUIButtonDown>();
-				press.comp = text.composeMats[i];
-				press.methodName = "OnPress";
+				Press<MyUIButtonDown>(text.composeMats[i].gameObject, "OnPress", text.composeMats[i]);
 			}
 			text.plus = new GameObject[5];
 			for (int i = 0; i < text.plus.Length; i++) text.plus[i] = Part(g, "plus" + i);
@@ -451,24 +449,23 @@ public partial class GameStart
 		return parts;
 	}
 
-	// A play button (MyUIButton) calling the UI receiver's method, through PlayManager's button hook.
-	static void Button(GameObject g, string method, UIEventReceiver receiver)
+	// A play button: g's press T (MyUIButton on a tap's release, MyUIButtonDown on its press) calls
+	// the method on comp, through PlayManager's button hook first (PlayManager.buttonClickAction).
+	static void Press<T>(GameObject g, string method, Component comp) where T : Component
 	{
-		MyUIButton button = g.AddComponent<MyUIButton>();
-		button.comp = receiver;
-		button.methodName = method;
+		T press = g.AddComponent<T>();
+		typeof(T).GetField("comp").SetValue(press, comp);
+		typeof(T).GetField("methodName").SetValue(press, method);
 	}
 
 	// A play button of the status panel (which the play UI's camera shows 14.5 below its centre,
-	// 24 UI units a unit): a press calls the method on the play's receiver, through the play's
-	// button hook first (PlayManager.buttonClickAction).
-	static GameObject PlayButton(GameObject parent, string name, Type press, string method, float uiX, float uiY)
+	// 24 UI units a unit), calling the method on the play's receiver.
+	static GameObject PlayButton<T>(GameObject parent, string name, string method, float uiX, float uiY) where T : Component
 	{
-		GameObject g = Part(parent, name, press, typeof(BoxCollider2D));
+		GameObject g = Part(parent, name, typeof(BoxCollider2D));
 		g.transform.localPosition = new Vector3(uiX / 24f, uiY / 24f + 14.5f, 0f);
 		g.GetComponent<BoxCollider2D>().size = new Vector2(5f, 3f);
-		press.GetField("methodName").SetValue(g.GetComponent(press), method);
-		press.GetField("comp").SetValue(g.GetComponent(press), UIEventReceiver.Instance);
+		Press<T>(g, method, UIEventReceiver.Instance);
 		return g;
 	}
 
