@@ -1,6 +1,7 @@
 // What the Play scene holds: its managers and their inspector values, and the prefabs it loads
 // whose contents the code relies on (the components and named children it looks up).
 using System;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -136,6 +137,26 @@ public partial class GameStart
 		// those the heroes' straight shots fly (FireStraightFlyObj, TimerFireStraightFlyObj)
 		foreach (string shot in new[] { "swordEnergy", "swordEnergy_1", "swordEnergy_Red", "naturalEnergy", "guardEnergy", "baniEnergy", "PS373" })
 			Resources.RegisterPrefab("Play/Particles/SkillParticles/Prefabs/" + shot, g => g.AddComponent<StraightFlyObject>());
+		// the burns the skills set down (FireDotDealObject at the target's feet, FireContinueObj and
+		// TimerFireContinueObj there or at the caster's attack point): their DotDealObject hits the
+		// monsters in its box (half width and height) every 15 steps, the fires a box on the floor
+		// round the target's feet, the beams one round the attack point reaching the bodies' middle;
+		// the skill takes its burn back when it ends, the fire wall goes back after its 3 seconds
+		// (Timer, 180 steps, as its skills' duration)
+		foreach ((string burn, Vector2 box, bool bodies, int steps) in new[] { ("bigFireWall", new Vector2(3f, 1.5f), false, 180),
+			("PS235", new Vector2(3f, 1.5f), false, 0), ("WaterLazer", new Vector2(8f, 2f), true, 0), ("LightLazer", new Vector2(8f, 2f), true, 0) })
+			Resources.RegisterPrefab("Play/Particles/SkillParticles/Prefabs/" + burn, g =>
+			{
+				if (steps > 0)
+				{
+					Timer timer = g.AddComponent<Timer>();
+					timer.timerFrame = steps;
+					timer.isPushToObjectPool = timer.isBaseObj = true;
+				}
+				DotDealObject dot = (DotDealObject)Pooled(g, typeof(SortingOrder), typeof(DotDealObject))[1];
+				dot.size = box;
+				dot.isCompareCenterY = bodies;
+			});
 		// tutorial: the finger hint's image and its two turns, pressing (from 0) and lifting.
 		Resources.RegisterPrefab("Tutorial/Prefabs/FingerPoint", g =>
 		{
@@ -150,9 +171,20 @@ public partial class GameStart
 			}
 			SetField(g.GetComponent<FingerPoint>(), "fingerImage", image);
 		});
-		// a buff's or debuff's mark on the unit it lands on (Buff: its kind, level and timer); the
-		// folder's buffCounter is the units' buff count
-		Resources.RegisterPrefab("Play/Particles/BufParticles/Prefabs/*", g => { if (g.GetComponent<BuffCounter>() == null) g.AddComponent<Buff>(); });
+		// a buff's or debuff's mark on the unit it lands on (Buff: its kind, level and timer, and its
+		// BuffSprite, five frames of the buff's atlas); the folder's buffCounter is the units' buff count
+		Resources.RegisterPrefab("Play/Particles/BufParticles/Prefabs/*", g =>
+		{
+			if (g.GetComponent<BuffCounter>() != null) return;
+			BuffSprite mark = g.AddComponent<BuffSprite>();
+			mark.count = 5;
+			BlankArt(mark, "buff");
+			for (int i = 0; i < mark.count; i++) mark.atlas.spriteList.Add(new UISpriteData { name = "buff" + i });
+			g.AddComponent<Buff>().AddPreLoadComp("BuffSprite", mark);
+		});
+		// The buff atlases (Buffs0-4, BuffManager.GetBuffAtlasIdx): a blank frame under each frame
+		// name of the buffs kept in each (GameManager.s_CharParticleNames).
+		BlankFrames("Buffs", 5, BuffManager.GetBuffAtlasIdx, new string[0], GameManager.MAX_CHARACTER_COUNT * 2, id => GameManager.Instance.s_CharParticleNames[id]);
 		Resources.RegisterPrefab("Play/Particles/CharacParticles/Prefabs/*", g => g.AddComponent<ShootObj>());
 	}
 
@@ -203,8 +235,22 @@ public partial class GameStart
 			status.monsterUIObj.SetActive(false);
 			ShownParts(status, 1);
 		});
-		foreach (string ev in new[] { "mon_Stone", "mon_E_Crystal", "mon_E_Crip0" })
-			Resources.RegisterPrefab("Play/Event/Prefabs/" + ev, g => Unit(g, Character.CharacType.Monster | Character.CharacType.Event, typeof(Hp), typeof(MonsterRun), typeof(GiveGoldWhenDie)));
+		// The event monsters, each with what pays for it, known by its name (the quest's with the
+		// quest's ID): the story's stone pays the story's reward when it dies, the quest's crystal
+		// soul when hit (its coins spread up to 5 round it), the quest's creeps, each standing on its
+		// spot (a path of one point), 10 soul when they die.
+		Resources.RegisterPrefab("Play/Event/Prefabs/mon_Stone", g => EventMonster(g, typeof(GiveStoryRewardsWhenDie)));
+		Resources.RegisterPrefab("Play/Event/Prefabs/mon_E_Crystal", g =>
+		{
+			Quest_GiveGoldWhenHit hit = (Quest_GiveGoldWhenHit)EventMonster(g, typeof(Quest_GiveGoldWhenHit), typeof(ID))[0];
+			hit.minX = hit.minY = -5;
+			hit.maxX = hit.maxY = 5;
+		});
+		Resources.RegisterPrefab("Play/Event/Prefabs/mon_E_Crip0", g =>
+		{
+			((Quest_GiveGoldWhenDie)EventMonster(g, typeof(Quest_GiveGoldWhenDie), typeof(ID))[0]).amount = 10;
+			g.GetComponent<MonsterRun>().localPos = new Vector2[1];
+		});
 		Resources.RegisterPrefab("Play/UI/Prefabs/ShowGoal", g =>
 		{
 			g.GetComponent<ShowGoal>().moveArrow = Part(g, "moveArrow", typeof(SlicedSprite));
@@ -352,9 +398,9 @@ public partial class GameStart
 	// pvp: end
 
 	// Missing art: a character or monster atlas (bundles PlayCharacsN, PlayMonstersN) holds a blank
-	// frame under every animation frame name of the ids kept in it, and the other names given (the
-	// status panel's attribute icons).
-	static void BlankFrames(string bundle, int count, Func<int, int> atlasIdx, string[] others)
+	// frame under every animation frame name of the ids kept in it (or the frames given), and the
+	// other names given (the status panel's attribute icons).
+	static void BlankFrames(string bundle, int count, Func<int, int> atlasIdx, string[] others, int ids = GameManager.MAX_CHARACTER_COUNT, Func<int, string[]> frames = null)
 	{
 		for (int k = 0; k < count; k++)
 		{
@@ -363,11 +409,10 @@ public partial class GameStart
 			{
 				UIAtlas atlas = g.AddComponent<UIAtlas>();
 				atlas.spriteMaterial = new Material((Shader)null) { mainTexture = new Texture2D(16, 16) };
-				for (int id = 0; id < GameManager.MAX_CHARACTER_COUNT; id++)
+				for (int id = 0; id < ids; id++)
 					if (atlasIdx(id) == idx)
-						foreach (string[][] motion in GameManager.Instance.s_CharAniNames)
-							foreach (string name in motion[id])
-								atlas.spriteList.Add(new UISpriteData { name = name, width = 16, height = 16 });
+						foreach (string name in frames != null ? frames(id) : GameManager.Instance.s_CharAniNames.SelectMany(motion => motion[id]))
+							atlas.spriteList.Add(new UISpriteData { name = name, width = 16, height = 16 });
 				foreach (string name in others)
 					atlas.spriteList.Add(new UISpriteData { name = name, width = 16, height = 16 });
 			});
@@ -392,10 +437,17 @@ public partial class GameStart
 		foreach (Type t in parts) g.AddComponent(t);
 	}
 
-	// A pooled object: ObjBase with these components known by their class names.
+	// An event monster, with these scripts known by their class names.
+	static Component[] EventMonster(GameObject g, params Type[] pays)
+	{
+		Unit(g, Character.CharacType.Monster | Character.CharacType.Event, typeof(Hp), typeof(MonsterRun), typeof(GiveGoldWhenDie));
+		return Pooled(g, pays);
+	}
+
+	// A pooled object: ObjBase (its own, if it is one) with these components known by their class names.
 	static Component[] Pooled(GameObject g, params Type[] comps)
 	{
-		ObjBase ob = g.AddComponent<ObjBase>();
+		ObjBase ob = g.GetComponent<ObjBase>() ?? g.AddComponent<ObjBase>();
 		foreach (Type t in comps)
 			ob.AddPreLoadComp(t.Name, g.AddComponent(t));
 		return ob.preLoadComps;

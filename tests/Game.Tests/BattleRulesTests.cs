@@ -76,6 +76,35 @@ public class BattleRulesTests
 		}
 	}
 
+	// Hero 219's burn (FireDotDealObject) sets a fire wall down at its target's feet: every 15
+	// steps it hits the monsters walking through it for a quarter of the skill's power (3150), as
+	// magic (more or less by the attributes' gap); it goes out after its 3 seconds.
+	[Fact]
+	public void AHerosBurnHitsTheMonstersWalkingThroughItUntilItGoesOut()
+	{
+		using (GameRun run = LobbyTests.ToLobby())
+		{
+			PlayManager pm = Stage(run);
+			Character hero = pm.PopCharacter(null, 319, CharacManager.Instance.characList[0].myPos, true).GetComponent<Character>();
+			System.Collections.Generic.HashSet<Hp> watched = new System.Collections.Generic.HashSet<Hp>();
+			bool burned = false;
+			GameRun.Until(() =>
+			{
+				foreach (Character mon in MonsterManager.Instance.monsterList)
+					if (watched.Add(mon.hp))
+					{
+						int gap = mon.hp.AttributeType - hero.AttributeType;
+						float tick = 3150f * 0.25f, shift = (int)(tick * 0.2f);
+						tick += gap == -1 || gap == 2 ? shift : gap == 1 || gap == -2 ? -shift : 0f;
+						mon.hp.additionalHit_Magical += (Hp hp, ref float amount, bool shot) => burned |= amount == tick;
+					}
+				return burned;
+			}, 60);
+			DotDealObject wall = (DotDealObject)UnityEngine.Object.FindObjectOfType(typeof(DotDealObject));
+			GameRun.Until(() => !wall.gameObject.activeSelf, 3.1f);
+		}
+	}
+
 	// The gambler (start soul 5000, no dark soul): the dark-soul gamble is refused while the dark
 	// soul is short of its stake; each soul gamble takes its price and pays between -price*min and
 	// price*max, never leaving less than no soul.
