@@ -60,6 +60,10 @@ public partial class GameStart
 		});
 		UnityPlayer.PlaceholderContent(typeof(StageWindow), g =>
 			g.GetComponent<StageWindow>().challengeButton = Child<BoxCollider>(g.transform, "challengeButton", true).gameObject);
+		// The characters' and the weapons' compose charts: a row a recipe (WeaponCCBItem: the result
+		// and up to five materials, each its picture and name).
+		UnityPlayer.PlaceholderContent(typeof(ComposeChartWindow), g => g.GetComponent<ComposeChartWindow>().udp2 = ScrollList(g.transform, ChartRow()));
+		UnityPlayer.PlaceholderContent(typeof(WeaponComposeChartWindow), g => g.GetComponent<WeaponComposeChartWindow>().udp2 = ScrollList(g.transform, ChartRow()));
 
 		// The option window's three notice check marks (heart alarm, temple alarm, multithread).
 		Resources.RegisterPrefab("Lobby/Prefabs/OptionWindow", g =>
@@ -162,6 +166,10 @@ public partial class GameStart
 			for (int i = 0; i < 6; i++) card.grades[i] = Child<Transform>(card, "grade" + i, true);
 			card.cardLightTweenColor = Child<TweenColor>(card, "cardLight", true);
 			card.cardLightTweenColor.gameObject.AddComponent<UISprite>();
+			// its effect drawn over its light, in the buy window's panel's queue (FollowTargetDepth)
+			FollowTargetDepth effect = Child<FollowTargetDepth>(card, "effect", true);
+			effect.widget = card.cardLightTweenColor.GetComponent<UISprite>();
+			effect.gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
 		});
 		PrefabWith<UIEventTrigger>("Lobby/Prefabs/Temple/button_LvUp_Comp");
 		// A lobby character's shadow (the abyss boss's skill holder has one).
@@ -197,7 +205,7 @@ public partial class GameStart
 			lm.rootTf = new GameObject("UI Root").transform;
 			Child<Transform>(lm.rootTf, "Anchor", true);
 			// tutorial: its camera, the main one (the tutorials' spotlight is sized by it).
-			Child<Camera>(lm.rootTf, "Camera", true).gameObject.tag = "MainCamera";
+			Viewport(Child<Camera>(lm.rootTf, "Camera", true)).gameObject.tag = "MainCamera";
 			lm.characInformWindow = Child<CharacInformWindow>(lm, "characInformWindow", false).gameObject;
 			// items: the item screens' windows (ItemsContent below), whose buttons call the scene's
 			// event receiver.
@@ -295,6 +303,22 @@ public partial class GameStart
 		return list;
 	}
 
+	static GameObject ChartRow()
+	{
+		return Template("weaponCCBItem", g =>
+		{
+			WeaponCCBItem row = g.AddComponent<WeaponCCBItem>();
+			System.Func<string, ComposeChartMatItem> item = n =>
+			{
+				ComposeChartMatItem m = Child<ComposeChartMatItem>(row, n, true);
+				m.nameLabel = Child<UILabel>(m, "nameLabel", true);
+				return m;
+			};
+			row.resultItem = item("resultItem");
+			row.matItems = new[] { item("mat0"), item("mat1"), item("mat2"), item("mat3"), item("mat4") };
+		});
+	}
+
 	// A reward icon under parent as the rewardItem prefab holds it: its three sprites (cover, icon,
 	// background) and its amount label.
 	static RewardItem NewRewardItem(GameObject parent)
@@ -319,6 +343,7 @@ public partial class GameStart
 		// the goods rows' grid
 		shop.grid = Child<UIGrid>(shop, "grid", true);
 		BuyAnimationWindow buy = shop.buyAnimationWindow = Child<BuyAnimationWindow>(shop, "buyAnimationWindow", false);
+		buy.gameObject.AddComponent<UIPanel>();
 		buy.illerMySprite = Child<MySprite>(buy, "illerMySprite", true);
 		buy.illerMySprite.atlas = Child<UIAtlas>(buy, "illerAtlas", true);
 		buy.illerMySprite.atlas.spriteList.Add(new UISpriteData { name = "iller", width = 512, height = 512 });
@@ -378,6 +403,18 @@ public partial class GameStart
 			abyss.firstRewardItems[i] = NewRewardItem(abyss.gameObject);
 		}
 		abyss.udp = ScrollList(abyss, Template("topRankItem", g => g.AddComponent<TopRankItem>()));
+		// Its first-clear rewards window: a row every fifth floor, with its reward icon, labels and
+		// receive button (a sprite on a collider).
+		abyss.abyssRewardsWindow = Child<AbyssRewardsWindow>(abyss, "abyssRewardsWindow", false);
+		abyss.abyssRewardsWindow.udp2 = ScrollList(abyss.abyssRewardsWindow, Template("abyssRewardItem", g =>
+		{
+			AbyssRewardItem row = g.AddComponent<AbyssRewardItem>();
+			row.rewardItem = NewRewardItem(g);
+			row.titleLabel = Child<UILabel>(row, "titleLabel", true);
+			row.nameLabel = Child<UILabel>(row, "nameLabel", true);
+			row.recvLabel = Child<UILabel>(row, "recvLabel", true);
+			row.recvButtonSprite = Child<UISprite>(Child<BoxCollider>(row, "recvButton", true), "sprite", true);
+		}));
 		// Its floor picture (an atlas whose texture the picture replaces) and its two tabs' contents.
 		abyss.illerSprite = Child<UISprite>(abyss, "illerSprite", true);
 		abyss.illerSprite.atlas = Child<UIAtlas>(abyss, "illerAtlas", true);
@@ -469,6 +506,8 @@ public partial class GameStart
 		BoxCollider artifactSell = Child<BoxCollider>(saw, "sellButton", true);
 		saw.sellButtonWidgets = new UIWidget[] { Child<UISprite>(artifactSell, "bg", true), Child<UISprite>(artifactSell, "icon", true),
 			Child<UILabel>(artifactSell, "price", true), Child<UILabel>(artifactSell, "label", true) };
+		// The window a failed level-up shows (LevelUpResultWindow: the artifact's icon, name, level).
+		lm.levelUpResultWindow = Child<LevelUpResultWindow>(lm, "levelUpResultWindow", false).gameObject;
 		ArtifactInformWindow aiw = Child<ArtifactInformWindow>(lm, "artifactInformWindow", false);
 		lm.artifactInformWindow = aiw.gameObject;
 		aiw.levelLabels = Children<UILabel>(aiw, "level", 6, true);

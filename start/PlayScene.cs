@@ -26,11 +26,11 @@ public partial class GameStart
 			for (int i = 0; i < pm.mapLimitRect.Length; i++) pm.mapLimitRect[i] = new Rect(-46f, -46f, 92f, 92f);
 			// The field's camera is the scene's main camera, at the size the touch code scales its
 			// moves to (22.5).
-			pm.MainCam = Child<Camera>(pm, "MainCam", true);
+			pm.MainCam = Viewport(Child<Camera>(pm, "MainCam", true));
 			pm.MainCam.gameObject.tag = "MainCamera";
 			pm.MainCam.orthographicSize = 22.5f;
 			// The compose chart's tab buttons (one a grade tab), its back button and one more.
-			pm.ComposeChartUIBGCam = Child<Camera>(pm, "ComposeChartUIBGCam", true);
+			pm.ComposeChartUIBGCam = Viewport(Child<Camera>(pm, "ComposeChartUIBGCam", true));
 			GameObject btns = new GameObject("Btns");
 			btns.transform.SetParent(pm.ComposeChartUIBGCam.transform, false);
 			// (a tab shows itself selected by its sprite and lifts its label, ComposeChartManager.ChangeTapBtn)
@@ -58,7 +58,7 @@ public partial class GameStart
 		Resources.RegisterPrefab("Play/UI/Prefabs/UI Camera", g =>
 		{
 			// at the field camera's scale (the status panel 14.5 below the centre is on screen)
-			g.AddComponent<Camera>().orthographicSize = 22.5f;
+			Viewport(g.AddComponent<Camera>()).orthographicSize = 22.5f;
 			PlayUI ui = g.AddComponent<PlayUI>();
 			ShownParts(ui, 2);
 			Pulse(ui.showWaveInformItem.timerSprite.gameObject.AddComponent<LScaleAnimation>());
@@ -344,6 +344,20 @@ public partial class GameStart
 			Resources.RegisterPrefab("Play/" + shop, g => ShownParts(g.GetComponent<MonoBehaviour>(), 1));
 		Resources.RegisterPrefab("Play/SecretShop/ShowMakeSecretItemIcon", g => BlankArt(g.AddComponent<UICharacterSprite>(), "icon"));
 		// luck and secret shop: end
+		// special stages: the rules' window (its text and up to four banned units' icons), and a
+		// tile of the tile rule, with its tile buffs' pictures (470-499, SpecialStageManager.GetTileID)
+		Resources.RegisterPrefab("Play/UI/Prefabs/ShowSpecialInform", g =>
+		{
+			ShowSpecialInformItem item = g.AddComponent<ShowSpecialInformItem>();
+			item.banCharacIcons = Shown<UICharacterSprite>(g, "banCharacIcon", 4);
+			ShownParts(item, 0);
+		});
+		Resources.RegisterPrefab("Play/BG/BG_Etcs/Prefabs/specialTile", g =>
+		{
+			DynamicPathSprite tile = g.AddComponent<DynamicPathSprite>();
+			BlankArt(tile, "470");
+			for (int id = 471; id < 500; id++) tile.atlas.spriteList.Add(new UISpriteData { name = id.ToString() });
+		});
 	}
 
 	// pvp: a match's prefabs: the other side's units, monsters and event monsters (of type Pvp), its
@@ -435,6 +449,12 @@ public partial class GameStart
 		if ((type & Character.CharacType.Hero) != 0) g.tag = "Player";
 		else if ((type & Character.CharacType.Monster) != 0) g.tag = (type & Character.CharacType.Event) != 0 ? "EventMonster" : "Monster";
 		foreach (Type t in parts) g.AddComponent(t);
+		if ((type & Character.CharacType.Monster) == 0) return;
+		// a monster swells to its size as it comes out (Character enables it then)
+		GenPositionAnimation swell = g.AddComponent<GenPositionAnimation>();
+		swell.frame = new[] { 0, 10 };
+		swell.localScale = new[] { Vector3.one * 0.5f, Vector3.one };
+		swell.xEaseType = swell.yEaseType = new PosEaseType[2];
 	}
 
 	// An event monster, with these scripts known by their class names.

@@ -88,6 +88,14 @@ public partial class GameStart
 		return g.AddComponent<T>();
 	}
 
+	// A camera as the scenes hold each: the viewport rect it has on a 16:9 screen kept
+	// (CamViewportRect), which the letterboxing fits to other screens (GameManager.SetResolution).
+	static Camera Viewport(Camera cam)
+	{
+		cam.gameObject.AddComponent<CamViewportRect>().viewportRect = cam.rect;
+		return cam;
+	}
+
 	// An atlas array with a slot for every index that the atlas lookup gives for ids 0 to 999.
 	static UIAtlas[] AtlasSlots(Func<int, int> index)
 	{
@@ -100,6 +108,8 @@ public partial class GameStart
 	{
 		string url = server.Url;
 		PvpServerManager.gatePort = chatPort;
+		// every camera the scenes hold keeps its viewport rect, those their scripts name too
+		UnityPlayer.PlaceholderContent(typeof(Camera), g => Viewport(g.GetComponent<Camera>()));
 
 		SceneManager.RegisterScene("Title", () =>
 		{
@@ -113,7 +123,7 @@ public partial class GameStart
 			gm.chatURL = "127.0.0.1";
 			gm.chatPort = (ushort)chatPort;
 			gm.iv = server.iv;
-			gm.BlackScissor = UnityPlayer.Prefab("BlackScissor", typeof(Camera));
+			gm.BlackScissor = Viewport(UnityPlayer.Prefab("BlackScissor", typeof(Camera)).GetComponent<Camera>()).gameObject;
 			gm.characAtlas = AtlasSlots(gm.GetCharacAtlasIdx);
 			gm.monsterAtlas = AtlasSlots(gm.GetMonsterAtlasIdx);
 			gm.weaponAtlas = AtlasSlots(gm.GetWeaponAtlasIdx);

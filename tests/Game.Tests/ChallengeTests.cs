@@ -80,6 +80,13 @@ public class ChallengeTests
 			Assert.Equal(run.Account.abyssLevel - 1000, abyss.rankingDatas[1].floor);
 			Assert.Equal(run.Account.abyssPlayTime, abyss.rankingDatas[1].accuPlayTime);
 			Assert.Contains(abyss.udp.gridObj.GetComponentsInChildren<TopRankItem>(), r => r.nameLabel.text == run.Account.name);
+			// Its first-clear rewards: a row every fifth floor of the server's 30 (10 jewels and one
+			// more a floor), none received yet above the account's floor.
+			abyss.OnShowRewardWindow();
+			AbyssRewardItem[] rows = abyss.abyssRewardsWindow.udp2.gridObj.GetComponentsInChildren<AbyssRewardItem>();
+			Assert.Equal(new[] { 14, 19, 24, 29, 34, 39 }, rows.Select(r => r.rewardItem.rewardCount));
+			Assert.All(rows, r => Assert.Equal("@AbyssRewardRecv2", r.recvLabel.text));
+			abyss.abyssRewardsWindow.gameObject.SetActive(false);
 
 			// The floor below, cleared, shows no heart cost and starts for none.
 			abyss.OnNext(true);

@@ -119,12 +119,20 @@ public class WeaponTests
 		}
 	}
 
+	// The compose chart's first tab (grade 2) has a row for each of the grade's 8 weapons, its
+	// recipe's result first, then its materials (10 from 0 and 1); grading those two up makes 10.
 	[Fact]
 	public void GradingUpTwoMaxLevelWeaponsMakesTheRecipesResult()
 	{
 		using (GameRun run = LobbyTests.ToLobby())
 		{
 			LobbyEventReciever lobby = WeaponScreen();
+			lobby.OnShowWeaponComposeChart();
+			UnityPlayer.Run(0.2f);
+			WeaponCCBItem[] rows = WeaponLobby.Instance.weaponWindow.weaponComposeChartWindow.udp2.gridObj.GetComponentsInChildren<WeaponCCBItem>();
+			Assert.Equal(Enumerable.Range(10, 8), rows.Select(r => r.resultItem.myId));
+			Assert.Equal(new[] { 0, 1 }, rows[0].matItems.Where(m => m.gameObject.activeSelf).Select(m => m.myId));
+			lobby.OnShutDownWeaponComposeChart();
 			lobby.OnShowGradeUpWeaponTap();
 			UnityPlayer.Run(0.2f);
 			WeaponIconItem[] icons = WeaponLobby.Instance.weaponWindow.gradeUpWeaponWindow.grid.GetComponentsInChildren<WeaponIconItem>();
