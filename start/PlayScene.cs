@@ -1,6 +1,7 @@
 // What the Play scene holds: its managers and their inspector values, and the prefabs it loads
 // whose contents the code relies on (the components and named children it looks up).
 using System;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -25,11 +26,11 @@ public partial class GameStart
 			for (int i = 0; i < pm.mapLimitRect.Length; i++) pm.mapLimitRect[i] = new Rect(-46f, -46f, 92f, 92f);
 			// The field's camera is the scene's main camera, at the size the touch code scales its
 			// moves to (22.5).
-			pm.MainCam = Child<Camera>(pm, "MainCam", true);
+			pm.MainCam = Viewport(Child<Camera>(pm, "MainCam", true));
 			pm.MainCam.gameObject.tag = "MainCamera";
 			pm.MainCam.orthographicSize = 22.5f;
 			// The compose chart's tab buttons (one a grade tab), its back button and one more.
-			pm.ComposeChartUIBGCam = Child<Camera>(pm, "ComposeChartUIBGCam", true);
+			pm.ComposeChartUIBGCam = Viewport(Child<Camera>(pm, "ComposeChartUIBGCam", true));
 			GameObject btns = new GameObject("Btns");
 			btns.transform.SetParent(pm.ComposeChartUIBGCam.transform, false);
 			// (a tab shows itself selected by its sprite and lifts its label, ComposeChartManager.ChangeTapBtn)
@@ -40,7 +41,7 @@ public partial class GameStart
 				Part(btn.gameObject, "label");
 			}
 			// tutorial: the last one closes the chart (MyUIButton, which the stage tutorials' button hook sees)
-			Button(btns.transform.GetChild(7).gameObject, "OnExitComposeChart", pm.uiEventReceiver);
+			Press<MyUIButton>(btns.transform.GetChild(7).gameObject, "OnExitComposeChart", pm.uiEventReceiver);
 			pm.portalPoses = new[] { new Vector2(-40f, 0f), new Vector2(30f, 0f), new Vector2(40f, 0f), new Vector2(-30f, 0f) };
 			foreach (string shown in new[] { "ShowFiveSecondsDamage", "ShowOneSecondsDamage", "storyzoneArrowSprite" })
 			{
@@ -57,7 +58,7 @@ public partial class GameStart
 		Resources.RegisterPrefab("Play/UI/Prefabs/UI Camera", g =>
 		{
 			// at the field camera's scale (the status panel 14.5 below the centre is on screen)
-			g.AddComponent<Camera>().orthographicSize = 22.5f;
+			Viewport(g.AddComponent<Camera>()).orthographicSize = 22.5f;
 			PlayUI ui = g.AddComponent<PlayUI>();
 			ShownParts(ui, 2);
 			Pulse(ui.showWaveInformItem.timerSprite.gameObject.AddComponent<LScaleAnimation>());
@@ -73,7 +74,7 @@ public partial class GameStart
 			// stage scripts' click filter).
 			foreach (string b in new[] { "Button_Arrange", "Button_ComposeChart" })
 				BlankArt(Part(g.transform.FindChild("Upper").gameObject, b, typeof(UICharacterSprite), typeof(BoxCollider2D)).GetComponent<UICharacterSprite>(), b);
-			Button(g.transform.FindChild("Upper").FindChild("Button_ComposeChart").gameObject, "OnShowComposeChart", PlayManager.Instance.uiEventReceiver);
+			Press<MyUIButton>(g.transform.FindChild("Upper").FindChild("Button_ComposeChart").gameObject, "OnShowComposeChart", PlayManager.Instance.uiEventReceiver);
 			Part(ui.stopUI, "ExitButtons");
 			// the three artifact slots, down the screen's right edge (UI units of 16 pixels)
 			GameObject artifacts = Part(g, "Artifacts");
@@ -126,7 +127,7 @@ public partial class GameStart
 			{
 				item.composeIcons[i] = Part(icons, "composeIcon" + i, typeof(ComposeIcon)).GetComponent<ComposeIcon>();
 				ShownParts(item.composeIcons[i], 0);
-				Button(item.composeIcons[i].gameObject, "OnTrackingCharac", PlayManager.Instance.uiEventReceiver);
+				Press<MyUIButton>(item.composeIcons[i].gameObject, "OnTrackingCharac", PlayManager.Instance.uiEventReceiver);
 			}
 			item.plusObjs = new GameObject[4];
 			for (int i = 0; i < item.plusObjs.Length; i++) item.plusObjs[i] = Part(g, "plus" + i);
@@ -140,6 +141,26 @@ public partial class GameStart
 		// those the heroes' straight shots fly (FireStraightFlyObj, TimerFireStraightFlyObj)
 		foreach (string shot in new[] { "swordEnergy", "swordEnergy_1", "swordEnergy_Red", "naturalEnergy", "guardEnergy", "baniEnergy", "PS373" })
 			Resources.RegisterPrefab("Play/Particles/SkillParticles/Prefabs/" + shot, g => g.AddComponent<StraightFlyObject>());
+		// the burns the skills set down (FireDotDealObject at the target's feet, FireContinueObj and
+		// TimerFireContinueObj there or at the caster's attack point): their DotDealObject hits the
+		// monsters in its box (half width and height) every 15 steps, the fires a box on the floor
+		// round the target's feet, the beams one round the attack point reaching the bodies' middle;
+		// the skill takes its burn back when it ends, the fire wall goes back after its 3 seconds
+		// (Timer, 180 steps, as its skills' duration)
+		foreach ((string burn, Vector2 box, bool bodies, int steps) in new[] { ("bigFireWall", new Vector2(3f, 1.5f), false, 180),
+			("PS235", new Vector2(3f, 1.5f), false, 0), ("WaterLazer", new Vector2(8f, 2f), true, 0), ("LightLazer", new Vector2(8f, 2f), true, 0) })
+			Resources.RegisterPrefab("Play/Particles/SkillParticles/Prefabs/" + burn, g =>
+			{
+				if (steps > 0)
+				{
+					Timer timer = g.AddComponent<Timer>();
+					timer.timerFrame = steps;
+					timer.isPushToObjectPool = timer.isBaseObj = true;
+				}
+				DotDealObject dot = (DotDealObject)Pooled(g, typeof(SortingOrder), typeof(DotDealObject))[1];
+				dot.size = box;
+				dot.isCompareCenterY = bodies;
+			});
 		// tutorial: the finger hint's image and its two turns, pressing (from 0) and lifting.
 		Resources.RegisterPrefab("Tutorial/Prefabs/FingerPoint", g =>
 		{
@@ -154,10 +175,20 @@ public partial class GameStart
 			}
 			SetField(g.GetComponent<FingerPoint>(), "fingerImage", image);
 		});
-		// a buff's or debuff's mark on the unit it lands on (Buff: its kind, level and timer); the
-		// folder's buffCounter is the units' buff count
-		Resources.RegisterPrefab("Play/Particles/BufParticles/Prefabs/*", g => g.AddComponent<Buff>());
+		// a buff's or debuff's mark on the unit it lands on (Buff: its kind, level and timer, and its
+		// BuffSprite, five frames of the buff's atlas); the folder's buffCounter is the units' buff count
+		Resources.RegisterPrefab("Play/Particles/BufParticles/Prefabs/*", g =>
+		{
+			BuffSprite mark = g.AddComponent<BuffSprite>();
+			mark.count = 5;
+			BlankArt(mark, "buff");
+			for (int i = 0; i < mark.count; i++) mark.atlas.spriteList.Add(new UISpriteData { name = "buff" + i });
+			g.AddComponent<Buff>().AddPreLoadComp("BuffSprite", mark);
+		});
 		Resources.RegisterPrefab("Play/Particles/BufParticles/Prefabs/buffCounter", g => ShownParts(g.AddComponent<BuffCounter>(), 0));
+		// The buff atlases (Buffs0-4, BuffManager.GetBuffAtlasIdx): a blank frame under each frame
+		// name of the buffs kept in each (GameManager.s_CharParticleNames).
+		BlankFrames("Buffs", 5, BuffManager.GetBuffAtlasIdx, new string[0], GameManager.MAX_CHARACTER_COUNT * 2, id => GameManager.Instance.s_CharParticleNames[id]);
 		Resources.RegisterPrefab("Play/Particles/CharacParticles/Prefabs/*", g => g.AddComponent<ShootObj>());
 	}
 
@@ -194,9 +225,9 @@ public partial class GameStart
 				Shown<RadialGageSprite>(b.gameObject, "cooltimeGage", 1);
 			// The unit's group, move and sell buttons, where the second tutorial stage's hints point
 			// (Stage2: UI units of a 1080-high screen from its centre), pressed by a touch there.
-			characUI.groupBtn = PlayButton(status.characUIObj, "GroupButton", typeof(MyUIButton), "OnJoinGroup", -820f, -445f);
-			characUI.moveButton = PlayButton(status.characUIObj, "moveButton", typeof(MyUIButtonDown), "OnMove", -600f, -485f);
-			characUI.sellButton = PlayButton(status.characUIObj, "sellButton", typeof(MyUIButton), "OnSell", -385f, -445f);
+			characUI.groupBtn = PlayButton<MyUIButton>(status.characUIObj, "GroupButton", "OnJoinGroup", -820f, -445f);
+			characUI.moveButton = PlayButton<MyUIButtonDown>(status.characUIObj, "moveButton", "OnMove", -600f, -485f);
+			characUI.sellButton = PlayButton<MyUIButton>(status.characUIObj, "sellButton", "OnSell", -385f, -445f);
 			ShownParts(characUI, 1);
 			// a press on a compose material that doesn't compose lists that unit's materials (ShowMatsItem)
 			characUI.showMatsItem.composeMats = Shown<ComposeMat>(characUI.showMatsItem.gameObject, "composeMat", 6);
@@ -208,10 +239,22 @@ public partial class GameStart
 			status.monsterUIObj.SetActive(false);
 			ShownParts(status, 1);
 		});
-		foreach (string ev in new[] { "mon_Stone", "mon_E_Crystal", "mon_E_Crip0" })
-			Resources.RegisterPrefab("Play/Event/Prefabs/" + ev, g => Unit(g, Character.CharacType.Monster | Character.CharacType.Event, typeof(Hp), typeof(MonsterRun), typeof(GiveGoldWhenDie)));
-		// a special stage's rules, shown from the stop menu (SpecialStageManager)
-		Resources.RegisterPrefab("Play/UI/Prefabs/ShowSpecialInform", g => ShownParts(g.AddComponent<ShowSpecialInformItem>(), 0));
+		// The event monsters, each with what pays for it, known by its name (the quest's with the
+		// quest's ID): the story's stone pays the story's reward when it dies, the quest's crystal
+		// soul when hit (its coins spread up to 5 round it), the quest's creeps, each standing on its
+		// spot (a path of one point), 10 soul when they die.
+		Resources.RegisterPrefab("Play/Event/Prefabs/mon_Stone", g => EventMonster(g, typeof(GiveStoryRewardsWhenDie)));
+		Resources.RegisterPrefab("Play/Event/Prefabs/mon_E_Crystal", g =>
+		{
+			Quest_GiveGoldWhenHit hit = (Quest_GiveGoldWhenHit)EventMonster(g, typeof(Quest_GiveGoldWhenHit), typeof(ID))[0];
+			hit.minX = hit.minY = -5;
+			hit.maxX = hit.maxY = 5;
+		});
+		Resources.RegisterPrefab("Play/Event/Prefabs/mon_E_Crip0", g =>
+		{
+			((Quest_GiveGoldWhenDie)EventMonster(g, typeof(Quest_GiveGoldWhenDie), typeof(ID))[0]).amount = 10;
+			g.GetComponent<MonsterRun>().localPos = new Vector2[1];
+		});
 		Resources.RegisterPrefab("Play/UI/Prefabs/ShowGoal", g =>
 		{
 			g.GetComponent<ShowGoal>().moveArrow = Part(g, "moveArrow", typeof(SlicedSprite));
@@ -292,9 +335,7 @@ public partial class GameStart
 			{
 				ShownParts(text.composeMats[i] = Part(g, "composeMat" + i, typeof(ComposeMat)).GetComponent<ComposeMat>(), 1);
 				// a press composes (ComposeMat.OnPress), through PlayManager's button hook
-				MyUIButtonDown press = text.composeMats[i].gameObject.AddComponent<MyUIButtonDown>();
-				press.comp = text.composeMats[i];
-				press.methodName = "OnPress";
+				Press<MyUIButtonDown>(text.composeMats[i].gameObject, "OnPress", text.composeMats[i]);
 			}
 			text.plus = new GameObject[5];
 			for (int i = 0; i < text.plus.Length; i++) text.plus[i] = Part(g, "plus" + i);
@@ -317,6 +358,20 @@ public partial class GameStart
 			Resources.RegisterPrefab("Play/" + shop, g => ShownParts(g.GetComponent<MonoBehaviour>(), 1));
 		Resources.RegisterPrefab("Play/SecretShop/ShowMakeSecretItemIcon", g => BlankArt(g.AddComponent<UICharacterSprite>(), "icon"));
 		// luck and secret shop: end
+		// special stages: the rules' window (its text and up to four banned units' icons), and a
+		// tile of the tile rule, with its tile buffs' pictures (470-499, SpecialStageManager.GetTileID)
+		Resources.RegisterPrefab("Play/UI/Prefabs/ShowSpecialInform", g =>
+		{
+			ShowSpecialInformItem item = g.AddComponent<ShowSpecialInformItem>();
+			item.banCharacIcons = Shown<UICharacterSprite>(g, "banCharacIcon", 4);
+			ShownParts(item, 0);
+		});
+		Resources.RegisterPrefab("Play/BG/BG_Etcs/Prefabs/specialTile", g =>
+		{
+			DynamicPathSprite tile = g.AddComponent<DynamicPathSprite>();
+			BlankArt(tile, "470");
+			for (int id = 471; id < 500; id++) tile.atlas.spriteList.Add(new UISpriteData { name = id.ToString() });
+		});
 	}
 
 	// pvp: a match's prefabs: the other side's units, monsters and event monsters (of type Pvp), its
@@ -371,9 +426,9 @@ public partial class GameStart
 	// pvp: end
 
 	// Missing art: a character or monster atlas (bundles PlayCharacsN, PlayMonstersN) holds a blank
-	// frame under every animation frame name of the ids kept in it, and the other names given (the
-	// status panel's attribute icons).
-	static void BlankFrames(string bundle, int count, Func<int, int> atlasIdx, string[] others)
+	// frame under every animation frame name of the ids kept in it (or the frames given), and the
+	// other names given (the status panel's attribute icons).
+	static void BlankFrames(string bundle, int count, Func<int, int> atlasIdx, string[] others, int ids = GameManager.MAX_CHARACTER_COUNT, Func<int, string[]> frames = null)
 	{
 		for (int k = 0; k < count; k++)
 		{
@@ -382,11 +437,10 @@ public partial class GameStart
 			{
 				UIAtlas atlas = g.AddComponent<UIAtlas>();
 				atlas.spriteMaterial = new Material((Shader)null) { mainTexture = new Texture2D(16, 16) };
-				for (int id = 0; id < GameManager.MAX_CHARACTER_COUNT; id++)
+				for (int id = 0; id < ids; id++)
 					if (atlasIdx(id) == idx)
-						foreach (string[][] motion in GameManager.Instance.s_CharAniNames)
-							foreach (string name in motion[id])
-								atlas.spriteList.Add(new UISpriteData { name = name, width = 16, height = 16 });
+						foreach (string name in frames != null ? frames(id) : GameManager.Instance.s_CharAniNames.SelectMany(motion => motion[id]))
+							atlas.spriteList.Add(new UISpriteData { name = name, width = 16, height = 16 });
 				foreach (string name in others)
 					atlas.spriteList.Add(new UISpriteData { name = name, width = 16, height = 16 });
 			});
@@ -409,12 +463,25 @@ public partial class GameStart
 		if ((type & Character.CharacType.Hero) != 0) g.tag = "Player";
 		else if ((type & Character.CharacType.Monster) != 0) g.tag = (type & Character.CharacType.Event) != 0 ? "EventMonster" : "Monster";
 		foreach (Type t in parts) g.AddComponent(t);
+		if ((type & Character.CharacType.Monster) == 0) return;
+		// a monster swells to its size as it comes out (Character enables it then)
+		GenPositionAnimation swell = g.AddComponent<GenPositionAnimation>();
+		swell.frame = new[] { 0, 10 };
+		swell.localScale = new[] { Vector3.one * 0.5f, Vector3.one };
+		swell.xEaseType = swell.yEaseType = new PosEaseType[2];
 	}
 
-	// A pooled object: ObjBase with these components known by their class names.
+	// An event monster, with these scripts known by their class names.
+	static Component[] EventMonster(GameObject g, params Type[] pays)
+	{
+		Unit(g, Character.CharacType.Monster | Character.CharacType.Event, typeof(Hp), typeof(MonsterRun), typeof(GiveGoldWhenDie));
+		return Pooled(g, pays);
+	}
+
+	// A pooled object: ObjBase (its own, if it is one) with these components known by their class names.
 	static Component[] Pooled(GameObject g, params Type[] comps)
 	{
-		ObjBase ob = g.AddComponent<ObjBase>();
+		ObjBase ob = g.GetComponent<ObjBase>() ?? g.AddComponent<ObjBase>();
 		foreach (Type t in comps)
 			ob.AddPreLoadComp(t.Name, g.AddComponent(t));
 		return ob.preLoadComps;
@@ -468,24 +535,23 @@ public partial class GameStart
 		return parts;
 	}
 
-	// A play button (MyUIButton) calling the UI receiver's method, through PlayManager's button hook.
-	static void Button(GameObject g, string method, UIEventReceiver receiver)
+	// A play button: g's press T (MyUIButton on a tap's release, MyUIButtonDown on its press) calls
+	// the method on comp, through PlayManager's button hook first (PlayManager.buttonClickAction).
+	static void Press<T>(GameObject g, string method, Component comp) where T : Component
 	{
-		MyUIButton button = g.AddComponent<MyUIButton>();
-		button.comp = receiver;
-		button.methodName = method;
+		T press = g.AddComponent<T>();
+		typeof(T).GetField("comp").SetValue(press, comp);
+		typeof(T).GetField("methodName").SetValue(press, method);
 	}
 
 	// A play button of the status panel (which the play UI's camera shows 14.5 below its centre,
-	// 24 UI units a unit): a press calls the method on the play's receiver, through the play's
-	// button hook first (PlayManager.buttonClickAction).
-	static GameObject PlayButton(GameObject parent, string name, Type press, string method, float uiX, float uiY)
+	// 24 UI units a unit), calling the method on the play's receiver.
+	static GameObject PlayButton<T>(GameObject parent, string name, string method, float uiX, float uiY) where T : Component
 	{
-		GameObject g = Part(parent, name, press, typeof(BoxCollider2D));
+		GameObject g = Part(parent, name, typeof(BoxCollider2D));
 		g.transform.localPosition = new Vector3(uiX / 24f, uiY / 24f + 14.5f, 0f);
 		g.GetComponent<BoxCollider2D>().size = new Vector2(5f, 3f);
-		press.GetField("methodName").SetValue(g.GetComponent(press), method);
-		press.GetField("comp").SetValue(g.GetComponent(press), UIEventReceiver.Instance);
+		Press<T>(g, method, UIEventReceiver.Instance);
 		return g;
 	}
 

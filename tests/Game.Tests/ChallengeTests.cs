@@ -85,6 +85,13 @@ public class ChallengeTests
 			Assert.False(abyss.udp.gameObject.activeSelf);
 			abyss.OnTapRank(true, 1, abyss.transform.Find("tab1"));
 			Assert.True(abyss.udp.gameObject.activeSelf);
+			// Its first-clear rewards: a row every fifth floor of the server's 30 (10 jewels and one
+			// more a floor), none received yet above the account's floor.
+			abyss.OnShowRewardWindow();
+			AbyssRewardItem[] rows = abyss.abyssRewardsWindow.udp2.gridObj.GetComponentsInChildren<AbyssRewardItem>();
+			Assert.Equal(new[] { 14, 19, 24, 29, 34, 39 }, rows.Select(r => r.rewardItem.rewardCount));
+			Assert.All(rows, r => Assert.Equal("@AbyssRewardRecv2", r.recvLabel.text));
+			abyss.abyssRewardsWindow.gameObject.SetActive(false);
 
 			// The floor below, cleared, shows no heart cost and starts for none.
 			abyss.OnNext(true);
