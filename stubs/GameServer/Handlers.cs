@@ -497,7 +497,7 @@ namespace GameServer
 					for (int n = 0; n < Convert.ToInt32(kv[i + 1]); n++)
 					{
 						int id = _ran.Next(0, Account.Jobs);
-						Dictionary<string, object> x = key == "weapon" ? a.NewWeapon(id) : a.NewMagic(id % 3);
+						Dictionary<string, object> x = key == "weapon" ? a.NewWeapon(id) : a.NewMagic(id % 5);
 						(key == "weapon" ? a.weapons : a.magics).Add(x);
 						list.Add(x);
 					}
