@@ -84,7 +84,37 @@ public partial class GameStart
 			ui.showWaveInformItem.stageLevelSlashTf = Part(ui.showWaveInformItem.gameObject, "stageLevelSlash", typeof(MeshRenderer)).transform;
 			BlankArt(Part(ui.showWaveInformItem.gameObject, "timerBg", typeof(MySprite)).GetComponent<MySprite>(), "timerBg");
 			Part(g.transform.FindChild("Upper").gameObject, "AutoSkip");
+			// The stop menu's volume sliders, music above effects: a press on the bar slides its thumb
+			// (a child) and the volume with it, 8 UI units each side of the middle.
+			foreach ((string name, bool bgm, float y) in new[] { ("bgmSlider", true, 6f), ("seSlider", false, -6f) })
+			{
+				MyUISliderBar bar = Part(ui.stopUI, name, typeof(BoxCollider2D), typeof(MyUISliderBar)).GetComponent<MyUISliderBar>();
+				bar.transform.localPosition = new Vector3(0f, y, 0f);
+				bar.GetComponent<BoxCollider2D>().size = new Vector2(16f, 2f);
+				bar.isBGM = bgm;
+				bar.length = 8f;
+				BlankArt((bar.thumb = Part(bar.gameObject, "thumb", typeof(UICharacterSprite))).GetComponent<UICharacterSprite>(), "thumb");
+			}
 		});
+		// The map (Play/BG/BG_<thema>/MainBG, every stage's) and its zones, a box round each gateway
+		// (PlayManager.portalPoses): the story zone and the inventory zone (inventoryZoneObj) on the
+		// field, the way back to the field in each; a drag over one shows it for half a second.
+		foreach (int thema in Enumerable.Range(0, 4000).Select(PlayManager.GetThema).Distinct())
+			Resources.RegisterPrefab("Play/BG/BG_" + thema + "/MainBG", g =>
+			{
+				foreach ((string tag, PortalType gate, Location at) in new[] { ("StoryZone", PortalType.Main_2_Story, Location.normal),
+					("InventoryZone", PortalType.Main_2_Inven, Location.normal), ("NormalZone", PortalType.Story_2_Main, Location.storyZone),
+					("NormalZone", PortalType.Inven_2_Main, Location.inventoryZone) })
+				{
+					GameObject zone = Part(g, tag, typeof(BoxCollider2D), typeof(MeshRenderer), typeof(RendererTimer));
+					zone.tag = tag;
+					zone.transform.localPosition = PlayManager.Instance.portalPoses[(int)gate] - Vector2.right * PlayManager.intervalBgDis * (int)at;
+					zone.GetComponent<BoxCollider2D>().size = new Vector2(8f, 8f);
+					zone.GetComponent<MeshRenderer>().enabled = false;
+					zone.GetComponent<RendererTimer>().timer = 0.5f;
+				}
+				g.GetComponent<MainBG>().inventoryZoneObj = g.transform.FindChild("InventoryZone").gameObject;
+			});
 		RegisterPlayPrefabs();
 		RegisterPvpPrefabs();
 		// The weapon atlases (Weapons0-14, GameManager.GetWeaponAtlasIdx), loaded once for lobby

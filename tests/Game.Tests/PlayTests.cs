@@ -54,7 +54,7 @@ public class PlayTests
 	}
 
 	// A unit dragged to another spot of the field walks there and holds the tile it stops on; the
-	// tile it left is free.
+	// tile it left is free. Dragged onto the story zone, it goes in.
 	[Fact]
 	public void AUnitDraggedToAnotherTileWalksThereAndStandsOnIt()
 	{
@@ -84,6 +84,17 @@ public class PlayTests
 			Assert.NotEqual(fromTile.x * 100 + fromTile.y, tile.x * 100 + tile.y);
 			Assert.Equal(1, tiles[tile.y][tile.x]);
 			Assert.Equal(held - 1, tiles[fromTile.y][fromTile.x]);
+
+			// Dragged onto the map's story zone, which shows while the finger is on it, it goes in.
+			Transform zone = pm.mainBgComp.transform.FindChild("StoryZone");
+			Touch(pm, unit.myPos + Vector2.up * unit.height * 0.5f);
+			Touch(pm, zone.position);
+			Assert.True(zone.GetComponent<MeshRenderer>().enabled);
+			Input.touches = new Touch[0];
+			UnityPlayer.Frame();
+			GameRun.Until(() => unit.run.MyLocation == Location.storyZone, 10);
+			Assert.Equal(Location.storyZone, pm.GetLocation(unit.myPos));
+			Assert.False(zone.GetComponent<MeshRenderer>().enabled);
 		}
 	}
 
