@@ -137,6 +137,7 @@ public sealed class Attack : MonoBehaviour
 		_finalAtkPower = new MySecurityFloat(0.0f);
 
 		_bonusAtkRatePercent = new MySecurityFloat(0.0f);
+		_oriAtkRange = new MySecurityFloat(0.0f);
 		_bonusAtkRangePercent = new MySecurityFloat(0.0f);
 
 		_criticalPercent = new MySecurityFloat(0.0f);

@@ -42,6 +42,13 @@ public class PvpTests
 				// is shown here.
 				SendGame(bob, 2, 11, 2, 1, 3, 10, 1, 0, 2, 1, 2, 1);
 				ChatTests.Until(() => Object.FindObjectsOfType(typeof(DisplayPvpSummonItem)).Cast<DisplayPvpSummonItem>().Any(d => d.nameLabel.Text == GameManager.Instance.GetCharacName(10)));
+				// Its combo skill (50) incapacitation (3) stops this side's units, the pool's unused
+				// ones too, with no exception logged.
+				bool thrown = false;
+				Application.logMessageReceived += (text, stack, type) => thrown |= type == LogType.Exception;
+				SendGame(bob, 2, 50, 2, 3);
+				UnityPlayer.Run(1f);
+				Assert.False(thrown);
 				// Then its wave-2 monster's pop (a wave ahead: this side's copy of its monster is looked
 				// up by that id) and "game end, I lost": this player wins.
 				int monIdx = System.Array.FindIndex(Singleton<PvpMonsterManager>.Instance.pvpMonRunArr, r => r != null), monId = StageManager.Instance.monsterInform[1].monId;
