@@ -29,7 +29,10 @@ public class TransmissionTests : IDisposable
             GameManager gm = new GameObject("GameManager").AddComponent<GameManager>();
             gm.iv = _server.iv;
             gm.newLoginURL = gm.newGameURL = _server.Url + "game";
+            gm.BlackScissor = UnityPlayer.Prefab("BlackScissor", typeof(Camera));
             ConnectServer cs = new GameObject("ConnectServer").AddComponent<ConnectServer>();
+            cs.showConnecting = new GameObject("showConnecting").AddComponent<ShowConnectingItem>();
+            cs.showConnecting_NoBlack = new GameObject("showConnecting_NoBlack").AddComponent<ShowConnectingItem>();
             cs.confirmNetwork = new GameObject("confirmNetwork");
             _networkInform = cs.confirmNetwork.AddComponent<NetworkInform>();
             cs.confirmNetwork.SetActive(false);
