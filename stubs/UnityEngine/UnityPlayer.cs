@@ -402,12 +402,13 @@ namespace UnityEngine
 
 		// ---- scenes ----
 
-		// Destroys the root objects not kept by DontDestroyOnLoad (all: those too).
+		// Destroys the root objects not kept by DontDestroyOnLoad (all: those too): every one's
+		// OnDisable first, then their OnDestroy, as Unity unloads a scene.
 		internal static void DestroySceneObjects(bool all = false)
 		{
-			foreach (GameObject g in AllGameObjects())
-				if (!g.destroyed && g.transform.parent == null && (all || !g.keepOnLoad))
-					DestroyNow(g);
+			List<GameObject> roots = AllGameObjects().FindAll(g => g.transform.parent == null && (all || !g.keepOnLoad));
+			foreach (GameObject g in roots) DeactivateTree(g);
+			foreach (GameObject g in roots) DestroyNow(g);
 		}
 
 		// Runs a scene's builder with Awake/OnEnable held back, gives the null inspector references

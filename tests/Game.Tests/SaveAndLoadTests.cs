@@ -132,13 +132,13 @@ public class SaveAndLoadTests : System.IDisposable
             UIEventReceiver ui = GameRun.Live<UIEventReceiver>();
             ui.OnStop(null);
             int mana = GameRun.Live<ManaManager>().Mana;
+            int wave = pm.StageLevel.Value, monsters = Monsters, units = Units, flow = pm.FlowTime, hearts = run.Account.money["heart"];
             Assert.Equal(0f, Time.timeScale);
             ui.OnExitGame(null);
             UnityPlayer.Run(1f);
             Assert.True(UnityPlayer.quit);
             Assert.Equal(1, PlayerPrefs.GetInt("isSaved"));
             Assert.Equal(11, PlayerPrefs.GetInt("stageId"));
-            int wave = pm.StageLevel.Value, monsters = Monsters, units = Units, flow = pm.FlowTime, hearts = run.Account.money["heart"];
 
             run.Relaunch();
             LobbyTests.TouchToStart();
