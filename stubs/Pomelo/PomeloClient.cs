@@ -1,5 +1,6 @@
 // Stand-in for the Pomelo .NET client (Pomelo.DotNetClient.PomeloClient): the members the game
-// calls. The constructor opens the TCP connection and reports through ok whether it did; connect
+// calls. The constructor opens the TCP connection and reports through ok whether it did (a client
+// that did not connect sends nothing, as its protocol never shook hands); connect
 // shakes hands; request sends a route with a JSON body and calls back with the response; on
 // registers handlers for pushed routes and for "disconnect", which fires once, from disconnect()
 // itself or when the connection drops. Callbacks run on the socket's thread.
@@ -20,10 +21,10 @@ namespace Pomelo.DotNetClient
 		public PomeloClient(string host, int port, ref bool ok)
 		{
 			var socket = new Socket(SocketType.Stream, ProtocolType.Tcp);
+			_protocol = new Protocol(this, socket);
 			try
 			{
 				socket.Connect(host, port);
-				_protocol = new Protocol(this, socket);
 				ok = true;
 			}
 			catch (Exception)
