@@ -497,6 +497,10 @@ public partial class GameStart
 			iw.sortTaps[i] = iw.sortTapImages[i].gameObject;
 			iw.sortTapLabels[i] = Child<UILabel>(tap, "label", true);
 		}
+		// The selected item's name, count and text on the panel the code hides with no selection.
+		iw.itemNameLabel = LabelOn(iw, "selectedObj", "itemNameLabel", false, out iw.selectedObj);
+		iw.itemCountLabel = Child<UILabel>(iw.selectedObj.transform, "itemCountLabel", true);
+		iw.itemInformLabel = Child<UILabel>(iw.selectedObj.transform, "itemInformLabel", true);
 		iw.itemSellWindow = Child<ItemSellWindow>(iw, "itemSellWindow", false);
 		iw.itemSellWindow.inventoryWindow = iw;
 		iw.itemSellWindow.sellButtonWidgets = Buttons<UIWidget>(iw.itemSellWindow, "sellButton", 2);

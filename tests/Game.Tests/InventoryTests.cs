@@ -84,6 +84,8 @@ public class InventoryTests
 			UnityPlayer.Run(0.5f);
 			Assert.False(run.Account.items.ContainsKey(PrizeTicket));
 			Assert.DoesNotContain(PlayerData.Instance.invenItemDatas, i => i.itemId == PrizeTicket);
+			// nor shown as the selection
+			Assert.False(iw.itemCountLabel.gameObject.activeInHierarchy);
 		}
 	}
 }
