@@ -176,11 +176,11 @@ public class TutorialTests
 			UnityPlayer.Run(1f);
 			Type("tap LobbyEventReciever OnEquipInArtifactInform");
 			Type("tap LobbyEventReciever OnClickLinkArtifact 0 ArtifactItem#1");
-			GameRun.Until(() => run.Account.tutoLevel == 0xC000000Au, 5f);
+			GameRun.Until(() => run.Account.tutoLevel == 0xC000000Au && Object.FindObjectOfType(typeof(TutoMagic)) == null, 5f);
 			Type("tap LobbyEventReciever OnGoToMainScene");
 			Type("tap LobbyEventReciever OnGoToSkillPointScene");
 			IntroTests.NextLine();
-			GameRun.Until(() => run.Account.tutoLevel == 0xE000000Au, 5f);
+			GameRun.Until(() => run.Account.tutoLevel == 0xE000000Au && Object.FindObjectOfType(typeof(TutoSkillPoint)) == null, 5f);
 			Type("tap LobbyEventReciever OnGoToMainScene");
 			Type("tap LobbyEventReciever OnClickGoToShopScene");
 			IntroTests.NextLine();
