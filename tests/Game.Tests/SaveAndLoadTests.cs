@@ -128,17 +128,17 @@ public class SaveAndLoadTests : System.IDisposable
             MainLobby.Instance.GameStart(new MySecurityInt(11, MySecurity.MySecurityType.none), new MySecurityInt(0, MySecurity.MySecurityType.none), false, new MySecurityInt(5, MySecurity.MySecurityType.none));
             GameRun.Until(() => GameRun.Scene == "Play" && PlayManager.Instance != null && PlayManager.Instance.isGameStart);
             PlayManager pm = PlayManager.Instance;
-            GameRun.Until(() => pm.bossCharac != null && Quests == 1, 300);
+            GameRun.Until(() => MonsterManager.Instance.monsterList.Contains(pm.bossCharac) && Quests == 1, 300);
             UIEventReceiver ui = GameRun.Live<UIEventReceiver>();
             ui.OnStop(null);
             int mana = GameRun.Live<ManaManager>().Mana;
             Assert.Equal(0f, Time.timeScale);
+            int wave = pm.StageLevel.Value, monsters = Monsters, units = Units, flow = pm.FlowTime, hearts = run.Account.money["heart"];
             ui.OnExitGame(null);
             UnityPlayer.Run(1f);
             Assert.True(UnityPlayer.quit);
             Assert.Equal(1, PlayerPrefs.GetInt("isSaved"));
             Assert.Equal(11, PlayerPrefs.GetInt("stageId"));
-            int wave = pm.StageLevel.Value, monsters = Monsters, units = Units, flow = pm.FlowTime, hearts = run.Account.money["heart"];
 
             run.Relaunch();
             LobbyTests.TouchToStart();
