@@ -128,7 +128,7 @@ public class SaveAndLoadTests : System.IDisposable
             MainLobby.Instance.GameStart(new MySecurityInt(11, MySecurity.MySecurityType.none), new MySecurityInt(0, MySecurity.MySecurityType.none), false, new MySecurityInt(5, MySecurity.MySecurityType.none));
             GameRun.Until(() => GameRun.Scene == "Play" && PlayManager.Instance != null && PlayManager.Instance.isGameStart);
             PlayManager pm = PlayManager.Instance;
-            GameRun.Until(() => pm.bossCharac != null && Quests == 1, 300);
+            GameRun.Until(() => MonsterManager.Instance.monsterList.Contains(pm.bossCharac) && Quests == 1, 300);
             UIEventReceiver ui = GameRun.Live<UIEventReceiver>();
             ui.OnStop(null);
             int mana = GameRun.Live<ManaManager>().Mana;

@@ -180,7 +180,7 @@ public class TutorialTests
 			Type("tap LobbyEventReciever OnGoToMainScene");
 			Type("tap LobbyEventReciever OnGoToSkillPointScene");
 			IntroTests.NextLine();
-			GameRun.Until(() => run.Account.tutoLevel == 0xE000000Au, 5f);
+			GameRun.Until(() => run.Account.tutoLevel == 0xE000000Au && Object.FindObjectOfType(typeof(TutoSkillPoint)) == null, 5f);
 			Type("tap LobbyEventReciever OnGoToMainScene");
 			Type("tap LobbyEventReciever OnClickGoToShopScene");
 			IntroTests.NextLine();
