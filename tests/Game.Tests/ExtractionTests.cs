@@ -23,7 +23,7 @@ public class ExtractionTests
 			Assert.True(window.gameObject.activeSelf);
 			int[] range = window.powderCountLabel.text.Split(" ~ ").Select(int.Parse).ToArray();
 			window.LetsExtraction();
-			GameRun.Until(() => { lock (run.Account) return !run.Account.weapons.Any(w => (int)w["tableId"] == wd.weaponTableId); });
+			GameRun.Until(() => !run.Account.weapons.Any(w => (int)w["tableId"] == wd.weaponTableId));
 			UnityPlayer.Run(0.5f);
 			Assert.InRange(run.Account.money["powder"] - powder, range[0], range[1]);
 			Assert.Equal(run.Account.money["powder"], PlayerData.Instance.powder.Value);
@@ -39,7 +39,7 @@ public class ExtractionTests
 			lobby.OnOpenExtractionWindow(false);
 			int price = int.Parse(window.powderCountLabel.text);
 			window.LetsSell();
-			GameRun.Until(() => { lock (run.Account) return !run.Account.weapons.Any(w => (int)w["tableId"] == wd.weaponTableId); });
+			GameRun.Until(() => !run.Account.weapons.Any(w => (int)w["tableId"] == wd.weaponTableId));
 			UnityPlayer.Run(0.5f);
 			Assert.Equal(gold + price, run.Account.money["gold"]);
 			Assert.Equal(gold + price, PlayerData.Instance.gold.Value);

@@ -9,12 +9,14 @@ using Xunit;
 public sealed class GameRun : IDisposable
 {
 	public readonly GameStart start;
+	static object account = new object();
 
 	public GameRun(bool returningPlayer)
 	{
 		UnityPlayer.Reset();
 		File.Delete(Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"));
 		start = GameStart.Launch(returningPlayer);
+		account = Account;
 		UnityPlayer.Frame();
 	}
 
@@ -22,10 +24,11 @@ public sealed class GameRun : IDisposable
 
 	public static string Scene { get { return SceneManager.GetActiveScene().name; } }
 
-	// Runs frames until done, failing the test when it is not done within maxSeconds.
+	// Runs frames until done (read under the lock the server stand-in answers in), failing the test
+	// when it is not done within maxSeconds.
 	public static void Until(Func<bool> done, float maxSeconds = 60f)
 	{
-		Assert.True(UnityPlayer.RunUntil(done, maxSeconds), "not reached within " + maxSeconds + " s");
+		Assert.True(UnityPlayer.RunUntil(() => { lock (account) return done(); }, maxSeconds), "not reached within " + maxSeconds + " s");
 	}
 
 	// A public handler of the live component of type T, as a person's tap calls it.
