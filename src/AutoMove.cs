@@ -41,7 +41,7 @@ public sealed class AutoMove : D0_SkillBase {
 		// PvP.
 		_autoMovButtonObj = GameManager.Instance.LoadPrefab("Play/UI/Prefabs/BaseButton", PlayManager.Instance.characUI.transform, new Vector3(4.21f, -6.05f, 0.0f), Vector3.one);
 		_autoMovButtonObj.GetComponent<MyUIButton>().Set(this, "AutoMove", "OnClickAuto");
-		_buttonLabel = _autoMovButtonObj.GetComponentInChildren<MyDynamicStringSprite>();
+		_buttonLabel = _autoMovButtonObj.GetComponentInChildren<MyDynamicStringSprite>(true);
 		_buttonLabel.Text = "Auto Off";
 
 		PlayManager.Instance.characUI.openAction += OpenedCharacUI;

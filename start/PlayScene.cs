@@ -171,6 +171,9 @@ public partial class GameStart
 		// those the heroes' straight shots fly (FireStraightFlyObj, TimerFireStraightFlyObj)
 		foreach (string shot in new[] { "swordEnergy", "swordEnergy_1", "swordEnergy_Red", "naturalEnergy", "guardEnergy", "baniEnergy", "PS373" })
 			Resources.RegisterPrefab("Play/Particles/SkillParticles/Prefabs/" + shot, g => g.AddComponent<StraightFlyObject>());
+		// those the heroes' shooting skills fire at their target (ShootAttack_*, TimerShootAttack_*, Debuf_Shoot_*)
+		foreach (string shot in new[] { "PS206", "arrowStrike", "poisonBottle", "silverArrow", "PS223_1", "magicBall", "PS123", "PS294Arrow", "PS107" })
+			Resources.RegisterPrefab("Play/Particles/SkillParticles/Prefabs/" + shot, g => g.AddComponent<ShootObj>());
 		// the burns the skills set down (FireDotDealObject at the target's feet, FireContinueObj and
 		// TimerFireContinueObj there or at the caster's attack point): their DotDealObject hits the
 		// monsters in its box (half width and height) every 15 steps, the fires a box on the floor
@@ -285,6 +288,10 @@ public partial class GameStart
 			((Quest_GiveGoldWhenDie)EventMonster(g, typeof(Quest_GiveGoldWhenDie), typeof(ID))[0]).amount = 10;
 			g.GetComponent<MonsterRun>().localPos = new Vector2[1];
 		});
+		// a hero's decoy (MakeBombMonClone: a struck monster's copy, held by the hook's rope, the
+		// hook's segments shown one at a time)
+		Resources.RegisterPrefab("Play/Event/Prefabs/mon_Bomb", g => Unit(g, Character.CharacType.Monster | Character.CharacType.Event, typeof(Hp), typeof(MonsterRun)));
+		Resources.RegisterPrefab("Play/Particles/SkillParticles/Prefabs/Hook", g => Shown<SlicedSprite>(g, "rope", 4));
 		Resources.RegisterPrefab("Play/UI/Prefabs/ShowGoal", g =>
 		{
 			g.GetComponent<ShowGoal>().moveArrow = Part(g, "moveArrow", typeof(SlicedSprite));

@@ -78,14 +78,19 @@ public class BattleRulesTests
 
 	// Hero 219's burn (FireDotDealObject) sets a fire wall down at its target's feet: every 15
 	// steps it hits the monsters walking through it for a quarter of the skill's power (3150), as
-	// magic (more or less by the attributes' gap); it goes out after its 3 seconds.
+	// magic (more or less by the attributes' gap); it goes out after its 3 seconds. Beside it the
+	// skill shots of heroes 206 (Debuf_Shoot_R_NoActive: PS206, a ShootObj) and 13 (ShootAttack_R_Active,
+	// sent from a worker thread: silverArrow) fly at the monsters; no skill logs an exception.
 	[Fact]
 	public void AHerosBurnHitsTheMonstersWalkingThroughItUntilItGoesOut()
 	{
 		using (GameRun run = LobbyTests.ToLobby())
 		{
+			bool thrown = false;
+			Application.logMessageReceived += (text, stack, type) => thrown |= type == LogType.Exception;
 			PlayManager pm = Stage(run);
 			Character hero = pm.PopCharacter(null, 319, CharacManager.Instance.characList[0].myPos, true).GetComponent<Character>();
+			foreach (int shooter in new[] { 306, 113 }) pm.PopCharacter(null, shooter, CharacManager.Instance.characList[0].myPos, true);
 			System.Collections.Generic.HashSet<Hp> watched = new System.Collections.Generic.HashSet<Hp>();
 			bool burned = false;
 			GameRun.Until(() =>
@@ -102,6 +107,13 @@ public class BattleRulesTests
 			}, 60);
 			DotDealObject wall = (DotDealObject)UnityEngine.Object.FindObjectOfType(typeof(DotDealObject));
 			GameRun.Until(() => !wall.gameObject.activeSelf, 3.1f);
+			System.Collections.Generic.HashSet<string> shots = new System.Collections.Generic.HashSet<string>();
+			GameRun.Until(() =>
+			{
+				shots.UnionWith(Resources.FindObjectsOfTypeAll(typeof(ShootObj)).Cast<ShootObj>().Where(s => s.isActive).Select(s => s.name));
+				return shots.IsSupersetOf(new[] { "PS206", "silverArrow" });
+			}, 60);
+			Assert.False(thrown);
 		}
 	}
 
