@@ -86,8 +86,7 @@ public class BattleRulesTests
 	{
 		using (GameRun run = LobbyTests.ToLobby())
 		{
-			bool thrown = false;
-			Application.logMessageReceived += (text, stack, type) => thrown |= type == LogType.Exception;
+			System.Func<bool> thrown = GameRun.Exceptions();
 			PlayManager pm = Stage(run);
 			Character hero = pm.PopCharacter(null, 319, CharacManager.Instance.characList[0].myPos, true).GetComponent<Character>();
 			foreach (int shooter in new[] { 306, 113 }) pm.PopCharacter(null, shooter, CharacManager.Instance.characList[0].myPos, true);
@@ -113,7 +112,7 @@ public class BattleRulesTests
 				shots.UnionWith(Resources.FindObjectsOfTypeAll(typeof(ShootObj)).Cast<ShootObj>().Where(s => s.isActive).Select(s => s.name));
 				return shots.IsSupersetOf(new[] { "PS206", "silverArrow" });
 			}, 60);
-			Assert.False(thrown);
+			Assert.False(thrown());
 		}
 	}
 

@@ -99,8 +99,7 @@ public class CharacterTests
 
 			// Every character's inform window opens and closes (its skills hook the window's
 			// character's attack and the buff particles), with no exception logged.
-			bool thrown = false;
-			Application.logMessageReceived += (text, stack, type) => thrown |= type == LogType.Exception;
+			System.Func<bool> thrown = GameRun.Exceptions();
 			for (int tab = 0; tab < GameServer.Account.Jobs; tab++)
 			{
 				lobby.OnCharacTap(true, tab, CharacLobby.Instance.characWindow.taps[tab].transform);
@@ -113,7 +112,7 @@ public class CharacterTests
 					UnityPlayer.Run(0.1f);
 				}
 			}
-			Assert.False(thrown);
+			Assert.False(thrown());
 		}
 	}
 }

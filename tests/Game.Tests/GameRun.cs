@@ -31,6 +31,14 @@ public sealed class GameRun : IDisposable
 		Assert.True(UnityPlayer.RunUntil(() => { lock (account) return done(); }, maxSeconds), "not reached within " + maxSeconds + " s");
 	}
 
+	// Whether an exception has been logged since the call (as Unity's console shows one).
+	public static Func<bool> Exceptions()
+	{
+		bool thrown = false;
+		Application.logMessageReceived += (text, stack, type) => thrown |= type == LogType.Exception;
+		return () => thrown;
+	}
+
 	// A public handler of the live component of type T, as a person's tap calls it.
 	public static T Live<T>() where T : UnityEngine.Object
 	{

@@ -44,11 +44,10 @@ public class PvpTests
 				ChatTests.Until(() => Object.FindObjectsOfType(typeof(DisplayPvpSummonItem)).Cast<DisplayPvpSummonItem>().Any(d => d.nameLabel.Text == GameManager.Instance.GetCharacName(10)));
 				// Its combo skill (50) incapacitation (3) stops this side's units, the pool's unused
 				// ones too, with no exception logged.
-				bool thrown = false;
-				Application.logMessageReceived += (text, stack, type) => thrown |= type == LogType.Exception;
+				System.Func<bool> thrown = GameRun.Exceptions();
 				SendGame(bob, 2, 50, 2, 3);
 				UnityPlayer.Run(1f);
-				Assert.False(thrown);
+				Assert.False(thrown());
 				// Then its wave-2 monster's pop (a wave ahead: this side's copy of its monster is looked
 				// up by that id) and "game end, I lost": this player wins.
 				int monIdx = System.Array.FindIndex(Singleton<PvpMonsterManager>.Instance.pvpMonRunArr, r => r != null), monId = StageManager.Instance.monsterInform[1].monId;

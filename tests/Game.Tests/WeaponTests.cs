@@ -179,11 +179,10 @@ public class WeaponTests
 			Assert.DoesNotContain(matWd, PlayerData.Instance.weaponDatas);
 
 			// Closed, it gives its list's icons (kept as the list is filled again) their clicks back.
-			bool thrown = false;
-			Application.logMessageReceived += (text, stack, type) => thrown |= type == LogType.Exception;
+			System.Func<bool> thrown = GameRun.Exceptions();
 			lobby.OnShutdownTranscendWeaponTap();
 			Assert.False(tw.gameObject.activeSelf);
-			Assert.False(thrown);
+			Assert.False(thrown());
 		}
 	}
 
