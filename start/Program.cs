@@ -192,25 +192,44 @@ public static class Program
 		return t == typeof(GameObject) ? c.gameObject : c.GetComponentsInChildren<Component>(true).FirstOrDefault(t.IsInstanceOfType) ?? throw new ArgumentException(c.name);
 	}
 
-	// The button's trigger: NGUI sends no click to a disabled collider, so a handler whose wired
-	// buttons all have theirs off refuses; UIEventTrigger.clickAction sees the handler's name and
-	// arguments first and may refuse the call; a handler that throws is logged, as Unity logs it,
-	// and play goes on.
+	// The button's trigger: NGUI sends no click to a hidden object or a disabled collider, so a
+	// handler whose buttons wired to it with these arguments (the lobby's UIEventTrigger, Play's
+	// MyUIButton and MyUIButtonDown, which pass their own object) are all off refuses; the click
+	// filter (UIEventTrigger.clickAction, Play's PlayManager.buttonClickAction) sees the handler's
+	// name and arguments first and may refuse the call; a handler that throws is logged, as Unity
+	// logs it, and play goes on.
 	static void Press(Component target, MethodInfo m, object[] values, EventDelegate.Parameter[] bound)
 	{
-		Collider[] wired = UnityEngine.Object.FindObjectsOfType(typeof(UIEventTrigger)).Cast<UIEventTrigger>()
-			.Where(b => b.onClick.Any(d => d.target == target && d.methodName == m.Name)).Select(b => b.GetComponent<Collider>()).ToArray();
-		if (wired.Length > 0 && wired.All(c => c != null && !c.enabled)) return;
+		Component play = PlayManager.Instance != null ? PlayManager.Instance.uiEventReceiver : null;
+		Component[] wired = Resources.FindObjectsOfTypeAll(typeof(MonoBehaviour)).Cast<Component>().Where(b =>
+			b == target && (b is UIEventTrigger && m.Name == "OnClick" || (b is MyUIButton || b is MyUIButtonDown) && m.Name == "Invoke")
+			|| b is UIEventTrigger t && t.onClick.Any(d => d.target == target && d.methodName == m.Name && d.parameters.Select(p => p.value).SequenceEqual(values, Same))
+			|| b is MyUIButton mb && mb.methodName == m.Name && (mb.comp ?? play) == target && values.SequenceEqual(new object[] { b.gameObject })
+			|| b is MyUIButtonDown md && md.methodName == m.Name && (md.comp ?? play) == target && values.SequenceEqual(new object[] { b.gameObject })).ToArray();
+		if (wired.Length > 0 && wired.All(Off)) return;
 		try
 		{
-			if (UIEventTrigger.clickAction != null)
-			{
-				bool isOk = true;
+			bool isOk = true;
+			if (play != null && target == play && PlayManager.Instance.buttonClickAction != null)
+				PlayManager.Instance.buttonClickAction(ref isOk, m.Name, values.FirstOrDefault() as GameObject);
+			else if (UIEventTrigger.clickAction != null)
 				UIEventTrigger.clickAction(ref isOk, m.Name, bound);
-				if (!isOk) return;
-			}
+			if (!isOk) return;
 			m.Invoke(target, values);
 		}
 		catch (Exception e) { Debug.LogException(e); }
 	}
+
+	// A button NGUI sends no click: hidden, or with its collider off.
+	static bool Off(Component b)
+	{
+		Collider c = b.GetComponent<Collider>();
+		Collider2D c2 = b.GetComponent<Collider2D>();
+		return !b.gameObject.activeInHierarchy || c != null && !c.enabled || c2 != null && !c2.enabled;
+	}
+
+	// A wired argument and a tapped one are the same: equal, or an object and its GameObject.
+	static readonly EqualityComparer<object> Same = EqualityComparer<object>.Create((a, b) =>
+		Equals(a, b) || a is Component ca && ca.gameObject == (b as GameObject ?? (b as Component)?.gameObject) || b is Component cb && cb.gameObject == a as GameObject,
+		o => 0);
 }
