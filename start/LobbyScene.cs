@@ -80,6 +80,9 @@ public partial class GameStart
 			OptionWindow w = g.GetComponent<OptionWindow>();
 			w.notiCheck = new GameObject[3];
 			for (int i = 0; i < 3; i++) w.notiCheck[i] = Child<Transform>(w, "notiCheck" + i, true).gameObject;
+			// Its volume sliders (music, effects).
+			w.bgmSlider = Child<UISlider>(w, "bgmSlider", true);
+			w.seSlider = Child<UISlider>(w, "seSlider", true);
 			// Its coupon window, opened by the coupon button, with the code's input and its close button.
 			CouponManager coupon = Child<CouponManager>(w, "couponWindow", false);
 			Wire(Child<UIEventTrigger>(w, "couponButton", true).onClick, coupon, "ShowWindow");
@@ -255,6 +258,8 @@ public partial class GameStart
 			lm.scene_Post = Child<PostWindow>(lm, "scene_Post", false);
 			lm.postPanel = Child<UIPanel>(lm, "postPanel", false).gameObject;
 			lm.scene_Post.udp2 = ScrollList(lm.postPanel.transform, Template("postItem", g => g.AddComponent<PostItem>().rewardItem = NewRewardItem(g)));
+			// The post badge: the count of posts on its icon, which the code hides when none is left.
+			lm.newPostCount = LabelOn(lm, "newPostIcon", "newPostCount", false, out lm.newPostIcon);
 			// The stage select shows the rewards a chapter can give, one reward icon each.
 			lm.scene_SelectStage = Child<SelectStageWindow>(lm, "scene_SelectStage", false);
 			lm.scene_SelectStage.showCanGetItemObj = NewRewardItem(lm.scene_SelectStage.gameObject).gameObject;
@@ -267,11 +272,19 @@ public partial class GameStart
 			fade.brightness = new float[2];
 			fade.color = new[] { Color.white, new Color(1f, 1f, 1f, 0f) };
 			fade.easeType = new ColorAnimation.PosEaseType[2];
-			// The help window: its category list (a button each) and the page shown under it.
+			// The help window: its title, its category list (a button each, its name) and the page
+			// shown under it; a name's key is put into its label.
 			HelpManager help = Root<HelpManager>();
 			HelpWindow helpWindow = Child<HelpWindow>(help, "window", false);
 			SetField(help, "window", helpWindow);
-			SetField(helpWindow, "categorySV", ScrollList(helpWindow, Template("helpCategoryBtn", g => g.AddComponent<HelpCategoryBtn>())));
+			SetField(helpWindow, "title", Child<UILabel>(helpWindow, "title", true).gameObject.AddComponent<UILocalize>());
+			SetField(helpWindow, "categorySV", ScrollList(helpWindow, Template("helpCategoryBtn", g =>
+			{
+				HelpCategoryBtn btn = g.AddComponent<HelpCategoryBtn>();
+				UILabel text = Child<UILabel>(btn, "text", true);
+				SetField(btn, "text", text);
+				SetField(btn, "localize", text.gameObject.AddComponent<UILocalize>());
+			})));
 			SetField(helpWindow, "contentsContainer", Child<Transform>(helpWindow, "contents", true).gameObject);
 			Root<GuerrillaShopManager>();
 			CloudManager cm = Root<CloudManager>();
@@ -417,12 +430,17 @@ public partial class GameStart
 			for (int i = 0; i < 4; i++) row.rewardItems[i] = NewRewardItem(g);
 		}));
 		AbyssWindow abyss = lm.scene_Abyss = Child<AbyssWindow>(lm, "scene_Abyss", false);
+		// Its floors tab: the hearts, the floor, its rewards and the next milestone's.
+		GameObject floors = Child<Transform>(abyss, "dungeonList", true).gameObject;
+		abyss.heartLabel = Child<UILabel>(floors.transform, "heartLabel", true);
+		abyss.floorLabel = Child<UILabel>(floors.transform, "floorLabel", true);
+		abyss.nextImportantFloorRewardLabel = Child<UILabel>(floors.transform, "nextImportantFloorRewardLabel", true);
 		abyss.rewardItems = new RewardItem[4];
 		abyss.firstRewardItems = new RewardItem[4];
 		for (int i = 0; i < 4; i++)
 		{
-			abyss.rewardItems[i] = NewRewardItem(abyss.gameObject);
-			abyss.firstRewardItems[i] = NewRewardItem(abyss.gameObject);
+			abyss.rewardItems[i] = NewRewardItem(floors);
+			abyss.firstRewardItems[i] = NewRewardItem(floors);
 		}
 		abyss.udp = ScrollList(abyss, Template("topRankItem", g => g.AddComponent<TopRankItem>()));
 		// Its first-clear rewards window: a row every fifth floor, with its reward icon, labels and
@@ -441,7 +459,7 @@ public partial class GameStart
 		abyss.illerSprite = Child<UISprite>(abyss, "illerSprite", true);
 		abyss.illerSprite.atlas = Child<UIAtlas>(abyss, "illerAtlas", true);
 		abyss.illerSprite.atlas.spriteMaterial = new Material(new Shader());
-		abyss.dungeonListUIs = new[] { Child<Transform>(abyss, "dungeonList", true).gameObject, Child<Transform>(abyss, "bossSkills", true).gameObject };
+		abyss.dungeonListUIs = new[] { floors, Child<Transform>(abyss, "bossSkills", true).gameObject };
 		abyss.rankingListUIs = new[] { abyss.udp.gameObject };
 		// Its tabs: the floors and the ranking.
 		for (int i = 0; i < 2; i++) Tab(abyss, "tab", i, 3, "OnTapRank");
@@ -618,7 +636,11 @@ public partial class GameStart
 		foreach (CharacBuyItem b in ciw.characBuyItem) b.gameObject.AddComponent<BoxCollider>();
 		ciw.plusIcon = Objects<Transform>(ciw, "plus", 4);
 		ciw.composeMatIcons = Children<CharacIconItem>(ciw, "composeMat", 5, false);
-		Child<SpecialExpStoneWindow>(ciw, "specialExpStoneWindow", true);
+		// The special exp stone's window: its preview (the new exp and the question) on the use
+		// window the code shows and hides.
+		SpecialExpStoneWindow sew = Child<SpecialExpStoneWindow>(ciw, "specialExpStoneWindow", true);
+		sew.newExpLabel = LabelOn(sew, "useWindowObj", "newExpLabel", false, out sew.useWindowObj);
+		sew.informLabel = Child<UILabel>(sew.useWindowObj.transform, "informLabel", true);
 
 		// Each weapon's prefab carries the weapon itself and its bonuses (start/WeaponPrefabs.cs).
 		RegisterWeapons();

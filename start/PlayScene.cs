@@ -413,7 +413,8 @@ public partial class GameStart
 
 	// pvp: a match's prefabs: the other side's units, monsters and event monsters (of type Pvp), its
 	// summon effect, the wave panel with both players' names and top units (empty icons), the start
-	// panel with both players' rank and tier badges (numbers 0 to 13).
+	// panel with both players' rank and tier badges (numbers 0 to 13), the waiting notice with its
+	// countdown.
 	static void RegisterPvpPrefabs()
 	{
 		Resources.RegisterPrefab("Characs/Prefabs/charac_Pvp", g => Unit(g, Character.CharacType.Hero | Character.CharacType.Pvp, typeof(Run), typeof(Attack), typeof(EnemyDetector)));
@@ -451,6 +452,7 @@ public partial class GameStart
 					user.tierSprite.atlas.spriteList.Add(new UISpriteData { name = "tier" + i });
 				}
 		});
+		Resources.RegisterPrefab("Play/Pvp/WaitUI", g => ShownParts(g.GetComponent<WaitUI>(), 0));
 	}
 
 	static UICharacterSprite PvpIcon(GameObject parent, string name)

@@ -61,6 +61,12 @@ public static class Program
 					Console.WriteLine("  " + number.name + ": " + number.curNumber);
 				foreach (MyDynamicStringSprite sprite in UnityEngine.Object.FindObjectsOfType(typeof(MyDynamicStringSprite)))
 					if (!string.IsNullOrEmpty(sprite.text)) Console.WriteLine("  " + sprite.name + ": " + sprite.text);
+				// An open web view's page, the page last opened in the browser, the sliders' values.
+				foreach (WebViewObject view in UnityEngine.Object.FindObjectsOfType(typeof(WebViewObject)))
+					if (view.visibility) Console.WriteLine("  " + view.name + ": " + view.url);
+				if (Application.openedURL != null) Console.WriteLine("  OpenURL: " + Application.openedURL);
+				foreach (UISlider slider in UnityEngine.Object.FindObjectsOfType(typeof(UISlider)))
+					Console.WriteLine("  " + slider.name + ": " + slider.value.ToString(CultureInfo.InvariantCulture));
 				return true;
 			case "list":
 				Type type = words.Length == 2 ? ComponentType(words[1]) : null;

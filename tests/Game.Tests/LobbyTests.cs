@@ -210,7 +210,7 @@ public class LobbyTests
 		}
 	}
 
-	// Help from the guerrilla shop: its page (5) with its categories, the third one open.
+	// Help from the guerrilla shop: its page (5) with its title and categories, the third one open.
 	[Fact]
 	public void HelpShowsThePageOfTheLobbyWindow()
 	{
@@ -223,6 +223,7 @@ public class LobbyTests
 			Assert.False(btns.Single(b => b.index == 2).Pressable);
 			UnityPlayer.Frame();
 			Assert.Contains(window.GetComponentsInChildren<Transform>(true), t => t.name.StartsWith("Help5_3"));
+			Assert.Empty(new[] { "@HelpTitle5", "@HelpCategory5_1", "@HelpCategory5_3" }.Except(Labels()));
 		}
 	}
 

@@ -42,6 +42,9 @@ public class PvpTests
 				// is shown here.
 				SendGame(bob, 2, 11, 2, 1, 3, 10, 1, 0, 2, 1, 2, 1);
 				ChatTests.Until(() => Object.FindObjectsOfType(typeof(DisplayPvpSummonItem)).Cast<DisplayPvpSummonItem>().Any(d => d.nameLabel.Text == GameManager.Instance.GetCharacName(10)));
+				// Nothing from it for 3 s: the waiting notice counts down the 30 s it has to come back.
+				UnityPlayer.Run(4f);
+				Assert.Equal("00:29", GameRun.Live<WaitUI>().restTimeLabel.Text);
 				// Its combo skill (50) incapacitation (3) stops this side's units, the pool's unused
 				// ones too, with no exception logged.
 				System.Func<bool> thrown = GameRun.Exceptions();
