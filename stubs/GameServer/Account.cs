@@ -182,23 +182,11 @@ namespace GameServer
 		}
 
 		// The server's clock (unix seconds) runs with the engine's time, as the client counts its
-		// own, from the process's start; an engine reset's time counts on from where it was.
+		// own, from the process's start; the time before an engine reset (a restart) counts too.
 		static readonly long Epoch = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-		static readonly object ClockLock = new object();
-		static double _clock;
-		static float _seen;
 		public static int Now
 		{
-			get
-			{
-				lock (ClockLock)
-				{
-					float t = UnityEngine.Time.unscaledTime;
-					_clock += t >= _seen ? t - _seen : t;
-					_seen = t;
-					return (int)(Epoch + (long)_clock);
-				}
-			}
+			get { return (int)(Epoch + (long)UnityEngine.UnityPlayer.processClock); }
 		}
 
 		// Hearts come back as the client counts them (HeartData.UpdateHeartTimer): one for each 180

@@ -17,6 +17,9 @@ namespace UnityEngine
 		internal static int frameIndex, fixedIndex;
 		internal static int mainThread;    // the thread running the frames
 		static double gameClock, unscaledClock, fixedClock;
+		// The unscaled time of every frame since the process started, which Reset keeps (the server
+		// stand-in's clock runs with it).
+		internal static double processClock;
 		static readonly List<GameObject> objects = new List<GameObject>();
 		static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		static readonly List<Object> toDestroy = new List<Object>();
@@ -30,6 +33,7 @@ namespace UnityEngine
 			mainThread = Environment.CurrentManagedThreadId;
 			WaitForRequests();
 			unscaledClock += Step;
+			processClock += Step;
 			gameClock += Step * Time.timeScale;
 			Time.unscaledDeltaTime = Step;
 			Time.unscaledTime = (float)unscaledClock;
