@@ -259,6 +259,11 @@ public class SaveAndLoad : MonoBehaviour
             }
 
             LoadFields(PlayManager.Instance, typeof(PlayManager), (JsonObject)manager["playManager"]);
+            // The units' figures, counted by LoadCharac at level 1, again at the loaded levels.
+            foreach (Character charac in CharacManager.Instance.characList)
+            {
+                charac.attack.UpdateData(false);
+            }
             LoadQuests(manager["quests"] as JsonArray);
             PlayManager.Instance.UpdateMonCount();
             // The event manager, the play UI (and the climb-top manager, the artifacts) and the

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text.Json.Nodes;
@@ -116,10 +117,14 @@ public class SaveAndLoadTests : System.IDisposable
 
     static int Quests { get { return Object.FindObjectsOfType(typeof(DisplayQuestItem)).Length; } }
 
-    // The stop menu's exit saves the running stage 11 (its boss out, with the boss's quest) and
-    // quits. Started again, the lobby offers the saved run, and its continue resumes it where it
-    // was at no cost in hearts, the boss's quest shown once; the resumed stage waits in its stop
-    // menu, whose continue runs it and whose stop pauses it again.
+    // Each unit's id, attack power and attack rate (frames), in one order.
+    static string Figures { get { return string.Join(" ", CharacManager.Instance.characList.Select(u => u.id + ":" + u.attack.AttackPower.Value + "/" + u.attack.AttackRate.Value).OrderBy(f => f)); } }
+
+    // The stop menu's exit saves the running stage 11 (its boss out, with the boss's quest, its
+    // first grade upgraded) and quits. Started again, the lobby offers the saved run, and its
+    // continue resumes it where it was at no cost in hearts, the boss's quest shown once, the units
+    // at the figures of their grade level; the resumed stage waits in its stop menu, whose
+    // continue runs it and whose stop pauses it again.
     [Fact]
     public void AStageLeftFromTheStopMenuIsResumedFromTheLobbysContinue()
     {
@@ -130,8 +135,12 @@ public class SaveAndLoadTests : System.IDisposable
             PlayManager pm = PlayManager.Instance;
             GameRun.Until(() => MonsterManager.Instance.monsterList.Contains(pm.bossCharac) && Quests == 1, 300);
             UIEventReceiver ui = GameRun.Live<UIEventReceiver>();
+            PlayTests.Tap(pm, pm.gradeUpgraderTf.GetComponent<Character>());
+            ui.OnCompose(PlayTests.Button(0));
+            GameRun.Until(() => pm.gradeLevel[0] == 2, 2);
             ui.OnStop(null);
             int mana = GameRun.Live<ManaManager>().Mana;
+            string figures = Figures;
             int wave = pm.StageLevel.Value, monsters = Monsters, units = Units, flow = pm.FlowTime, hearts = run.Account.money["heart"];
             Assert.Equal(0f, Time.timeScale);
             ui.OnExitGame(null);
@@ -152,6 +161,7 @@ public class SaveAndLoadTests : System.IDisposable
             Assert.Equal(flow, pm.FlowTime);
             Assert.Equal(monsters, Monsters);
             Assert.Equal(units, Units);
+            Assert.Equal(figures, Figures);
             Assert.Equal(0, PlayerPrefs.GetInt("isSaved"));
             Assert.Equal(hearts, run.Account.money["heart"]);
             Assert.Equal(1, Quests);
