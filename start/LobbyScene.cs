@@ -49,7 +49,9 @@ public partial class GameStart
 		{
 			for (int i = 0; i < 7; i++) g.GetComponent<CheckAttendanceWindow>().shownItemList.Add(NewRewardItem(g));
 		});
-		// The everyday quest window's list: rows from the list item prefab on its grid.
+		// The everyday quest window's list: rows from the list item prefab on its grid, each with
+		// its reward under rewardParentTf.
+		Resources.RegisterPrefab("Lobby/Prefabs/EverydayQuest/EverydayQuestListItem", g => g.GetComponent<EverydayQuestListItem>().rewardParentTf = Child<Transform>(g.transform, "rewardParentTf", true));
 		UnityPlayer.PlaceholderContent(typeof(EverydayQuestWindow), g =>
 		{
 			EverydayQuestWindow w = g.GetComponent<EverydayQuestWindow>();
@@ -67,6 +69,8 @@ public partial class GameStart
 			w.bannerSprite = Banner(g);
 			w.renderQueue = w.bannerSprite.GetComponent<SetRenderQueue>();
 		});
+		// The profile window's stage records, on its grid.
+		UnityPlayer.PlaceholderContent(typeof(MyInformWindow), g => g.GetComponent<MyInformWindow>().grid = Child<UIGrid>(g.transform, "grid", true));
 		UnityPlayer.PlaceholderContent(typeof(StageWindow), g =>
 			g.GetComponent<StageWindow>().challengeButton = Child<BoxCollider>(g.transform, "challengeButton", true).gameObject);
 		// The characters' and the weapons' compose charts: a row a recipe (WeaponCCBItem: the result
@@ -196,7 +200,7 @@ public partial class GameStart
 			w.exitbtn = Child<UIEventTrigger>(w, "exitbtn", true).gameObject;
 			w.platformIcon = Child<UISprite>(w, "platformIcon", true);
 			w.platformIcon.gameObject.AddComponent<UIEventTrigger>();
-			w.udp2 = ScrollList(w, Template("achievementItem", t => t.AddComponent<AchievementItem>()));
+			w.udp2 = ScrollList(w, Template("achievementItem", t => t.AddComponent<AchievementItem>().rewardItem = NewRewardItem(t)));
 		});
 		// The achievement window's category button, its count on its badge.
 		Resources.RegisterPrefab("Lobby/Prefabs/Achievement/AchieveCategoryBtn", g =>
@@ -229,6 +233,14 @@ public partial class GameStart
 			// tutorial: its camera, the main one (the tutorials' spotlight is sized by it).
 			Viewport(Child<Camera>(lm.rootTf, "Camera", true)).gameObject.tag = "MainCamera";
 			lm.characInformWindow = Child<CharacInformWindow>(lm, "characInformWindow", false).gameObject;
+			// The rank-up popup: its new skills' icons, copies of one (a sprite and the skill's
+			// index), on its grid.
+			UserRankUpWindow rankUp = lm.userRankUpWindow = Child<UserRankUpWindow>(lm, "userRankUpWindow", false);
+			rankUp.skillPointGrid = Child<UIGrid>(rankUp, "skillPointGrid", true);
+			rankUp.newSkillIconObj = UnityPlayer.Prefab("newSkillIcon", typeof(UISprite), typeof(ID));
+			// The extraction window, whose success popup is a popup of its own.
+			lm.exctractionWindow = Child<ExtractionWindow>(lm, "exctractionWindow", false);
+			lm.exctractionWindow.successGetPowderWindow = Child<OpenedWeaponSkillWindow>(lm, "successGetPowderWindow", false);
 			// items: the item screens' windows (ItemsContent below), whose buttons call the scene's
 			// event receiver.
 			ItemsContent(lm, lobbyReceiver = Root<LobbyEventReciever>());
@@ -408,6 +420,9 @@ public partial class GameStart
 			climb.scroll[i] = Child<Transform>(climb, "scroll" + i, false).gameObject;
 			climb.udp2[i] = ScrollList(climb.scroll[i].transform, Template("topRankItem", g => g.AddComponent<TopRankItem>()));
 		}
+		// Its own row and record.
+		climb.myRankItem = Child<TopRankItem>(climb, "myRankItem", true);
+		climb.myInformItem = Child<MyClimbTopRankItem>(climb, "myInformItem", true);
 		// Its rank rewards: a row a tier, with its four reward icons.
 		climb.rankRewardWindow = Child<RankRewardsWindow>(climb, "rankRewardWindow", false);
 		climb.rankRewardWindow.udp2 = ScrollList(climb.rankRewardWindow, Template("rankRewardItem", g =>
@@ -456,6 +471,11 @@ public partial class GameStart
 		StageWindow stage = lm.scene_StageInform = Child<StageWindow>(lm, "scene_StageInform", false);
 		stage.challengeButton = Child<BoxCollider>(stage, "challengeButton", true).gameObject;
 		stage.stageItem = Child<StageItem>(stage, "stageItem", true);
+		// Its life or difficulty slots on a grid, and its clear rewards on theirs (with the reroll
+		// count).
+		stage.stageItem.grid = Child<UIGrid>(stage.stageItem, "grid", true);
+		stage.rewardsWindow = Child<RewardsWindow>(stage, "rewardsWindow", true);
+		stage.rewardsWindow.rewardsGrid = Child<UIGrid>(stage.rewardsWindow, "rewardsGrid", true);
 		// The fast defence's result window lays its reward icons out on a grid.
 		stage.fastDefInformWindow = Child<StageInformWindow>(stage, "fastDefInformWindow", false);
 		stage.fastDefInformWindow.rewardItemsParent = Child<UIGrid>(stage.fastDefInformWindow, "rewardItems", true).transform;
@@ -468,6 +488,8 @@ public partial class GameStart
 		// status label's parent, with its collider).
 		TempleLevelUpWindow levelUp = stage.stageItem.templeWindow.templeLevelUpWindow = Child<TempleLevelUpWindow>(stage.stageItem.templeWindow, "templeLevelUpWindow", false);
 		levelUp.templeLevelUpItems = new[] { Child<TempleLevelUpItem>(levelUp, "now", true), Child<TempleLevelUpItem>(levelUp, "next", true) };
+		// its materials, on a grid
+		levelUp.grid = Child<UIGrid>(levelUp, "grid", true);
 		levelUp.label_StatusLabel = Child<UILabel>(Child<BoxCollider>(levelUp, "levelUpButton", true), "label", true);
 	}
 	// shop: end
@@ -555,6 +577,9 @@ public partial class GameStart
 		// The skill point screen: its list of skills (a click selects one) and its tabs (each an
 		// image and a label).
 		SkillPointWindow spw = lm.scene_SkillPoint = Child<SkillPointWindow>(lm, "scene_SkillPoint", false);
+		// the selected skill's current and next level columns
+		spw.curSpStatItem = Child<ShowSPStatItem>(spw, "curSpStatItem", true);
+		spw.nextSpStatItem = Child<ShowSPStatItem>(spw, "nextSpStatItem", true);
 		spw.udp2 = Child<UIDraggablePanel2>(spw, "udp2", true);
 		spw.udp2.TemplatePrefab = Clicked<SkillItem>("skillItem", receiver, "OnClickSkillPointIcon");
 		spw.udp2.gridObj = Child<UIGrid>(spw.udp2, "grid", true).gameObject;
@@ -572,6 +597,10 @@ public partial class GameStart
 		giw.presentLabel = Child<UILabel>(Child<BoxCollider>(giw, "presentButton", true), "label", true);
 		giw.questLabel = Child<UILabel>(Child<BoxCollider>(giw, "questButton", true), "label", true);
 		GoddessPresentWindow gpw = giw.goddessPresentWindow = Child<GoddessPresentWindow>(giw, "goddessPresentWindow", false);
+		// its goddess, and the rune selected on the panel the code shows with a selection
+		gpw.showGoddessItem = Child<ShowGoddessItem>(gpw, "showGoddessItem", true);
+		gpw.itemInformObj = Child<Transform>(gpw, "itemInformObj", false).gameObject;
+		gpw.selectedItem = Child<InventoryItem>(gpw.itemInformObj.transform, "selectedItem", true);
 		gpw.willGiveItems = Children<InventoryItem>(gpw, "willGive", 4, true);
 		gpw.udp2 = Child<UIDraggablePanel2>(gpw, "udp2", true);
 		gpw.udp2.TemplatePrefab = UnityPlayer.Prefab("inventoryItem", typeof(InventoryItem));
@@ -596,6 +625,8 @@ public partial class GameStart
 		cw.classIllerSprite.atlas.spriteList.Add(new UISpriteData { name = "classIller", width = 400, height = 600 });
 		cw.classIllerSprite.spriteName = "classIller";
 		cw.classIllerSprite.gameObject.AddComponent<SetRenderQueue>();
+		// The class's equipped weapon.
+		cw.classInform = Child<ClassInform>(cw, "classInform", true);
 		cw.udp2 = Child<UIDraggablePanel2>(cw, "udp2", true);
 		cw.udp2.TemplatePrefab = UnityPlayer.Prefab("characIcon", typeof(CharacIconItem), typeof(BoolID));
 		cw.udp2.gridObj = Child<UIGrid>(cw.udp2, "grid", true).gameObject;
@@ -667,7 +698,10 @@ public partial class GameStart
 		guw.showWeaponItem = ShownItem(guw, "showWeaponItem");
 		guw.showCanComposeWeaponItems = Children<ShowCanComposeWeaponItem>(guw, "recipe", 2, true);
 		foreach (ShowCanComposeWeaponItem recipe in guw.showCanComposeWeaponItems)
+		{
+			recipe.resultItem = Child<WeaponIconItem>(recipe, "resultItem", true);
 			recipe.mats = Children<WeaponUpgradeMatIcon>(recipe, "mat", 3, true);
+		}
 		guw.gradeupButtonWidgets = Buttons<UIWidget>(guw, "gradeupButton", 2);
 		ww.weaponGradeupAnimation = Child<WeaponGradeUpAnimation>(ww, "weaponGradeupAnimation", false);
 		ww.weaponGradeupAnimation.matWeaponSprites = Children<UISprite>(ww.weaponGradeupAnimation, "mat", 3, true);
@@ -680,6 +714,10 @@ public partial class GameStart
 		// The transcend window: its list of weapons and its informing text.
 		TranscendWeaponWindow tw = ww.transcendWindow = Child<TranscendWeaponWindow>(ww, "transcendWindow", false);
 		tw.udp2 = WeaponList(tw, ww.udp2.TemplatePrefab, out tw.grid, out tw.informStrObj);
+		// Its base weapon, material weapon and the transcend's benefit.
+		tw.baseWeaponItem = ShownItem(tw, "baseWeaponItem");
+		tw.matWeaponIconItem = Child<WeaponIconItem>(tw, "matWeaponIconItem", true);
+		tw.benefitItem = Child<TranscendBenefitItem>(tw, "benefitItem", true);
 	}
 
 	// A list's row template carrying T, whose click trigger calls the receiver's method with it.
@@ -718,7 +756,7 @@ public partial class GameStart
 	static ShowWeaponItem ShownItem(Component window, string name)
 	{
 		ShowWeaponItem item = Child<ShowWeaponItem>(window, name, true);
-		item.grades = Objects<Transform>(item, "grade", 7);
+		item.grades = Objects<UISprite>(item, "grade", 7);
 		return item;
 	}
 

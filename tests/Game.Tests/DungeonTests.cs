@@ -9,8 +9,8 @@ public class DungeonTests
 	public void SpecialDungeonsLeadToTheGuerrillaShopAndATemplesStoreIsCollected()
 	{
 		// The gold temple (chapter 1) has stored an hour's production since its last collection
-		// (the account's start).
-		using (GameRun run = LobbyTests.ToLobby())
+		// (the account's start). The account is at level 5, the last of its rank.
+		using (GameRun run = LobbyTests.ToLobby(a => a.level = 5))
 		{
 			// The server's schedule runs a descend and a daily dungeon: their banners are open and
 			// each enters its stage, whose window shows its special rules' kinds.
@@ -54,6 +54,25 @@ public class DungeonTests
 			Assert.Equal(made.ToString(), Object.FindObjectsOfType(typeof(ChapterTempleItem)).Cast<ChapterTempleItem>().First(c => c.myChapter == 1).particle_RewardCountLabel.text);
 			Assert.Equal(run.Account.money["gold"], PlayerData.Instance.gold.Value);
 			Assert.Equal(run.Account.temples.First(t => t[0] == 1)[3], PlayerData.Instance.templeDatas.First(t => t.id == 1).lastRecvTime);
+
+			// The daily dungeon lost in its second wave: back in the lobby its exp has raised the
+			// rank, and the rank-up popup shows, with no exception.
+			System.Func<bool> thrown = GameRun.Exceptions();
+			LobbyManager.Instance.PopStage(true);
+			UnityPlayer.Run(1f);
+			LobbyManager.Instance.scene_Main.OnGoToSpecialDungeonScene();
+			UnityPlayer.Run(1f);
+			LobbyManager.Instance.scene_SpecialDungeon.OnDirectEnterDaily();
+			UnityPlayer.Run(1f);
+			GameRun.Live<LobbyEventReciever>().OnGameStart();
+			GameRun.Until(() => GameRun.Scene == "Play" && PlayManager.Instance.StageLevel.Value == 2, 90);
+			PlayManager.Instance.GameOver(false);
+			GameRun.Until(() => GameRun.Scene == "Result", 40);
+			UnityPlayer.Run(3f);
+			GameRun.Live<ResultEventManager>().OnGoToLobby(null);
+			GameRun.Until(() => LobbyManager.Instance != null && LobbyManager.Instance.userRankUpWindow.gameObject.activeSelf, 30);
+			Assert.True(run.Account.level > 5);
+			Assert.False(thrown());
 		}
 	}
 

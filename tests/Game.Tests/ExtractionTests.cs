@@ -21,6 +21,7 @@ public class ExtractionTests
 			lobby.OnOpenExtractionWindow(true);
 			ExtractionWindow window = LobbyManager.Instance.exctractionWindow;
 			Assert.True(window.gameObject.activeSelf);
+			Assert.False(window.successGetPowderWindow.gameObject.activeInHierarchy);
 			int[] range = window.powderCountLabel.text.Split(" ~ ").Select(int.Parse).ToArray();
 			window.LetsExtraction();
 			GameRun.Until(() => !run.Account.weapons.Any(w => (int)w["tableId"] == wd.weaponTableId));
@@ -28,7 +29,9 @@ public class ExtractionTests
 			Assert.InRange(run.Account.money["powder"] - powder, range[0], range[1]);
 			Assert.Equal(run.Account.money["powder"], PlayerData.Instance.powder.Value);
 			Assert.DoesNotContain(wd, PlayerData.Instance.weaponDatas);
-			Assert.True(window.successGetPowderWindow.gameObject.activeSelf);
+			// Its popup, over the window it closed, shows the powder got.
+			Assert.True(window.successGetPowderWindow.gameObject.activeInHierarchy);
+			Assert.Equal(string.Format(Localization.Get("@SomePowder"), run.Account.money["powder"] - powder), window.successGetPowderWindow.nameLabel.text);
 			Assert.False(window.gameObject.activeSelf);
 
 			// Selling the next one pays the price the window shows.
