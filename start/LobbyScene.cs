@@ -115,6 +115,9 @@ public partial class GameStart
 			box.writerEffect = box.textLabel.gameObject.AddComponent<TypewriterEffect>();
 			box.illerSprite = Child<UISprite>(box.objs.transform, "illerSprite", true);
 			box.illerSprite2 = Child<UISprite>(box.objs.transform, "illerSprite2", true);
+			// its next button, shown once the line is out
+			box.nextButton = Child<BoxCollider>(box, "nextButton", false).gameObject;
+			Wire(box.nextButton.AddComponent<UIEventTrigger>().onClick, box, "OnPressNextButton");
 			LScaleAnimation_Ignore scale = box.textLabel.gameObject.AddComponent<LScaleAnimation_Ignore>();
 			scale.frame = new[] { 0, 30 };
 			scale.localScale = new[] { Vector3.one, Vector3.one };
@@ -211,7 +214,8 @@ public partial class GameStart
 			b.completeObj = Child<Transform>(b, "completeObj", false).gameObject;
 			b.completeCountLabel = Child<UILabel>(b.completeObj.transform, "completeCountLabel", true);
 		});
-		PrefabWith<UIEventTrigger>("Lobby/Prefabs/Chapters/ChapterTempleItem");
+		// A chapter's temple on the world map: its click trigger (wired by Set) over its enter collider.
+		Resources.RegisterPrefab("Lobby/Prefabs/Chapters/ChapterTempleItem", g => { g.AddComponent<UIEventTrigger>(); g.GetComponent<ChapterTempleItem>().enterCollider = g.AddComponent<BoxCollider>(); });
 		PrefabWith<UIEventTrigger>("Lobby/Prefabs/Button_WebviewEvent");
 		PrefabWith<UIEventTrigger>("Lobby/Prefabs/UnLockIcon");
 
@@ -258,6 +262,9 @@ public partial class GameStart
 			// The stage select shows the rewards a chapter can give, one reward icon each.
 			lm.scene_SelectStage = Child<SelectStageWindow>(lm, "scene_SelectStage", false);
 			lm.scene_SelectStage.showCanGetItemObj = NewRewardItem(lm.scene_SelectStage.gameObject).gameObject;
+			// Its next chapter button.
+			lm.scene_SelectStage.moveChapterRightButtonObj = Child<BoxCollider>(lm.scene_SelectStage, "moveChapterRightButtonObj", true).gameObject;
+			Wire(lm.scene_SelectStage.moveChapterRightButtonObj.AddComponent<UIEventTrigger>().onClick, lm.scene_SelectStage, "OnNextChapter", new EventDelegate.Parameter(true));
 			// Its hint over a locked stage: a label (with its font's material) that fades out.
 			ShowInformWhenOpenItem hint = lm.scene_SelectStage.showInformWhenOpenItem = Child<ShowInformWhenOpenItem>(lm.scene_SelectStage, "showInformWhenOpenItem", false);
 			hint.informLabel = Child<UILabel>(hint, "informLabel", true);
@@ -373,6 +380,9 @@ public partial class GameStart
 		Keyframes(buy.illerMySprite.gameObject.AddComponent<LPositionAnimation>(), 2).localPos = new Vector3[2];
 		buy.normalBox = ChestBox(buy, "normalBox");
 		buy.illerBox = ChestBox(buy, "illerBox");
+		// its exit button
+		buy.exitButton = Child<BoxCollider>(buy, "exitButton", true).gameObject;
+		Wire(buy.exitButton.AddComponent<UIEventTrigger>().onClick, buy, "ShutDownAnimation");
 	}
 
 	static GameObject ChestBox(Component parent, string name)
@@ -504,9 +514,11 @@ public partial class GameStart
 		iw.itemSellWindow = Child<ItemSellWindow>(iw, "itemSellWindow", false);
 		iw.itemSellWindow.inventoryWindow = iw;
 		iw.itemSellWindow.sellButtonWidgets = Buttons<UIWidget>(iw.itemSellWindow, "sellButton", 2);
+		Wire(iw.itemSellWindow.sellButtonWidgets[0].transform.parent.gameObject.AddComponent<UIEventTrigger>().onClick, iw.itemSellWindow, "Sell");
 		iw.composeItemWindow = Child<ComposeItemWindow>(iw, "composeItemWindow", false);
 		iw.composeItemWindow.inventoryWindow = iw;
 		iw.composeItemWindow.composeButtonWidgets = Buttons<UIWidget>(iw.composeItemWindow, "composeButton", 2);
+		Wire(iw.composeItemWindow.composeButtonWidgets[0].transform.parent.gameObject.AddComponent<UIEventTrigger>().onClick, iw.composeItemWindow, "OnCompose");
 		// Its count slider, whose change shows the count.
 		iw.composeItemWindow.countBar = Child<UISlider>(iw.composeItemWindow, "countBar", true);
 		Wire(iw.composeItemWindow.countBar.onChange, iw.composeItemWindow, "SetCurrentCount");
@@ -521,6 +533,8 @@ public partial class GameStart
 		aw.inventoryGrid = Child<UIGrid>(aw.udp2, "grid", true);
 		aw.udp2.gridObj = aw.inventoryGrid.gameObject;
 		aw.selectArtifactItems = Children<ArtifactItem>(aw, "slot", MagicDataManager.MAX_SLOT_COUNT, true);
+		aw.buyButtonObj = Child<BoxCollider>(aw, "buyButtonObj", true).gameObject;
+		Wire(aw.buyButtonObj.AddComponent<UIEventTrigger>().onClick, receiver, "UpgradeMana");
 		LevelUpArtifactWindow law = aw.levelUpArtifactWindow = Child<LevelUpArtifactWindow>(aw, "levelUpArtifactWindow", false);
 		law.udp2 = ArtifactList(law, artifactIcon, "levelUpButton", out law.grid, out law.informStrObj, out law.levelUpArtifactItems, out law.levelUpButtonWidgets, out law.showArtifactItem);
 		// The grade-up window holds the same.
@@ -529,6 +543,7 @@ public partial class GameStart
 		SellArtifactWindow saw = aw.sellArtifactWindow = Child<SellArtifactWindow>(aw, "sellArtifactWindow", false);
 		saw.sellMatObjs = Objects<ArtifactItem>(saw, "mat", 9);
 		BoxCollider artifactSell = Child<BoxCollider>(saw, "sellButton", true);
+		Wire(artifactSell.gameObject.AddComponent<UIEventTrigger>().onClick, receiver, "OnLetsSellArtifact");
 		saw.sellButtonWidgets = new UIWidget[] { Child<UISprite>(artifactSell, "bg", true), Child<UISprite>(artifactSell, "icon", true),
 			Child<UILabel>(artifactSell, "price", true), Child<UILabel>(artifactSell, "label", true) };
 		// The window a failed level-up shows (LevelUpResultWindow: the artifact's icon, name, level).
@@ -538,6 +553,8 @@ public partial class GameStart
 		aiw.levelLabels = Children<UILabel>(aiw, "level", 6, true);
 		aiw.statusLabels = Children<UILabel>(aiw, "status", 6, true);
 		aiw.gradeUnits = Objects<Transform>(aiw, "grade", 7);
+		aiw.equipButton = Child<BoxCollider>(aiw, "equipButton", false).gameObject;
+		Wire(aiw.equipButton.AddComponent<UIEventTrigger>().onClick, receiver, "OnEquipInArtifactInform");
 
 		// The ability screen: its list of abilities, slot column, equip button and slot window's open
 		// button (each status label on a collider).
@@ -547,8 +564,10 @@ public partial class GameStart
 		abw.udp2.gridObj = Child<UIGrid>(abw.udp2, "grid", true).gameObject;
 		abw.slotTf = Child<Transform>(abw, "slots", true);
 		abw.statusLabel = Child<UILabel>(Child<BoxCollider>(abw, "equipButton", false), "status", true);
+		Wire(abw.statusLabel.transform.parent.gameObject.AddComponent<UIEventTrigger>().onClick, abw, "OnLetsEquip");
 		abw.openSlotWindow = Child<OpenAbillitySlotWindow>(abw, "openSlotWindow", false);
 		abw.openSlotWindow.label_Status = Child<UILabel>(Child<BoxCollider>(abw.openSlotWindow, "openButton", true), "status", true);
+		Wire(abw.openSlotWindow.label_Status.transform.parent.gameObject.AddComponent<UIEventTrigger>().onClick, abw.openSlotWindow, "OnLetsStartLevelUp");
 
 		// The skill points' data prefabs (start/SkillPointPrefabs.cs).
 		RegisterSkillPoints();
@@ -571,16 +590,20 @@ public partial class GameStart
 		giw.abillityItems = Children<AbillityItem>(giw, "abillity", 5, true);
 		giw.presentLabel = Child<UILabel>(Child<BoxCollider>(giw, "presentButton", true), "label", true);
 		giw.questLabel = Child<UILabel>(Child<BoxCollider>(giw, "questButton", true), "label", true);
+		Wire(giw.presentLabel.transform.parent.gameObject.AddComponent<UIEventTrigger>().onClick, giw, "OnShowPresentWindow");
+		Wire(giw.questLabel.transform.parent.gameObject.AddComponent<UIEventTrigger>().onClick, giw, "OnShowQuestWindow");
 		GoddessPresentWindow gpw = giw.goddessPresentWindow = Child<GoddessPresentWindow>(giw, "goddessPresentWindow", false);
 		gpw.willGiveItems = Children<InventoryItem>(gpw, "willGive", 4, true);
 		gpw.udp2 = Child<UIDraggablePanel2>(gpw, "udp2", true);
 		gpw.udp2.TemplatePrefab = UnityPlayer.Prefab("inventoryItem", typeof(InventoryItem));
 		gpw.udp2.gridObj = Child<UIGrid>(gpw.udp2, "grid", true).gameObject;
 		gpw.presentButtonWidgets = Buttons<UIWidget>(gpw, "presentButton", 2);
+		Wire(gpw.presentButtonWidgets[0].transform.parent.gameObject.AddComponent<UIEventTrigger>().onClick, gpw, "OnPresent");
 		// The quest window: its materials' grid and its quest button.
 		GoddessQuestWindow gqw = giw.goddessQuestWindow = Child<GoddessQuestWindow>(giw, "goddessQuestWindow", false);
 		gqw.grid = Child<UIGrid>(gqw, "grid", true);
 		gqw.compWidgets = Buttons<UIWidget>(gqw, "questButton", 2);
+		Wire(gqw.compWidgets[0].transform.parent.gameObject.AddComponent<UIEventTrigger>().onClick, gqw, "OnQuest");
 		// The level-up window a finished quest opens lights the inform window's next ability.
 		giw.goddessLevelUpWindow = Child<GoddessLevelUpWindow>(giw, "goddessLevelUpWindow", false);
 		giw.goddessLevelUpWindow.goddessInformWindow = giw;
@@ -615,7 +638,11 @@ public partial class GameStart
 		ciw.evolveStrings = Children<UILabel>(ciw, "evolve", 5, true);
 		ciw.statusLabels = Children<UILabel>(ciw, "status", 8, true);
 		ciw.characBuyItem = Children<CharacBuyItem>(ciw, "buy", 2, false);
-		foreach (CharacBuyItem b in ciw.characBuyItem) b.gameObject.AddComponent<BoxCollider>();
+		for (int i = 0; i < 2; i++)
+		{
+			ciw.characBuyItem[i].gameObject.AddComponent<BoxCollider>();
+			Wire(ciw.characBuyItem[i].gameObject.AddComponent<UIEventTrigger>().onClick, ciw, "OnBuyCharacter", new EventDelegate.Parameter(i), new EventDelegate.Parameter { obj = ciw.characBuyItem[i], field = "characId" });
+		}
 		ciw.plusIcon = Objects<Transform>(ciw, "plus", 4);
 		ciw.composeMatIcons = Children<CharacIconItem>(ciw, "composeMat", 5, false);
 		Child<SpecialExpStoneWindow>(ciw, "specialExpStoneWindow", true);
@@ -669,6 +696,7 @@ public partial class GameStart
 		foreach (ShowCanComposeWeaponItem recipe in guw.showCanComposeWeaponItems)
 			recipe.mats = Children<WeaponUpgradeMatIcon>(recipe, "mat", 3, true);
 		guw.gradeupButtonWidgets = Buttons<UIWidget>(guw, "gradeupButton", 2);
+		Wire(guw.gradeupButtonWidgets[0].transform.parent.gameObject.AddComponent<UIEventTrigger>().onClick, receiver, "OnRealGradeUpWeapon", new EventDelegate.Parameter { obj = guw, field = "enabledComposeIdx" });
 		ww.weaponGradeupAnimation = Child<WeaponGradeUpAnimation>(ww, "weaponGradeupAnimation", false);
 		ww.weaponGradeupAnimation.matWeaponSprites = Children<UISprite>(ww.weaponGradeupAnimation, "mat", 3, true);
 		ww.sellWeaponWindow = Child<SellWeaponWindow>(ww, "sellWeaponWindow", false);
@@ -680,6 +708,10 @@ public partial class GameStart
 		// The transcend window: its list of weapons and its informing text.
 		TranscendWeaponWindow tw = ww.transcendWindow = Child<TranscendWeaponWindow>(ww, "transcendWindow", false);
 		tw.udp2 = WeaponList(tw, ww.udp2.TemplatePrefab, out tw.grid, out tw.informStrObj);
+		// Its transcend button, dimmed and its collider off until a base and a material are chosen.
+		tw.transcendButtonItem = Child<ActiveButtonItem>(tw, "transcendButtonItem", true);
+		tw.transcendButtonItem.collider = tw.transcendButtonItem.gameObject.AddComponent<BoxCollider>();
+		Wire(tw.transcendButtonItem.gameObject.AddComponent<UIEventTrigger>().onClick, tw, "OnLetsDescend");
 	}
 
 	// A list's row template carrying T, whose click trigger calls the receiver's method with it.

@@ -70,7 +70,7 @@ public class TutorialTests
 			Assert.Null(Object.FindObjectOfType(typeof(WorldMapWindow)));
 			Type("tap MainWindow OnGoToWorldMap");
 			UnityPlayer.Run(2f);
-			Type("tap WorldMapWindow OnEnterChapter 2");
+			Type("tap LobbyEventReciever OnGoToCharacScene");
 			Assert.Equal(Localization.Get("#LobbyTutorial_SelectChapter1"), LobbyTests.Popup);
 			Type("tap WorldMapWindow OnEnterChapter 1");
 			Type("tap LobbyEventReciever OnGoToCharacScene");
