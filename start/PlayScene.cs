@@ -40,7 +40,9 @@ public partial class GameStart
 				BlankArt(btn.gameObject.AddComponent<UICharacterSprite>(), "Btn");
 				Part(btn.gameObject, "label");
 			}
+			// the one before the last goes back to the unit looked at before (shown while there is one);
 			// tutorial: the last one closes the chart (MyUIButton, which the stage tutorials' button hook sees)
+			Press<MyUIButton>(btns.transform.GetChild(6).gameObject, "OnBackToPrevCharac", pm.uiEventReceiver);
 			Press<MyUIButton>(btns.transform.GetChild(7).gameObject, "OnExitComposeChart", pm.uiEventReceiver);
 			pm.portalPoses = new[] { new Vector2(-40f, 0f), new Vector2(30f, 0f), new Vector2(40f, 0f), new Vector2(-30f, 0f) };
 			foreach (string shown in new[] { "ShowFiveSecondsDamage", "ShowOneSecondsDamage", "storyzoneArrowSprite" })
@@ -68,13 +70,18 @@ public partial class GameStart
 			StopUI stop = ui.stopUI.GetComponent<StopUI>();
 			stop.specialRuleSprite = Part(ui.stopUI, "specialRuleSprite", typeof(UICharacterSprite), typeof(BoxCollider2D)).GetComponent<UICharacterSprite>();
 			BlankArt(stop.specialRuleSprite, "specialRuleSprite");
+			// special stages: the rule sprite's button shows the stage's rules (off in the other stages)
+			Press<MyUIButton>(stop.specialRuleSprite.gameObject, "OnShowSpecialInform", PlayManager.Instance.uiEventReceiver);
 			Part(Part(g, "Upper"), "FastForwardButton");
-			// tutorial: the tutorial stages grey the arrange and compose chart buttons and hide the
-			// exit buttons; the compose chart button opens the chart (its MyUIButton, through the
-			// stage scripts' click filter).
-			foreach (string b in new[] { "Button_Arrange", "Button_ComposeChart" })
-				BlankArt(Part(g.transform.FindChild("Upper").gameObject, b, typeof(UICharacterSprite), typeof(BoxCollider2D)).GetComponent<UICharacterSprite>(), b);
-			Press<MyUIButton>(g.transform.FindChild("Upper").FindChild("Button_ComposeChart").gameObject, "OnShowComposeChart", PlayManager.Instance.uiEventReceiver);
+			// The arrange button stores the grade-1 units, the compose chart button opens the chart
+			// (their MyUIButton, through the stage scripts' click filter); tutorial: the tutorial
+			// stages grey both and hide the exit buttons.
+			foreach ((string b, string method) in new[] { ("Button_Arrange", "OnArrangeField"), ("Button_ComposeChart", "OnShowComposeChart") })
+			{
+				GameObject button = Part(g.transform.FindChild("Upper").gameObject, b, typeof(UICharacterSprite), typeof(BoxCollider2D));
+				BlankArt(button.GetComponent<UICharacterSprite>(), b);
+				Press<MyUIButton>(button, method, PlayManager.Instance.uiEventReceiver);
+			}
 			Part(ui.stopUI, "ExitButtons");
 			// the three artifact slots, down the screen's right edge (UI units of 16 pixels)
 			GameObject artifacts = Part(g, "Artifacts");
@@ -234,6 +241,9 @@ public partial class GameStart
 		// a boss, and the abyss's nucleus (a boss its stage manager keeps in the pool)
 		foreach (string boss in new[] { "Play/Monsters/Prefabs/monBoss", "Abyss/Prefabs/mon_Nucleus" })
 			Resources.RegisterPrefab(boss, g => Unit(g, Character.CharacType.Monster | Character.CharacType.Boss, typeof(Hp), typeof(MonsterRun), typeof(Boss)));
+		// abyss: the key that summons the nucleus, a button on its popup (UIEventReceiver.OnClickAbyss
+		// hides the button's grandparent, the key)
+		Resources.RegisterPrefab("Abyss/Prefabs/Key", g => Press<MyUIButton>(Part(Part(g, "popup"), "summonButton", typeof(BoxCollider2D)), "OnClickAbyss", PlayManager.Instance.uiEventReceiver));
 		Resources.RegisterPrefab("Characs/Prefabs/characForInform", g => Unit(g, Character.CharacType.Hero | Character.CharacType.ComposeChart, typeof(Run), typeof(Attack), typeof(EnemyDetector)));
 		Resources.RegisterPrefab("Play/UI/Prefabs/StatusUI", g =>
 		{

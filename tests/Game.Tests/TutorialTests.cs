@@ -96,10 +96,13 @@ public class TutorialTests
 			UnityPlayer.Run(2f);
 			Character one = units.Find(u => u.id == 1);
 			Touch(one.tf, one.height * 0.5f);
+			// the compose chart's button stays off until the tutorial leads to it: a tap on it is refused
+			Type("tap UIEventReceiver OnShowComposeChart MyUIButton#2");
+			Assert.False(pm.IsShowingCCC);
 			Type("tap UIEventReceiver OnCompose ShowComposeText#1");
 			GameRun.Until(() => Notice("#Tutorial1_TouchComposeChart"), 5f);
 			Assert.Equal(10, one.id);
-			Type("tap MyUIButton#1 Invoke");
+			Type("tap MyUIButton#2 Invoke");
 			UnityPlayer.Run(1f);
 			Assert.True(pm.IsShowingCCC);
 			Type("tap MyUIButton#1 Invoke");
