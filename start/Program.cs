@@ -26,6 +26,8 @@ public static class Program
 		{
 			string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0) continue;
+			// type's text (after its object) goes in as typed, spaces kept
+			if (words[0] == "type") words = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
 			if (words[0] == "quit") break;
 			if (words[0] == "restart" && words.Length == 1)
 			{
@@ -99,10 +101,10 @@ public static class Program
 		return false;
 	}
 
-	// A text shows when it has one and its object is active in the hierarchy.
-	static bool Shown(Component c, string text)
+	// A text shows when it has one and its widget is enabled on an object active in the hierarchy.
+	static bool Shown(Behaviour c, string text)
 	{
-		return !string.IsNullOrEmpty(text) && c.gameObject.activeInHierarchy;
+		return !string.IsNullOrEmpty(text) && c.isActiveAndEnabled;
 	}
 
 	static Type ComponentType(string name)
