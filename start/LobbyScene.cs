@@ -158,6 +158,7 @@ public partial class GameStart
 			{
 				GuerrillaShopItem item = Child<GuerrillaShopItem>(w, "item" + i, true);
 				item.gameObject.AddComponent<BoxCollider>();
+				Wire(item.gameObject.AddComponent<UIEventTrigger>().onClick, w, "OnClickItem", new EventDelegate.Parameter(i));
 				item.rewardItem = NewRewardItem(item.gameObject);
 				// the discount on its own badge, hidden when there is none
 				item.itemDiscountRate = Child<UILabel>(Child<Transform>(item, "discount", true), "rate", true);
@@ -167,6 +168,8 @@ public partial class GameStart
 			}
 			// the refresh's cost on its button
 			w.refreshCost = LabelOn(w, "refreshBtnNode", "refreshCost", true, out w.refreshBtnNode);
+			w.refreshBtnNode.AddComponent<BoxCollider>();
+			Wire(w.refreshBtnNode.AddComponent<UIEventTrigger>().onClick, w, "OnClickRefreshList");
 		});
 		PrefabWith<UIEventTrigger>("Lobby/Prefabs/GuerrillaShop/Button_GuerrillaShop");
 		// A chest's card: its face turning (first child), its rise and growth, six grade stars, its
@@ -234,9 +237,15 @@ public partial class GameStart
 			ItemsContent(lm, lobbyReceiver = Root<LobbyEventReciever>());
 			// The web view event's checker, whose button goes on the main window.
 			SetField(Child<WebviewEventChecker>(lm, "webviewEventChecker", true), "buttonParent", lm.scene_Main.transform);
-			// The main window's buttons that the tutorials lock.
-			foreach (string n in new[] { "Button_Weapon", "Button_SkillPoint", "Button_Artifact", "Button_Market", "Button_Challenge", "Button_Ability", "Button_Goddess" })
-				Child<LobbyButton>(lm.scene_Main, n, true);
+			// The main window's buttons that the tutorials lock (their collider), each opening its screen.
+			string[] buttons = { "Button_Weapon", "Button_SkillPoint", "Button_Artifact", "Button_Market", "Button_Challenge", "Button_Ability", "Button_Goddess" };
+			string[] screens = { "OnGoToWeaponScene", "OnGoToSkillPointScene", "OnGoToArtifactScene", "OnClickGoToShopScene", "OnGoToChallengeScene", "OnGoToAbillityScene", "OnGoToGoddessScene" };
+			for (int i = 0; i < buttons.Length; i++)
+			{
+				LobbyButton b = Child<LobbyButton>(lm.scene_Main, buttons[i], true);
+				SetField(b, "col", b.gameObject.AddComponent<BoxCollider>());
+				Wire(b.gameObject.AddComponent<UIEventTrigger>().onClick, i < 5 ? lobbyReceiver : lm.scene_Main, screens[i]);
+			}
 			// The top bar with the currencies shows in every lobby window.
 			lm.defaultWindow = Child<DefaultWindow>(lm, "defaultWindow", true);
 			// chat: the top bar's chat window, active (its Start logs in to the chat server), with its
@@ -451,10 +460,11 @@ public partial class GameStart
 		SpecialDungeonItem[] banners = new SpecialDungeonItem[3];
 		for (int i = 0; i < 3; i++) banners[i] = Child<SpecialDungeonItem>(dungeons, "dungeonItem" + i, true);
 		SetField(dungeons, "dungeonItems", banners);
-		// The stage window (stage and temple) with its costs, and its temple part with its
-		// production's reward icon.
+		// The stage window (stage and temple) with its challenge and fast defence buttons and its
+		// costs, and its temple part with its production's reward icon.
 		StageWindow stage = lm.scene_StageInform = Child<StageWindow>(lm, "scene_StageInform", false);
-		stage.challengeButton = Child<BoxCollider>(stage, "challengeButton", true).gameObject;
+		stage.challengeButton = WiredButton(stage, "challengeButton", lobbyReceiver, "OnGameStart");
+		stage.fastDefButton = WiredButton(stage, "fastDefButton", lobbyReceiver, "OnFastDefence");
 		stage.stageItem = Child<StageItem>(stage, "stageItem", true);
 		// The fast defence's result window lays its reward icons out on a grid.
 		stage.fastDefInformWindow = Child<StageInformWindow>(stage, "fastDefInformWindow", false);
@@ -464,11 +474,13 @@ public partial class GameStart
 		for (int i = 0; i < 4; i++) stage.stageItem.needHeartsLabel[i] = Child<UILabel>(Child<Transform>(stage.stageItem, "need" + i, true), "label", true);
 		stage.stageItem.templeWindow = Child<TempleWindow>(stage.stageItem, "templeWindow", false);
 		stage.stageItem.templeWindow.rewardItem = NewRewardItem(stage.stageItem.templeWindow.gameObject);
+		// Its level-up button, which opens the level-up window.
+		stage.stageItem.templeWindow.upgradeButtonObj = WiredButton(stage.stageItem.templeWindow, "upgradeButton", stage.stageItem.templeWindow, "OnShow");
 		// The temple's level-up window: the current and the next level's columns, its button (the
 		// status label's parent, with its collider).
 		TempleLevelUpWindow levelUp = stage.stageItem.templeWindow.templeLevelUpWindow = Child<TempleLevelUpWindow>(stage.stageItem.templeWindow, "templeLevelUpWindow", false);
 		levelUp.templeLevelUpItems = new[] { Child<TempleLevelUpItem>(levelUp, "now", true), Child<TempleLevelUpItem>(levelUp, "next", true) };
-		levelUp.label_StatusLabel = Child<UILabel>(Child<BoxCollider>(levelUp, "levelUpButton", true), "label", true);
+		levelUp.label_StatusLabel = Child<UILabel>(WiredButton(levelUp, "levelUpButton", levelUp, "OnLetsStartLevelUp").transform, "label", true);
 	}
 	// shop: end
 
@@ -560,6 +572,9 @@ public partial class GameStart
 		spw.udp2.gridObj = Child<UIGrid>(spw.udp2, "grid", true).gameObject;
 		for (int i = 0; i < 9; i++)
 			Tab(spw, "Tap", i, 2, "OnTap").startsActive = i == 0; // the first on, as the screen opens
+		// Its buy button (one point) holding the buy-max button (the points affordable).
+		spw.buyButtonObj = WiredButton(spw, "buyButton", receiver, "OnUpgradeSkill", new EventDelegate.Parameter { obj = spw, field = "count_One" });
+		spw.buyMaxButtonObj = WiredButton(spw.buyButtonObj.transform, "buyMaxButton", receiver, "OnUpgradeSkill", new EventDelegate.Parameter { obj = spw, field = "count_Max" });
 
 		// The goddess screen: its list of goddesses, the inform window (five abilities, the present
 		// and quest buttons' labels on colliders), the present window (gift slots, runes list,
@@ -633,6 +648,13 @@ public partial class GameStart
 		ww.inventoryGrid = Child<UIGrid>(ww.udp2, "grid", true);
 		ww.udp2.gridObj = ww.inventoryGrid.gameObject;
 		ww.setButtons = new System.Collections.Generic.List<UISprite>(Buttons<UISprite>(ww, "setButton", 3));
+		// The normal mode's buttons (level-up, grade-up, sell, extraction, transcend), each opening its window.
+		ww.normalModeButtonNode = Child<Transform>(ww, "normalModeButtonNode", true).gameObject;
+		WiredButton(ww.normalModeButtonNode.transform, "levelUpButton", receiver, "OnShowLevelUpWeaponTap");
+		WiredButton(ww.normalModeButtonNode.transform, "gradeUpButton", receiver, "OnShowGradeUpWeaponTap");
+		WiredButton(ww.normalModeButtonNode.transform, "sellButton", receiver, "OnShowSellWeaponTap", new EventDelegate.Parameter(false));
+		WiredButton(ww.normalModeButtonNode.transform, "extractionButton", receiver, "OnShowSellWeaponTap", new EventDelegate.Parameter(true));
+		WiredButton(ww.normalModeButtonNode.transform, "transcendButton", receiver, "OnShowTranscendWeaponTap");
 		// The weapon inform window: its grade sprites, change option window (four stat rows each
 		// side), equip buttons (with the sell button) and five stat rows (stat, grade and condition
 		// labels).
@@ -644,8 +666,13 @@ public partial class GameStart
 		ww.weaponInformWindow.changeOptionWindow = Child<ChangeWeaponOptionWindow>(ww.weaponInformWindow, "changeOptionWindow", false);
 		ww.weaponInformWindow.changeOptionWindow.curStatItems = Children<WeaponStatItem>(ww.weaponInformWindow.changeOptionWindow, "cur", 4, true);
 		ww.weaponInformWindow.changeOptionWindow.afterStatItems = Children<WeaponStatItem>(ww.weaponInformWindow.changeOptionWindow, "after", 4, true);
-		ww.weaponInformWindow.weaponEquipButtonItem = Child<WeaponEquipButtonItem>(ww.weaponInformWindow, "weaponEquipButtonItem", true);
-		Child<BoxCollider>(ww.weaponInformWindow.weaponEquipButtonItem, "Button_Sell", true);
+		// Its option change button, and on the equip item (equip, sell, extraction) another.
+		ww.weaponInformWindow.ChangeOptionButton = WiredButton(ww.weaponInformWindow, "ChangeOptionButton", ww.weaponInformWindow, "ShowChangeOptionWindow");
+		WeaponEquipButtonItem equip = ww.weaponInformWindow.weaponEquipButtonItem = Child<WeaponEquipButtonItem>(ww.weaponInformWindow, "weaponEquipButtonItem", true);
+		equip.changeOptionObj = WiredButton(equip, "changeOptionButton", ww.weaponInformWindow, "ShowChangeOptionWindow");
+		WiredButton(equip, "Button_Equip", receiver, "OnEquipInWeaponInform");
+		WiredButton(equip, "Button_Sell", receiver, "OnOpenExtractionWindow", new EventDelegate.Parameter(false));
+		equip.extractionButtonObj = WiredButton(equip, "Button_Extraction", receiver, "OnOpenExtractionWindow", new EventDelegate.Parameter(true));
 		for (int i = 0; i < 5; i++)
 		{
 			Transform row = Child<Transform>(ww.weaponInformWindow, "stat" + i, true);
@@ -660,6 +687,7 @@ public partial class GameStart
 		ww.levelUpWeaponWindow.showWeaponItem = ShownItem(ww.levelUpWeaponWindow, "showWeaponItem");
 		ww.levelUpWeaponWindow.udp2 = WeaponList(ww.levelUpWeaponWindow, ww.udp2.TemplatePrefab, out ww.levelUpWeaponWindow.grid, out ww.levelUpWeaponWindow.informStrObj);
 		ww.levelUpWeaponWindow.levelUpButtonWidgets = Buttons<UIWidget>(ww.levelUpWeaponWindow, "levelUpButton", 2);
+		Wire(ww.levelUpWeaponWindow.levelUpButtonWidgets[0].transform.parent.gameObject.AddComponent<UIEventTrigger>().onClick, receiver, "OnClickLevelUpWeapon");
 		// The grade-up window: its list, informing text, the two recipes it can show (result and
 		// three materials each) and its button.
 		GradeUpWeaponWindow guw = ww.gradeUpWeaponWindow = Child<GradeUpWeaponWindow>(ww, "gradeUpWeaponWindow", false);
@@ -674,7 +702,7 @@ public partial class GameStart
 		ww.sellWeaponWindow = Child<SellWeaponWindow>(ww, "sellWeaponWindow", false);
 		ww.sellWeaponWindow.sellMatObjs = Objects<WeaponIconItem>(ww.sellWeaponWindow, "mat", 9);
 		// The sell button's background and resource icon, its price and its text.
-		BoxCollider sell = Child<BoxCollider>(ww.sellWeaponWindow, "sellButton", true);
+		Transform sell = WiredButton(ww.sellWeaponWindow, "sellButton", receiver, "OnWeaponSell").transform;
 		ww.sellWeaponWindow.sellButtonWidgets = new UIWidget[] { Child<UISprite>(sell, "bg", true), Child<UISprite>(sell, "icon", true),
 			Child<UILabel>(sell, "price", true), Child<UILabel>(sell, "label", true) };
 		// The transcend window: its list of weapons and its informing text.
@@ -688,6 +716,15 @@ public partial class GameStart
 		GameObject row = UnityPlayer.Prefab(name, typeof(T), typeof(UIEventTrigger));
 		Wire(row.GetComponent<UIEventTrigger>().onClick, receiver, method, new EventDelegate.Parameter(row.GetComponent<T>()));
 		return row;
+	}
+
+	// A button under parent as its prefab holds it: its collider, and its trigger calling target's
+	// method with these arguments.
+	static GameObject WiredButton(Component parent, string name, MonoBehaviour target, string method, params EventDelegate.Parameter[] args)
+	{
+		GameObject button = Child<BoxCollider>(parent, name, true).gameObject;
+		Wire(button.AddComponent<UIEventTrigger>().onClick, target, method, args);
+		return button;
 	}
 
 	// A weapon or artifact window's list of its screen's icons in a grid, and its informing text.
