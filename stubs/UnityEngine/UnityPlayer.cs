@@ -20,6 +20,13 @@ namespace UnityEngine
 		// The unscaled time of every frame since the process started, which Reset keeps (the server
 		// stand-in's clock runs with it).
 		internal static double processClock;
+
+		// An exception that a thread of the game's own leaves unhandled is logged and ends that
+		// thread only, as the player does (p_RunManager starts a dead worker again).
+		static UnityPlayer()
+		{
+			System.Runtime.ExceptionServices.ExceptionHandling.SetUnhandledExceptionHandler(e => { Debug.LogException(e); return true; });
+		}
 		static readonly List<GameObject> objects = new List<GameObject>();
 		static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		static readonly List<Object> toDestroy = new List<Object>();
