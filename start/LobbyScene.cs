@@ -607,6 +607,9 @@ public partial class GameStart
 		aiw.gradeUnits = Objects<Transform>(aiw, "grade", 7);
 		aiw.equipButton = Child<BoxCollider>(aiw, "equipButton", false).gameObject;
 		Wire(aiw.equipButton.AddComponent<UIEventTrigger>().onClick, receiver, "OnEquipInArtifactInform");
+		// Its sell and extraction buttons, which open the extraction window as a weapon's do.
+		WiredButton(aiw, "Button_Sell", receiver, "OnOpenExtractionWindow", new EventDelegate.Parameter(false));
+		WiredButton(aiw, "Button_Extraction", receiver, "OnOpenExtractionWindow", new EventDelegate.Parameter(true));
 
 		// The ability screen: its list of abilities, slot column, equip button and slot window's open
 		// button (each status label on a collider).
