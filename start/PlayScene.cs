@@ -75,10 +75,11 @@ public partial class GameStart
 			Part(Part(g, "Upper"), "FastForwardButton");
 			// The arrange button stores the grade-1 units, the compose chart button opens the chart
 			// (their MyUIButton, through the stage scripts' click filter); tutorial: the tutorial
-			// stages grey both and hide the exit buttons.
-			foreach ((string b, string method) in new[] { ("Button_Arrange", "OnArrangeField"), ("Button_ComposeChart", "OnShowComposeChart") })
+			// stages grey both and hide the exit buttons. Both sit at the screen's top right.
+			foreach ((string b, string method, float x) in new[] { ("Button_Arrange", "OnArrangeField", 30f), ("Button_ComposeChart", "OnShowComposeChart", 34f) })
 			{
 				GameObject button = Part(g.transform.FindChild("Upper").gameObject, b, typeof(UICharacterSprite), typeof(BoxCollider2D));
+				button.transform.localPosition = new Vector3(x, 21f, 0f);
 				BlankArt(button.GetComponent<UICharacterSprite>(), b);
 				Press<MyUIButton>(button, method, PlayManager.Instance.uiEventReceiver);
 			}
