@@ -289,8 +289,7 @@ public partial class GameStart
 			lm.scene_SelectStage = Child<SelectStageWindow>(lm, "scene_SelectStage", false);
 			lm.scene_SelectStage.showCanGetItemObj = NewRewardItem(lm.scene_SelectStage.gameObject).gameObject;
 			// Its next chapter button.
-			lm.scene_SelectStage.moveChapterRightButtonObj = Child<BoxCollider>(lm.scene_SelectStage, "moveChapterRightButtonObj", true).gameObject;
-			Wire(lm.scene_SelectStage.moveChapterRightButtonObj.AddComponent<UIEventTrigger>().onClick, lm.scene_SelectStage, "OnNextChapter", new EventDelegate.Parameter(true));
+			lm.scene_SelectStage.moveChapterRightButtonObj = WiredButton(lm.scene_SelectStage, "moveChapterRightButtonObj", lm.scene_SelectStage, "OnNextChapter", new EventDelegate.Parameter(true));
 			// Its hint over a locked stage: a label (with its font's material) that fades out.
 			ShowInformWhenOpenItem hint = lm.scene_SelectStage.showInformWhenOpenItem = Child<ShowInformWhenOpenItem>(lm.scene_SelectStage, "showInformWhenOpenItem", false);
 			hint.informLabel = Child<UILabel>(hint, "informLabel", true);
@@ -415,8 +414,7 @@ public partial class GameStart
 		buy.normalBox = ChestBox(buy, "normalBox");
 		buy.illerBox = ChestBox(buy, "illerBox");
 		// its exit button
-		buy.exitButton = Child<BoxCollider>(buy, "exitButton", true).gameObject;
-		Wire(buy.exitButton.AddComponent<UIEventTrigger>().onClick, buy, "ShutDownAnimation");
+		buy.exitButton = WiredButton(buy, "exitButton", buy, "ShutDownAnimation");
 	}
 
 	static GameObject ChestBox(Component parent, string name)
@@ -585,8 +583,7 @@ public partial class GameStart
 		aw.inventoryGrid = Child<UIGrid>(aw.udp2, "grid", true);
 		aw.udp2.gridObj = aw.inventoryGrid.gameObject;
 		aw.selectArtifactItems = Children<ArtifactItem>(aw, "slot", MagicDataManager.MAX_SLOT_COUNT, true);
-		aw.buyButtonObj = Child<BoxCollider>(aw, "buyButtonObj", true).gameObject;
-		Wire(aw.buyButtonObj.AddComponent<UIEventTrigger>().onClick, receiver, "UpgradeMana");
+		aw.buyButtonObj = WiredButton(aw, "buyButtonObj", receiver, "UpgradeMana");
 		LevelUpArtifactWindow law = aw.levelUpArtifactWindow = Child<LevelUpArtifactWindow>(aw, "levelUpArtifactWindow", false);
 		law.udp2 = ArtifactList(law, artifactIcon, "levelUpButton", out law.grid, out law.informStrObj, out law.levelUpArtifactItems, out law.levelUpButtonWidgets, out law.showArtifactItem);
 		// The grade-up window holds the same.
@@ -594,8 +591,7 @@ public partial class GameStart
 		gaw.udp2 = ArtifactList(gaw, artifactIcon, "gradeUpButton", out gaw.grid, out gaw.informStrObj, out gaw.gradeUpArtifactItems, out gaw.gradeUpButtonWidgets, out gaw.showArtifactItem);
 		SellArtifactWindow saw = aw.sellArtifactWindow = Child<SellArtifactWindow>(aw, "sellArtifactWindow", false);
 		saw.sellMatObjs = Objects<ArtifactItem>(saw, "mat", 9);
-		BoxCollider artifactSell = Child<BoxCollider>(saw, "sellButton", true);
-		Wire(artifactSell.gameObject.AddComponent<UIEventTrigger>().onClick, receiver, "OnLetsSellArtifact");
+		Transform artifactSell = WiredButton(saw, "sellButton", receiver, "OnLetsSellArtifact").transform;
 		saw.sellButtonWidgets = new UIWidget[] { Child<UISprite>(artifactSell, "bg", true), Child<UISprite>(artifactSell, "icon", true),
 			Child<UILabel>(artifactSell, "price", true), Child<UILabel>(artifactSell, "label", true) };
 		// The window a failed level-up shows (LevelUpResultWindow: the artifact's icon, name, level).

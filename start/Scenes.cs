@@ -149,8 +149,7 @@ public partial class GameStart
 			title.parentTf = Child<Transform>(title, "parentTf", true);
 			// The update window's skip button, hidden for a compulsory update.
 			title.gotoPlayStoreWindow = Child<GoToPlaystoreWindow>(title, "gotoPlayStoreWindow", false);
-			title.gotoPlayStoreWindow.skipButton = Child<BoxCollider>(title.gotoPlayStoreWindow, "skipButton", true).gameObject;
-			Wire(title.gotoPlayStoreWindow.skipButton.AddComponent<UIEventTrigger>().onClick, title, "OnSkipUpdate");
+			title.gotoPlayStoreWindow.skipButton = WiredButton(title.gotoPlayStoreWindow, "skipButton", title, "OnSkipUpdate");
 			// items: the weapon and artifact tables kept in the inspector (exp and price per level,
 			// value per grade, percents), plainest working values; the prices are the server's.
 			WeaponDataManager wdm = Root<WeaponDataManager>();
