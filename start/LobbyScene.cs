@@ -584,6 +584,8 @@ public partial class GameStart
 		aw.udp2.gridObj = aw.inventoryGrid.gameObject;
 		aw.selectArtifactItems = Children<ArtifactItem>(aw, "slot", MagicDataManager.MAX_SLOT_COUNT, true);
 		aw.buyButtonObj = WiredButton(aw, "buyButtonObj", receiver, "UpgradeMana");
+		// The prompt an empty slot tapped shows (an artifact to choose next), its icon over that slot.
+		PrefabWith<ArtifactItem>("Lobby/Prefabs/PlzChoiceArtifactRight");
 		LevelUpArtifactWindow law = aw.levelUpArtifactWindow = Child<LevelUpArtifactWindow>(aw, "levelUpArtifactWindow", false);
 		law.udp2 = ArtifactList(law, artifactIcon, "levelUpButton", out law.grid, out law.informStrObj, out law.levelUpArtifactItems, out law.levelUpButtonWidgets, out law.showArtifactItem);
 		// The grade-up window holds the same.
@@ -761,6 +763,8 @@ public partial class GameStart
 		}
 		ww.selectWeaponWindow = Child<SelectWeaponWindow>(ww, "selectWeaponWindow", true);
 		ww.selectWeaponWindow.weaponIconItems = Children<WeaponIconItem>(ww.selectWeaponWindow, "slot", 8, true);
+		// The prompt an empty slot tapped shows, as the artifact screen's (it carries the same item).
+		PrefabWith<ArtifactItem>("Lobby/Prefabs/plzChoiceWeaponRight");
 		ww.levelUpWeaponWindow = Child<LevelUpWeaponWindow>(ww, "levelUpWeaponWindow", false);
 		ww.levelUpWeaponWindow.levelUpMatObjs = Objects<WeaponIconItem>(ww.levelUpWeaponWindow, "mat", WeaponLobby.MAX_MAT_INDEX);
 		ww.levelUpWeaponWindow.showWeaponItem = ShownItem(ww.levelUpWeaponWindow, "showWeaponItem");
