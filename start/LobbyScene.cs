@@ -736,6 +736,11 @@ public partial class GameStart
 		WiredButton(ww.normalModeButtonNode.transform, "sellButton", receiver, "OnShowSellWeaponTap", new EventDelegate.Parameter(false));
 		WiredButton(ww.normalModeButtonNode.transform, "extractionButton", receiver, "OnShowSellWeaponTap", new EventDelegate.Parameter(true));
 		WiredButton(ww.normalModeButtonNode.transform, "transcendButton", receiver, "OnShowTranscendWeaponTap");
+		// The sell mode's buttons beside them (sell or extract all of grade 1, of grade 2), each with
+		// its label.
+		ww.sellModeButtonNode = Child<Transform>(ww, "sellModeButtonNode", false).gameObject;
+		ww.sellModeAllSell1Label = Child<UILabel>(WiredButton(ww.sellModeButtonNode.transform, "allSell1Button", receiver, "OnSellAllWeapons", new EventDelegate.Parameter(1)).transform, "label", true);
+		ww.sellModeAllSell2Label = Child<UILabel>(WiredButton(ww.sellModeButtonNode.transform, "allSell2Button", receiver, "OnSellAllWeapons", new EventDelegate.Parameter(2)).transform, "label", true);
 		// The weapon inform window: its grade sprites, change option window (four stat rows each
 		// side), equip buttons (with the sell button) and five stat rows (stat, grade and condition
 		// labels).
