@@ -569,6 +569,8 @@ public partial class GameStart
 		iw.composeItemWindow.inventoryWindow = iw;
 		iw.composeItemWindow.composeButtonWidgets = Buttons<UIWidget>(iw.composeItemWindow, "composeButton", 2);
 		Wire(iw.composeItemWindow.composeButtonWidgets[0].transform.parent.gameObject.AddComponent<UIEventTrigger>().onClick, iw.composeItemWindow, "OnCompose");
+		// Its success popup, a popup of its own (the compose window hides itself as it shows it).
+		iw.composeItemWindow.composeSuccessWindow = Child<ComposeSuccessWindow>(lm, "composeSuccessWindow", false);
 		// Its count slider, whose change shows the count.
 		iw.composeItemWindow.countBar = Child<UISlider>(iw.composeItemWindow, "countBar", true);
 		Wire(iw.composeItemWindow.countBar.onChange, iw.composeItemWindow, "SetCurrentCount");
