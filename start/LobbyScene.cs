@@ -595,9 +595,10 @@ public partial class GameStart
 		gaw.udp2 = ArtifactList(gaw, artifactIcon, "gradeUpButton", out gaw.grid, out gaw.informStrObj, out gaw.gradeUpArtifactItems, out gaw.gradeUpButtonWidgets, out gaw.showArtifactItem);
 		SellArtifactWindow saw = aw.sellArtifactWindow = Child<SellArtifactWindow>(aw, "sellArtifactWindow", false);
 		saw.sellMatObjs = Objects<ArtifactItem>(saw, "mat", 9);
+		// Its sell button as the weapon's (below): the price on it is the window's price label.
 		Transform artifactSell = WiredButton(saw, "sellButton", receiver, "OnLetsSellArtifact").transform;
 		saw.sellButtonWidgets = new UIWidget[] { Child<UISprite>(artifactSell, "bg", true), Child<UISprite>(artifactSell, "icon", true),
-			Child<UILabel>(artifactSell, "price", true), Child<UILabel>(artifactSell, "label", true) };
+			saw.priceLabel = Child<UILabel>(artifactSell, "price", true), Child<UILabel>(artifactSell, "label", true) };
 		// The window a failed level-up shows (LevelUpResultWindow: the artifact's icon, name, level).
 		lm.levelUpResultWindow = Child<LevelUpResultWindow>(lm, "levelUpResultWindow", false).gameObject;
 		ArtifactInformWindow aiw = Child<ArtifactInformWindow>(lm, "artifactInformWindow", false);
@@ -795,10 +796,11 @@ public partial class GameStart
 		ww.weaponGradeupAnimation.matWeaponSprites = Children<UISprite>(ww.weaponGradeupAnimation, "mat", 3, true);
 		ww.sellWeaponWindow = Child<SellWeaponWindow>(ww, "sellWeaponWindow", false);
 		ww.sellWeaponWindow.sellMatObjs = Objects<WeaponIconItem>(ww.sellWeaponWindow, "mat", 9);
-		// The sell button's background and resource icon, its price and its text.
+		// The sell button's background and resource icon, its price (the window's price label) and
+		// its text.
 		Transform sell = WiredButton(ww.sellWeaponWindow, "sellButton", receiver, "OnWeaponSell").transform;
 		ww.sellWeaponWindow.sellButtonWidgets = new UIWidget[] { Child<UISprite>(sell, "bg", true), Child<UISprite>(sell, "icon", true),
-			Child<UILabel>(sell, "price", true), Child<UILabel>(sell, "label", true) };
+			ww.sellWeaponWindow.priceLabel = Child<UILabel>(sell, "price", true), Child<UILabel>(sell, "label", true) };
 		// The transcend window: its list of weapons and its informing text.
 		TranscendWeaponWindow tw = ww.transcendWindow = Child<TranscendWeaponWindow>(ww, "transcendWindow", false);
 		tw.udp2 = WeaponList(tw, ww.udp2.TemplatePrefab, out tw.grid, out tw.informStrObj);
