@@ -94,6 +94,8 @@ public class ArtifactTests
 			lobby.OnClickArtifact(icon);
 			// The price the sell window shows is paid.
 			int shown = int.Parse(ArtifactLobby.Instance.artifactWindow.sellArtifactWindow.priceLabel.text);
+			// on the sell button
+			Assert.Equal(shown.ToString(), ((UILabel)ArtifactLobby.Instance.artifactWindow.sellArtifactWindow.sellButtonWidgets[2]).text);
 			lobby.OnLetsSellArtifact();
 			LobbyManager.Instance.confirmWindow.OnConfirm();
 			GameRun.Until(() => !run.Account.magics.Any(m => (int)m["tableId"] == md.magicTableId));

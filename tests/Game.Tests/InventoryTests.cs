@@ -67,6 +67,8 @@ public class InventoryTests
 			Assert.Equal(runes - 10, Have(Rune));
 			Assert.Equal(1, Have(Rune + 1000));
 			Assert.Equal(powder - 100, PlayerData.Instance.powder.Value);
+			// its success popup shows
+			Assert.True(iw.composeItemWindow.composeSuccessWindow.gameObject.activeInHierarchy);
 		}
 	}
 

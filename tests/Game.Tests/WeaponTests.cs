@@ -33,6 +33,8 @@ public class WeaponTests
 			int tableId = wii.weaponData.weaponTableId;
 			lobby.OnClickWeapon(wii);
 			int shown = int.Parse(WeaponLobby.Instance.weaponWindow.sellWeaponWindow.priceLabel.text);
+			// on the sell button
+			Assert.Equal(shown.ToString(), ((UILabel)WeaponLobby.Instance.weaponWindow.sellWeaponWindow.sellButtonWidgets[2]).text);
 			lobby.OnWeaponSell();
 			LobbyManager.Instance.confirmWindow.OnConfirm();
 			GameRun.Until(() => run.Account.weapons.Count == weapons - 1);
