@@ -148,7 +148,7 @@ public partial class GameStart
 		// shop: the shop's tab (a toggle, one of the tabs' group, over its background sprite and
 		// name) whose change calls the tab's OnClickTab with its state and index, and the goods
 		// row; the guerrilla shop's window with its item slots (each with its collider and discount
-		// badge) and its lobby button.
+		// badge), one for each of the three goods the server lists, and its lobby button.
 		Resources.RegisterPrefab("Lobby/Prefabs/ShopTab", g =>
 		{
 			ShopTab tab = g.GetComponent<ShopTab>();
@@ -164,7 +164,7 @@ public partial class GameStart
 		Resources.RegisterPrefab("Lobby/Prefabs/GuerrillaShop/Scene_GuerrillaShop", g =>
 		{
 			GuerrillaShopWindow w = g.AddComponent<GuerrillaShopWindow>();
-			for (int i = 0; i < 6; i++)
+			for (int i = 0; i < 3; i++)
 			{
 				GuerrillaShopItem item = Child<GuerrillaShopItem>(w, "item" + i, true);
 				item.gameObject.AddComponent<BoxCollider>();
@@ -278,6 +278,10 @@ public partial class GameStart
 			// The short message popup: its text and how long it stays.
 			lm.PopUpObj = Child<PopUpItem>(lm, "PopUpObj", false).gameObject;
 			lm.PopUpObj.AddComponent<Timer>();
+			// The saved run's window, shown when a run is saved: its continue button, and its exit
+			// button (a popup's), whose close drops the save.
+			lm.savedDataWindow = Child<SystemBackBase>(lm, "savedDataWindow", false).gameObject;
+			WiredButton(lm.savedDataWindow.transform, "continueButton", lobbyReceiver, "OnLoadGame");
 			// The post box lists one post item a post, in the post panel (the window object itself
 			// stays hidden).
 			lm.scene_Post = Child<PostWindow>(lm, "scene_Post", false);
@@ -288,7 +292,8 @@ public partial class GameStart
 			// The stage select shows the rewards a chapter can give, one reward icon each.
 			lm.scene_SelectStage = Child<SelectStageWindow>(lm, "scene_SelectStage", false);
 			lm.scene_SelectStage.showCanGetItemObj = NewRewardItem(lm.scene_SelectStage.gameObject).gameObject;
-			// Its next chapter button.
+			// Its previous and next chapter buttons.
+			lm.scene_SelectStage.moveChapterLeftButtonObj = WiredButton(lm.scene_SelectStage, "moveChapterLeftButtonObj", lm.scene_SelectStage, "OnNextChapter", new EventDelegate.Parameter(false));
 			lm.scene_SelectStage.moveChapterRightButtonObj = WiredButton(lm.scene_SelectStage, "moveChapterRightButtonObj", lm.scene_SelectStage, "OnNextChapter", new EventDelegate.Parameter(true));
 			// Its hint over a locked stage: a label (with its font's material) that fades out.
 			ShowInformWhenOpenItem hint = lm.scene_SelectStage.showInformWhenOpenItem = Child<ShowInformWhenOpenItem>(lm.scene_SelectStage, "showInformWhenOpenItem", false);
@@ -494,7 +499,7 @@ public partial class GameStart
 		abyss.dungeonListUIs = new[] { floors, Child<Transform>(abyss, "bossSkills", true).gameObject };
 		abyss.rankingListUIs = new[] { abyss.udp.gameObject };
 		// Its tabs: the floors and the ranking.
-		for (int i = 0; i < 2; i++) Tab(abyss, "tab", i, 3, "OnTapRank");
+		for (int i = 0; i < 2; i++) Tab(abyss, "tab", i, 3, "OnTapRank").startsActive = i == 0; // the floors on, as it opens
 		// The special dungeons' three banners (descend, daily, black market), a serialized private
 		// field as the scene file sets it.
 		SpecialDungeonWindow dungeons = lm.scene_SpecialDungeon = Child<SpecialDungeonWindow>(lm, "scene_SpecialDungeon", false);
@@ -520,6 +525,9 @@ public partial class GameStart
 		for (int i = 0; i < 4; i++) stage.stageItem.needHeartsLabel[i] = Child<UILabel>(Child<Transform>(stage.stageItem, "need" + i, true), "label", true);
 		stage.stageItem.templeWindow = Child<TempleWindow>(stage.stageItem, "templeWindow", false);
 		stage.stageItem.templeWindow.rewardItem = NewRewardItem(stage.stageItem.templeWindow.gameObject);
+		// Its level-up's rest time on the slider that a running level-up shows.
+		stage.stageItem.templeWindow.restTimeSlider = Child<UISlider>(stage.stageItem.templeWindow, "restTimeSlider", false);
+		stage.stageItem.templeWindow.restTimeLabel = Child<UILabel>(stage.stageItem.templeWindow.restTimeSlider, "restTimeLabel", true);
 		// Its level-up button, which opens the level-up window.
 		stage.stageItem.templeWindow.upgradeButtonObj = WiredButton(stage.stageItem.templeWindow, "upgradeButton", stage.stageItem.templeWindow, "OnShow");
 		// The temple's level-up window: the current and the next level's columns, its button (the

@@ -79,12 +79,11 @@ public class ChallengeTests
 			Assert.Equal(run.Account.name, abyss.rankingDatas[1].userName);
 			Assert.Equal(run.Account.abyssLevel - 1000, abyss.rankingDatas[1].floor);
 			Assert.Equal(run.Account.abyssPlayTime, abyss.rankingDatas[1].accuPlayTime);
-			Assert.Contains(abyss.udp.gridObj.GetComponentsInChildren<TopRankItem>(), r => r.nameLabel.text == run.Account.name);
-			// Its floors' tab hides the ranking, its ranking's tab shows it again.
-			abyss.OnTapRank(true, 0, abyss.transform.Find("tab0"));
+			// It opens on its floors' tab, the ranking hidden; its ranking's tab shows it.
 			Assert.False(abyss.udp.gameObject.activeSelf);
 			abyss.OnTapRank(true, 1, abyss.transform.Find("tab1"));
 			Assert.True(abyss.udp.gameObject.activeSelf);
+			Assert.Contains(abyss.udp.gridObj.GetComponentsInChildren<TopRankItem>(), r => r.nameLabel.text == run.Account.name);
 			// Its first-clear rewards: a row every fifth floor of the server's 30 (10 jewels and one
 			// more a floor), none received yet above the account's floor.
 			abyss.OnShowRewardWindow();

@@ -153,7 +153,7 @@ public class SaveAndLoadTests : System.IDisposable
             LobbyTests.TouchToStart();
             LobbyTests.CloseNotice();
             GameRun.Until(() => LobbyManager.Instance.savedDataWindow.activeSelf);
-            GameRun.Live<LobbyEventReciever>().OnLoadGame();
+            LobbyManager.Instance.savedDataWindow.transform.Find("continueButton").GetComponent<UIEventTrigger>().OnClick();
             GameRun.Until(() => GameRun.Scene == "Play" && PlayManager.Instance != null && PlayManager.Instance.isGameStart && !GameManager.Instance.isLoadingIngame);
             pm = PlayManager.Instance;
             Assert.False(SaveAndLoad.Instance.isLoadFailed);

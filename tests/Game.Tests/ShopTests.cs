@@ -116,6 +116,7 @@ public class ShopTests
 			UnityPlayer.Run(1f);
 			GuerrillaShopWindow shop = GuerrillaShopLobby.Instance.shopWindow;
 			Assert.True(shop.gameObject.activeInHierarchy);
+			Assert.Equal(GuerrillaShopManager.GetManager().GetItemListCount(), shop.itemList.Count);
 
 			// Item 0 (one 101001) for the gold it shows; the server remembers it bought, as the list
 			// shows after a relaunch.
