@@ -211,10 +211,14 @@ public partial class GameStart
 			w.platformIcon.gameObject.AddComponent<UIEventTrigger>();
 			w.udp2 = ScrollList(w, Template("achievementItem", t => t.AddComponent<AchievementItem>().rewardItem = NewRewardItem(t)));
 		});
-		// The achievement window's category button, its count on its badge.
+		// The achievement window's category button: its collider with its click trigger, which the
+		// window wires, its background, and its count on its badge.
 		Resources.RegisterPrefab("Lobby/Prefabs/Achievement/AchieveCategoryBtn", g =>
 		{
 			AchieveCategoryBtn b = g.GetComponent<AchieveCategoryBtn>();
+			g.AddComponent<BoxCollider>();
+			b.eventTrigger = g.AddComponent<UIEventTrigger>();
+			SetField(b, "bg", Child<UISprite>(b, "bg", true));
 			b.completeCountLabel = LabelOn(b, "completeObj", "completeCountLabel", false, out b.completeObj);
 		});
 		// The achievement button, its count on the badge that shows while rewards wait.
@@ -299,8 +303,9 @@ public partial class GameStart
 			fade.brightness = new float[2];
 			fade.color = new[] { Color.white, new Color(1f, 1f, 1f, 0f) };
 			fade.easeType = new ColorAnimation.PosEaseType[2];
-			// The help window: its title, its category list (a button each, its name) and the page
-			// shown under it; a name's key is put into its label.
+			// The help window: its title, its category list (a button each: its collider with its
+			// click trigger, which the window wires, its background and its name) and the page shown
+			// under it; a name's key is put into its label.
 			HelpManager help = Root<HelpManager>();
 			HelpWindow helpWindow = Child<HelpWindow>(help, "window", false);
 			SetField(help, "window", helpWindow);
@@ -308,6 +313,9 @@ public partial class GameStart
 			SetField(helpWindow, "categorySV", ScrollList(helpWindow, Template("helpCategoryBtn", g =>
 			{
 				HelpCategoryBtn btn = g.AddComponent<HelpCategoryBtn>();
+				g.AddComponent<BoxCollider>();
+				btn.eventTrigger = g.AddComponent<UIEventTrigger>();
+				SetField(btn, "bg", Child<UISprite>(btn, "bg", true));
 				UILabel text = Child<UILabel>(btn, "text", true);
 				SetField(btn, "text", text);
 				SetField(btn, "localize", text.gameObject.AddComponent<UILocalize>());
