@@ -94,12 +94,12 @@ public partial class GameStart
 			coupon.exitButton = Child<UIEventTrigger>(coupon, "exitButton", true);
 			Wire(coupon.exitButton.onClick, coupon, "OnCloseWindow");
 		});
-		// The nickname window's confirm button (a collider over its sprite).
+		// The nickname window's confirm button (a collider over its sprite) sends the name.
 		Resources.RegisterPrefab("Lobby/Prefabs/Main/ChangeNicknameWindow", g =>
 		{
-			BoxCollider confirm = Child<BoxCollider>(g.transform, "confirmButton", true);
-			Child<UISprite>(confirm, "bg", true);
-			g.GetComponent<ChangeNicknameWindow>().confirmButton = confirm.gameObject;
+			ChangeNicknameWindow w = g.GetComponent<ChangeNicknameWindow>();
+			w.confirmButton = WiredButton(w, "confirmButton", w, "OnInputData");
+			Child<UISprite>(w.confirmButton.transform, "bg", true);
 		});
 		// tutorial: the name window (Tuto1) with its input and its confirm button, as the nickname
 		// window's.
