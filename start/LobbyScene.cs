@@ -697,7 +697,9 @@ public partial class GameStart
 		cw.characRankUpInformWindow.grades = Objects<Transform>(cw.characRankUpInformWindow, "grade", 7);
 		cw.openedCharacWindow = Child<OpenedCharacWindow>(cw, "openedCharacWindow", false);
 		cw.openedCharacWindow.grades = Children<Transform>(cw.openedCharacWindow, "grade", 7, true);
+		// its exit button closes it, as a popup's does
 		cw.openedCharacWindow.exitButton = Child<UIEventTrigger>(cw.openedCharacWindow, "exitButton", true);
+		Wire(cw.openedCharacWindow.exitButton.onClick, receiver, "OnCloseParentObj", new EventDelegate.Parameter(cw.openedCharacWindow.exitButton.gameObject));
 		CharacInformWindow ciw = lm.characInformWindow.GetComponent<CharacInformWindow>();
 		ciw.character = Child<LobbyCharacSprite>(ciw, "character", true);
 		ciw.character.gameObject.AddComponent<Character>();
