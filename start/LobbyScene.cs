@@ -94,12 +94,12 @@ public partial class GameStart
 			coupon.exitButton = Child<UIEventTrigger>(coupon, "exitButton", true);
 			Wire(coupon.exitButton.onClick, coupon, "OnCloseWindow");
 		});
-		// The nickname window's confirm button (a collider over its sprite).
+		// The nickname window's confirm button (a collider over its sprite) sends the name.
 		Resources.RegisterPrefab("Lobby/Prefabs/Main/ChangeNicknameWindow", g =>
 		{
-			BoxCollider confirm = Child<BoxCollider>(g.transform, "confirmButton", true);
-			Child<UISprite>(confirm, "bg", true);
-			g.GetComponent<ChangeNicknameWindow>().confirmButton = confirm.gameObject;
+			ChangeNicknameWindow w = g.GetComponent<ChangeNicknameWindow>();
+			w.confirmButton = WiredButton(w, "confirmButton", w, "OnInputData");
+			Child<UISprite>(w.confirmButton.transform, "bg", true);
 		});
 		// tutorial: the name window (Tuto1) with its input and its confirm button, as the nickname
 		// window's.
@@ -211,10 +211,14 @@ public partial class GameStart
 			w.platformIcon.gameObject.AddComponent<UIEventTrigger>();
 			w.udp2 = ScrollList(w, Template("achievementItem", t => t.AddComponent<AchievementItem>().rewardItem = NewRewardItem(t)));
 		});
-		// The achievement window's category button, its count on its badge.
+		// The achievement window's category button: its collider with its click trigger, which the
+		// window wires, its background, and its count on its badge.
 		Resources.RegisterPrefab("Lobby/Prefabs/Achievement/AchieveCategoryBtn", g =>
 		{
 			AchieveCategoryBtn b = g.GetComponent<AchieveCategoryBtn>();
+			g.AddComponent<BoxCollider>();
+			b.eventTrigger = g.AddComponent<UIEventTrigger>();
+			SetField(b, "bg", Child<UISprite>(b, "bg", true));
 			b.completeCountLabel = LabelOn(b, "completeObj", "completeCountLabel", false, out b.completeObj);
 		});
 		// The achievement button, its count on the badge that shows while rewards wait.
@@ -304,8 +308,9 @@ public partial class GameStart
 			fade.brightness = new float[2];
 			fade.color = new[] { Color.white, new Color(1f, 1f, 1f, 0f) };
 			fade.easeType = new ColorAnimation.PosEaseType[2];
-			// The help window: its title, its category list (a button each, its name) and the page
-			// shown under it; a name's key is put into its label.
+			// The help window: its title, its category list (a button each: its collider with its
+			// click trigger, which the window wires, its background and its name) and the page shown
+			// under it; a name's key is put into its label.
 			HelpManager help = Root<HelpManager>();
 			HelpWindow helpWindow = Child<HelpWindow>(help, "window", false);
 			SetField(help, "window", helpWindow);
@@ -313,6 +318,9 @@ public partial class GameStart
 			SetField(helpWindow, "categorySV", ScrollList(helpWindow, Template("helpCategoryBtn", g =>
 			{
 				HelpCategoryBtn btn = g.AddComponent<HelpCategoryBtn>();
+				g.AddComponent<BoxCollider>();
+				btn.eventTrigger = g.AddComponent<UIEventTrigger>();
+				SetField(btn, "bg", Child<UISprite>(btn, "bg", true));
 				UILabel text = Child<UILabel>(btn, "text", true);
 				SetField(btn, "text", text);
 				SetField(btn, "localize", text.gameObject.AddComponent<UILocalize>());
@@ -663,10 +671,13 @@ public partial class GameStart
 		Wire(giw.presentLabel.transform.parent.gameObject.AddComponent<UIEventTrigger>().onClick, giw, "OnShowPresentWindow");
 		Wire(giw.questLabel.transform.parent.gameObject.AddComponent<UIEventTrigger>().onClick, giw, "OnShowQuestWindow");
 		GoddessPresentWindow gpw = giw.goddessPresentWindow = Child<GoddessPresentWindow>(giw, "goddessPresentWindow", false);
-		// its goddess, and the rune selected on the panel the code shows with a selection
+		// its goddess, and the rune selected, with its count and count slider, on the panel the code
+		// shows with a selection
 		gpw.showGoddessItem = Child<ShowGoddessItem>(gpw, "showGoddessItem", true);
 		gpw.itemInformObj = Child<Transform>(gpw, "itemInformObj", false).gameObject;
 		gpw.selectedItem = Child<InventoryItem>(gpw.itemInformObj.transform, "selectedItem", true);
+		gpw.countLabel = Child<UILabel>(gpw.itemInformObj.transform, "countLabel", true);
+		gpw.countSlider = Child<UISlider>(gpw.itemInformObj.transform, "countSlider", true);
 		gpw.willGiveItems = Children<InventoryItem>(gpw, "willGive", 4, true);
 		gpw.udp2 = Child<UIDraggablePanel2>(gpw, "udp2", true);
 		gpw.udp2.TemplatePrefab = UnityPlayer.Prefab("inventoryItem", typeof(InventoryItem));
@@ -702,7 +713,9 @@ public partial class GameStart
 		cw.characRankUpInformWindow.grades = Objects<Transform>(cw.characRankUpInformWindow, "grade", 7);
 		cw.openedCharacWindow = Child<OpenedCharacWindow>(cw, "openedCharacWindow", false);
 		cw.openedCharacWindow.grades = Children<Transform>(cw.openedCharacWindow, "grade", 7, true);
+		// its exit button closes it, as a popup's does
 		cw.openedCharacWindow.exitButton = Child<UIEventTrigger>(cw.openedCharacWindow, "exitButton", true);
+		Wire(cw.openedCharacWindow.exitButton.onClick, receiver, "OnCloseParentObj", new EventDelegate.Parameter(cw.openedCharacWindow.exitButton.gameObject));
 		CharacInformWindow ciw = lm.characInformWindow.GetComponent<CharacInformWindow>();
 		ciw.character = Child<LobbyCharacSprite>(ciw, "character", true);
 		ciw.character.gameObject.AddComponent<Character>();
