@@ -111,9 +111,10 @@ public partial class GameStart
 			Child<UISprite>(confirm, "bg", true);
 			w.confirmButton = confirm.gameObject;
 		});
-		// tutorial: the dialogs' conversation box (intro, lobby and stages): its line typed out
-		// under objs, the speakers' pictures drawing from an atlas whose material takes the picture,
-		// each with its emphasis animation.
+		// tutorial: the dialogs' conversation box (intro, lobby and stages): its line typed out, the
+		// speaker's name and emoticon and the tap that ends the typing under objs, the speakers'
+		// pictures drawing from an atlas whose material takes the picture, each with its emphasis
+		// animation.
 		Resources.RegisterPrefab("Tutorial/Prefabs/ConversationBox", g =>
 		{
 			ConversationBox box = g.GetComponent<ConversationBox>();
@@ -122,6 +123,10 @@ public partial class GameStart
 			box.writerEffect = box.textLabel.gameObject.AddComponent<TypewriterEffect>();
 			box.illerSprite = Child<UISprite>(box.objs.transform, "illerSprite", true);
 			box.illerSprite2 = Child<UISprite>(box.objs.transform, "illerSprite2", true);
+			box.nameLabel = Child<UILabel>(box.objs.transform, "nameLabel", true);
+			box.nameBgSprite = Child<UISprite>(box.objs.transform, "nameBgSprite", true);
+			box.emoticonSprite = Child<UISprite>(box.objs.transform, "emoticonSprite", false);
+			box.showNextButton = WiredButton(box.objs.transform, "showNextButton", box, "OnShowNextButton");
 			// its next button, shown once the line is out
 			box.nextButton = Child<BoxCollider>(box, "nextButton", false).gameObject;
 			Wire(box.nextButton.AddComponent<UIEventTrigger>().onClick, box, "OnPressNextButton");
@@ -689,7 +694,9 @@ public partial class GameStart
 		cw.characRankUpInformWindow.grades = Objects<Transform>(cw.characRankUpInformWindow, "grade", 7);
 		cw.openedCharacWindow = Child<OpenedCharacWindow>(cw, "openedCharacWindow", false);
 		cw.openedCharacWindow.grades = Children<Transform>(cw.openedCharacWindow, "grade", 7, true);
+		// its exit button closes it (the popups' exit, OnCloseParentObj)
 		cw.openedCharacWindow.exitButton = Child<UIEventTrigger>(cw.openedCharacWindow, "exitButton", true);
+		Wire(cw.openedCharacWindow.exitButton.onClick, receiver, "OnCloseParentObj", new EventDelegate.Parameter(cw.openedCharacWindow.exitButton.gameObject));
 		CharacInformWindow ciw = lm.characInformWindow.GetComponent<CharacInformWindow>();
 		ciw.character = Child<LobbyCharacSprite>(ciw, "character", true);
 		ciw.character.gameObject.AddComponent<Character>();

@@ -200,22 +200,25 @@ public static class Program
 		return t == typeof(GameObject) ? c.gameObject : c.GetComponentsInChildren<Component>(true).FirstOrDefault(t.IsInstanceOfType) ?? throw new ArgumentException(c.name);
 	}
 
-	// The button's trigger: NGUI sends no click to a hidden object or a disabled collider, so a
-	// handler whose buttons wired to it with these arguments (the lobby's UIEventTrigger, Play's
-	// MyUIButton and MyUIButtonDown, which pass their own object and so none another, and with no
-	// live comp call the play's receiver, as a prefab's comp left from an earlier stage does) are all
-	// off refuses; the click filter (UIEventTrigger.clickAction, Play's PlayManager.buttonClickAction)
-	// sees the handler's name and arguments first and may refuse the call; a handler that throws is
-	// logged, as Unity logs it, and play goes on.
+	// The button's trigger: NGUI sends no click to a hidden object or a disabled collider, nor
+	// arguments but a button's own, so a handler with buttons wired to it (the lobby's
+	// UIEventTrigger, Play's MyUIButton and MyUIButtonDown, which pass their own object, and with no
+	// live comp call the play's receiver, as a prefab's comp left from an earlier stage does)
+	// refuses unless one that passes these arguments is on; the click filter (UIEventTrigger.
+	// clickAction, Play's PlayManager.buttonClickAction) sees the handler's name and arguments
+	// first and may refuse the call; a handler that throws is logged, as Unity logs it, and play
+	// goes on.
 	static void Press(Component target, MethodInfo m, object[] values, EventDelegate.Parameter[] bound)
 	{
 		Component play = PlayManager.Instance != null ? PlayManager.Instance.uiEventReceiver : null;
 		Component[] wired = Resources.FindObjectsOfTypeAll(typeof(MonoBehaviour)).Cast<Component>().Where(b =>
 			b == target && (b is UIEventTrigger && m.Name == "OnClick" || (b is MyUIButton || b is MyUIButtonDown) && m.Name == "Invoke")
-			|| b is UIEventTrigger t && t.onClick.Any(d => d.target == target && d.methodName == m.Name && d.parameters.Select(p => p.value).SequenceEqual(values, Same))
+			|| b is UIEventTrigger t && t.onClick.Any(d => d.target == target && d.methodName == m.Name)
 			|| b is MyUIButton mb && mb.methodName == m.Name && (mb.comp ? mb.comp : play) == target
 			|| b is MyUIButtonDown md && md.methodName == m.Name && (md.comp ? md.comp : play) == target).ToArray();
-		if (wired.Length > 0 && wired.All(b => Off(b) || b != target && !(b is UIEventTrigger) && !values.SequenceEqual(new object[] { b.gameObject }))) return;
+		if (wired.Length > 0 && wired.All(b => Off(b) || b != target && (b is UIEventTrigger t
+			? !t.onClick.Any(d => d.target == target && d.methodName == m.Name && d.parameters.Select(p => p.value).SequenceEqual(values, Same))
+			: !values.SequenceEqual(new object[] { b.gameObject })))) return;
 		try
 		{
 			bool isOk = true;

@@ -147,6 +147,9 @@ public partial class GameStart
 			terms.collider.enabled = false;
 			Wire(terms.collider.gameObject.AddComponent<UIEventTrigger>().onClick, terms, "OnStart");
 			title.parentTf = Child<Transform>(title, "parentTf", true);
+			// "Touch to start": hidden until loading ends (the code shows it), then a tap starts.
+			title.plzTouchObj = WiredButton(title, "plzTouchObj", title, "OnStart");
+			title.plzTouchObj.SetActive(false);
 			// The update window's skip button, hidden for a compulsory update.
 			title.gotoPlayStoreWindow = Child<GoToPlaystoreWindow>(title, "gotoPlayStoreWindow", false);
 			title.gotoPlayStoreWindow.skipButton = WiredButton(title.gotoPlayStoreWindow, "skipButton", title, "OnSkipUpdate");
