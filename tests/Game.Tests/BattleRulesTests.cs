@@ -80,7 +80,9 @@ public class BattleRulesTests
 	// steps it hits the monsters walking through it for a quarter of the skill's power (3150), as
 	// magic (more or less by the attributes' gap); it goes out after its 3 seconds. Beside it the
 	// skill shots of heroes 206 (Debuf_Shoot_R_NoActive: PS206, a ShootObj) and 13 (ShootAttack_R_Active,
-	// sent from a worker thread: silverArrow) fly at the monsters; no skill logs an exception.
+	// sent from a worker thread: silverArrow) fly at the monsters; no skill logs an exception. The
+	// shots came some 40 s in; the worker thread waits out its wind-up in real time while the frames
+	// run unpaced, so the wait allows 180 s.
 	[Fact]
 	public void AHerosBurnHitsTheMonstersWalkingThroughItUntilItGoesOut()
 	{
@@ -111,7 +113,7 @@ public class BattleRulesTests
 			{
 				shots.UnionWith(Resources.FindObjectsOfTypeAll(typeof(ShootObj)).Cast<ShootObj>().Where(s => s.isActive).Select(s => s.name));
 				return shots.IsSupersetOf(new[] { "PS206", "silverArrow" });
-			}, 60);
+			}, 180);
 			Assert.False(thrown());
 		}
 	}
