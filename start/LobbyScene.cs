@@ -107,9 +107,8 @@ public partial class GameStart
 		{
 			InputNameWindow w = g.GetComponent<InputNameWindow>();
 			w.input = Child<UIInput>(w, "input", true);
-			BoxCollider confirm = Child<BoxCollider>(w, "confirmButton", true);
-			Child<UISprite>(confirm, "bg", true);
-			w.confirmButton = confirm.gameObject;
+			w.confirmButton = WiredButton(w, "confirmButton", w, "OnInputData");
+			Child<UISprite>(w.confirmButton.transform, "bg", true);
 		});
 		// tutorial: the dialogs' conversation box (intro, lobby and stages): its line typed out, the
 		// speaker's name and emoticon and the tap that ends the typing under objs, the speakers'

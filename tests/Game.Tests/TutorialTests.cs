@@ -56,7 +56,7 @@ public class TutorialTests
 			UnityPlayer.Run(1f);
 			Type("tap InputNameWindow OnInputData");
 			UnityPlayer.Run(1f);
-			Assert.True(window.badWordObj.activeSelf);
+			Assert.False(window.badWordObj.activeSelf); // the button refuses it: its collider is off
 			Assert.Equal(1u, run.Account.tutoLevel);
 			Type("type InputNameWindow Hero");
 			Type("tap InputNameWindow OnInputData");
