@@ -675,13 +675,14 @@ public partial class GameStart
 		Wire(giw.presentLabel.transform.parent.gameObject.AddComponent<UIEventTrigger>().onClick, giw, "OnShowPresentWindow");
 		Wire(giw.questLabel.transform.parent.gameObject.AddComponent<UIEventTrigger>().onClick, giw, "OnShowQuestWindow");
 		GoddessPresentWindow gpw = giw.goddessPresentWindow = Child<GoddessPresentWindow>(giw, "goddessPresentWindow", false);
-		// its goddess, and the rune selected, with its count and count slider, on the panel the code
-		// shows with a selection
+		// its goddess, and the rune selected, with its count and count slider (whose change sets the
+		// count), on the panel the code shows with a selection
 		gpw.showGoddessItem = Child<ShowGoddessItem>(gpw, "showGoddessItem", true);
 		gpw.itemInformObj = Child<Transform>(gpw, "itemInformObj", false).gameObject;
 		gpw.selectedItem = Child<InventoryItem>(gpw.itemInformObj.transform, "selectedItem", true);
 		gpw.countLabel = Child<UILabel>(gpw.itemInformObj.transform, "countLabel", true);
 		gpw.countSlider = Child<UISlider>(gpw.itemInformObj.transform, "countSlider", true);
+		Wire(gpw.countSlider.onChange, gpw, "SetCurrentCount");
 		gpw.willGiveItems = Children<InventoryItem>(gpw, "willGive", 4, true);
 		gpw.udp2 = Child<UIDraggablePanel2>(gpw, "udp2", true);
 		gpw.udp2.TemplatePrefab = UnityPlayer.Prefab("inventoryItem", typeof(InventoryItem));

@@ -26,6 +26,9 @@ public class GoddessTests
 			InventoryItem rune = present.udp2.gridObj.GetComponentsInChildren<InventoryItem>().First(i => i.invenItemData.itemId == 110001);
 			int runes = run.Account.items[110001];
 			rune.OnClick();
+			// the slider dragged to one rune sets the count
+			present.countSlider.value = 1f / runes;
+			Assert.Equal("1/" + runes, present.countLabel.text);
 			present.OnInsertAll();
 			present.OnPresent();
 			LobbyManager.Instance.confirmWindow.OnConfirm();
