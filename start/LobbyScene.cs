@@ -606,6 +606,10 @@ public partial class GameStart
 		aw.udp2.gridObj = aw.inventoryGrid.gameObject;
 		aw.selectArtifactItems = Children<ArtifactItem>(aw, "slot", MagicDataManager.MAX_SLOT_COUNT, true);
 		aw.buyButtonObj = WiredButton(aw, "buyButtonObj", receiver, "UpgradeMana");
+		// Its sell and extraction buttons, each opening the sell window in its mode, as the weapon
+		// screen's.
+		WiredButton(aw, "sellButton", receiver, "OnSellArtifact", new EventDelegate.Parameter(false));
+		WiredButton(aw, "extractionButton", receiver, "OnSellArtifact", new EventDelegate.Parameter(true));
 		// The prompt an empty slot tapped shows (an artifact to choose next), its icon over that slot.
 		PrefabWith<ArtifactItem>("Lobby/Prefabs/PlzChoiceArtifactRight");
 		LevelUpArtifactWindow law = aw.levelUpArtifactWindow = Child<LevelUpArtifactWindow>(aw, "levelUpArtifactWindow", false);
@@ -614,6 +618,8 @@ public partial class GameStart
 		GradeUpArtifactWindow gaw = aw.gradeUpArtifactWindow = Child<GradeUpArtifactWindow>(aw, "gradeUpArtifactWindow", false);
 		gaw.udp2 = ArtifactList(gaw, artifactIcon, "gradeUpButton", out gaw.grid, out gaw.informStrObj, out gaw.gradeUpArtifactItems, out gaw.gradeUpButtonWidgets, out gaw.showArtifactItem);
 		SellArtifactWindow saw = aw.sellArtifactWindow = Child<SellArtifactWindow>(aw, "sellArtifactWindow", false);
+		// Its exit button (which back clicks) ends sell mode, as the weapon's (below).
+		saw.exitButton = WiredButton(saw, "exitButton", receiver, "OnShutDownSellArtifact").GetComponent<UIEventTrigger>();
 		saw.sellMatObjs = Objects<ArtifactItem>(saw, "mat", 9);
 		// Its sell button as the weapon's (below): the price on it is the window's price label.
 		Transform artifactSell = WiredButton(saw, "sellButton", receiver, "OnLetsSellArtifact").transform;
@@ -821,6 +827,9 @@ public partial class GameStart
 		ww.weaponGradeupAnimation = Child<WeaponGradeUpAnimation>(ww, "weaponGradeupAnimation", false);
 		ww.weaponGradeupAnimation.matWeaponSprites = Children<UISprite>(ww.weaponGradeupAnimation, "mat", 3, true);
 		ww.sellWeaponWindow = Child<SellWeaponWindow>(ww, "sellWeaponWindow", false);
+		// Its exit button (which back clicks) ends sell mode: the normal mode's buttons and the equip
+		// slots come back.
+		ww.sellWeaponWindow.exitButton = WiredButton(ww.sellWeaponWindow, "exitButton", receiver, "OnShutDownSellWeaponTap").GetComponent<UIEventTrigger>();
 		ww.sellWeaponWindow.sellMatObjs = Objects<WeaponIconItem>(ww.sellWeaponWindow, "mat", 9);
 		// The sell button's background and resource icon, its price (the window's price label) and
 		// its text.
