@@ -604,7 +604,15 @@ public partial class GameStart
 		aw.udp2.TemplatePrefab = artifactIcon;
 		aw.inventoryGrid = Child<UIGrid>(aw.udp2, "grid", true);
 		aw.udp2.gridObj = aw.inventoryGrid.gameObject;
-		aw.selectArtifactItems = Children<ArtifactItem>(aw, "slot", MagicDataManager.MAX_SLOT_COUNT, true);
+		// Its equip slots, on the equip panel that sell mode hides, each a click trigger over its
+		// collider calling OnClickLinkArtifact with its index and itself.
+		aw.selectArtifactWindowObj = Child<Transform>(aw, "selectArtifactWindowObj", true).gameObject;
+		aw.selectArtifactItems = Children<ArtifactItem>(aw.selectArtifactWindowObj.transform, "slot", MagicDataManager.MAX_SLOT_COUNT, true);
+		for (int i = 0; i < aw.selectArtifactItems.Length; i++)
+		{
+			aw.selectArtifactItems[i].gameObject.AddComponent<BoxCollider>();
+			Wire(aw.selectArtifactItems[i].gameObject.AddComponent<UIEventTrigger>().onClick, receiver, "OnClickLinkArtifact", new EventDelegate.Parameter(i), new EventDelegate.Parameter(aw.selectArtifactItems[i]));
+		}
 		aw.buyButtonObj = WiredButton(aw, "buyButtonObj", receiver, "UpgradeMana");
 		// Its sell and extraction buttons, each opening the sell window in its mode, as the weapon
 		// screen's.
@@ -803,6 +811,13 @@ public partial class GameStart
 		}
 		ww.selectWeaponWindow = Child<SelectWeaponWindow>(ww, "selectWeaponWindow", true);
 		ww.selectWeaponWindow.weaponIconItems = Children<WeaponIconItem>(ww.selectWeaponWindow, "slot", 8, true);
+		// Each equip slot's click trigger, over its collider, calls OnClickLinkWeapon with the slot
+		// and its index.
+		for (int i = 0; i < 8; i++)
+		{
+			ww.selectWeaponWindow.weaponIconItems[i].gameObject.AddComponent<BoxCollider>();
+			Wire(ww.selectWeaponWindow.weaponIconItems[i].gameObject.AddComponent<UIEventTrigger>().onClick, receiver, "OnClickLinkWeapon", new EventDelegate.Parameter(ww.selectWeaponWindow.weaponIconItems[i]), new EventDelegate.Parameter(i));
+		}
 		// The prompt an empty slot tapped shows, as the artifact screen's (it carries the same item).
 		PrefabWith<ArtifactItem>("Lobby/Prefabs/plzChoiceWeaponRight");
 		ww.levelUpWeaponWindow = Child<LevelUpWeaponWindow>(ww, "levelUpWeaponWindow", false);
