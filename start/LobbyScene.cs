@@ -207,8 +207,11 @@ public partial class GameStart
 		// A lobby character's shadow (the abyss boss's skill holder has one).
 		Resources.RegisterPrefab("Play/UI/Prefabs/shadow", g => { g.AddComponent<MeshRenderer>(); g.AddComponent<UICharacterSprite>(); });
 		// shop: end (the guerrilla shop window is registered here, with its slots)
+		// The achievement window, saved hidden: the lobby makes it at its start and shows it only
+		// while the achievements are open.
 		Resources.RegisterPrefab("Lobby/Prefabs/Achievement/AChievementWindow", g =>
 		{
+			g.SetActive(false);
 			AchievementWindow w = g.AddComponent<AchievementWindow>();
 			w.exitbtn = Child<UIEventTrigger>(w, "exitbtn", true).gameObject;
 			w.platformIcon = Child<UISprite>(w, "platformIcon", true);
