@@ -299,6 +299,7 @@ public class LobbyTests
 			int jewel = run.Account.money["jewel"];
 			Button_Achievement badge = GameRun.Live<Button_Achievement>();
 			Assert.True(badge.completeObj.activeSelf);
+			Assert.Null(Object.FindObjectOfType(typeof(AchievementWindow))); // shown only while open
 			GameRun.Live<MainWindow>().OnGoToAchievementScene();
 			AchievementItem row = null;
 			GameRun.Until(() => (row = AchievementRow(1100)) != null);

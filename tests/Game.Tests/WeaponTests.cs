@@ -45,6 +45,9 @@ public class WeaponTests
 			Assert.Equal(run.Account.money["gold"], PlayerData.Instance.gold.Value);
 			Assert.Equal(LobbyManager.Instance.Number2DotNumberStr(run.Account.money["gold"]), LobbyManager.Instance.defaultWindow.showGoldLabel.text);
 			Assert.DoesNotContain(PlayerData.Instance.weaponDatas, w => w.weaponTableId == tableId);
+			// Back (the sell window's exit) ends sell mode: the normal mode's buttons come back.
+			LobbyManager.Instance.PopStage(false, false);
+			Assert.True(WeaponLobby.Instance.weaponWindow.normalModeButtonNode.activeSelf);
 		}
 	}
 
