@@ -80,9 +80,10 @@ public class BattleRulesTests
 	// steps it hits the monsters walking through it for a quarter of the skill's power (3150), as
 	// magic (more or less by the attributes' gap); it goes out after its 3 seconds. Beside it the
 	// skill shots of heroes 206 (Debuf_Shoot_R_NoActive: PS206, a ShootObj) and 13 (ShootAttack_R_Active,
-	// sent from a worker thread: silverArrow) fly at the monsters; no skill logs an exception. The
-	// shots came some 40 s in; the worker thread waits out its wind-up in real time while the frames
-	// run unpaced, so the wait allows 180 s.
+	// sent from a worker thread: silverArrow) fly at the monsters; no skill logs an exception. PS206
+	// is hero 206's every 12th attack, silverArrow a 15% draw on each of hero 13's, and a hero attacks
+	// only while monsters are in range: a wave pops its own for some 10 s of its 40, so for the shots
+	// auto skip brings each next wave as soon as the last has popped.
 	[Fact]
 	public void AHerosBurnHitsTheMonstersWalkingThroughItUntilItGoesOut()
 	{
@@ -108,12 +109,13 @@ public class BattleRulesTests
 			}, 60);
 			DotDealObject wall = (DotDealObject)UnityEngine.Object.FindObjectOfType(typeof(DotDealObject));
 			GameRun.Until(() => !wall.gameObject.activeSelf, 3.1f);
+			pm.OnAutoSkip(false); // the stop menu's toggle, off: auto skip on
 			System.Collections.Generic.HashSet<string> shots = new System.Collections.Generic.HashSet<string>();
 			GameRun.Until(() =>
 			{
 				shots.UnionWith(Resources.FindObjectsOfTypeAll(typeof(ShootObj)).Cast<ShootObj>().Where(s => s.isActive).Select(s => s.name));
 				return shots.IsSupersetOf(new[] { "PS206", "silverArrow" });
-			}, 180);
+			}, 60);
 			Assert.False(thrown());
 		}
 	}
