@@ -142,6 +142,8 @@ public class SaveAndLoadTests : System.IDisposable
             int mana = GameRun.Live<ManaManager>().Mana;
             string figures = Figures;
             int wave = pm.StageLevel.Value, monsters = Monsters, units = Units, flow = pm.FlowTime, hearts = run.Account.money["heart"];
+            // When the server's heart clock last started; it moves 180 s on with each heart it gives back.
+            int heartClock = run.Account.heartTime - run.Account.heartPassTime;
             Assert.Equal(0f, Time.timeScale);
             ui.OnExitGame(null);
             UnityPlayer.Run(1f);
@@ -163,7 +165,10 @@ public class SaveAndLoadTests : System.IDisposable
             Assert.Equal(units, Units);
             Assert.Equal(figures, Figures);
             Assert.Equal(0, PlayerPrefs.GetInt("isSaved"));
-            Assert.Equal(hearts, run.Account.money["heart"]);
+            // No hearts taken; a heart the clock gave back meanwhile counts (one comes every 3 minutes,
+            // and the run reaches its third minute about here), read as the server counts them.
+            lock (run.Account)
+                Assert.Equal(hearts + (run.Account.heartTime - run.Account.heartPassTime - heartClock) / 180, run.Account.money["heart"]);
             Assert.Equal(1, Quests);
             Assert.Equal(mana, GameRun.Live<ManaManager>().Mana);
 
