@@ -617,16 +617,22 @@ public partial class GameStart
 			Wire(aw.selectArtifactItems[i].gameObject.AddComponent<UIEventTrigger>().onClick, receiver, "OnClickLinkArtifact", new EventDelegate.Parameter(i), new EventDelegate.Parameter(aw.selectArtifactItems[i]));
 		}
 		aw.buyButtonObj = WiredButton(aw, "buyButtonObj", receiver, "UpgradeMana");
-		// Its sell and extraction buttons, each opening the sell window in its mode, as the weapon
-		// screen's.
+		// Its level-up, grade-up, sell and extraction buttons, each opening its window (the sell
+		// window in its mode), as the weapon screen's.
+		WiredButton(aw, "levelUpButton", receiver, "OnLevelUpArtifact");
+		WiredButton(aw, "gradeUpButton", receiver, "OnGradeUpArtifact");
 		WiredButton(aw, "sellButton", receiver, "OnSellArtifact", new EventDelegate.Parameter(false));
 		WiredButton(aw, "extractionButton", receiver, "OnSellArtifact", new EventDelegate.Parameter(true));
 		// The prompt an empty slot tapped shows (an artifact to choose next), its icon over that slot.
 		PrefabWith<ArtifactItem>("Lobby/Prefabs/PlzChoiceArtifactRight");
 		LevelUpArtifactWindow law = aw.levelUpArtifactWindow = Child<LevelUpArtifactWindow>(aw, "levelUpArtifactWindow", false);
+		// Its exit button (which back clicks) ends level-up mode, as the sell window's (below); so
+		// does the grade-up window's.
+		law.exitButton = WiredButton(law, "exitButton", receiver, "OnShutDownLevelUpArtifact").GetComponent<UIEventTrigger>();
 		law.udp2 = ArtifactList(law, artifactIcon, "levelUpButton", out law.grid, out law.informStrObj, out law.levelUpArtifactItems, out law.levelUpButtonWidgets, out law.showArtifactItem);
 		// The grade-up window holds the same.
 		GradeUpArtifactWindow gaw = aw.gradeUpArtifactWindow = Child<GradeUpArtifactWindow>(aw, "gradeUpArtifactWindow", false);
+		gaw.exitButton = WiredButton(gaw, "exitButton", receiver, "OnShutDownGradeUpArtifact").GetComponent<UIEventTrigger>();
 		gaw.udp2 = ArtifactList(gaw, artifactIcon, "gradeUpButton", out gaw.grid, out gaw.informStrObj, out gaw.gradeUpArtifactItems, out gaw.gradeUpButtonWidgets, out gaw.showArtifactItem);
 		SellArtifactWindow saw = aw.sellArtifactWindow = Child<SellArtifactWindow>(aw, "sellArtifactWindow", false);
 		// Its exit button (which back clicks) ends sell mode, as the weapon's (below).
@@ -824,6 +830,9 @@ public partial class GameStart
 		// The prompt an empty slot tapped shows, as the artifact screen's (it carries the same item).
 		PrefabWith<ArtifactItem>("Lobby/Prefabs/plzChoiceWeaponRight");
 		ww.levelUpWeaponWindow = Child<LevelUpWeaponWindow>(ww, "levelUpWeaponWindow", false);
+		// Its exit button (which back clicks) ends level-up mode, as the sell window's (below); so do
+		// the grade-up and transcend windows'.
+		ww.levelUpWeaponWindow.exitButton = WiredButton(ww.levelUpWeaponWindow, "exitButton", receiver, "OnShutDownLevelUpWeaponTap").GetComponent<UIEventTrigger>();
 		ww.levelUpWeaponWindow.levelUpMatObjs = Objects<WeaponIconItem>(ww.levelUpWeaponWindow, "mat", WeaponLobby.MAX_MAT_INDEX);
 		ww.levelUpWeaponWindow.showWeaponItem = ShownItem(ww.levelUpWeaponWindow, "showWeaponItem");
 		ww.levelUpWeaponWindow.udp2 = WeaponList(ww.levelUpWeaponWindow, ww.udp2.TemplatePrefab, out ww.levelUpWeaponWindow.grid, out ww.levelUpWeaponWindow.informStrObj);
@@ -832,6 +841,7 @@ public partial class GameStart
 		// The grade-up window: its list, informing text, the two recipes it can show (result and
 		// three materials each) and its button.
 		GradeUpWeaponWindow guw = ww.gradeUpWeaponWindow = Child<GradeUpWeaponWindow>(ww, "gradeUpWeaponWindow", false);
+		guw.exitButton = WiredButton(guw, "exitButton", receiver, "OnShutDownGradeUpWeaponTap").GetComponent<UIEventTrigger>();
 		guw.udp2 = WeaponList(guw, ww.udp2.TemplatePrefab, out guw.grid, out guw.informStrObj);
 		guw.showWeaponItem = ShownItem(guw, "showWeaponItem");
 		guw.showCanComposeWeaponItems = Children<ShowCanComposeWeaponItem>(guw, "recipe", 2, true);
@@ -856,6 +866,7 @@ public partial class GameStart
 			ww.sellWeaponWindow.priceLabel = Child<UILabel>(sell, "price", true), Child<UILabel>(sell, "label", true) };
 		// The transcend window: its list of weapons and its informing text.
 		TranscendWeaponWindow tw = ww.transcendWindow = Child<TranscendWeaponWindow>(ww, "transcendWindow", false);
+		tw.exitButton = WiredButton(tw, "exitButton", receiver, "OnShutdownTranscendWeaponTap").GetComponent<UIEventTrigger>();
 		tw.udp2 = WeaponList(tw, ww.udp2.TemplatePrefab, out tw.grid, out tw.informStrObj);
 		// Its base weapon, material weapon and the transcend's benefit.
 		tw.baseWeaponItem = ShownItem(tw, "baseWeaponItem");
