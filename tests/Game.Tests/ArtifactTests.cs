@@ -56,6 +56,9 @@ public class ArtifactTests
 			Assert.Equal(gold - price, run.Account.money["gold"]);
 			Assert.Equal(run.Account.money["gold"], PlayerData.Instance.gold.Value);
 			Assert.DoesNotContain(mat, PlayerData.Instance.magicDatas);
+			// Its exit button ends level-up mode.
+			ArtifactLobby.Instance.artifactWindow.levelUpArtifactWindow.exitButton.OnClick();
+			Assert.Equal(0, ArtifactLobby.Instance.CurStage);
 		}
 	}
 

@@ -99,6 +99,9 @@ public class WeaponTests
 			Assert.Equal(gold - price, run.Account.money["gold"]);
 			Assert.Equal(run.Account.money["gold"], PlayerData.Instance.gold.Value);
 			Assert.Equal((int)after["exp"], baseWd.exp);
+			// Its exit button ends level-up mode.
+			window.exitButton.OnClick();
+			Assert.Equal(0, WeaponLobby.Instance.CurStage);
 		}
 	}
 
