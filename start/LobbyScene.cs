@@ -706,6 +706,14 @@ public partial class GameStart
 		gpw.countLabel = Child<UILabel>(gpw.itemInformObj.transform, "countLabel", true);
 		gpw.countSlider = Child<UISlider>(gpw.itemInformObj.transform, "countSlider", true);
 		Wire(gpw.countSlider.onChange, gpw, "SetCurrentCount");
+		// Its plus and minus buttons beside the slider, each stepping the count while pressed (a
+		// press trigger starts the steps, a release one stops them).
+		foreach (bool plus in new[] { true, false })
+		{
+			UIEventTrigger step = Child<BoxCollider>(gpw.itemInformObj.transform, plus ? "plusButton" : "minusButton", true).gameObject.AddComponent<UIEventTrigger>();
+			Wire(step.onPress, gpw, "OnPressPlusMinusBtn", new EventDelegate.Parameter(plus));
+			Wire(step.onRelease, gpw, "OnReleasePlusMinusBtn", new EventDelegate.Parameter(plus));
+		}
 		gpw.willGiveItems = Children<InventoryItem>(gpw, "willGive", 4, true);
 		gpw.udp2 = Child<UIDraggablePanel2>(gpw, "udp2", true);
 		gpw.udp2.TemplatePrefab = UnityPlayer.Prefab("inventoryItem", typeof(InventoryItem));

@@ -202,22 +202,22 @@ public static class Program
 
 	// The button's trigger: NGUI sends no click to a hidden object or a disabled collider, nor
 	// arguments but a button's own, so a handler with buttons wired to it (the lobby's
-	// UIEventTrigger, Play's MyUIButton and MyUIButtonDown, which pass their own object, and with no
-	// live comp call the play's receiver, as a prefab's comp left from an earlier stage does)
-	// refuses unless one that passes these arguments is on; the click filter (UIEventTrigger.
-	// clickAction, Play's PlayManager.buttonClickAction) sees the handler's name and arguments
-	// first and may refuse the call; a handler that throws is logged, as Unity logs it, and play
-	// goes on.
+	// UIEventTrigger, on its click, press or release; Play's MyUIButton and MyUIButtonDown, which
+	// pass their own object, and with no live comp call the play's receiver, as a prefab's comp
+	// left from an earlier stage does) refuses unless one that passes these arguments is on; the
+	// click filter (UIEventTrigger.clickAction, Play's PlayManager.buttonClickAction) sees the
+	// handler's name and arguments first and may refuse the call; a handler that throws is logged,
+	// as Unity logs it, and play goes on.
 	static void Press(Component target, MethodInfo m, object[] values, EventDelegate.Parameter[] bound)
 	{
 		Component play = PlayManager.Instance != null ? PlayManager.Instance.uiEventReceiver : null;
 		Component[] wired = Resources.FindObjectsOfTypeAll(typeof(MonoBehaviour)).Cast<Component>().Where(b =>
 			b == target && (b is UIEventTrigger && m.Name == "OnClick" || (b is MyUIButton || b is MyUIButtonDown) && m.Name == "Invoke")
-			|| b is UIEventTrigger t && t.onClick.Any(d => d.target == target && d.methodName == m.Name)
+			|| b is UIEventTrigger t && Calls(t).Any(d => d.target == target && d.methodName == m.Name)
 			|| b is MyUIButton mb && mb.methodName == m.Name && (mb.comp ? mb.comp : play) == target
 			|| b is MyUIButtonDown md && md.methodName == m.Name && (md.comp ? md.comp : play) == target).ToArray();
 		if (wired.Length > 0 && wired.All(b => Off(b) || b != target && (b is UIEventTrigger t
-			? !t.onClick.Any(d => d.target == target && d.methodName == m.Name && d.parameters.Select(p => p.value).SequenceEqual(values, Same))
+			? !Calls(t).Any(d => d.target == target && d.methodName == m.Name && d.parameters.Select(p => p.value).SequenceEqual(values, Same))
 			: !values.SequenceEqual(new object[] { b.gameObject })))) return;
 		try
 		{
@@ -231,6 +231,9 @@ public static class Program
 		}
 		catch (Exception e) { Debug.LogException(e); }
 	}
+
+	// What a trigger calls: on its click, press and release.
+	static IEnumerable<EventDelegate> Calls(UIEventTrigger t) => t.onClick.Concat(t.onPress).Concat(t.onRelease);
 
 	// A button NGUI sends no click: hidden, or with its collider off.
 	static bool Off(Component b)

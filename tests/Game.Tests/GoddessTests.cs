@@ -29,6 +29,11 @@ public class GoddessTests
 			// the slider dragged to one rune sets the count
 			present.countSlider.value = 1f / runes;
 			Assert.Equal("1/" + runes, present.countLabel.text);
+			// the plus button pressed and let go steps it once
+			UIEventTrigger plus = present.itemInformObj.transform.Find("plusButton").GetComponent<UIEventTrigger>();
+			plus.OnPress(true);
+			plus.OnPress(false);
+			Assert.Equal("2/" + runes, present.countLabel.text);
 			present.OnInsertAll();
 			present.OnPresent();
 			LobbyManager.Instance.confirmWindow.OnConfirm();
