@@ -638,6 +638,13 @@ public partial class GameStart
 		// Its exit button (which back clicks) ends sell mode, as the weapon's (below).
 		saw.exitButton = WiredButton(saw, "exitButton", receiver, "OnShutDownSellArtifact").GetComponent<UIEventTrigger>();
 		saw.sellMatObjs = Objects<ArtifactItem>(saw, "mat", 9);
+		// Each slot (shown with an artifact chosen) a click trigger over its collider calling
+		// OnClickLinkArtifact with its index and itself, as the equip slots, which takes it back off.
+		for (int i = 0; i < saw.sellMatObjs.Length; i++)
+		{
+			saw.sellMatObjs[i].AddComponent<BoxCollider>();
+			Wire(saw.sellMatObjs[i].AddComponent<UIEventTrigger>().onClick, receiver, "OnClickLinkArtifact", new EventDelegate.Parameter(i), new EventDelegate.Parameter(saw.sellMatObjs[i].GetComponent<ArtifactItem>()));
+		}
 		// Its sell button as the weapon's (below): the price on it is the window's price label.
 		Transform artifactSell = WiredButton(saw, "sellButton", receiver, "OnLetsSellArtifact").transform;
 		saw.sellButtonWidgets = new UIWidget[] { Child<UISprite>(artifactSell, "bg", true), Child<UISprite>(artifactSell, "icon", true),
