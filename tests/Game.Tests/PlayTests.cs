@@ -77,8 +77,9 @@ public class PlayTests
 			Input.touches = new Touch[0];
 			UnityPlayer.Frame();
 
-			GameRun.Until(() => unit.run.IsRunning, 1);
-			GameRun.Until(() => !unit.run.IsRunning, 5);
+			// The walk runs on the run worker, which may take all its steps in one batch between two
+			// frames: the unit has left its spot and stopped.
+			GameRun.Until(() => !unit.run.IsRunning && unit.myPos != from, 5);
 			IntVector2 tile = pm.Pos2Index(unit.myPos, Location.normal);
 			Assert.True(Vector2.Distance(unit.myPos, to) < 4f, "stopped at " + unit.myPos);
 			Assert.NotEqual(fromTile.x * 100 + fromTile.y, tile.x * 100 + tile.y);
