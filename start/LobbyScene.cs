@@ -630,10 +630,14 @@ public partial class GameStart
 		// does the grade-up window's.
 		law.exitButton = WiredButton(law, "exitButton", receiver, "OnShutDownLevelUpArtifact").GetComponent<UIEventTrigger>();
 		law.udp2 = ArtifactList(law, artifactIcon, "levelUpButton", out law.grid, out law.informStrObj, out law.levelUpArtifactItems, out law.levelUpButtonWidgets, out law.showArtifactItem);
+		// Its button (its collider on once two artifacts are chosen) asks to level up, as the weapon's;
+		// the grade-up window's asks to grade up.
+		Wire(law.levelUpButtonWidgets[0].transform.parent.gameObject.AddComponent<UIEventTrigger>().onClick, receiver, "OnLetsLevelUpArtifact");
 		// The grade-up window holds the same.
 		GradeUpArtifactWindow gaw = aw.gradeUpArtifactWindow = Child<GradeUpArtifactWindow>(aw, "gradeUpArtifactWindow", false);
 		gaw.exitButton = WiredButton(gaw, "exitButton", receiver, "OnShutDownGradeUpArtifact").GetComponent<UIEventTrigger>();
 		gaw.udp2 = ArtifactList(gaw, artifactIcon, "gradeUpButton", out gaw.grid, out gaw.informStrObj, out gaw.gradeUpArtifactItems, out gaw.gradeUpButtonWidgets, out gaw.showArtifactItem);
+		Wire(gaw.gradeUpButtonWidgets[0].transform.parent.gameObject.AddComponent<UIEventTrigger>().onClick, receiver, "OnLetsGradeUpArtifact");
 		SellArtifactWindow saw = aw.sellArtifactWindow = Child<SellArtifactWindow>(aw, "sellArtifactWindow", false);
 		// Its exit button (which back clicks) ends sell mode, as the weapon's (below).
 		saw.exitButton = WiredButton(saw, "exitButton", receiver, "OnShutDownSellArtifact").GetComponent<UIEventTrigger>();

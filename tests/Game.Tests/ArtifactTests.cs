@@ -49,7 +49,8 @@ public class ArtifactTests
 			Combine(run, lobby, new[] { targetIcon, matIcon }, () =>
 			{
 				Assert.Equal("100%", ArtifactLobby.Instance.artifactWindow.levelUpArtifactWindow.informLabel.text);
-				lobby.OnLetsLevelUpArtifact();
+				// the window's own button
+				ArtifactLobby.Instance.artifactWindow.levelUpArtifactWindow.levelUpButtonWidgets[0].transform.parent.GetComponent<UIEventTrigger>().OnClick();
 			});
 			Assert.Equal(1, (int)run.Account.magics.First(m => (int)m["tableId"] == target.magicTableId)["level"]);
 			Assert.Equal(1, target.itemLevel);
@@ -74,7 +75,7 @@ public class ArtifactTests
 			ArtifactItem[] icons = Icons(ArtifactLobby.Instance.artifactWindow.gradeUpArtifactWindow.grid);
 			MagicData target = icons[0].myMagicData, mat = icons[1].myMagicData;
 			int itemId = target.itemId, gold = run.Account.money["gold"];
-			Combine(run, lobby, icons, lobby.OnLetsGradeUpArtifact);
+			Combine(run, lobby, icons, ArtifactLobby.Instance.artifactWindow.gradeUpArtifactWindow.gradeUpButtonWidgets[0].transform.parent.GetComponent<UIEventTrigger>().OnClick);
 			Assert.Equal(itemId + 100, (int)run.Account.magics.First(m => (int)m["tableId"] == target.magicTableId)["itemId"]);
 			Assert.Equal(itemId + 100, target.itemId);
 			Assert.Equal(gold - MagicDataManager.Instance.GetGradeUpPrice(1), run.Account.money["gold"]);
