@@ -878,6 +878,13 @@ public partial class GameStart
 		// slots come back.
 		ww.sellWeaponWindow.exitButton = WiredButton(ww.sellWeaponWindow, "exitButton", receiver, "OnShutDownSellWeaponTap").GetComponent<UIEventTrigger>();
 		ww.sellWeaponWindow.sellMatObjs = Objects<WeaponIconItem>(ww.sellWeaponWindow, "mat", 9);
+		// Each slot of it and of the level-up window (shown with a weapon chosen) a click trigger over
+		// its collider calling OnClickLinkWeapon with itself and -1, as the code takes one back off.
+		foreach (GameObject mat in System.Linq.Enumerable.Concat(ww.levelUpWeaponWindow.levelUpMatObjs, ww.sellWeaponWindow.sellMatObjs))
+		{
+			mat.AddComponent<BoxCollider>();
+			Wire(mat.AddComponent<UIEventTrigger>().onClick, receiver, "OnClickLinkWeapon", new EventDelegate.Parameter(mat.GetComponent<WeaponIconItem>()), new EventDelegate.Parameter(-1));
+		}
 		// The sell button's background and resource icon, its price (the window's price label) and
 		// its text.
 		Transform sell = WiredButton(ww.sellWeaponWindow, "sellButton", receiver, "OnWeaponSell").transform;

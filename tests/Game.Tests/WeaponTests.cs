@@ -32,6 +32,9 @@ public class WeaponTests
 			WeaponIconItem wii = ListIcons().First(w => w.weaponData.weaponId == 499);
 			int tableId = wii.weaponData.weaponTableId;
 			lobby.OnClickWeapon(wii);
+			// Its slot's tap takes it back off; it is chosen again.
+			WeaponLobby.Instance.weaponWindow.sellWeaponWindow.sellMatObjs[0].GetComponent<UIEventTrigger>().OnClick();
+			lobby.OnClickWeapon(wii);
 			int shown = int.Parse(WeaponLobby.Instance.weaponWindow.sellWeaponWindow.priceLabel.text);
 			// on the sell button
 			Assert.Equal(shown.ToString(), ((UILabel)WeaponLobby.Instance.weaponWindow.sellWeaponWindow.sellButtonWidgets[2]).text);
