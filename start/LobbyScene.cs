@@ -597,6 +597,15 @@ public partial class GameStart
 		// Its count slider, whose change shows the count.
 		iw.composeItemWindow.countBar = Child<UISlider>(iw.composeItemWindow, "countBar", true);
 		Wire(iw.composeItemWindow.countBar.onChange, iw.composeItemWindow, "SetCurrentCount");
+		// The sell and compose windows' plus and minus buttons, each stepping the count while pressed,
+		// as the goddess gift window's (below).
+		foreach (MonoBehaviour window in new MonoBehaviour[] { iw.itemSellWindow, iw.composeItemWindow })
+			foreach (bool plus in new[] { true, false })
+			{
+				UIEventTrigger step = Child<BoxCollider>(window, plus ? "plusButton" : "minusButton", true).gameObject.AddComponent<UIEventTrigger>();
+				Wire(step.onPress, window, "OnPressPlusMinusBtn", new EventDelegate.Parameter(plus));
+				Wire(step.onRelease, window, "OnReleasePlusMinusBtn", new EventDelegate.Parameter(plus));
+			}
 
 		// The artifact screen: its list, equip slots, level-up and sell windows with their slots and
 		// buttons, and the artifact inform window's rows.

@@ -31,8 +31,9 @@ public class InventoryTests
 			int runes = run.Account.items[Rune], gold = run.Account.money["gold"];
 			InventoryWindow iw = Select(0, Rune);
 			iw.OnSell();
-			iw.itemSellWindow.OnPressPlusMinusBtn(true);
-			iw.itemSellWindow.OnReleasePlusMinusBtn(true);
+			// its plus button pressed and let go
+			iw.itemSellWindow.transform.Find("plusButton").GetComponent<UIEventTrigger>().OnPress(true);
+			iw.itemSellWindow.transform.Find("plusButton").GetComponent<UIEventTrigger>().OnPress(false);
 			// The price the sell window shows is paid.
 			int shown = int.Parse(iw.itemSellWindow.curPriceLabel.text);
 			iw.itemSellWindow.Sell();
@@ -53,8 +54,9 @@ public class InventoryTests
 			int runes = run.Account.items[Rune], powder = run.Account.money["powder"];
 			InventoryWindow iw = Select(0, Rune);
 			iw.OnComposeRune();
-			iw.composeItemWindow.OnPressPlusMinusBtn(true);
-			iw.composeItemWindow.OnReleasePlusMinusBtn(true);
+			// its plus button pressed and let go
+			iw.composeItemWindow.transform.Find("plusButton").GetComponent<UIEventTrigger>().OnPress(true);
+			iw.composeItemWindow.transform.Find("plusButton").GetComponent<UIEventTrigger>().OnPress(false);
 			// the slider's change shows the count
 			Assert.Equal("x 1", iw.composeItemWindow.resultCountLabel.text);
 			iw.composeItemWindow.OnCompose();
