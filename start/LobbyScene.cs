@@ -597,6 +597,15 @@ public partial class GameStart
 		// Its count slider, whose change shows the count.
 		iw.composeItemWindow.countBar = Child<UISlider>(iw.composeItemWindow, "countBar", true);
 		Wire(iw.composeItemWindow.countBar.onChange, iw.composeItemWindow, "SetCurrentCount");
+		// The sell and compose windows' plus and minus buttons, each stepping the count while pressed,
+		// as the goddess gift window's (below).
+		foreach (MonoBehaviour window in new MonoBehaviour[] { iw.itemSellWindow, iw.composeItemWindow })
+			foreach (bool plus in new[] { true, false })
+			{
+				UIEventTrigger step = Child<BoxCollider>(window, plus ? "plusButton" : "minusButton", true).gameObject.AddComponent<UIEventTrigger>();
+				Wire(step.onPress, window, "OnPressPlusMinusBtn", new EventDelegate.Parameter(plus));
+				Wire(step.onRelease, window, "OnReleasePlusMinusBtn", new EventDelegate.Parameter(plus));
+			}
 
 		// The artifact screen: its list, equip slots, level-up and sell windows with their slots and
 		// buttons, and the artifact inform window's rows.
@@ -630,10 +639,14 @@ public partial class GameStart
 		// does the grade-up window's.
 		law.exitButton = WiredButton(law, "exitButton", receiver, "OnShutDownLevelUpArtifact").GetComponent<UIEventTrigger>();
 		law.udp2 = ArtifactList(law, artifactIcon, "levelUpButton", out law.grid, out law.informStrObj, out law.levelUpArtifactItems, out law.levelUpButtonWidgets, out law.showArtifactItem);
+		// Its button (its collider on once two artifacts are chosen) asks to level up, as the weapon's;
+		// the grade-up window's asks to grade up.
+		Wire(law.levelUpButtonWidgets[0].transform.parent.gameObject.AddComponent<UIEventTrigger>().onClick, receiver, "OnLetsLevelUpArtifact");
 		// The grade-up window holds the same.
 		GradeUpArtifactWindow gaw = aw.gradeUpArtifactWindow = Child<GradeUpArtifactWindow>(aw, "gradeUpArtifactWindow", false);
 		gaw.exitButton = WiredButton(gaw, "exitButton", receiver, "OnShutDownGradeUpArtifact").GetComponent<UIEventTrigger>();
 		gaw.udp2 = ArtifactList(gaw, artifactIcon, "gradeUpButton", out gaw.grid, out gaw.informStrObj, out gaw.gradeUpArtifactItems, out gaw.gradeUpButtonWidgets, out gaw.showArtifactItem);
+		Wire(gaw.gradeUpButtonWidgets[0].transform.parent.gameObject.AddComponent<UIEventTrigger>().onClick, receiver, "OnLetsGradeUpArtifact");
 		SellArtifactWindow saw = aw.sellArtifactWindow = Child<SellArtifactWindow>(aw, "sellArtifactWindow", false);
 		// Its exit button (which back clicks) ends sell mode, as the weapon's (below).
 		saw.exitButton = WiredButton(saw, "exitButton", receiver, "OnShutDownSellArtifact").GetComponent<UIEventTrigger>();
@@ -874,6 +887,13 @@ public partial class GameStart
 		// slots come back.
 		ww.sellWeaponWindow.exitButton = WiredButton(ww.sellWeaponWindow, "exitButton", receiver, "OnShutDownSellWeaponTap").GetComponent<UIEventTrigger>();
 		ww.sellWeaponWindow.sellMatObjs = Objects<WeaponIconItem>(ww.sellWeaponWindow, "mat", 9);
+		// Each slot of it and of the level-up window (shown with a weapon chosen) a click trigger over
+		// its collider calling OnClickLinkWeapon with itself and -1, as the code takes one back off.
+		foreach (GameObject mat in System.Linq.Enumerable.Concat(ww.levelUpWeaponWindow.levelUpMatObjs, ww.sellWeaponWindow.sellMatObjs))
+		{
+			mat.AddComponent<BoxCollider>();
+			Wire(mat.AddComponent<UIEventTrigger>().onClick, receiver, "OnClickLinkWeapon", new EventDelegate.Parameter(mat.GetComponent<WeaponIconItem>()), new EventDelegate.Parameter(-1));
+		}
 		// The sell button's background and resource icon, its price (the window's price label) and
 		// its text.
 		Transform sell = WiredButton(ww.sellWeaponWindow, "sellButton", receiver, "OnWeaponSell").transform;
