@@ -171,8 +171,7 @@ public partial class GameStart
 			for (int i = 0; i < 3; i++)
 			{
 				GuerrillaShopItem item = Child<GuerrillaShopItem>(w, "item" + i, true);
-				item.gameObject.AddComponent<BoxCollider>();
-				Wire(item.gameObject.AddComponent<UIEventTrigger>().onClick, w, "OnClickItem", new EventDelegate.Parameter(i));
+				Wired(item.gameObject, w, "OnClickItem", new EventDelegate.Parameter(i));
 				item.rewardItem = NewRewardItem(item.gameObject);
 				// the discount on its own badge, hidden when there is none
 				item.itemDiscountRate = Child<UILabel>(Child<Transform>(item, "discount", true), "rate", true);
@@ -182,8 +181,7 @@ public partial class GameStart
 			}
 			// the refresh's cost on its button
 			w.refreshCost = LabelOn(w, "refreshBtnNode", "refreshCost", true, out w.refreshBtnNode);
-			w.refreshBtnNode.AddComponent<BoxCollider>();
-			Wire(w.refreshBtnNode.AddComponent<UIEventTrigger>().onClick, w, "OnClickRefreshList");
+			Wired(w.refreshBtnNode, w, "OnClickRefreshList");
 		});
 		PrefabWith<UIEventTrigger>("Lobby/Prefabs/GuerrillaShop/Button_GuerrillaShop");
 		// A chest's card: its face turning (first child), its rise and growth, six grade stars, its
@@ -599,13 +597,8 @@ public partial class GameStart
 		Wire(iw.composeItemWindow.countBar.onChange, iw.composeItemWindow, "SetCurrentCount");
 		// The sell and compose windows' plus and minus buttons, each stepping the count while pressed,
 		// as the goddess gift window's (below).
-		foreach (MonoBehaviour window in new MonoBehaviour[] { iw.itemSellWindow, iw.composeItemWindow })
-			foreach (bool plus in new[] { true, false })
-			{
-				UIEventTrigger step = Child<BoxCollider>(window, plus ? "plusButton" : "minusButton", true).gameObject.AddComponent<UIEventTrigger>();
-				Wire(step.onPress, window, "OnPressPlusMinusBtn", new EventDelegate.Parameter(plus));
-				Wire(step.onRelease, window, "OnReleasePlusMinusBtn", new EventDelegate.Parameter(plus));
-			}
+		PlusMinusButtons(iw.itemSellWindow, iw.itemSellWindow);
+		PlusMinusButtons(iw.composeItemWindow, iw.composeItemWindow);
 
 		// The artifact screen: its list, equip slots, level-up and sell windows with their slots and
 		// buttons, and the artifact inform window's rows.
@@ -621,10 +614,7 @@ public partial class GameStart
 		aw.selectArtifactWindowObj = Child<Transform>(aw, "selectArtifactWindowObj", true).gameObject;
 		aw.selectArtifactItems = Children<ArtifactItem>(aw.selectArtifactWindowObj.transform, "slot", MagicDataManager.MAX_SLOT_COUNT, true);
 		for (int i = 0; i < aw.selectArtifactItems.Length; i++)
-		{
-			aw.selectArtifactItems[i].gameObject.AddComponent<BoxCollider>();
-			Wire(aw.selectArtifactItems[i].gameObject.AddComponent<UIEventTrigger>().onClick, receiver, "OnClickLinkArtifact", new EventDelegate.Parameter(i), new EventDelegate.Parameter(aw.selectArtifactItems[i]));
-		}
+			Wired(aw.selectArtifactItems[i].gameObject, receiver, "OnClickLinkArtifact", new EventDelegate.Parameter(i), new EventDelegate.Parameter(aw.selectArtifactItems[i]));
 		aw.buyButtonObj = WiredButton(aw, "buyButtonObj", receiver, "UpgradeMana");
 		// Its level-up, grade-up, sell and extraction buttons, each opening its window (the sell
 		// window in its mode), as the weapon screen's.
@@ -654,10 +644,7 @@ public partial class GameStart
 		// Each slot (shown with an artifact chosen) a click trigger over its collider calling
 		// OnClickLinkArtifact with its index and itself, as the equip slots, which takes it back off.
 		for (int i = 0; i < saw.sellMatObjs.Length; i++)
-		{
-			saw.sellMatObjs[i].AddComponent<BoxCollider>();
-			Wire(saw.sellMatObjs[i].AddComponent<UIEventTrigger>().onClick, receiver, "OnClickLinkArtifact", new EventDelegate.Parameter(i), new EventDelegate.Parameter(saw.sellMatObjs[i].GetComponent<ArtifactItem>()));
-		}
+			Wired(saw.sellMatObjs[i], receiver, "OnClickLinkArtifact", new EventDelegate.Parameter(i), new EventDelegate.Parameter(saw.sellMatObjs[i].GetComponent<ArtifactItem>()));
 		// Its sell button as the weapon's (below): the price on it is the window's price label.
 		Transform artifactSell = WiredButton(saw, "sellButton", receiver, "OnLetsSellArtifact").transform;
 		saw.sellButtonWidgets = new UIWidget[] { Child<UISprite>(artifactSell, "bg", true), Child<UISprite>(artifactSell, "icon", true),
@@ -726,14 +713,8 @@ public partial class GameStart
 		gpw.countLabel = Child<UILabel>(gpw.itemInformObj.transform, "countLabel", true);
 		gpw.countSlider = Child<UISlider>(gpw.itemInformObj.transform, "countSlider", true);
 		Wire(gpw.countSlider.onChange, gpw, "SetCurrentCount");
-		// Its plus and minus buttons beside the slider, each stepping the count while pressed (a
-		// press trigger starts the steps, a release one stops them).
-		foreach (bool plus in new[] { true, false })
-		{
-			UIEventTrigger step = Child<BoxCollider>(gpw.itemInformObj.transform, plus ? "plusButton" : "minusButton", true).gameObject.AddComponent<UIEventTrigger>();
-			Wire(step.onPress, gpw, "OnPressPlusMinusBtn", new EventDelegate.Parameter(plus));
-			Wire(step.onRelease, gpw, "OnReleasePlusMinusBtn", new EventDelegate.Parameter(plus));
-		}
+		// Its plus and minus buttons beside the slider.
+		PlusMinusButtons(gpw.itemInformObj.transform, gpw);
 		gpw.willGiveItems = Children<InventoryItem>(gpw, "willGive", 4, true);
 		gpw.udp2 = Child<UIDraggablePanel2>(gpw, "udp2", true);
 		gpw.udp2.TemplatePrefab = UnityPlayer.Prefab("inventoryItem", typeof(InventoryItem));
@@ -784,10 +765,7 @@ public partial class GameStart
 		ciw.statusLabels = Children<UILabel>(ciw, "status", 8, true);
 		ciw.characBuyItem = Children<CharacBuyItem>(ciw, "buy", 2, false);
 		for (int i = 0; i < 2; i++)
-		{
-			ciw.characBuyItem[i].gameObject.AddComponent<BoxCollider>();
-			Wire(ciw.characBuyItem[i].gameObject.AddComponent<UIEventTrigger>().onClick, ciw, "OnBuyCharacter", new EventDelegate.Parameter(i), new EventDelegate.Parameter { obj = ciw.characBuyItem[i], field = "characId" });
-		}
+			Wired(ciw.characBuyItem[i].gameObject, ciw, "OnBuyCharacter", new EventDelegate.Parameter(i), new EventDelegate.Parameter { obj = ciw.characBuyItem[i], field = "characId" });
 		ciw.plusIcon = Objects<Transform>(ciw, "plus", 4);
 		ciw.composeMatIcons = Children<CharacIconItem>(ciw, "composeMat", 5, false);
 		// The special exp stone's window: its preview (the new exp and the question) on the use
@@ -851,10 +829,7 @@ public partial class GameStart
 		// Each equip slot's click trigger, over its collider, calls OnClickLinkWeapon with the slot
 		// and its index.
 		for (int i = 0; i < 8; i++)
-		{
-			ww.selectWeaponWindow.weaponIconItems[i].gameObject.AddComponent<BoxCollider>();
-			Wire(ww.selectWeaponWindow.weaponIconItems[i].gameObject.AddComponent<UIEventTrigger>().onClick, receiver, "OnClickLinkWeapon", new EventDelegate.Parameter(ww.selectWeaponWindow.weaponIconItems[i]), new EventDelegate.Parameter(i));
-		}
+			Wired(ww.selectWeaponWindow.weaponIconItems[i].gameObject, receiver, "OnClickLinkWeapon", new EventDelegate.Parameter(ww.selectWeaponWindow.weaponIconItems[i]), new EventDelegate.Parameter(i));
 		// The prompt an empty slot tapped shows, as the artifact screen's (it carries the same item).
 		PrefabWith<ArtifactItem>("Lobby/Prefabs/plzChoiceWeaponRight");
 		ww.levelUpWeaponWindow = Child<LevelUpWeaponWindow>(ww, "levelUpWeaponWindow", false);
@@ -890,10 +865,7 @@ public partial class GameStart
 		// Each slot of it and of the level-up window (shown with a weapon chosen) a click trigger over
 		// its collider calling OnClickLinkWeapon with itself and -1, as the code takes one back off.
 		foreach (GameObject mat in System.Linq.Enumerable.Concat(ww.levelUpWeaponWindow.levelUpMatObjs, ww.sellWeaponWindow.sellMatObjs))
-		{
-			mat.AddComponent<BoxCollider>();
-			Wire(mat.AddComponent<UIEventTrigger>().onClick, receiver, "OnClickLinkWeapon", new EventDelegate.Parameter(mat.GetComponent<WeaponIconItem>()), new EventDelegate.Parameter(-1));
-		}
+			Wired(mat, receiver, "OnClickLinkWeapon", new EventDelegate.Parameter(mat.GetComponent<WeaponIconItem>()), new EventDelegate.Parameter(-1));
 		// The sell button's background and resource icon, its price (the window's price label) and
 		// its text.
 		Transform sell = WiredButton(ww.sellWeaponWindow, "sellButton", receiver, "OnWeaponSell").transform;
@@ -925,9 +897,27 @@ public partial class GameStart
 	// method with these arguments.
 	static GameObject WiredButton(Component parent, string name, MonoBehaviour target, string method, params EventDelegate.Parameter[] args)
 	{
-		GameObject button = Child<BoxCollider>(parent, name, true).gameObject;
+		return Wired(Child<Transform>(parent, name, true).gameObject, target, method, args);
+	}
+
+	// An object made a button, as WiredButton's.
+	static GameObject Wired(GameObject button, MonoBehaviour target, string method, params EventDelegate.Parameter[] args)
+	{
+		button.AddComponent<BoxCollider>();
 		Wire(button.AddComponent<UIEventTrigger>().onClick, target, method, args);
 		return button;
+	}
+
+	// A window's plus and minus buttons under parent, each stepping the count while pressed (a press
+	// trigger starts the steps, a release one stops them).
+	static void PlusMinusButtons(Component parent, MonoBehaviour window)
+	{
+		foreach (bool plus in new[] { true, false })
+		{
+			UIEventTrigger step = Child<BoxCollider>(parent, plus ? "plusButton" : "minusButton", true).gameObject.AddComponent<UIEventTrigger>();
+			Wire(step.onPress, window, "OnPressPlusMinusBtn", new EventDelegate.Parameter(plus));
+			Wire(step.onRelease, window, "OnReleasePlusMinusBtn", new EventDelegate.Parameter(plus));
+		}
 	}
 
 	// A weapon or artifact window's list of its screen's icons in a grid, and its informing text.

@@ -32,8 +32,9 @@ public class InventoryTests
 			InventoryWindow iw = Select(0, Rune);
 			iw.OnSell();
 			// its plus button pressed and let go
-			iw.itemSellWindow.transform.Find("plusButton").GetComponent<UIEventTrigger>().OnPress(true);
-			iw.itemSellWindow.transform.Find("plusButton").GetComponent<UIEventTrigger>().OnPress(false);
+			UIEventTrigger plus = iw.itemSellWindow.transform.Find("plusButton").GetComponent<UIEventTrigger>();
+			plus.OnPress(true);
+			plus.OnPress(false);
 			// The price the sell window shows is paid.
 			int shown = int.Parse(iw.itemSellWindow.curPriceLabel.text);
 			iw.itemSellWindow.Sell();
@@ -55,8 +56,9 @@ public class InventoryTests
 			InventoryWindow iw = Select(0, Rune);
 			iw.OnComposeRune();
 			// its plus button pressed and let go
-			iw.composeItemWindow.transform.Find("plusButton").GetComponent<UIEventTrigger>().OnPress(true);
-			iw.composeItemWindow.transform.Find("plusButton").GetComponent<UIEventTrigger>().OnPress(false);
+			UIEventTrigger plus = iw.composeItemWindow.transform.Find("plusButton").GetComponent<UIEventTrigger>();
+			plus.OnPress(true);
+			plus.OnPress(false);
 			// the slider's change shows the count
 			Assert.Equal("x 1", iw.composeItemWindow.resultCountLabel.text);
 			iw.composeItemWindow.OnCompose();
