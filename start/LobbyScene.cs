@@ -84,9 +84,11 @@ public partial class GameStart
 			OptionWindow w = g.GetComponent<OptionWindow>();
 			w.notiCheck = new GameObject[3];
 			for (int i = 0; i < 3; i++) w.notiCheck[i] = Child<Transform>(w, "notiCheck" + i, true).gameObject;
-			// Its volume sliders (music, effects).
+			// Its volume sliders (music, effects), whose change sets that volume.
 			w.bgmSlider = Child<UISlider>(w, "bgmSlider", true);
 			w.seSlider = Child<UISlider>(w, "seSlider", true);
+			Wire(w.bgmSlider.onChange, w, "SetVolume_BGM", new EventDelegate.Parameter { obj = w.bgmSlider, field = "value" });
+			Wire(w.seSlider.onChange, w, "SetVolume_SE", new EventDelegate.Parameter { obj = w.seSlider, field = "value" });
 			// Its coupon window, opened by the coupon button, with the code's input and its close button.
 			CouponManager coupon = Child<CouponManager>(w, "couponWindow", false);
 			Wire(Child<UIEventTrigger>(w, "couponButton", true).onClick, coupon, "ShowWindow");
@@ -94,11 +96,14 @@ public partial class GameStart
 			coupon.exitButton = Child<UIEventTrigger>(coupon, "exitButton", true);
 			Wire(coupon.exitButton.onClick, coupon, "OnCloseWindow");
 		});
-		// The nickname window's confirm button (a collider over its sprite) sends the name.
+		// The nickname window's input window (hidden at first) with the name's input and the confirm
+		// button (a collider over its sprite) that sends the name.
 		Resources.RegisterPrefab("Lobby/Prefabs/Main/ChangeNicknameWindow", g =>
 		{
 			ChangeNicknameWindow w = g.GetComponent<ChangeNicknameWindow>();
-			w.confirmButton = WiredButton(w, "confirmButton", w, "OnInputData");
+			w.inputWindowObj = Child<Transform>(w, "inputWindowObj", false).gameObject;
+			w.input = Child<UIInput>(w.inputWindowObj.transform, "input", true);
+			w.confirmButton = WiredButton(w.inputWindowObj.transform, "confirmButton", w, "OnInputData");
 			Child<UISprite>(w.confirmButton.transform, "bg", true);
 		});
 		// tutorial: the name window (Tuto1) with its input and its confirm button, as the nickname

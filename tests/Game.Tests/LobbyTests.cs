@@ -151,7 +151,7 @@ public class LobbyTests
 		{
 			GameRun.Live<LobbyEventReciever>().OnOpenOptionWindow(null);
 			OptionWindow options = GameRun.Live<OptionWindow>();
-			options.SetVolume_BGM(0.25f);
+			options.bgmSlider.value = 0.25f;
 			Assert.Equal(0.25f, PlayerPrefs.GetFloat("volumeBGM", 1f));
 			bool alarm = options.notiCheck[0].activeSelf;
 			options.OnToggleNotiHeartAlarm();
@@ -190,6 +190,10 @@ public class LobbyTests
 			GameRun.Until(() => main.myInformWindow.informLabel.text.StartsWith(run.Account.name + "\n"));
 			ChangeNicknameWindow nick = null;
 			GameRun.Until(() => (nick = ChangeNicknameWindow.Instance) != null);
+			// Its confirm is in the input window: refused while that is closed.
+			Assert.True(Program.Run(new[] { "tap", "ChangeNicknameWindow", "OnInputData" }));
+			UnityPlayer.Run(1f);
+			Assert.False(nick.badWordObj.activeSelf);
 			nick.ShowInputWindow();
 			// A name with a word of the bad-word list is refused.
 			nick.input.value = "나는바보";
