@@ -96,11 +96,12 @@ public partial class GameStart
 			coupon.exitButton = Child<UIEventTrigger>(coupon, "exitButton", true);
 			Wire(coupon.exitButton.onClick, coupon, "OnCloseWindow");
 		});
-		// The nickname window's input window (hidden at first) with the name's input and the confirm
-		// button (a collider over its sprite) that sends the name.
+		// The nickname window's entrance button that opens its input window (hidden at first) with
+		// the name's input and the confirm button (a collider over its sprite) that sends the name.
 		Resources.RegisterPrefab("Lobby/Prefabs/Main/ChangeNicknameWindow", g =>
 		{
 			ChangeNicknameWindow w = g.GetComponent<ChangeNicknameWindow>();
+			w.enteranceBtn = WiredButton(w, "enteranceBtn", w, "ShowInputWindow");
 			w.inputWindowObj = Child<Transform>(w, "inputWindowObj", false).gameObject;
 			w.input = Child<UIInput>(w.inputWindowObj.transform, "input", true);
 			w.confirmButton = WiredButton(w.inputWindowObj.transform, "confirmButton", w, "OnInputData");
