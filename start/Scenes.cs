@@ -147,9 +147,12 @@ public partial class GameStart
 			terms.collider.enabled = false;
 			Wire(terms.collider.gameObject.AddComponent<UIEventTrigger>().onClick, terms, "OnStart");
 			title.parentTf = Child<Transform>(title, "parentTf", true);
-			// "Touch to start": hidden until loading ends (the code shows it), then a tap starts.
-			title.plzTouchObj = WiredButton(title, "plzTouchObj", title, "OnStart");
+			// "Touch to start", on the title the intro hides: hidden until loading ends (the code
+			// shows it), then a tap starts.
+			title.titleObj = Child<Transform>(title, "titleObj", true).gameObject;
+			title.plzTouchObj = WiredButton(title.titleObj.transform, "plzTouchObj", title, "OnStart");
 			title.plzTouchObj.SetActive(false);
+			terms.gameObject.AddComponent<CoverTouch>().touch = title.plzTouchObj.GetComponent<Collider>();
 			// The update window's skip button, hidden for a compulsory update.
 			title.gotoPlayStoreWindow = Child<GoToPlaystoreWindow>(title, "gotoPlayStoreWindow", false);
 			title.gotoPlayStoreWindow.skipButton = WiredButton(title.gotoPlayStoreWindow, "skipButton", title, "OnSkipUpdate");
@@ -170,6 +173,14 @@ public partial class GameStart
 		RegisterLobby();
 		RegisterPlay();
 		RegisterResult();
+	}
+
+	// The terms window, a popup over the title, takes the touch while it shows.
+	class CoverTouch : MonoBehaviour
+	{
+		public Collider touch;
+		void OnEnable() { touch.enabled = false; }
+		void OnDisable() { touch.enabled = true; }
 	}
 
 	static void RegisterLoading(string name, string next)

@@ -14,6 +14,9 @@ public class IntroTests
 		terms.OnStart();
 		GameRun.Until(() => Object.FindObjectOfType(typeof(IntroManager)) != null);
 		IntroManager intro = GameRun.Live<IntroManager>();
+		// The intro hides the title with its touch to start: its tap refused.
+		Assert.True(Program.Run("tap TitleEventReceiver OnStart".Split(' ')));
+		Assert.Equal("Title", GameRun.Scene);
 		GameRun.Until(() => intro.buttonObj.activeSelf);
 		intro.OnStartConversation();
 		NextLine();

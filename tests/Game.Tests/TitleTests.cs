@@ -19,6 +19,10 @@ public class TitleTests
 			Assert.True(Program.Run("tap AccessTermsWindow OnCheck 0 true".Split(' ')));
 			Assert.True(Program.Run("tap AccessTermsWindow OnStart".Split(' ')));
 			Assert.True(title.accessTermsWindowObj.activeSelf);
+			// Touch to start, shown under the terms window: its tap refused too.
+			Assert.True(title.plzTouchObj.activeInHierarchy);
+			Assert.True(Program.Run("tap TitleEventReceiver OnStart".Split(' ')));
+			Assert.Equal("Title", GameRun.Scene);
 		}
 	}
 
