@@ -270,9 +270,13 @@ namespace GameServer
 					a.abillity[0] |= 1L << slot;
 					return Merge(State(), D("uses", uses)); } },
 				{ "ReqUpdateSkillLevel", r => {
-					Dictionary<string, object> uses = Take("medal", Int(r, "needPoint") * Int(r, "count"));
+					// Only a skill the screen offers (701): none of the skills it excludes learned, those
+					// it needs at their max, itself short of its max (the game's SkillPointBase).
 					int id = Int(r, "skillId");
-					a.skills[id] = new[] { id, id, (a.skills.ContainsKey(id) ? a.skills[id][2] : 0) + Int(r, "count") };
+					SkillPointBase sp = Skill(id);
+					if (sp.exceptSkillIds.Any(a.skills.ContainsKey) || sp.needMasterSkillIds.Any(n => Level(n) < Skill(n).maxPoint) || Level(id) >= sp.maxPoint) throw new Fail(701);
+					Dictionary<string, object> uses = Take("medal", Int(r, "needPoint") * Int(r, "count"));
+					a.skills[id] = new[] { id, id, Level(id) + Int(r, "count") };
 					return D("uses", uses, "skill", a.skills[id]); } },
 				{ "ReqResetSkillPoint", r => {
 					// The reset pass, or the 50 jewels the window shows (SkillPointWindow).
@@ -437,6 +441,9 @@ namespace GameServer
 			return at.Where(i => mats[i] < 100000).SelectMany(i => new object[] { Key(mats[i]), mats[i + 1] })
 				.Concat(new object[] { "item", at.Where(i => mats[i] >= 100000).SelectMany(i => new[] { mats[i], mats[i + 1] }).ToArray() }).ToArray();
 		}
+		// A skill's data prefab, as the game loads it, and the account's level of that skill.
+		static SkillPointBase Skill(int id) { return ((UnityEngine.GameObject)UnityEngine.Resources.Load("SkillPoints/Prefabs/" + id)).GetComponent<SkillPointBase>(); }
+		int Level(int id) { return a.skills.ContainsKey(id) ? a.skills[id][2] : 0; }
 		bool Ability(int id) { return (a.abillity[id < 64 ? 3 : 4] & 1L << (id % 64)) != 0; }
 		// A reward of a type (a RewardType or an item id) and count.
 		Dictionary<string, object> Reward(int type, int count) { return Key(type) == "item" ? Give("item", new[] { type, count }) : Give(Key(type), count); }

@@ -81,6 +81,37 @@ public class SkillPointTests
 		}
 	}
 
+	// The server takes no skill the screen's rules lock: the other main skill, which the screen
+	// still offers right after one is learnt, a skill whose needed skill is short of its max, and
+	// (past the screen's own check) a skill at its max.
+	[Fact]
+	public void TheServerRefusesALockedSkill()
+	{
+		using (GameRun run = LobbyTests.ToLobby(a => a.level = 5))
+		{
+			LobbyEventReciever lobby = GameRun.Live<LobbyEventReciever>();
+			int medals = run.Account.money["medal"];
+			SkillItem luck = OpenSkill(lobby, 2);
+			lobby.OnClickSkillPointIcon(luck);
+			lobby.OnUpgradeSkill(luck.skillPointBase.maxPoint);
+			GameRun.Until(() => run.Account.skills.ContainsKey(2));
+			UnityPlayer.Run(0.5f);
+			lobby.OnClickSkillPointIcon(SkillPointLobby.Instance.skillPointWindow.udp2.gridObj.GetComponentsInChildren<SkillItem>().First(s => s.skillPointBase.id == 3));
+			lobby.OnUpgradeSkill(1);
+			ConnectServer.Instance.WaitUpdateSkillLevel(luck, luck.skillPointBase.needPoint, 1);
+			lobby.OnClickSkillPointIcon(OpenSkill(lobby, 101));
+			lobby.OnUpgradeSkill(1);
+			GameRun.Until(() => run.Account.skills.ContainsKey(101));
+			lobby.OnClickSkillPointIcon(OpenSkill(lobby, 102));
+			lobby.OnUpgradeSkill(1);
+			UnityPlayer.Run(1f);
+			Assert.False(run.Account.skills.ContainsKey(3) || run.Account.skills.ContainsKey(102));
+			Assert.Equal(luck.skillPointBase.maxPoint, run.Account.skills[2][2]);
+			// the luck shop's five points at a medal and 101's point at two
+			Assert.Equal(medals - 7, run.Account.money["medal"]);
+		}
+	}
+
 	// A skill of the fourth tab, open at the player's level 15: a unit at the start of every stage
 	// (a 20% chance a point), learnt to its max, gives a unit beside the stage's four.
 	[Fact]
