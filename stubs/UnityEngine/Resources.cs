@@ -15,10 +15,12 @@ namespace UnityEngine
 
 		// Registers what the prefab at a path holds besides its named component, as the editor's
 		// prefab asset would (build adds components, children and inspector values); kept by Reset.
-		// A path ending in "/*" stands for every prefab in that folder not registered by name.
+		// A path ending in "/*" stands for every prefab in that folder not registered by name. A path
+		// registered anew drops the prefab built from it before.
 		public static void RegisterPrefab(string path, Action<GameObject> build)
 		{
 			prefabs[path] = build;
+			loaded.Remove("|" + path);
 		}
 
 		static readonly HashSet<string> closedFolders = new HashSet<string>();
@@ -94,10 +96,16 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		// Every live object of that type, active or not.
+		// Every live object of that type, active or not, and those on the prefabs loaded (as Unity
+		// lists loaded assets too).
 		public static Object[] FindObjectsOfTypeAll(Type type)
 		{
-			return new List<Object>(UnityPlayer.LiveObjects(type, true)).ToArray();
+			List<Object> all = new List<Object>(UnityPlayer.LiveObjects(type, true));
+			foreach (Object o in LoadedAssets())
+				if (o is GameObject prefab)
+					foreach (Component c in prefab.GetComponentsInChildren<Component>(true))
+						if (type.IsInstanceOfType(c)) all.Add(c);
+			return all.ToArray();
 		}
 
 		public static AsyncOperation UnloadUnusedAssets()

@@ -38,8 +38,13 @@ public class ShopTests
 	{
 		using (GameRun run = LobbyTests.ToLobby())
 		{
+			// A buy tap is refused from the main lobby and for goods no shown row carries.
+			System.Func<bool> thrown = GameRun.Exceptions();
+			Program.Run("tap LobbyEventReciever OnBuyItem 3002".Split(' '));
 			// Tab 1: 10 jewels buy 1000 gold.
 			LobbyEventReciever lobby = OpenShop(1);
+			Program.Run("tap LobbyEventReciever OnBuyItem 3002".Split(' '));
+			Assert.False(thrown() || LobbyManager.Instance.confirmWindow.gameObject.activeSelf);
 			Buy(lobby, 2001);
 			Assert.Equal(490, run.Account.money["jewel"]);
 			Assert.Equal(67000, run.Account.money["gold"]);
