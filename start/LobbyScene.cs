@@ -156,10 +156,10 @@ public partial class GameStart
 		Resources.RegisterPrefab("Lobby/Prefabs/rewardItem", g => RewardItemContent(g.AddComponent<RewardItem>().gameObject));
 
 		// shop: the shop's tab (a toggle, one of the tabs' group, over its background sprite and
-		// name) whose change calls the tab's OnClickTab with its state and index (the goods row is
-		// the Lobby's, ShopContent below); the guerrilla shop's window with its item slots (each
-		// with its collider and discount badge), one for each of the three goods the server lists,
-		// and its lobby button.
+		// name) whose change calls the tab's OnClickTab with its state and index, and the goods
+		// row, a button calling the Lobby's OnBuyItem with the row's id; the guerrilla shop's window
+		// with its item slots (each with its collider and discount badge), one for each of the
+		// three goods the server lists, and its lobby button.
 		Resources.RegisterPrefab("Lobby/Prefabs/ShopTab", g =>
 		{
 			ShopTab tab = g.GetComponent<ShopTab>();
@@ -171,6 +171,7 @@ public partial class GameStart
 			Wire(toggle.onChange, tab, "OnClickTab", new EventDelegate.Parameter { obj = toggle, field = "value" },
 				new EventDelegate.Parameter { obj = tab, field = "index" }, new EventDelegate.Parameter(bg), new EventDelegate.Parameter(name));
 		});
+		Resources.RegisterPrefab("Lobby/Prefabs/shopItem", g => Wired(g, lobbyReceiver, "OnBuyItem", new EventDelegate.Parameter { obj = g.AddComponent<ShopItem>(), field = "id" }));
 		Resources.RegisterPrefab("Lobby/Prefabs/GuerrillaShop/Scene_GuerrillaShop", g =>
 		{
 			GuerrillaShopWindow w = g.AddComponent<GuerrillaShopWindow>();
@@ -426,10 +427,8 @@ public partial class GameStart
 	static void ShopContent(LobbyManager lm)
 	{
 		ShopWindow shop = lm.scene_Shop = Child<ShopWindow>(lm, "scene_Shop", false);
-		// the goods rows' grid; the row, a button calling this Lobby's OnBuyItem with the row's id
-		// (registered and built with each Lobby, whose receiver it calls)
+		// the goods rows' grid; the row loaded with the Lobby, whose receiver it calls
 		shop.grid = Child<UIGrid>(shop, "grid", true);
-		Resources.RegisterPrefab("Lobby/Prefabs/shopItem", g => Wired(g, lobbyReceiver, "OnBuyItem", new EventDelegate.Parameter { obj = g.AddComponent<ShopItem>(), field = "id" }));
 		Resources.Load("Lobby/Prefabs/shopItem");
 		BuyAnimationWindow buy = shop.buyAnimationWindow = Child<BuyAnimationWindow>(shop, "buyAnimationWindow", false);
 		buy.gameObject.AddComponent<UIPanel>();

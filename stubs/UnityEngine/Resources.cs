@@ -15,12 +15,10 @@ namespace UnityEngine
 
 		// Registers what the prefab at a path holds besides its named component, as the editor's
 		// prefab asset would (build adds components, children and inspector values); kept by Reset.
-		// A path ending in "/*" stands for every prefab in that folder not registered by name. A path
-		// registered anew drops the prefab built from it before.
+		// A path ending in "/*" stands for every prefab in that folder not registered by name.
 		public static void RegisterPrefab(string path, Action<GameObject> build)
 		{
 			prefabs[path] = build;
-			loaded.Remove("|" + path);
 		}
 
 		static readonly HashSet<string> closedFolders = new HashSet<string>();

@@ -69,6 +69,8 @@ namespace UnityEngine.SceneManagement
 
 			Scene old = active;
 			UnityPlayer.DestroySceneObjects();
+			// The prefabs are built anew for the next scene (a start's prefab may call the scene's objects).
+			Resources.Reset();
 			if (old._name != null)
 			{
 				Action<Scene> unloaded = sceneUnloaded;
