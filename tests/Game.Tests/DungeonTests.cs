@@ -56,8 +56,11 @@ public class DungeonTests
 			Assert.Equal(run.Account.temples.First(t => t[0] == 1)[3], PlayerData.Instance.templeDatas.First(t => t.id == 1).lastRecvTime);
 
 			// The daily dungeon lost in its second wave: back in the lobby its exp has raised the
-			// rank, and the rank-up popup shows, with no exception.
+			// rank, and the rank-up popup shows, with no exception; a popup opened before the stage
+			// is closed by back after it too.
 			System.Func<bool> thrown = GameRun.Exceptions();
+			GameRun.Live<LobbyEventReciever>().OnOpenOptionWindow(null);
+			LobbyManager.Instance.PopStage(false);
 			LobbyManager.Instance.PopStage(true);
 			UnityPlayer.Run(1f);
 			LobbyManager.Instance.scene_Main.OnGoToSpecialDungeonScene();
@@ -72,6 +75,10 @@ public class DungeonTests
 			GameRun.Live<ResultEventManager>().OnGoToLobby(null);
 			GameRun.Until(() => LobbyManager.Instance != null && LobbyManager.Instance.userRankUpWindow.gameObject.activeSelf, 30);
 			Assert.True(run.Account.level > 5);
+			GameRun.Live<LobbyEventReciever>().OnOpenOptionWindow(null);
+			OptionWindow options = GameRun.Live<OptionWindow>();
+			LobbyManager.Instance.PopStage(false);
+			Assert.False(options.gameObject.activeSelf);
 			Assert.False(thrown());
 		}
 	}
