@@ -794,7 +794,10 @@ public partial class GameStart
 		ww.udp2.TemplatePrefab = Clicked<WeaponIconItem>("weaponIcon", receiver, "OnClickWeapon");
 		ww.inventoryGrid = Child<UIGrid>(ww.udp2, "grid", true);
 		ww.udp2.gridObj = ww.inventoryGrid.gameObject;
-		ww.setButtons = new System.Collections.Generic.List<UISprite>(Buttons<UISprite>(ww, "setButton", 3));
+		// The weapon sets' buttons A and B under their node, where the weapon set ability adds C's.
+		Transform setNode = (ww.setButtonNode = Child<Transform>(ww, "setButtonNode", true).gameObject).transform;
+		ww.setButtons = new System.Collections.Generic.List<UISprite> { SetButton(Child<Transform>(setNode, "Button_Set_A", true), 0), SetButton(Child<Transform>(setNode, "Button_Set_B", true), 1) };
+		Resources.RegisterPrefab("Lobby/Prefabs/Weapon/Button_Set_C", g => SetButton(g.transform, 2));
 		// The normal mode's buttons (level-up, grade-up, sell, extraction, transcend), each opening its window.
 		ww.normalModeButtonNode = Child<Transform>(ww, "normalModeButtonNode", true).gameObject;
 		WiredButton(ww.normalModeButtonNode.transform, "levelUpButton", receiver, "OnShowLevelUpWeaponTap");
@@ -914,6 +917,13 @@ public partial class GameStart
 		button.AddComponent<BoxCollider>();
 		Wire(button.AddComponent<UIEventTrigger>().onClick, target, method, args);
 		return button;
+	}
+
+	// A weapon set's button: its collider, its trigger choosing set i, and its bg sprite, the one the
+	// code marks "_P" while the set is chosen.
+	static UISprite SetButton(Component button, int i)
+	{
+		return Child<UISprite>(Wired(button.gameObject, lobbyReceiver, "OnChangeWeaponSet", new EventDelegate.Parameter(i)).transform, "bg", true);
 	}
 
 	// A window's plus and minus buttons under parent, each stepping the count while pressed (a press
