@@ -197,6 +197,53 @@ public class WeaponTests
 		}
 	}
 
+	// Each set button chooses its weapon set; the weapon set ability (23) adds set C's, which its
+	// release (the ability slots' reset) takes off again.
+	[Fact]
+	public void TheSetButtonsChooseTheirSetAndTheWeaponSetAbilityAddsSetC()
+	{
+		using (GameRun run = LobbyTests.ToLobby(a => a.abillity[1] |= 1L << 23))
+		{
+			System.Func<bool> thrown = GameRun.Exceptions();
+			AbillityWindow window = Abilities();
+			window.UpdateABInform(23);
+			window.OnLetsEquip();
+			LobbyManager.Instance.confirmWindow.OnConfirm();
+			GameRun.Until(() => (run.Account.abillity[3] & 1L << 23) != 0);
+			UnityPlayer.Run(2f);
+			LobbyManager.Instance.PopStage(false, false);
+			WeaponScreen();
+			List<UISprite> sets = WeaponLobby.Instance.weaponWindow.setButtons;
+			Assert.Equal(3, sets.Count);
+			foreach (int i in new[] { 2, 1 })
+			{
+				sets[i].GetComponentInParent<UIEventTrigger>().OnClick();
+				GameRun.Until(() => run.Account.weaponGroup == i);
+			}
+			Assert.False(sets[1].GetComponentInParent<BoxCollider>().enabled);
+			Assert.True(sets[2].GetComponentInParent<BoxCollider>().enabled);
+
+			LobbyManager.Instance.PopStage(false, false);
+			Abilities().OnResetSlot();
+			LobbyManager.Instance.confirmWindow.OnConfirm();
+			GameRun.Until(() => run.Account.abillity[3] == 0);
+			UnityPlayer.Run(2f);
+			LobbyManager.Instance.PopStage(false, false);
+			WeaponScreen();
+			Assert.Equal(2, WeaponLobby.Instance.weaponWindow.setButtonNode.GetComponentsInChildren<UIEventTrigger>().Length);
+			sets[0].GetComponentInParent<UIEventTrigger>().OnClick();
+			GameRun.Until(() => run.Account.weaponGroup == 0);
+			Assert.False(thrown());
+		}
+	}
+
+	static AbillityWindow Abilities()
+	{
+		LobbyManager.Instance.scene_Main.OnGoToAbillityScene();
+		UnityPlayer.Run(0.5f);
+		return AbillityLobby.Instance.abillityWindow;
+	}
+
 	// The returning player's red weapon (level 40) equipped: in a stage its bonus of level 10
 	// (WP_ExpandMaxCharacCount) lets the field hold that many more units.
 	[Fact]
