@@ -80,8 +80,8 @@ public class OpenedStageWindow : SystemBackBase
 	{
 		yield return new WaitForSeconds( 0.35f );
 		
-		if( _lobbyPopupCallback != null ) _lobbyPopupCallback();
-
 		gameObject.SetActive( false );
+
+		if( _lobbyPopupCallback != null ) _lobbyPopupCallback();
 	}
 }

@@ -37,11 +37,11 @@ public class UserRankUpWindow : SystemBackBase
 
 	public void OnShutDownRankUpWindow()
 	{
+		this.gameObject.SetActive(false);
 		if(this._lobbyPopupCallback != null)
 		{
 			this._lobbyPopupCallback();
 		}
-		this.gameObject.SetActive(false);
 	}
 
 	public void ShowUserRankUpWindow(int[] datas, System.Action callback)

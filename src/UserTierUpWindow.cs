@@ -19,10 +19,10 @@ public class UserTierUpWindow : SystemBackBase {
 	}
 	
 	public void OnShutDownTierUpWindow(){
+		gameObject.SetActive(false);
 		if(_lobbyPopupCallback != null){
 			_lobbyPopupCallback.Invoke();
 		}
-		gameObject.SetActive(false);
 	}
 	
 	/// <summary>

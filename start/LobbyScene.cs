@@ -19,13 +19,18 @@ public partial class GameStart
 		// Every reward icon is a copy of the rewardItem prefab.
 		UnityPlayer.PlaceholderContent(typeof(RewardItem), RewardItemContent);
 		// A popup's exit button, shown with it, closes the popup (its parent) through the scene's
-		// event receiver.
+		// event receiver; that of the level-up, rank-up, opened-stage and event banner windows (a
+		// collider over it) calls the window's own close, which shows the next queued popup.
 		UnityPlayer.PlaceholderContent(typeof(UIEventTrigger), g =>
 		{
-			if (g.name == "exitButton" && lobbyReceiver != null && g.transform.parent.GetComponent<SystemBackBase>() != null)
+			SystemBackBase w = g.name == "exitButton" ? g.transform.parent.GetComponent<SystemBackBase>() : null;
+			if (lobbyReceiver != null && w != null)
 			{
 				g.SetActive(true);
-				Wire(g.GetComponent<UIEventTrigger>().onClick, lobbyReceiver, "OnCloseParentObj", new EventDelegate.Parameter(g));
+				string close = w is UserTierUpWindow ? "OnShutDownTierUpWindow" : w is UserRankUpWindow ? "OnShutDownRankUpWindow"
+					: w is OpenedStageWindow ? "OnShutDownWindow" : w is ImgNoticeWindow ? "ShutDown" : null;
+				if (close == null) Wire(g.GetComponent<UIEventTrigger>().onClick, lobbyReceiver, "OnCloseParentObj", new EventDelegate.Parameter(g));
+				else { g.AddComponent<BoxCollider>(); Wire(g.GetComponent<UIEventTrigger>().onClick, w, close); }
 			}
 		});
 		// Scene objects that carry a second script beside the one a field names.
