@@ -54,10 +54,13 @@ public class DungeonTests
 			Assert.Equal(made.ToString(), Object.FindObjectsOfType(typeof(ChapterTempleItem)).Cast<ChapterTempleItem>().First(c => c.myChapter == 1).particle_RewardCountLabel.text);
 			Assert.Equal(run.Account.money["gold"], PlayerData.Instance.gold.Value);
 			Assert.Equal(run.Account.temples.First(t => t[0] == 1)[3], PlayerData.Instance.templeDatas.First(t => t.id == 1).lastRecvTime);
+			// Chapter 2's temple stores exp: collected, it raises the rank, whose popup is queued.
+			GameRun.Live<WorldMapWindow>().OnEnterChapter(2);
+			GameRun.Until(() => PlayerData.Instance.lobbyPopupDataList.Count > 0);
 
 			// The daily dungeon lost in its second wave: back in the lobby its exp has raised the
-			// rank, and the rank-up popup shows, with no exception; a popup opened before the stage
-			// is closed by back after it too.
+			// rank, and the rank-up popups show (the temple's, then the dungeon's), with no exception;
+			// a popup opened before the stage is closed by back after it too.
 			System.Func<bool> thrown = GameRun.Exceptions();
 			GameRun.Live<LobbyEventReciever>().OnOpenOptionWindow(null);
 			LobbyManager.Instance.PopStage(false);
@@ -80,6 +83,16 @@ public class DungeonTests
 			LobbyManager.Instance.PopStage(false);
 			Assert.False(options.gameObject.activeSelf);
 			Assert.False(thrown());
+			// The first rank-up's exit button shows the second, whose back leaves none queued; the
+			// event button then opens the event's banner.
+			UserRankUpWindow rankUp = LobbyManager.Instance.userRankUpWindow;
+			rankUp.exitButton.OnClick();
+			GameRun.Until(() => rankUp.gameObject.activeSelf, 5);
+			LobbyManager.Instance.PopStage(false);
+			GameRun.Live<MainWindow>().ShowEventWindow();
+			GameRun.Until(() => LobbyManager.Instance.imgNoticeWindow.gameObject.activeSelf, 5);
+			Assert.False(rankUp.gameObject.activeSelf);
+			Assert.Empty(PlayerData.Instance.lobbyPopupDataList);
 		}
 	}
 
