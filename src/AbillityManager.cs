@@ -324,6 +324,7 @@ public class AbillityManager : Singleton<AbillityManager>
                     if (PlayerData.Instance.weaponEquipData.GroupIdx == 2)
                     {
                         PlayerData.Instance.weaponEquipData.SetGroupIdx(0);
+                        WeaponLobby.Instance.weaponWindow.selectedSetIdx = 0;
                     }
                 }
             }

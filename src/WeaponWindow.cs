@@ -26,7 +26,7 @@ public class WeaponWindow : MonoBehaviour
 	public GameObject setButtonNode; 
 	public List<UISprite> setButtons;
 
-	private int selectedSetIdx;
+	public int selectedSetIdx;
 	
 	public GameObject normalModeButtonNode;
 	public GameObject sellModeButtonNode;

@@ -198,7 +198,7 @@ public class WeaponTests
 	}
 
 	// Each set button chooses its weapon set; the weapon set ability (23) adds set C's, which its
-	// release (the ability slots' reset) takes off again.
+	// release (the ability slots' reset) takes off again, set C chosen falling back to set A.
 	[Fact]
 	public void TheSetButtonsChooseTheirSetAndTheWeaponSetAbilityAddsSetC()
 	{
@@ -215,13 +215,13 @@ public class WeaponTests
 			WeaponScreen();
 			List<UISprite> sets = WeaponLobby.Instance.weaponWindow.setButtons;
 			Assert.Equal(3, sets.Count);
-			foreach (int i in new[] { 2, 1 })
+			foreach (int i in new[] { 1, 2 })
 			{
 				sets[i].GetComponentInParent<UIEventTrigger>().OnClick();
 				GameRun.Until(() => run.Account.weaponGroup == i);
 			}
-			Assert.False(sets[1].GetComponentInParent<BoxCollider>().enabled);
-			Assert.True(sets[2].GetComponentInParent<BoxCollider>().enabled);
+			Assert.False(sets[2].GetComponentInParent<BoxCollider>().enabled);
+			Assert.True(sets[1].GetComponentInParent<BoxCollider>().enabled);
 
 			LobbyManager.Instance.PopStage(false, false);
 			Abilities().OnResetSlot();
@@ -231,8 +231,9 @@ public class WeaponTests
 			LobbyManager.Instance.PopStage(false, false);
 			WeaponScreen();
 			Assert.Equal(2, WeaponLobby.Instance.weaponWindow.setButtonNode.GetComponentsInChildren<UIEventTrigger>().Length);
-			sets[0].GetComponentInParent<UIEventTrigger>().OnClick();
-			GameRun.Until(() => run.Account.weaponGroup == 0);
+			Assert.Equal(0, run.Account.weaponGroup);
+			sets[1].GetComponentInParent<UIEventTrigger>().OnClick();
+			GameRun.Until(() => run.Account.weaponGroup == 1);
 			Assert.False(thrown());
 		}
 	}
