@@ -24,11 +24,15 @@ public sealed class GameRun : IDisposable
 
 	public static string Scene { get { return SceneManager.GetActiveScene().name; } }
 
-	// Runs frames until done (read under the lock the server stand-in answers in), failing the test
-	// when it is not done within maxSeconds.
+	// Runs frames until done (read under the lock the server stand-in answers in), then, once logged
+	// in, until the game has the answers to its requests (the connecting overlay gone), as a person
+	// waits before the next tap (before the login, the overlay is the title's cover, which the login's
+	// answer closes); fails the test when either is not reached within maxSeconds.
 	public static void Until(Func<bool> done, float maxSeconds = 60f)
 	{
 		Assert.True(UnityPlayer.RunUntil(() => { lock (account) return done(); }, maxSeconds), "not reached within " + maxSeconds + " s");
+		Assert.True(UnityPlayer.RunUntil(() => ConnectServer.Instance == null || PlayerData.Instance == null
+			|| string.IsNullOrEmpty(PlayerData.Instance.session) || !ConnectServer.Instance.IsConnecting, maxSeconds), "still connecting after " + maxSeconds + " s");
 	}
 
 	// Whether an exception has been logged since the call (as Unity's console shows one).
