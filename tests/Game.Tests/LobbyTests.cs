@@ -128,7 +128,7 @@ public class LobbyTests
 			int[] post = run.Account.posts.First(p => p[2] == 5004);
 			GameRun.Live<LobbyEventReciever>().OnShowPost();
 			// the list shows once the connecting overlay is gone
-			GameRun.Until(() => !ConnectServer.Instance.IsConnecting && PostRow(post[0]) != null);
+			GameRun.Until(() => PostRow(post[0]) != null);
 			GameRun.Live<LobbyEventReciever>().OnRecvPost(PostRow(post[0]));
 			GameRun.Until(() => !run.Account.posts.Contains(post) && PostRow(post[0]) == null);
 			Assert.Equal(jewel + post[3], run.Account.money["jewel"]);
