@@ -21,6 +21,8 @@ public class AF_DamageUpAll : ArtifactSkillBase
 
     Vector3 _effectPos;
 
+    HashSet<object> _buffedMonsters = new HashSet<object>();
+
     public override void Init(int level)
     {
         informStringList = new List<string>();
@@ -129,18 +131,21 @@ public class AF_DamageUpAll : ArtifactSkillBase
         var monsters = MonsterManager.Instance.allMonsterList;
         for (int i = 0; i < monsters.Count; i++)
         {
+            _buffedMonsters.Add(monsters[i]);
             monsters[i].hp.AddPhysicalDamagePercent += upPercent;
             monsters[i].hp.AddMagicalDamagePercent += upPercent;
         }
         monsters = MonsterManager.Instance.allBossMonsterList;
         for (int i = 0; i < monsters.Count; i++)
         {
+            _buffedMonsters.Add(monsters[i]);
             monsters[i].hp.AddPhysicalDamagePercent += upPercent;
             monsters[i].hp.AddMagicalDamagePercent += upPercent;
         }
         monsters = MonsterManager.Instance.allEventMonsterList;
         for (int i = 0; i < monsters.Count; i++)
         {
+            _buffedMonsters.Add(monsters[i]);
             monsters[i].hp.AddPhysicalDamagePercent += upPercent;
             monsters[i].hp.AddMagicalDamagePercent += upPercent;
         }
@@ -150,7 +155,7 @@ public class AF_DamageUpAll : ArtifactSkillBase
     }
 
     /// <summary>
-    /// Undoes Fire by subtracting the same amount from the current lists, and the failure effect
+    /// Undoes Fire by subtracting the same amount from the monsters that received it, and the failure effect
     /// marks the end at the cast point.
     /// </summary>
     void Collect()
@@ -162,20 +167,24 @@ public class AF_DamageUpAll : ArtifactSkillBase
         var monsters = MonsterManager.Instance.allMonsterList;
         for (int i = 0; i < monsters.Count; i++)
         {
+            if (!_buffedMonsters.Contains(monsters[i])) continue;
             monsters[i].hp.AddPhysicalDamagePercent -= upPercent;
             monsters[i].hp.AddMagicalDamagePercent -= upPercent;
         }
         monsters = MonsterManager.Instance.allBossMonsterList;
         for (int i = 0; i < monsters.Count; i++)
         {
+            if (!_buffedMonsters.Contains(monsters[i])) continue;
             monsters[i].hp.AddPhysicalDamagePercent -= upPercent;
             monsters[i].hp.AddMagicalDamagePercent -= upPercent;
         }
         monsters = MonsterManager.Instance.allEventMonsterList;
         for (int i = 0; i < monsters.Count; i++)
         {
+            if (!_buffedMonsters.Contains(monsters[i])) continue;
             monsters[i].hp.AddPhysicalDamagePercent -= upPercent;
             monsters[i].hp.AddMagicalDamagePercent -= upPercent;
         }
+        _buffedMonsters.Clear();
     }
 }
