@@ -111,9 +111,9 @@ public class AbyssWindow : MonoBehaviour {
         SelectStageLobby.Instance.SelectStageId.Value = Level+1;
         _UpdateIller(Level + 1);
         SelectStageLobby.Instance.GetStageData(Level + 1);
-        // Rounds to the milestone above the cleared floor: level 1012 gives (13 * 0.2 + 1) floored
+        // Rounds to the milestone above the cleared floor: level 1012 gives (12 * 0.2 + 1) floored
         // to 3, then 15, with data index 14.
-        int levelIdx = (int)Mathf.FloorToInt((_level.Value - 999) * 0.2f + 1) * 5;
+        int levelIdx = (int)Mathf.FloorToInt((_level.Value - 1000) * 0.2f + 1) * 5;
         int dataIdx = levelIdx - 1;
         int count = 0;
         // Past the last stage there is no milestone left, so every first-reward slot is hidden.
@@ -275,6 +275,7 @@ public class AbyssWindow : MonoBehaviour {
         // keeps the newest data.
         ConnectServer.Instance.WaitRecvAbyssRanking(rankingDatas.Count + 1, (AbyssRankData[] list) => {
             Debug.Log("WaitRecvAbyssRanking > " + list.Length);
+            if (list.Length == 0) { return; }
             for(int i = 0; i < list.Length; i++) {
                 if (rankingDatas.ContainsKey(list[i].ranking)) {
                     rankingDatas[list[i].ranking] = list[i];
