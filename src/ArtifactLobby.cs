@@ -921,7 +921,13 @@ public class ArtifactLobby : LobbyStage
 					// UpdateEquipSlot with only an index fills that slot with null.
 					int idx = PlayerData.Instance.magicEquipData.GetIdx(ad);
 					if (idx >= 0) {
-						UpdateEquipSlot(idx);
+						int slotIdx = idx - PlayerData.Instance.magicEquipData.GroupIdx * 8;
+						if (slotIdx >= 0 && slotIdx < 3) {
+							UpdateEquipSlot(slotIdx);
+						}
+						else {
+							PlayerData.Instance.magicEquipData.SetIdx(idx, null);
+						}
 					}
 				}
 				break;
