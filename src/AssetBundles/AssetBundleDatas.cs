@@ -453,13 +453,14 @@ namespace AssetBundles
             {
                 return null;
             }
-            // thema is written as a decimal number: 3 gives "ingame_bg_3" followed by the type.
-            // PlayerData.Instance must be set when this runs.
-            string[] l_tempAssetNameList = new string[]{"play_commons"      + PlayerData.Instance.ab_TextureCompressType,
-                                                        "characicons"       + PlayerData.Instance.ab_TextureCompressType,
-                                                        "sound_play"        + PlayerData.Instance.ab_TextureCompressType,
-                                                        "ingame_bg_etcs"    + PlayerData.Instance.ab_TextureCompressType,
-                                                        "ingame_bg_"        + thema + PlayerData.Instance.ab_TextureCompressType};
+            // thema is written as a decimal number: 3 gives the file name of "ingame_bg_3".
+            // Names are taken from the map, so they match the file names built by SetDictionary.
+            // A thema the map has no background for (stage 0 gives 100000) keeps "ingame_bg_" + thema.
+            string[] l_tempAssetNameList = new string[]{GetAssetBundleName("Play_Commons"),
+                                                        GetAssetBundleName("CharacIcons0"),
+                                                        GetAssetBundleName("soundPlay_click"),
+                                                        GetAssetBundleName("igdrasil"),
+                                                        GetAssetBundleName("BG" + thema + "_0") ?? "ingame_bg_" + thema + PlayerData.Instance.ab_TextureCompressType};
             return l_tempAssetNameList;
         }
     }
