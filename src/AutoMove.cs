@@ -237,6 +237,7 @@ public sealed class AutoMove : D0_SkillBase {
             }
         }
 		if(targetCharac == null) {
+			yield return null;
 			_loopCor = null;
 			yield break;
 		}
@@ -263,6 +264,8 @@ public sealed class AutoMove : D0_SkillBase {
                 }
             }
         }
+		yield return null;
+		_loopCor = null;
     }
 
 	private IEnumerator _AutoOnLoop(Vector2 myPos) {
