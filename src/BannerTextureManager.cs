@@ -19,14 +19,13 @@ public class BannerTextureManager : MonoBehaviour
         {
             www = new WWW("file://" + filePath);
 
-            // Yields until the request finishes. On any error the file is requested again at once
-            // with no limit, so an unreadable cached file keeps this coroutine looping and the
-            // callback never runs.
+            // Yields until the request finishes. On any error the error is logged and the
+            // coroutine ends without calling the callback, as a failed download does.
             yield return www;
             if (www.error != null)
             {
                 print(www.error);
-                continue;
+                yield break;
             }
             break;
         }
