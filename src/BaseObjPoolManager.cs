@@ -346,11 +346,12 @@ public static class BaseObjPoolManager
 		}
 		
 		// Takes from the front, so objects come out in the order they were pushed.
-		ObjBase ret = list[i][0];
-		if(ret == null)
-			return null;
-		
-		list[i].RemoveAt(0);
+		ObjBase ret = null;
+		while(ret == null && list[i].Count > 0)
+		{
+			ret = list[i][0];
+			list[i].RemoveAt(0);
+		}
 		return ret;
 	}
 	
