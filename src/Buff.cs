@@ -35,6 +35,7 @@ public class Buff : ObjBase
     
     public UnityEngine.MeshRenderer[] renderers;
     private bool _isStart = false;
+    private bool _isApplied = false;
     private Character _parentCharac;
     private BuffSprite _bufSprite;
     
@@ -109,7 +110,7 @@ public class Buff : ObjBase
         // tracked and later collected.
         Singleton<BuffCollectManager>.Instance.Insert(this);
         // When the character refuses the buff, only the renderer is attached and no stat change is
-        // applied, so CollectBuff still calls UnSetBuff on effects that were never set.
+        // applied, and CollectBuff skips UnSetBuff for it.
         if (!_parentCharac.AddBuff(this))
         {
             // The buff type decides which id picks the renderer: debufId when there is no buff
@@ -145,7 +146,11 @@ public class Buff : ObjBase
         _parentCharac.RemBuffRenderer(buffType == BuffType.none ? debufId : bufId, this);
         // Must run before buffType, debuffType and bufLevel are cleared below, since it reads all
         // of them to know what to undo.
-        UnSetBuff();
+        if (_isApplied)
+        {
+            UnSetBuff();
+        }
+        _isApplied = false;
 
         // 20180511 버프 재활용 시 영향이 미치지 않도록 초기화 처리
         bufLevel.Value = 0f;
@@ -199,6 +204,7 @@ public class Buff : ObjBase
         {
             return;
         }
+        _isApplied = true;
         switch (debuffType)
         {
             case DebuffType.antiIce:
@@ -369,14 +375,15 @@ public class Buff : ObjBase
                         if (_parentCharac.attack != null)
                         {
                             // The speed is held as attacks per 60 units; bufLevel is added to that
-                            // and the ratio is stored. Example: AttackRate 30 gives 2, bufLevel 1
-                            // gives 3, so 1.5 is added and the same 1.5 is taken back on removal.
+                            // and the ratio minus one is stored. Example: AttackRate 30 gives 2,
+                            // bufLevel 1 gives 3, so 0.5 is added and the same 0.5 is taken back
+                            // on removal.
                             float atkRateOrg = 60f / _parentCharac.attack.AttackRate.Value;
                             float atkRate = atkRateOrg + bufLevel.Value;
                             // UnSetBuff subtracts this stored ratio rather than recomputing it, so
                             // a change in AttackRate while the buff runs does not skew the
                             // removal.
-                            _fAmount.Value = atkRate / atkRateOrg;
+                            _fAmount.Value = atkRate / atkRateOrg - 1f;
                             
                             // For character id 373 the attack rate bonus is never applied or
                             // removed, but its attack rate frame is still refreshed.
@@ -812,8 +819,15 @@ public class Buff : ObjBase
             case DebuffType.airBone:
                 // Airborne timing is converted by monRun before the collect manager uses it, and
                 // the airborne state is started again with the raw frame count.
-                Singleton<BuffCollectManager>.Instance.ResetTimer(this, _parentCharac.monRun.GetResetTimer(timerFrame));
-                _parentCharac.monRun.AirBone(timerFrame);
+                if (_parentCharac.monRun != null)
+                {
+                    Singleton<BuffCollectManager>.Instance.ResetTimer(this, _parentCharac.monRun.GetResetTimer(timerFrame));
+                    _parentCharac.monRun.AirBone(timerFrame);
+                }
+                else
+                {
+                    Singleton<BuffCollectManager>.Instance.ResetTimer(this, timerFrame);
+                }
                 break;
             case DebuffType.dotDamage:
                 Singleton<BuffCollectManager>.Instance.ResetTimer(this, timerFrame);
