@@ -139,6 +139,8 @@ public class BuffCollectManager : Singleton<BuffCollectManager>
 		// null entries are skipped, and the list is cleared even if no buffAction is set.
 		if (_updateBufList.Count > 0)
 		{
+			lock (_updateBufList)
+			{
 			if (DefineManager.IsPvp && Singleton<PvpCharacManager>.Instance.buffAction != null)
 			{
 				for (int i = 0; i < _updateBufList.Count; i++)
@@ -160,6 +162,7 @@ public class BuffCollectManager : Singleton<BuffCollectManager>
 				}
 			}
 			_updateBufList.Clear();
+			}
 		}
 		_updateCount++;
 		// Expiry runs only on even frames; odd frames return early. Every 1024th frame
@@ -412,7 +415,7 @@ public class BuffCollectManager : Singleton<BuffCollectManager>
 	}
 
 	/// <summary>
-	/// The lock covers only the add, while Update reads and clears the list without it.
+	/// The lock covers the add, and Update takes the same lock while it reads and clears the list.
 	/// </summary>
 	public void UpdateBuff(Character charac)
 	{
