@@ -78,7 +78,7 @@ public sealed class BuffSprite : SpriteBase
 						Vector3.zero
 					};
 				}
-				if(uvVector[i] == null) {
+				if(i < count && uvVector[i] == null) {
 					uvVector[i] = new Vector2[] {
 						Vector2.zero,
 						Vector2.zero,
@@ -102,11 +102,11 @@ public sealed class BuffSprite : SpriteBase
 		if(atlas) {
 			// Frames are read as spriteName0, spriteName1 and on; the first missing name stops
 			// filling, leaving later slots as they were.
-			for(i = 0; i < _motionCount; i++) { //全ての画像の数
+			for(i = 0; i < count; i++) { //全ての画像の数
 				//現在の0から始まるspriteの名称と拡張子がついている文字列を結合してspriteにキャストする
 				spriteData = atlas.GetSprite(spriteName + i);
 				if(spriteData == null) {
-					return;
+					break;
 				}
 
 				spriteTopLeft2.x = spriteData.x;
@@ -173,9 +173,9 @@ public sealed class BuffSprite : SpriteBase
 				if(maxXCount == 0) {
 					return;
 				}
-                spriteTopLeft2.x = spriteTopLeft.x + (spriteSize.x) * i; 
+                spriteTopLeft2.x = spriteTopLeft.x + (spriteSize.x) * (i % maxXCount); 
 				// Row index is i / maxXCount; e.g. with maxXCount 4, frame 5 lies in row 1. The x
-				// offset keeps growing with i and does not wrap.
+				// offset wraps to the first column every maxXCount frames.
 				spriteTopLeft2.y = spriteTopLeft.y + (spriteSize.y) * (i / maxXCount);
 				spriteSize2.x = spriteSize.x;
 				spriteSize2.y = spriteSize.y;
@@ -289,7 +289,7 @@ public sealed class BuffSprite : SpriteBase
 					_isUp = false;
 				}
 				_mesh.vertices = verticeVector[pointer];
-				_mesh.uv = uvVector[pointer];
+				_mesh.uv = uvVector[Mathf.Min(pointer, uvVector.Length - 1)];
 				_mesh.RecalculateBounds();
 			}
 		} else { //ループしない場合
@@ -304,12 +304,11 @@ public sealed class BuffSprite : SpriteBase
 						_mesh.uv = uvVector[pointer];
 						_mesh.RecalculateBounds();
 					} else {
-						// With waitCycle > 0, pointer equals _motionCount here, so
-						// verticeVector[_motionCount] is read; that slot exists only if
-						// _motionCount has not been changed since Awake.
+						// With waitCycle > 0, pointer equals _motionCount here; the indices are
+						// held within verticeVector and uvVector.
 						waitCycleCount = waitCycle;
-						_mesh.vertices = verticeVector[pointer];
-						_mesh.uv = uvVector[pointer - 1];
+						_mesh.vertices = verticeVector[Mathf.Min(pointer, verticeVector.Length - 1)];
+						_mesh.uv = uvVector[Mathf.Min(pointer - 1, uvVector.Length - 1)];
 						_mesh.RecalculateBounds();
 					}
 				} else {
@@ -320,7 +319,7 @@ public sealed class BuffSprite : SpriteBase
 				}
 			} else {
 				_mesh.vertices = verticeVector[pointer];
-				_mesh.uv = uvVector[pointer];
+				_mesh.uv = uvVector[Mathf.Min(pointer, uvVector.Length - 1)];
 				_mesh.RecalculateBounds();
 			}
 		}
@@ -361,7 +360,7 @@ public sealed class BuffSprite : SpriteBase
 		UISpriteData spriteData;
 		// Reads frames by the names listed for this buff, into the existing 4-element arrays,
 		// which must already exist from Awake or FinalAwake.
-		while((spriteData = atlas.GetSprite(GameManager.Instance.s_CharParticleNames[bufId][i])) != null) { //全ての画像の数
+		while(i < uvVector.Length && (spriteData = atlas.GetSprite(GameManager.Instance.s_CharParticleNames[bufId][i])) != null) { //全ての画像の数
 			//現在の0から始まるspriteの名称と拡張子がついている文字列を結合してspriteにキャストする
 			spriteTopLeft2.x = spriteData.x;
 			spriteTopLeft2.y = spriteData.y;
