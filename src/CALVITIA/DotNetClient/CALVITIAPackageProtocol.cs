@@ -67,11 +67,11 @@ namespace CALVITIA.DotNetClient
 
 			System.Net.IPAddress otherIP = System.Net.IPAddress.Parse(str_serverIP);
 			var serveripaddr = (UInt32)System.Net.IPAddress.HostToNetworkOrder(BitConverter.ToInt32(otherIP.GetAddressBytes(), 0));
-			var serverport = (UInt16)System.Net.IPAddress.NetworkToHostOrder(str_serverPort);
+			var serverport = unchecked((UInt16)System.Net.IPAddress.NetworkToHostOrder((short)str_serverPort));
 
 			System.Net.IPAddress myIP = System.Net.IPAddress.Parse(str_clientIP);
 			var clientipaddr = (UInt32)System.Net.IPAddress.HostToNetworkOrder(BitConverter.ToInt32(myIP.GetAddressBytes(), 0));
-			var clientport = (UInt16)System.Net.IPAddress.NetworkToHostOrder(str_clientPort);
+			var clientport = unchecked((UInt16)System.Net.IPAddress.NetworkToHostOrder((short)str_clientPort));
 
 
 			_pktHeader.st2ndPH.usSerial = CALVITIAUtil.EncodeEndian(serialNumber++);
