@@ -105,8 +105,8 @@ namespace CALVITIA.DotNetClient
             var srcLen = bytes.Length;
             if (BitConverter.IsLittleEndian)
             {
-                // Array.Copy throws ArgumentException when the UTF-8 form is longer than destLen.
-                Array.Copy(bytes, ret, srcLen);
+                // The UTF-8 form is cut to destLen when it is longer.
+                Array.Copy(bytes, ret, Math.Min(srcLen, destLen));
                 return ret;
             } 
 
@@ -223,6 +223,7 @@ namespace CALVITIA.DotNetClient
                         return;
                     }
                 }
+                return;
             }
 
 			for (int i = 0; i < len; i += 2)
