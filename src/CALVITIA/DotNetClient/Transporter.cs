@@ -72,7 +72,20 @@ namespace CALVITIA.DotNetClient
 		{
 			if (_transportState == CALVITIATransportState.closed) return;
 
-			_socket.EndSend(asyncSend);
+			try
+			{
+				_socket.EndSend(asyncSend);
+			}
+			catch (Exception e)
+			{
+				if (OnSocketClosedEvent != null)
+				{
+					OnSocketClosedEvent(e.Message);
+				}
+
+				if (onDisconnect != null)
+					onDisconnect();
+			}
 		}
 
 		public void LetsReceive()
