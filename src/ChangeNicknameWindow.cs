@@ -112,6 +112,7 @@ public class ChangeNicknameWindow : Singleton<ChangeNicknameWindow>
 				}
 				else
 				{
+					_isComp = false;
 					inputWindowObj.SetActive(false);
 				}
 
