@@ -349,6 +349,15 @@ public class CharacBookLobby : LobbyStage
             Debug.LogError("11 ShowCharacInform, cId= " + characId + "! \n" + e);
         }
 
+        // Without the character object nothing else can be filled in, so the overlay is removed
+        // and the window is not opened.
+        if(charac == null)
+        {
+            isShowingCharacInform = false;
+            ConnectServer.Instance.ShutdownConnecting();
+            yield break;
+        }
+
         // 스킬 정보가 캐릭터에 포함되어 있다면 지우고 다시 기다림.
         bool isHavedSkill = false;
         foreach(D0_SkillBase sb in charac.GetComponents<D0_SkillBase>())
