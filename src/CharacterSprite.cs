@@ -227,8 +227,8 @@ public sealed class CharacterSprite : SpriteBase
 		get { return characName; }
 		set
 		{
-			// The guard checks the current characName, not the incoming value.
-			if(characName.Length < 2)	return;
+			// The guard checks the incoming value, which must hold characters 1 to 3.
+			if(value == null || value.Length < 4)	return;
 
 			// 캐릭터 10001 , 몬스터 1001
 			int idx = ((value[1]-48) * 100) + ((value[2]-48) * 10) + (value[3]-48);
@@ -289,8 +289,8 @@ public sealed class CharacterSprite : SpriteBase
 			
 			while( (_selSprite = getAtlas.GetSprite(s_AnimationNames[1][i]))  != null)
 			{
-				// A frame narrower than 10 px is replaced by the one two steps back.
-				if( _selSprite.width < 10)		_selSprite = getAtlas.GetSprite(s_AnimationNames[1][i-2]);
+				// A frame narrower than 10 px, from the third on, is replaced by the one two steps back.
+				if( i >= 2 && _selSprite.width < 10)		_selSprite = getAtlas.GetSprite(s_AnimationNames[1][i-2]);
 
 				MakeVertexAndUv(j);
 				++j;
@@ -486,7 +486,8 @@ public sealed class CharacterSprite : SpriteBase
                             _pointer = _runIdx - 1;
                             intervalFrame = IDLE_SPEED;
 
-                            _attack.IsCanAttack = true;
+                            if (_attack != null)
+                                _attack.IsCanAttack = true;
                         }
 					}
 					break;
@@ -512,7 +513,8 @@ public sealed class CharacterSprite : SpriteBase
 							_pointer = _runIdx - 1;
 							intervalFrame = IDLE_SPEED;
 
-							_attack.IsCanAttack = true;
+							if (_attack != null)
+								_attack.IsCanAttack = true;
 						}
 					}
 					break;

@@ -332,8 +332,7 @@ public partial class GameStart
 		Resources.RegisterPrefab("Characs/Prefabs/upgradeShop", g => { Unit(g, Character.CharacType.None); g.tag = "Player"; });
 		Resources.RegisterPrefab("Play/UI/Prefabs/shadow", g => BlankArt(g.AddComponent<UICharacterSprite>(), "shadow"));
 		Resources.RegisterPrefab("Play/UI/Prefabs/hpGage", g => BlankArt(g.AddComponent<HpGageSprite>(), "hpGage"));
-		// The unit sprites come with a character's name set (the setter of CharacName only takes a
-		// new one over a set name).
+		// The unit sprites come with a character's name set.
 		foreach (string path in new[] { "Characs/Prefabs/characSprite", "Play/Monsters/Prefabs/monSprite" })
 			Resources.RegisterPrefab(path, g =>
 			{
