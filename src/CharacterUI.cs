@@ -461,7 +461,7 @@ public class CharacterUI : FixedUpdateBase
 		
 		float maxAtkRate = 60.0f / PlayManager.Instance.GetMaxAtkRateFrame(_grade);
 		
-		// Keeps the rate just under the grade cap so it never shows at or above it.
+		// Keeps the rate just under the grade cap.
 		if (atkRate >= maxAtkRate) 
 			atkRate = maxAtkRate - 0.0001f;
 		
@@ -469,6 +469,11 @@ public class CharacterUI : FixedUpdateBase
 		// between them.
 		int integer = (int)(atkRate);
 		int decimalPoint = Mathf.RoundToInt((atkRate - integer) * 100);
+		if (decimalPoint >= 100)
+		{
+			integer++;
+			decimalPoint -= 100;
+		}
 			
 		statsValue[1].UpdateNumber(true, integer);
 		statsValue[2].UpdateNumber(true, decimalPoint);
@@ -489,11 +494,18 @@ public class CharacterUI : FixedUpdateBase
 				bonusValue -= 0.0001f;
 			else
 				bonusValue += 0.0001f;
+			
+			bool isShowBonus = bonusValue > 0.01f || bonusValue < -0.01f;
 				
 			if (bonusValue > 0.01f)
 			{
 				integer = (int)(bonusValue);
 				decimalPoint = Mathf.RoundToInt((bonusValue - integer)* 100);
+				if (decimalPoint >= 100)
+				{
+					integer++;
+					decimalPoint -= 100;
+				}
 				
 				plusMinusLabel[1].SpriteName = s_Plus;
 				leftBracket[1].GetComponent<StringSprite>().SetColor(Color.green, Color.green);
@@ -517,6 +529,11 @@ public class CharacterUI : FixedUpdateBase
 				integer = (int)(bonusValue);
 				// Both parts are negated so the digits show positive after the minus sign.
 				decimalPoint = -Mathf.RoundToInt((bonusValue - integer) * 100);
+				if (decimalPoint >= 100)
+				{
+					integer--;
+					decimalPoint -= 100;
+				}
 				
 				
 				plusMinusLabel[1].SpriteName = s_Minus;
@@ -530,7 +547,7 @@ public class CharacterUI : FixedUpdateBase
 				rightBracket[1].GetComponent<StringSprite>().SetColor(Color.red, Color.red);
 			}
 			
-			levelBonus[1].SetActive(true);
+			levelBonus[1].SetActive(isShowBonus);
 		}
 		else
 		{
