@@ -178,6 +178,7 @@ public class ChatManager : Singleton<ChatManager>
 										if (channelPeopleCount.Count > MAX_CHANNELPEOPLE_COUNT) 
 										{
 											if (pClient != null) {
+												_pomeloStatus = PomeloStatus.gate;
 												pClient.disconnect();
 											}
 
@@ -264,7 +265,7 @@ public class ChatManager : Singleton<ChatManager>
 
 		}
 
-		foreach( string badword in _badWords )
+		foreach( string badword in _badWords ?? new List<string>() )
 		{
 			if( tempStr.Contains( badword ) )
 			{
