@@ -120,10 +120,15 @@ public class ChatWindow : MonoBehaviour
 
 	private int _count = 0;
 
+	private int _mainThreadId;
+	private readonly object _pendingLock = new object();
+	private readonly List<KeyValuePair<int, string>> _pendingChats = new List<KeyValuePair<int, string>>();
+
 	void Awake()
 	{
 		this.chatContent = new List<string>();
 		this.chatTitle = new List<int>();
+		this._mainThreadId = System.Threading.Thread.CurrentThread.ManagedThreadId;
 		// The big window is awakened and then shut, so its setup runs while it stays hidden and
 		// only the small window shows at first.
 		this.bigWindow.Awake();
@@ -193,6 +198,15 @@ public class ChatWindow : MonoBehaviour
 				// The notice is cleared after it is shown so it is shown only once.
 				this._emergencyNoticeStr = null;
 			}
+
+			KeyValuePair<int, string>[] pending;
+			lock(this._pendingLock)
+			{
+				pending = this._pendingChats.ToArray();
+				this._pendingChats.Clear();
+			}
+			foreach(KeyValuePair<int, string> p in pending)
+				this.AddChat(p.Key, p.Value);
 
 			if(this._isUpdated)
 			{
@@ -347,6 +361,14 @@ public class ChatWindow : MonoBehaviour
 	/// </summary>
 	public void AddChat(int titleId, string content)
 	{
+		if(System.Threading.Thread.CurrentThread.ManagedThreadId != this._mainThreadId)
+		{
+			lock(this._pendingLock)
+			{
+				this._pendingChats.Add(new KeyValuePair<int, string>(titleId, content));
+			}
+			return;
+		}
 		this.chatTitle.Add(titleId);
 		this.chatContent.Add(content);
 		if(this.chatTitle.Count > ChatWindow.MAX_CHAT_COUNT)
