@@ -110,6 +110,7 @@ public class ClimbTopWindow : MonoBehaviour
 
 	protected void OnDisable()
 	{
+		_isConnecting = false;
 		for (int i = 0;i < udp2.Length;i++)
 		{
 			udp2[i].RemoveAll(false);
