@@ -84,7 +84,7 @@ public class ColorAnimation_Ignore : MonoBehaviour
             yield return null;
         }
 
-        _mt.color = color[pointer];
+        _mt.color = color[0];
         startColor = _mt.color;
     }
 
