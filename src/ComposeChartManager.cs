@@ -487,7 +487,7 @@ public class ComposeChartManager : MonoBehaviour {
 		_preShowStartIdx = showStartIdx;
 
 		int composeItemCnt = _composeChartItems.Length;
-		if(isUpdateAll) {
+		if(isUpdateAll || interval >= composeItemCnt) {
 			for(int i = 0; i < composeItemCnt; i++) {
 				if(_composeChartList[curShowingGrade].Count <= i + showStartIdx) {
 					// Rows past the end of the list are parked at y 2000 instead of being
