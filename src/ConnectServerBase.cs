@@ -264,8 +264,6 @@ public class ConnectServerBase : MonoBehaviour
                     {
                         Debug.LogError("Req = " + reqData.ToString() + "\nTransmisson Err = " + e);
                         
-                        StartCoroutine(_Error(isLogin, reqData, dataCallback, isHideLoading));
-                        yield break;
                     }
                 }
                 else
@@ -392,7 +390,6 @@ public class ConnectServerBase : MonoBehaviour
                     {
                         Debug.LogError("Req = " + reqData.ToString() + "\nTransmisson Err = " + e);
                         EventManager.Instance.ShowInformToScreenCenter(null, "서버에 연결이 되지 않습니다.", null);
-                        PlayManager.Instance.StartCoroutine(Transmission_Ingame(reqData, dataCallback));
                         yield break;
                     }
 
@@ -407,7 +404,6 @@ public class ConnectServerBase : MonoBehaviour
             default: //비정상응답
                 print("ResultCode = " + resultCode);
                 EventManager.Instance.ShowInformToScreenCenter(null, "서버에 연결이 되지 않습니다.", null);
-                PlayManager.Instance.StartCoroutine(Transmission_Ingame(reqData, dataCallback));
                 yield break;
         }
     }
