@@ -72,7 +72,10 @@ public sealed class ContinueDarksoulBuf_R : D1_BufSkillBase
                 _buffLevel = new MySecurityFloat(upPercent);
                 for (int i = 0; i < _characList.Count; i++)
                 {
-                    _characList[i].DelBuff(_buffPId);
+                    if (_characList[i].DelBuff(_buffPId))
+                    {
+                        Singleton<BuffCollectManager>.Instance.UpdateBuff(_characList[i]);
+                    }
                 }
                 GiveBuffForMe();
                 _preUpPercent = upPercent;
