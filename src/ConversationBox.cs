@@ -178,6 +178,7 @@ public class ConversationBox : UnityEngine.MonoBehaviour
 	{
 		// Example: the default 22 becomes 1.375.
 		illerScale /= 16f;
+		iller2Scale /= 16f;
 
 		if (TaldaNix.TaldaNixManager.IsScene( "Play")) {
 			// Must match the resume in OnPressNextButton and OnSkip.
@@ -224,7 +225,7 @@ public class ConversationBox : UnityEngine.MonoBehaviour
 					illerSprite2.enabled = true;
 					illerSprite2.atlas.spriteMaterial.mainTexture = tex;
 					illerSprite2.MakePixelPerfect();
-					illerSprite2.localSize *= iller2Id >= 0 ? (isLeftLight == false ? (illerScale * 1.05f) : (illerScale * 0.9975f)) : illerScale * 1.05f;
+					illerSprite2.localSize *= iller2Id >= 0 ? (isLeftLight == false ? (iller2Scale * 1.05f) : (iller2Scale * 0.9975f)) : iller2Scale * 1.05f;
 					illerSprite2.color = iller2Id >= 0 ? (isLeftLight == false ? Color.white : Color.gray) : Color.white;
 					illerSprite2.transform.localPosition = new Vector3 (440f, -220f, 0f);
 				}
