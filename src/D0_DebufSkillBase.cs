@@ -7,6 +7,7 @@ public class D0_DebufSkillBase : D0_SkillBase {
 	protected MySecurityFloat _baseDebufLevel;
 	protected MySecurityFloat _finalDebufLevel;
 	protected int anj;
+	private bool _buffReferenced;
 
 	public D0_DebufSkillBase() { //메모리풀은 디폴트 생성자로 할 것.
 	}
@@ -36,11 +37,17 @@ public class D0_DebufSkillBase : D0_SkillBase {
 		base.InitStart();
 		
 		// This reference is given back in Destroyed with the same debuff id.
-		GameManager.Instance.ReferenceBuff(DebuffManager.GetDebuffId(_debuffType));
+		if(GameManager.Instance != null) {
+			GameManager.Instance.ReferenceBuff(DebuffManager.GetDebuffId(_debuffType));
+			_buffReferenced = true;
+		}
 	}
 
 	public override void Destroyed(Component comp , bool isImmediate) {
-		GameManager.Instance.DestroyedBuff(DebuffManager.GetDebuffId(_debuffType));
+		if(_buffReferenced && GameManager.Instance != null) {
+			GameManager.Instance.DestroyedBuff(DebuffManager.GetDebuffId(_debuffType));
+		}
+		_buffReferenced = false;
         base.Destroyed(comp, isImmediate);
 	}
 
