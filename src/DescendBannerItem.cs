@@ -30,7 +30,7 @@ public class DescendBannerItem : MonoBehaviour
         BannerTextureManager.Instance.GetTexture(path,
             delegate(Texture2D tex)
             {
-                if (tex == null)
+                if (tex == null || this == null)
                 {
                     return;
                 }
@@ -65,6 +65,7 @@ public class DescendBannerItem : MonoBehaviour
 		if(dtt.continueHour <= 0 || dtt.stageId >= 100000)
 		{
 			timerLabel.text = string.Empty;
+			yield break;
 		}
 		
 		System.DateTime closeTime = dtt.startTime.AddHours(dtt.continueHour );
