@@ -240,9 +240,8 @@ public class DialogEffectNode : MonoBehaviour
                 callback(null);
                 break;
             case EffectType.RecoverBlack:
-                // RecoverBlack shares the coroutine that also winds down the shake and stops
-                // ShakeCam.
-                StartCoroutine(RecoverShakingAndBlack(float.Parse(opts[0]), callback));
+                // RecoverBlack only restores the dim layer and leaves ShakeCam running.
+                StartCoroutine(RecoverBlack(float.Parse(opts[0]), callback));
                 break;
             case EffectType.ShowSummon:
                 summon.SetActive(true);
