@@ -41,12 +41,16 @@ public sealed class DynamicPathSprite : SpriteBase
 
         if (spriteOrientation == SpriteOrientation.MiddleCenter)
         {
-            // Only the centered pivot builds the arrays, and UpdateTile writes into them, so
-            // another orientation leaves them unset.
+            // Only the centered pivot builds the positions here; another orientation gets an
+            // empty array of four that UpdateTile writes into.
             _verticeVec = new Vector3[] { new Vector3(-spriteSize.x * scale.x * 0.5f + adjustX * scale.x * 0.5f, adjustY  *scale.y * 0.5f) * _pixelPerWorldUnit,
                               new Vector3(0 + adjustX * scale.x * 0.5f, spriteSize.y * scale.y * 0.5f + adjustY * scale.y * 0.5f) * _pixelPerWorldUnit, 
                               new Vector3(spriteSize.x * scale.x  * 0.5f + adjustX * scale.x * 0.5f, adjustY  *scale.y * 0.5f) * _pixelPerWorldUnit, 
                               new Vector3(0 + adjustX * scale.x * 0.5f, -spriteSize.y * scale.y * 0.5f + adjustY * scale.y * 0.5f) * _pixelPerWorldUnit};
+        }
+        else
+        {
+            _verticeVec = new Vector3[4];
         }
 
         _mesh.vertices = _verticeVec;
