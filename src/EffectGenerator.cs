@@ -727,7 +727,7 @@ public class EffectGenerator : MonoBehaviour {
                     outFlag = true;
                     break;
                 }
-                tempVec += Vector3.right * (spriteSize.x);
+                tempVec += Vector3.right * splitUnit;
             }
             if (outFlag)
             {
