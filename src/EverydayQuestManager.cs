@@ -124,7 +124,7 @@ public class EverydayQuestManager : MonoBehaviour
 					ed.rewardCount = 1;
 				}
 			}
-			else
+			else if(ed.index < missionRewardType.Length && ed.index < missionRewardCount.Length)
 			{
 				ed.rewardType = missionRewardType[ed.index];
 				ed.rewardCount = missionRewardCount[ed.index];
