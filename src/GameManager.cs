@@ -441,7 +441,7 @@ public class GameManager : MonoBehaviour
             foreach (var camera in cams)
             {
                 CamViewportRect camR = camera.GetComponent<CamViewportRect>();
-                if (camR == null) break;
+                if (camR == null) continue;
 
                 // Each camera's rect is remapped from its design rect in CamViewportRect, not from
                 // its current rect. Repeated calls therefore do not shrink the view again.
@@ -472,7 +472,7 @@ public class GameManager : MonoBehaviour
             foreach(var camera in cams)
             {
                 CamViewportRect camR = camera.GetComponent<CamViewportRect>();
-                if (camR == null) break;
+                if (camR == null) continue;
 
                 camera.rect = new Rect(camR.viewportRect.x, (_screenHeight * rate / _screenHeight) + (camR.viewportRect.y * (1 - 2 * rate)),
                     camR.viewportRect.width,  (camR.viewportRect.height * (1 - 2 * rate)));
@@ -958,6 +958,7 @@ public class GameManager : MonoBehaviour
             while (_monRefCount[i] > 0)
                 ReduceMonAtlasRefCount(i);
         }
+        _curStageMonAtlasIdx = -1;
 	}
 
     public string GetMonsterName(int monId)
