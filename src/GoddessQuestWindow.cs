@@ -77,6 +77,7 @@ public class GoddessQuestWindow : SystemBackBase
 		{
 			// Grows the pool when a level needs more materials than exist.
 			MakeRewardItem(length-_curShowMatCount);
+			_curShowMatCount = length;
 		}
 
 		bool cantMake = false;
