@@ -306,6 +306,13 @@ public class GuerrillaShopManager : MonoBehaviour
                     return;
                 }
 
+                if (errorCode != 0)
+                {
+                    if (Localization.Exists("@BlackMarketErrorMessage" + errorCode))
+                        LobbyManager.Instance.PopupMessage(Localization.Get("@BlackMarketErrorMessage" + errorCode), (int)POPUP_PNL_TYPE.ALARM);
+                    return;
+                }
+
                 itemDatas.Clear();
 
                 currentShopResetCount = instance.GetTransData<int>(json, "resetCount");
