@@ -43,6 +43,7 @@ public class GuerrillaShopWindow : MonoBehaviour
 
         if( sm.IsRefreshable )
         {
+            refreshBtnNode.SetActive( true );
             refreshCost.text = GuerrillaShopManager.GetManager().RefreshCost.ToString();
             // Puts the currency icon 10 units left of the cost label's width and 5 up, so it
             // follows the label length.
