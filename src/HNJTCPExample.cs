@@ -134,7 +134,7 @@ public class HNJTCPExample : MonoBehaviour
     
     public void onRecvChat(byte[] bytesChat)
     {
-		ASCIIEncoding encoder = new ASCIIEncoding();
+		Encoding encoder = Encoding.UTF8;
 		var resmsg = CALVITIAEndianChanger.ByteTo_Res_Chat(bytesChat, 56);
 		var msg = encoder.GetString(resmsg.szMsg);
 		UnityEngine.Debug.Log("Recv Msg = " + msg);
