@@ -397,14 +397,12 @@ public sealed class Hp : FixedUpdateBase
 			}
 			//데미지 넘버 표시용 함수
 			var numb = BaseObjPoolManager.Pop(s_CriticalNumber);
-			if (numb == null)
+			if (numb != null)
 			{
-				// If the pool has no critical number left, the method returns before HP is
-				// reduced, so this hit deals no damage at all.
-				return;
+				// If the pool has no critical number left, only the popup is skipped.
+				numb.pos = (Vector3)_character.myPos + new Vector3(0f, _character.height, 0f);
+				numb.GetComp<NumberSprite>(s_NumberSprite).UpdateNumber(false, (int)amount);
 			}
-			numb.pos = (Vector3)_character.myPos + new Vector3(0f, _character.height, 0f);
-			numb.GetComp<NumberSprite>(s_NumberSprite).UpdateNumber(false, (int)amount);
 		}
 		else
 		{
@@ -748,10 +746,10 @@ public sealed class Hp : FixedUpdateBase
 			_character.UpdateStatus(true, Character.StatusType.poison);
 		}
 		
-		if (giveDeskCharac != null)
+		if (giveDeskCharac != null && !_poisonDeskCharacs.ContainsKey(bufId))
 		{
-			// Dictionary.Add throws if the same bufId is registered twice with a source; the
-			// duplicate check below only covers the amount list.
+			// A source is registered only once per bufId; the duplicate check below covers the
+			// amount list.
 			_poisonDeskCharacs.Add(bufId, giveDeskCharac);
 			_poisonDeskCharacList.Add(giveDeskCharac);
 		}
