@@ -160,8 +160,10 @@ public sealed class HpGageSprite : MonoBehaviour
 		
 		_mesh = new Mesh();
 		_mesh.name = "Quad";
-		// A MeshFilter is added here without checking for one already on the object.
-		MeshFilter filter = gameObject.AddComponent<MeshFilter>();
+		// An existing MeshFilter is reused; one is added only if the object has none.
+		MeshFilter filter = GetComponent<MeshFilter>();
+		if( filter == null )
+			filter = gameObject.AddComponent<MeshFilter>();
 		
 		_renderer.shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.Off;
 		_renderer.receiveShadows = false;
