@@ -25,6 +25,12 @@ public sealed class IcreasePowerByRunspeed : D0_SkillBase
     {
         if (_charac != null && _charac.run != null)
             _charac.run.runSpeedAction -= UpdatedRunSpeed;
+        if (_attack != null && _upAmount != null)
+        {
+            _attack.OriAttackPower.Value -= _upAmount.Value;
+            _upAmount.Value = 0f;
+            _attack.UpdateData(false);
+        }
         base.Destroyed(comp, isImmediate);
     }
 
