@@ -15,7 +15,7 @@ public sealed class IncreaseCriPower : D0_SkillBase
             _upAmount = new MySecurityFloat(0f);
 		base.InitStart();
         // Skipped while loading. Destroyed still subtracts the amount.
-        if (_charac != null && !GameManager.Instance.isLoadingIngame)
+        if (_charac != null && _charac.attack != null && !GameManager.Instance.isLoadingIngame)
         {   
             if (_charac.attack.CriVal == null)
                 _charac.attack.CriVal = new MySecurityFloat(_upAmount.Value);
