@@ -54,10 +54,10 @@ public class LoadScene : MonoBehaviour
 
             GameManager.Instance.ClearAllTextures(true);
 
-            // Localization0 is not reloaded here, so after the clear only tables 2 to 4 are
-            // present in play.
+            // After the clear, Localization0 and tables 2 to 4 are reloaded for play.
             Localization.dictionary.Clear();
-            // Localization0는 로드할 필요없음 이미 로드해서 있음
+            // Localization0는 Resources에서 다시 로드함
+            Localization.LoadCSV(Resources.Load("Localize/Localization0") as TextAsset, false);
             yield return LoadLocalization(2);
             yield return LoadLocalization(3);
             yield return LoadLocalization(4);
