@@ -93,7 +93,7 @@ public class LobbyCharacSprite : SpriteBase
 			outlineWidth -= weight;
 		}
 		
-		var paddedOutlineSize = _selSprite.paddingTop + _selSprite.borderBottom + _selSprite.height;
+		var paddedOutlineSize = _selSprite.paddingTop + _selSprite.paddingBottom + _selSprite.height;
 		var paddedOutlinePosition = (paddedOutlineSize * 0.5f) - _selSprite.paddingTop;
 		
 		if (paddedOutlinePosition > limitRect.y)
@@ -240,9 +240,9 @@ public class LobbyCharacSprite : SpriteBase
 		{
 			if( !_isAwaked ) Awake();
 
-			// Checks the stored name, not the new value; the id below reads characters 1 to 3 of
+			// Checks the new value; the id below reads characters 1 to 3 of
 			// value, so the value must be at least four characters long.
-			if( characName.Length < 2 )
+			if( value.Length < 4 )
 				return;
 
 

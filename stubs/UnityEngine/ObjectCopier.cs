@@ -226,7 +226,8 @@ namespace UnityEngine
 				catch (Exception) { return null; }
 			}
 			if (ft == typeof(string)) return "";
-			if (ft.IsArray && ft.GetArrayRank() == 1) return Array.CreateInstance(ft.GetElementType(), 0);
+			// an array of arrays Unity does not serialize: it stays null
+			if (ft.IsArray && ft.GetArrayRank() == 1 && !ft.GetElementType().IsArray) return Array.CreateInstance(ft.GetElementType(), 0);
 			// a list of a type Unity does not serialize (a plain class of the scripts) stays null
 			if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
 				return SerializedElement(ft.GetGenericArguments()[0]) ? Activator.CreateInstance(ft) : null;
