@@ -292,16 +292,16 @@ public class LobbyManager : MonoBehaviour {
                 return;
 
             _isPauseConfirm = true;
+            bool isDone = false;
             bool isSuccess = manager.RunDialogs(dialogId, () => {
+                isDone = true;
                 _isPauseConfirm = false;
                 PlayerPrefs.SetInt(dialogId, 1);
             });
 
-            // The pause is set again after RunDialogs returns true, because its callback may
-            // already have run and cleared it.
-            if (isSuccess) {
-                _isPauseConfirm = true;
-            }
+            // The pause is held after RunDialogs only if a dialog started and its callback has
+            // not run yet; otherwise it is released.
+            _isPauseConfirm = isSuccess && !isDone;
         }
     }
 
