@@ -64,6 +64,9 @@ sealed public class Mon_ContinueDeBuff_S : D0_DebufSkillBase
 
         // Start has already run, so the debuff must be given here or it would never be applied.
         if (this._isStarted) {
+            if (this._isSet) {
+                _charac.DelBuff (_buffPId);
+            }
             _buffPId = PlayManager.Instance.bufPIdPointer++;
             Singleton<BuffCollectManager>.Instance.GiveDeBuff(_charac, _charac, _debuffType, 99999999, FinalDebufLevel, _skillId, _buffPId);
         }
