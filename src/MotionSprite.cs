@@ -256,7 +256,7 @@ public sealed class MotionSprite : SpriteBase {
 				}
 				else {
 					++this.pointer;
-					if ( this.pointer >= this._motionCount ) {
+					if ( this.pointer >= this.uvVector.Length ) {
 						this.pointer -= 2;
 						this._isUp = false;
 					}
@@ -268,9 +268,9 @@ public sealed class MotionSprite : SpriteBase {
 			}
 			else {
 				++this.pointer;
-				if ( this.pointer >= this._motionCount ) {
+				if ( this.pointer >= this.uvVector.Length ) {
 					if ( this.waitCycle > 0 ) {
-						if ( this.pointer != this._motionCount ) {
+						if ( this.pointer >= this.verticeVector.Length ) {
 							this.pointer = 0;
 							this._mesh.vertices = this.verticeVector[ this.pointer ];
 							this._mesh.uv = this.uvVector[ this.pointer ];
