@@ -97,9 +97,8 @@ public class MyAES
                 {
                     using (StreamReader srDecypt = new StreamReader(csDecrypt))
                     {
-                        // Only the first line is returned, so plaintext containing a newline is
-                        // cut there. An empty plaintext gives null from ReadLine.
-                        plaintext = srDecypt.ReadLine();
+                        // The whole decrypted text is returned, including any line breaks.
+                        plaintext = srDecypt.ReadToEnd();
                     }
                 }
             }
