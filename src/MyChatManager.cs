@@ -80,7 +80,8 @@ public class MyChatManager : Singleton<ChatManager>
             return;
 
 
-        chatWindow = null;
+        if (chatWindow == null)
+            chatWindow = (MyChatWindow)FindObjectOfType(typeof(MyChatWindow));
 
         // 채널을 performSetName에서 아직 세팅하지 않았다면 ch.??으로 표시되도록 한다.
         chatWindow.bigWindow.channelLabel.text = "Ch.??";
