@@ -313,13 +313,20 @@ public sealed class MyDynamicStringSprite : SpriteBase
             _texWidth = dynamicFont.material.mainTexture.width;
             _texHeight = dynamicFont.material.mainTexture.height;
             #region set mesh
-            for (int i = 0; i < len; i++)
+            for (int i = 0; i < str.Length; i++)
             {
                 char ch = str[i];
                 // Once the pen passes maxWidth, a '\n' goes in before this character and the loop
-                // revisits it; len is not raised, so the final character can be left out.
+                // revisits it; the loop follows the current string length.
                 if (x >= maxWidth && ch != '\n')
                 {
+                    for (int j = 0; j < colorChangeIndex.Count; j++)
+                    {
+                        if (colorChangeIndex[j] >= i)
+                        {
+                            colorChangeIndex[j]++;
+                        }
+                    }
                     str.Insert(i--, '\n');
                 }
                 else if (ch == '\n')
@@ -600,7 +607,6 @@ public sealed class MyDynamicStringSprite : SpriteBase
                 _mesh.uv = uv;
             }
             _mesh.colors32 = newColorArray;
-            _mesh.Optimize();
             _mesh.RecalculateNormals();
             _mesh.RecalculateBounds();
 
