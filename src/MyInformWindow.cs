@@ -236,9 +236,8 @@ public class MyInformWindow : SystemBackBase
 
     private string GetBigStageName(int stageId)
     {
-        // The key is mapped again, but since it is already a big-stage id, this relies on
-        // GetIngameStageType of that id.
-        int bigStageId = this.GetBigStageId(stageId);
+        // The key is already a big-stage id, so it is used as is.
+        int bigStageId = stageId;
         if (Localization.Exists("@BigStageName" + bigStageId))
             return Localization.Get("@BigStageName" + bigStageId);
         // Shown when no localization entry exists for the big stage.
