@@ -35,7 +35,7 @@ public class MyRan{
 	public int Ran(int min, int max)
 	{
 		int a = max - min;
-		if( a == 0){ return 0;}
+		if( a == 0){ return min;}
 		ulong c = WELLRNG512();
 		return min + System.Math.Abs((int)c) % a;
 	}
