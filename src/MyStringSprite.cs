@@ -174,9 +174,10 @@ public sealed class MyStringSprite : SpriteBase
 				{
 					// Removes the width of a trailing space from the line width so centred and
 					// right-aligned lines ignore it.
-					if (i > 0 && IsSpace(str[i - 1]))
+					BMGlyph lastGlyph = i > 0 && IsSpace(str[i - 1]) ? uiFont.bmFont.GetGlyph(str[i - 1]) : null;
+					if (lastGlyph != null)
 					{
-						x -= spaceWidth + uiFont.bmFont.GetGlyph(str[i - 1]).advance;
+						x -= spaceWidth + lastGlyph.advance;
 					}
 
 					int stop = vertexCount;
@@ -213,11 +214,11 @@ public sealed class MyStringSprite : SpriteBase
 					x = 0;
 
 					// Colour runs are indexed by character, but vertex slots are only spent on
-					// drawn glyphs. Each break shifts every later run start back by one to keep
+					// drawn glyphs. Each '\n' shifts every later run start back by one to keep
 					// runs aligned with the packed vertices.
 					for (int k = 0; k < indexWordFrom.Count; ++k)
 					{
-						if (indexWordFrom[k] >= i)
+						if (ch == '\n' && indexWordFrom[k] > vertexCount / 4)
 						{
 							for (int l = k; l < indexWordFrom.Count; ++l) { indexWordFrom[l]--; }
 							break;
@@ -439,7 +440,6 @@ public sealed class MyStringSprite : SpriteBase
 			}
 
 			_mesh.colors32 = colorArray;
-			_mesh.Optimize();
 			_mesh.RecalculateNormals();
 			_mesh.RecalculateBounds();
 
