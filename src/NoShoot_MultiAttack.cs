@@ -77,6 +77,7 @@ public sealed class NoShoot_MultiAttack : D2_SkillAttack_R
 
         // Squared range, so distance checks can skip the square root; range 3 gives 9.
         _rangePow = range * range;
+        _range = range;
         // Stores extra targets beyond the main one; maxMultiCount 4 gives 3, and the info text
         // adds 1 back.
         _maxCount = maxMultiCount - 1;
