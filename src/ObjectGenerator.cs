@@ -129,6 +129,7 @@ public class ObjectGenerator : MonoBehaviour
 			size.x = texture.width - startPoint.x;
 			size.y = texture.height - startPoint.y;
 		}
+		endPoint = startPoint + size;
 
 		// combineObject Setting
 
@@ -607,7 +608,7 @@ public class ObjectGenerator : MonoBehaviour
 						break;
 					}
 
-					currentPoint += Vector2.right * spriteSize.x;
+					currentPoint += Vector2.right * splitUnit;
 				}	
 				if (Break) {
 					Break = false;
