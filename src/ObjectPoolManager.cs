@@ -148,6 +148,7 @@ public static class ObjectPoolManager
 		int key = -1;
 		if (_storage.TryGetValue(objectName, out key))
 		{
+			EnsureListSlot(key);
 			list[key].Add( go );
 		}
 		else
@@ -178,7 +179,7 @@ public static class ObjectPoolManager
 	public static GameObject PopList( string objectName, Vector3 pos)
 	{
 		int key = -1;
-		if (!_storage.TryGetValue(objectName, out key))
+		if (!_storage.TryGetValue(objectName, out key) || key >= list.Length)
 		{
 			return null;
 		}
@@ -200,7 +201,7 @@ public static class ObjectPoolManager
 	public static GameObject NoActivePopList( string objectName)
 	{
 		int key = -1;
-		if (!_storage.TryGetValue(objectName, out key))
+		if (!_storage.TryGetValue(objectName, out key) || key >= list.Length)
 		{
 			return null;
 		}
@@ -219,12 +220,25 @@ public static class ObjectPoolManager
 	{
 		int length = 0;
 		int key = -1;
-		if (!_storage.TryGetValue(objectName, out key))
+		if (!_storage.TryGetValue(objectName, out key) || key >= list.Length)
 		{
 			return 0;
 		}
 		length = list[key].Count;
 		return length;
+	}
+
+	private static void EnsureListSlot(int index)
+	{
+		while (index >= list.Length)
+		{
+			List<GameObject>[] temp = list;
+			list = new List<GameObject>[temp.Length + 10];
+			for (int a = 0; a < temp.Length; a++)
+				list[a] = temp[a];
+			for (int a = temp.Length; a < list.Length; a++)
+				list[a] = new List<GameObject>();
+		}
 	}
 
 	/// <summary>
