@@ -199,8 +199,9 @@ public class DialogManager : MonoBehaviour
 			{
 				if(this.finCallback != null)
 				{
-					this.finCallback();
+					System.Action callback = this.finCallback;
 					this.finCallback = null;
+					callback();
 				}
 				
 				return false;
@@ -437,13 +438,13 @@ public class DialogManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Clears the callback after calling it so it runs only once. Marks the dialog as seen in
+	/// Clears the callback before calling it so it runs only once. Marks the dialog as seen in
 	/// PlayerPrefs, using the dialog id as the key.
 	/// </summary>
 	void Finished(GameObject go)
 	{
-		if(finCallback != null)
-			finCallback();
+		System.Action callback = finCallback;
+		string finishedId = this.dialogId;
 
 		if(conversationBox != null)
 		{
@@ -458,7 +459,10 @@ public class DialogManager : MonoBehaviour
 		effectNode = null;
 		finCallback = null;
 		
-		PlayerPrefs.SetInt(this.dialogId, 1);
+		PlayerPrefs.SetInt(finishedId, 1);
+
+		if(callback != null)
+			callback();
 	}
 	
 	void Conversation(BaseData data)
@@ -469,8 +473,9 @@ public class DialogManager : MonoBehaviour
 		{
 			if (finCallback != null)
 			{
-				finCallback();
+				System.Action callback = finCallback;
 				finCallback = null;
+				callback();
 			}
 				
 			return ;
