@@ -82,6 +82,11 @@ public class OpenedStageWindow : SystemBackBase
 		
 		gameObject.SetActive( false );
 
-		if( _lobbyPopupCallback != null ) _lobbyPopupCallback();
+		if( _lobbyPopupCallback != null )
+		{
+			System.Action callback = _lobbyPopupCallback;
+			_lobbyPopupCallback = null;
+			callback();
+		}
 	}
 }
