@@ -29,18 +29,21 @@ public sealed class Ornament : MonoBehaviour
 
 		// Spawned 1000 units up, presumably out of view, until SetBuffPos moves it to the buff
 		// position.
+		if(_ornamentObj != null)
+			DestroyImmediate(_ornamentObj);
 		_ornamentObj = GameManager.Instance.LoadPrefab("Play/Particles/SkillParticles/Prefabs/Ornaments/" + _ornamentName, charac.myShape, Vector3.up * 1000, Vector3.one);
 
 		int buffSortingOrder = BuffManager.SetBuffPos(_ornamentObj.transform, _buffPosType, charac);
-		// Every MeshRenderer under the character, not only the ornament's, gets the buff sorting
-		// order and joins the animation's renderer list.
-		foreach(var v in charac.GetComponentsInChildren<MeshRenderer>(true))
+		// Every MeshRenderer under the ornament gets the buff sorting order and joins the
+		// animation's renderer list.
+		foreach(var v in _ornamentObj.GetComponentsInChildren<MeshRenderer>(true))
 		{
 			v.sortingOrder = buffSortingOrder;
 			charac.myAnimation.AddChildRenderer(v);
 		}
 
 		// Clearing _isStarted before save lets Start or Set load the ornament again afterwards.
+		SaveAndLoad.Instance.preSaveAction -= PreSave;
 		SaveAndLoad.Instance.preSaveAction += PreSave;
 	}
 
