@@ -65,7 +65,7 @@ namespace PartyEvent
                 var informEndTime = new List<DateTime>();
                 // Periods that have already ended are dropped. Current and future ones keep their
                 // file order, which _ShowEventPrefab steps through.
-                for (int i = 5; i < objTokens.Length; i += 3)
+                for (int i = 5; i + 2 < objTokens.Length; i += 3)
                 {
                     string inform = objTokens[i];
                     var startTime = System.Convert.ToDateTime(objTokens[i + 1]);
