@@ -30,7 +30,9 @@ public partial class PlayManager : ManagerBase {
             else {
                 Time.timeScale = _curTimeScale;
             }
-			pauseTimeVal = 1f / Time.timeScale;
+			if(Time.timeScale > 0f) {
+				pauseTimeVal = 1f / Time.timeScale;
+			}
 		}
 	}
 
