@@ -449,10 +449,17 @@ public partial class PlayManager : ManagerBase
         float ty = (_rightSubCos * targetPos.x + _rightSubSin * targetPos.y) * _intervalXRotate;
         targetPos.x = tx;
         targetPos.y = ty;
-        targetPos -= Vector2.up * _mapIntervalY;
-        if (location == Location.pvp_normal)
+        switch (location)
         {
-            targetPos += PvpPlayManager.intervalMapPos;
+        case Location.normal:
+            targetPos += Vector2.up * _mapIntervalY;
+            break;
+        case Location.pvp_normal:
+            targetPos += Vector2.up * _mapIntervalY + PvpPlayManager.intervalMapPos;
+            break;
+        default:
+            targetPos -= Vector2.right * intervalBgDis * locationIdx;
+            break;
         }
 
         // A zero start makes the stay-in-place shortcut apply only when the picked spot is within
