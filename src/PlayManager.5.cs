@@ -17,7 +17,7 @@ public partial class PlayManager : ManagerBase
         switch (skillConditionType)
         {
             case SkillConditionType.upperCriPercent:
-                informStrSB.Append(string.Format("크리티컬 확률이 {0}% 이상일 경우 ", "{", valP.Value++, "}"));
+                informStrSB.Append(string.Format("크리티컬 확률이 {0}{1}{2}% 이상일 경우 ", "{", valP.Value++, "}"));
                 paramObjs.Add(val);
                 paramTypes.Add(Srlz_SkillInform.ParamType.none);
                 break;
@@ -350,30 +350,30 @@ public partial class PlayManager : ManagerBase
                 }
                 break;
             case AtkWayType.percent:
-                // A percent within 0.1 of 100 uses the "0" templates, which take no placeholder
-                // argument.
+                // A percent within 0.1 of 100 uses the "0" templates, which show no placeholder.
+                // The index is still taken so it stays matched to the recorded value.
                 if (percent > 99.9f && percent < 100.1f)
                 {
                     switch (damageType)
                     {
                         case DamageType.dotMagical:
-                            informStrSB.Append(string.Format(Localization.Get("@PercentDamageType_dotMagical0")));
+                            informStrSB.Append(string.Format(Localization.Get("@PercentDamageType_dotMagical0"), "{", valP.Value++, "}"));
                             paramObjs.Add(percent);
                             paramTypes.Add(Srlz_SkillInform.ParamType.percentMagicAtk);
                             break;
                         case DamageType.ignorePhysical:
-                            informStrSB.Append(string.Format(Localization.Get("@PercentDamageType_ignorePhysical0")));
+                            informStrSB.Append(string.Format(Localization.Get("@PercentDamageType_ignorePhysical0"), "{", valP.Value++, "}"));
                             paramObjs.Add(percent);
                             paramTypes.Add(Srlz_SkillInform.ParamType.percentPhysicAtk);
                             break;
                         case DamageType.magical:
                         case DamageType.ignoreMagical:
-                            informStrSB.Append(string.Format(Localization.Get("@PercentDamageType_magical0")));
+                            informStrSB.Append(string.Format(Localization.Get("@PercentDamageType_magical0"), "{", valP.Value++, "}"));
                             paramObjs.Add(percent);
                             paramTypes.Add(Srlz_SkillInform.ParamType.percentMagicAtk);
                             break;
                         case DamageType.physical:
-                            informStrSB.Append(string.Format(Localization.Get("@PercentDamageType_physical0")));
+                            informStrSB.Append(string.Format(Localization.Get("@PercentDamageType_physical0"), "{", valP.Value++, "}"));
                             paramObjs.Add(percent);
                             paramTypes.Add(Srlz_SkillInform.ParamType.percentPhysicAtk);
                             break;
