@@ -732,7 +732,7 @@ public partial class PlayManager : ManagerBase
                 GameOver(_isClear);  // 로딩했는데 로딩하는 몇초 사이에 게임오버된 상태
             }
 
-            else if (_startCharacPopCount < StageManager.Instance.startGenCharacs.Length)     // 아직 로딩을 다 했다하기엔 타이밍이 아직 아닐 때
+            else if (StageManager.Instance.startGenCharacs != null && _startCharacPopCount < StageManager.Instance.startGenCharacs.Length)     // 아직 로딩을 다 했다하기엔 타이밍이 아직 아닐 때
             {
                 StartCoroutine(_StartPopCharac(_startCharacPopCount)); // 해당 인덱스부터 시작하여 로딩한 것처럼 코루틴으로 생성시키기(미리깔기팝)
             }
