@@ -96,7 +96,7 @@ public partial class PlayManager : ManagerBase
 				tempPos.y = tempPos.y <= y_Up ? 0f : y_Down;
 			}
 		}
-		MainCam.transform.position = tempPos;
+		MainCam.transform.position = new Vector3(tempPos.x, tempPos.y, MainCam.transform.position.z);
 	}
 
 	/// <summary>
@@ -381,7 +381,10 @@ public partial class PlayManager : ManagerBase
 				}
 				break;
 			case Location.storyZone:
-				_preNormalCamPos = MainCam.transform.position;
+				if (_location == Location.normal)
+				{
+					_preNormalCamPos = MainCam.transform.position;
+				}
 				_location = Location.storyZone;
 				MainCam.transform.position = _preStoryCamPos;
 				if (MainCam.orthographicSize > _storyMaxSize)
