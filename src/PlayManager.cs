@@ -650,6 +650,7 @@ public partial class PlayManager : ManagerBase
             ob.go.SetActive(true);
             charac.myPos = targetPos;
             EmptySingleton<p_TfManager>.Instance.Pos(ob.tf, targetPos);
+            PushUsingPos(charac.run.MyLocation, targetPos, 1);
             charac.myAnimation.SortingOrder = Mathf.RoundToInt(-targetPos.y * 10f);
             // In PvP every placement is sent to the other side with the character's grid index.
             if (DefineManager.IsPvp)
