@@ -430,7 +430,7 @@ public class PlayerData : MonoBehaviour
         }
 
         // 진화 알림 팝업 추가
-        int preLv = 0;
+        int preLv = CharacBookLobby.GetEvolveLevel(preExp);
         if (isNotice)
         {
             bool find = false;
@@ -462,7 +462,7 @@ public class PlayerData : MonoBehaviour
             if (find == false)
             {
                 // A new notice is queued only while the lobby is missing or not waiting on a
-                // confirm; otherwise no popup is added and preLv stays 0.
+                // confirm; otherwise no popup is added and preLv keeps the level of the previous exp.
                 if (LobbyManager.Instance == null || !LobbyManager.Instance.PauseConfirm)
                 {
                     Instance.lobbyPopupDataList.Add(new LobbyPopupData(LobbyPopupType.charac, new object[] { characId, preExp, curExp, isNew }));
@@ -487,7 +487,7 @@ public class PlayerData : MonoBehaviour
             {
                 int curLv = CharacBookLobby.GetEvolveLevel(curExp);
                 // Achievement index is level plus 4, so reaching level 2 reports index 6; only a
-                // rise above the level seen in the popup counts.
+                // rise above the level before this update counts.
                 if (curLv > preLv && curLv > 1)
                 {
                     UpdateAchieveData(AchieveCategory.success, curLv + 4, 1);
