@@ -87,7 +87,9 @@ public class Predownloader : MonoBehaviour
 			req.Method = "HEAD";
 			WebResponse response = req.GetResponse();
             yield return response;
-            availSize += int.Parse(response.Headers.Get("Content-Length"));
+            string contentLength = response.Headers.Get("Content-Length");
+            response.Close();
+            availSize += int.Parse(contentLength);
 		}
 
 		callback(availBundleNames.Count, maxCount, availSize, isNeedDownload);
