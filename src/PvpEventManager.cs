@@ -135,8 +135,8 @@ public class PvpEventManager : Singleton<PvpEventManager> {
 
 		Vector3 monPos = (Vector3)PlayManager.Instance.GetRandomPos(ranPosRan, Location.pvp_normal);
 		monster.pos = monPos + Vector3.forward * monPos.y;
-		Vector3 monPos3 = monCharacter.myPos;
-		monPos3.z = monCharacter.myPos.y;
+		Vector3 monPos3 = monPos;
+		monPos3.z = monPos.y;
 		monCharacter.myPos = monPos3;
 		monster.SetActive(true);
 
