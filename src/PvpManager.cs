@@ -82,6 +82,7 @@ public class PvpManager : Singleton<PvpManager>
 	{
 		// Both loops stop once the component is disabled. They are started in Start only, so
 		// re-enabling the component does not restart them.
+		_lastRecvTime = Time.unscaledTime;
 		while (isEnable)
 		{
 			// Waits here while nothing has arrived. After 3 seconds of unscaled time without a
