@@ -225,7 +225,7 @@ public class PvpMonsterManager : Singleton<PvpMonsterManager>
 
         if (!dupl)
         {
-            _sendInforms[monIdx * 5 + 2].Add(new int[] { debufType, bufId, bufLevel, totDistanceRun, durationFrame, rest });
+            _sendInforms[monIdx * 5 + 2].Add(new int[] { debufType, bufId, bufLevel, totDistanceRun, durationFrame > 999 ? 0 : durationFrame, rest });
 
             if (!_needSendIdxs.Contains(monIdx))
                 _needSendIdxs.Add(monIdx);
