@@ -62,8 +62,6 @@ public class PvpMonsterRun : MonoBehaviour
     public void RecvedDebuff(int sentTime, float totDisRun, DebuffType debufType, 
                           int durationTime, float bufLv)
     {
-        CalculateCurPos(sentTime, totDisRun);
-        
         switch(debufType)
         {
             case DebuffType.airBone:
@@ -88,8 +86,10 @@ public class PvpMonsterRun : MonoBehaviour
                 }
                 break;
             default:
-                return;
+                break;
         }
+        
+        CalculateCurPos(sentTime, totDisRun);
     }
     
     
