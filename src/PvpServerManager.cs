@@ -190,6 +190,8 @@ public class PvpServerManager : Singleton<PvpServerManager>
 		
 		if(users.Count > 2)
 		{
+			// Leaving a full room is not a drop, so onDisconnect must ignore it.
+			_pomeloStatus = PomeloStatus.gate;
 			if(pc != null)
 				pc.disconnect();
 			
@@ -199,7 +201,22 @@ public class PvpServerManager : Singleton<PvpServerManager>
 
 		
 		// Reentry after a drop during play only hides the wait notice; handlers are registered
-		// once, before the game starts.
+		// on every entry because each login creates a new client.
+		pc.on("onChat", (data) =>
+		{
+			Receive(data);
+		});
+		
+		pc.on("onLeave", (data) =>
+		{   
+			UserDisconnect(data);
+		});
+		
+		pc.on("onAdd", (data) =>
+		{
+			UserConnect(data);
+		});
+		
 		if(isGameStart)
 		{
 			if(EmptySingleton<p_PlayManager>.Instance != null)
@@ -207,21 +224,6 @@ public class PvpServerManager : Singleton<PvpServerManager>
 		}
 		else
 		{
-			pc.on("onChat", (data) =>
-			{
-				Receive(data);
-			});
-			
-			pc.on("onLeave", (data) =>
-			{   
-				UserDisconnect(data);
-			});
-			
-			pc.on("onAdd", (data) =>
-			{
-				UserConnect(data);
-			});
-			
 			// The first to enter picks the random seed (isTimeHost true).
 			Send(SetStartData(true));
 		}
