@@ -155,12 +155,12 @@ public sealed class Pvp_AttackManager : EmptySingleton<Pvp_AttackManager>
                     if (isSucceed == false)
                     {
                         // 사운드나 소이펙트 실패시 다시 확인하기 위해서
-                        ai.asi.isNeedDirectCheck = true;
+                        lock (_ingObjs) { ai.asi.isNeedDirectCheck = true; }
                     }
                     else
                     {
                         // 사운드나 소이펙트 성공시엔 다시 확인하지 않고 공격만 기다린다.
-                        ai.asi.restFrames[1] = ai.asi.attack.AtkTimingFrame;
+                        lock (_ingObjs) { ai.asi.restFrames[1] = ai.asi.attack.AtkTimingFrame; }
                     }
                     ai.asi.attack.ProccessCompulsion();
                     break;
@@ -170,7 +170,7 @@ public sealed class Pvp_AttackManager : EmptySingleton<Pvp_AttackManager>
                         // The effect waits for the rest of the attack after the hit: with total 30
                         // and timing 12, it fires 18 frames later.
                         int firstTargetEffRestFrame = ai.asi.attack.AtkTotalTime - ai.asi.attack.AtkTimingFrame;
-                        ai.asi.restFrames[2] = firstTargetEffRestFrame;
+                        lock (_ingObjs) { ai.asi.restFrames[2] = firstTargetEffRestFrame; }
                     }
                     break;
                 case 2:
