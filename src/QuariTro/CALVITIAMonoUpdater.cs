@@ -64,6 +64,9 @@ namespace QuariTro
 				lateUpdateInheritedBehavioursExistCheck[index] = false;
 			}
 
+			if (addingBehaviourQueue.Contains(behaviour))
+				addingBehaviourQueue = new Queue<CALVITIAMonoBehaviour>(Array.FindAll(addingBehaviourQueue.ToArray(), x => x != behaviour));
+
 			Debug.Log(behaviour.name + " removed!");
 		}
 
