@@ -22,23 +22,32 @@ public sealed class QuestMaster : D0_CooltimeSkillBase
         _curCount = 100000;
         // The callback is dropped before a save and added back afterwards, so saving never
         // serializes or runs it mid-save.
-        SaveAndLoad.Instance.preSaveAction += () => 
-        {
-            if (DisplayManager.Instance != null)
-                DisplayManager.Instance.callback_eventDisplay.Remove(GenQuest);
-        };
+        SaveAndLoad.Instance.preSaveAction += OnPreSave;
 
-        SaveAndLoad.Instance.afterSaveAction += () => 
-        {
-            if (DisplayManager.Instance != null)
-                DisplayManager.Instance.callback_eventDisplay.Add(GenQuest);
-        };
+        SaveAndLoad.Instance.afterSaveAction += OnAfterSave;
 	}
+
+    private void OnPreSave()
+    {
+        if (DisplayManager.Instance != null)
+            DisplayManager.Instance.callback_eventDisplay.Remove(GenQuest);
+    }
+
+    private void OnAfterSave()
+    {
+        if (DisplayManager.Instance != null)
+            DisplayManager.Instance.callback_eventDisplay.Add(GenQuest);
+    }
 
     public override void Destroyed(Component comp, bool isImmediate)
     {
         if (DisplayManager.Instance != null)
             DisplayManager.Instance.callback_eventDisplay.Remove(GenQuest);
+        if (SaveAndLoad.Instance != null)
+        {
+            SaveAndLoad.Instance.preSaveAction -= OnPreSave;
+            SaveAndLoad.Instance.afterSaveAction -= OnAfterSave;
+        }
         base.Destroyed(comp, isImmediate);
 
     }
