@@ -68,9 +68,9 @@ public class RankRewardsWindow : SystemBackBase
 				rewardAmounts[j] = dataVecs[i][j + 1].y;
 			}
 
-			// The server sends whole percent, so 5 becomes 0.05f here. UpdateWii prints this
+			// The server sends whole percent, so 5 stays 5f here. UpdateWii prints this
 			// stored value as is.
-			climbRewardInforms.Add(new ClimbRewardInform(ClimbRankType.fixRank, mustRankPercent * 0.01f, rewardTypes, rewardAmounts));
+			climbRewardInforms.Add(new ClimbRewardInform(ClimbRankType.fixRank, mustRankPercent, rewardTypes, rewardAmounts));
 		}
 
 		// When another window asked for the data, it is only cached and that window is told; this
