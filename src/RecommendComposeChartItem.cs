@@ -61,7 +61,7 @@ public class RecommendComposeChartItem : MonoBehaviour
 
 		// Icons are placed right to left, 7 units apart, so entry i sits at -(7 * (Length - i -
 		// 1)).
-		for (int i = matList.Length - 1; i >= 0; i--)
+		for (int i = idNum - 1; i >= 0; i--)
 		{
 			ComposeIcon comIcon = composeIcons[i];
 			comIcon.gameObject.SetActive(true);
@@ -74,8 +74,8 @@ public class RecommendComposeChartItem : MonoBehaviour
 			MyDynamicStringSprite firstNameLabel = comIcon.firstName;
 			string charName;
 			// For ids 497 and 498 the label is the next entry's number, and that entry is removed
-			// from matList. Cutting the array shortens it while i points past the shortened end;
-			// i++ then makes the loop revisit the same slot.
+			// from matList. Cutting the array shortens it, so the removed entry's icon and plus are
+			// hidden and this icon moves into the shortened end.
 			if (targetCharId == 497 || targetCharId == 498)
 			{
 				charName = matList[i + 1].ToString();
@@ -85,7 +85,9 @@ public class RecommendComposeChartItem : MonoBehaviour
 					newList[j] = matList[j];
 				}
 				matList = newList;
-				i++;
+				composeIcons[i + 1].gameObject.SetActive(false);
+				plusObjs[i].SetActive(false);
+				comIcon.transform.localPosition = Vector3.left * (7.0f * (matList.Length - i - 1));
 				idNum--;
 			}
 			else
