@@ -78,8 +78,8 @@ public class SP_GetSecretItemWhenStone : SkillPointBase
         // The level is kept here because DeadStone rolls against it long after InGameInit returns.
         _curLevel = new MySecurityInt(level, MySecurity.MySecurityType.none);
 
-        // On a reload the stone already exists, so it is hooked once loading completes; on a fresh
-        // start each new stone is hooked as it appears.
+        // On a reload the stone already exists, so it is hooked once loading completes and later
+        // stones are hooked as they appear; on a fresh start each new stone is hooked as it appears.
         if (GameManager.Instance.isLoadingIngame)
         {
             PlayManager.Instance.loadCompAction += LoadComp;
@@ -99,6 +99,8 @@ public class SP_GetSecretItemWhenStone : SkillPointBase
                 break;
             }
         }
+
+        AddGenStone(0);
     }
 
     void AddGenStone(int a)
