@@ -53,9 +53,8 @@ public class SearchRankWindow : MonoBehaviour
     {
         if (_keyboard != null && _keyboard.done)
         {
-            // The text is taken from Input.inputString, not from the keyboard object, on the frame
-            // the keyboard finishes.
-            string input = Input.inputString;
+            // The text is taken from the keyboard object on the frame the keyboard finishes.
+            string input = _keyboard.text;
             // Cleared first, so each keyboard session is handled only once, even on the early
             // return below.
             _keyboard = null;

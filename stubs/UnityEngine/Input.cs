@@ -76,6 +76,7 @@ namespace UnityEngine
 	{
 		public bool done { get; set; } = true;
 		public bool wasCanceled { get; set; }
+		public string text { get { return Input.inputString; } }
 
 		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline, bool secure, bool alert, string textPlaceholder = "")
 		{
