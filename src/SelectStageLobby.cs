@@ -159,7 +159,7 @@ public class SelectStageLobby : LobbyStage
             if (stageId < stageIdAndCount[i])
                 return i == 0 ? 0 : i;
         }
-        return 0;
+        return stageIdAndCount.Count;
     }
 
     /// <summary>
