@@ -4,6 +4,9 @@ using System.Collections;
 public class ShakeCurCam : MonoBehaviour
 {
   Camera _curCam;
+  float _startSize;
+  float _startX;
+  bool _isShaking;
 
   public float power = 0.1f;
   public bool isNoEnableControl;
@@ -27,7 +30,26 @@ public class ShakeCurCam : MonoBehaviour
     }
 
     _curCam = PlayManager.Instance.MainCam;
+    _startSize = _curCam.orthographicSize;
+    _startX = _curCam.transform.position.x;
+    _isShaking = true;
     StartCoroutine(_Shake());  
+  }
+
+  void OnDisable()
+  {
+    if (!_isShaking) {
+      return;
+    }
+
+    _isShaking = false;
+    StopAllCoroutines();
+    if (_curCam != null) {
+      _curCam.orthographicSize = _startSize;
+      Vector3 pos = _curCam.transform.position;
+      pos.x = _startX;
+      _curCam.transform.position = pos;
+    }
   }
 
   /// <summary>
@@ -72,6 +94,7 @@ public class ShakeCurCam : MonoBehaviour
       _curCam.transform.position -= Vector3.right * power;
     }
 
+    _isShaking = false;
     if (!isNoEnableControl) {
       enabled = false;
     }
