@@ -27,11 +27,11 @@ public class ShowCostItem : MonoBehaviour
                 break;
             case RewardType.jewel:
 				resourceIcon.atlas = LobbyManager.Instance.commonAtlas;
-				resourceIcon.spriteName = "gold";
+				resourceIcon.spriteName = "jewel";
 				break;
 			case RewardType.heart:
 				resourceIcon.atlas = LobbyManager.Instance.commonAtlas;
-				resourceIcon.spriteName = "gold";
+				resourceIcon.spriteName = "heart";
 				break;
 			default:
                 resourceIcon.atlas = LobbyManager.Instance.commonAtlas;
