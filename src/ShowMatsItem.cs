@@ -32,12 +32,13 @@ public class ShowMatsItem : MonoBehaviour
         if (chk <= 1) return;
 
         this.gameObject.SetActive(true);
-        for (int i = 0; i < chk; i++)
+        int slot = 0;
+        for (int i = 0; i < matIds.Length; i++, slot++)
         {
-            composeMats[i].gameObject.SetActive(true);
+            composeMats[slot].gameObject.SetActive(true);
             //일단 받는 것을 아이디 또는 이름으로 출력조절이 가능하도록 바꾼다.
             int id = matIds[i];
-            ComposeMat composeMat = composeMats[i];
+            ComposeMat composeMat = composeMats[slot];
             if (id == 497 || id == 498)
             {
                 // The count is consumed by pre-incrementing i. chk drops by one, so the slot count
