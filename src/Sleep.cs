@@ -67,8 +67,10 @@ public sealed class Sleep : D0_CooltimeSkillBase
         {
             _isCanBuff = false;
             _curCount = 0;
+            bool isAsleep = _curTimerFrame > 0;
             _curTimerFrame = _timerFrame;
-            LetsSleep();
+            if (!isAsleep)
+                LetsSleep();
         }
     }
 
