@@ -353,7 +353,7 @@ public class SpecialStageManager : MonoBehaviour
 							// second and third rows, so the data must always supply them.
 							temp = specialDatas[wI][r].Split(new string[] { "," }, StringSplitOptions.None);
 							// 마지막 ,가 문제가 되는 경우가 있다.
-							int[] poses = new int[temp.Length <= 1 ? 0 : temp.Length];
+							int[] poses = new int[temp.Length <= 1 ? 0 : temp.Length - (temp.Length & 1)];
 							for (int ip = 0; ip < poses.Length; ip++)
 							{
 								poses[ip] = int.Parse(temp[ip]);
