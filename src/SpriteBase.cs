@@ -165,6 +165,9 @@ public class SpriteBase : MonoBehaviour
     {
         AssetBundles.AssetBundleManager.LoadAsset<GameObject>(_atlasName, delegate(GameObject prefab)
         {
+            if (this == null || _renderer == null)
+                return;
+
             atlas = prefab.GetComponent<UIAtlas>();
             spriteMaterial = atlas.spriteMaterial;
             _atlasName = atlas.name;
