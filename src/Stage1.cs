@@ -98,6 +98,8 @@ public class Stage1 : MonoBehaviour {
 	/// </summary>
 	int displayNoticeId = -1;
 
+	Coroutine followCharacCo;
+
 
 	public void ArrowAction1 () {
 
@@ -246,9 +248,9 @@ public class Stage1 : MonoBehaviour {
 
 
 
-        // This string call starts the Transform overload, and WaitNextWaveAction1 stops it by the
-        // same name.
-        StartCoroutine("_FollowCamToCharac", PlayManager.Instance.gradeUpgraderTf);
+        // This call starts the Transform overload, and WaitNextWaveAction1 stops it through
+        // followCharacCo.
+        followCharacCo = StartCoroutine(_FollowCamToCharac(PlayManager.Instance.gradeUpgraderTf));
         
 
         PlayManager.Instance.ac_np_TouchCharacAction += TouchedCharac;
@@ -314,7 +316,7 @@ public class Stage1 : MonoBehaviour {
         PlayManager.Instance.ac_np_waveBonus += Conversation15;
 
        
-        StopCoroutine("_FollowCamToCharac");
+        if (followCharacCo != null) StopCoroutine(followCharacCo);
         StartCoroutine("_FollowCamToPos", Vector3.zero);
 		
 
@@ -365,9 +367,9 @@ public class Stage1 : MonoBehaviour {
 
 
 
-        // The string call starts the int overload, which looks up the unit with id 1 once; if none
+        // This call starts the int overload, which looks up the unit with id 1 once; if none
         // is found it fails on its first frame.
-        StartCoroutine("_FollowCamToCharac", 1);
+        followCharacCo = StartCoroutine(_FollowCamToCharac(1));
 
 
 
@@ -492,7 +494,7 @@ public class Stage1 : MonoBehaviour {
             PlayManager.Instance.af_ComposeAction -= GetComposeAction;
 
             _arrowObj.SetActive (false);
-            StopCoroutine("_FollowCamToCharac");
+            if (followCharacCo != null) StopCoroutine(followCharacCo);
 
         
             Invoke("SuccessCompose", 1f);
