@@ -101,6 +101,7 @@ public class Stage10 : MonoBehaviour {
 		if (charac.id == 123) {
 
 			PlayManager.Instance.buttonClickAction -= RecommendClickCheck;
+			PlayManager.Instance.ac_np_ComposeBonus -= ComposeCheck;
 			Destroy(rcci.gameObject);
 
 
