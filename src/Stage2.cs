@@ -669,6 +669,7 @@ public class Stage2 : MonoBehaviour
 			c.stopMoveAction += CallWhenStopMove;
 		}
 
+		PlayManager.Instance.cb_ReleaseCharacAction -= ReleaseCharac3;
 		PlayManager.Instance.cb_ReleaseCharacAction += ReleaseCharac3;
 
 		PlayManager.Instance.ac_np_TouchCharacAction += TouchedCharac3;
@@ -712,7 +713,7 @@ public class Stage2 : MonoBehaviour
 			 _fingerPoint.RunUIPosMoveFingerPoint(
 			 new Vector3(-600f, -485f, 0f), Vector3.zero)));
 
-		// Re-subscribing can add ReleaseCharac3 more than once; it removes itself when it runs.
+		PlayManager.Instance.cb_ReleaseCharacAction -= ReleaseCharac3;
 		PlayManager.Instance.cb_ReleaseCharacAction += ReleaseCharac3;
 	}
 	public void LeadMove(ref bool isOk, string methodName, GameObject button)
