@@ -201,8 +201,8 @@ public class Stage21 : MonoBehaviour
 			}
 			targetPos = originPos + offset
 				- mainCam.transform.localPosition;
-			// Uses the screen height in place of 1080. With 1920 and size 8 the ratio is 120.
-			float ratio = res.height / (mainCam.orthographicSize * 2);
+			// Converts world units to pixels for a 1080-high canvas. With size 8 the ratio is 67.5.
+			float ratio = 1080 / (mainCam.orthographicSize * 2);
 			arrowTr.localPosition = new Vector3(targetPos.x * ratio, targetPos.y * ratio, 0);
 			arrowTr.localEulerAngles = angle;
 			yield return null;
