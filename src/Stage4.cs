@@ -61,11 +61,11 @@ public class Stage4 : MonoBehaviour
     /// </summary>
     void ComposeCheck(Character charac, int none)
     {
-        if (charac.id == 53)
+        if (charac.id == 53 && rcci != null)
         {
             rcci.ShowRecommend(104);
         }
-        if (charac.id == 104)
+        if (charac.id == 104 && rcci != null)
         {
             PlayManager.Instance.buttonClickAction -= RecommendClickCheck;
             Destroy(rcci.gameObject);
