@@ -72,6 +72,7 @@ public class Stage5 : MonoBehaviour
         if (charac.id == 66)
         {
             PlayManager.Instance.buttonClickAction -= RecommendClickCheck;
+            PlayManager.Instance.ac_np_ComposeBonus -= ComposeCheck;
             Destroy(rcci.gameObject);
         }
     }
