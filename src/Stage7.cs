@@ -91,6 +91,7 @@ public class Stage7 : MonoBehaviour
 		if (charac.id == 122)
 		{
 			PlayManager.Instance.buttonClickAction -= RecommendClickCheck;
+			PlayManager.Instance.ac_np_ComposeBonus -= ComposeCheck;
 			Destroy(rcci.gameObject);
 		}
 	}
