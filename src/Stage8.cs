@@ -71,6 +71,7 @@ public class Stage8 : MonoBehaviour
 		if (charac.id == 110)
 		{
 			PlayManager.Instance.buttonClickAction -= RecommendClickCheck;
+			PlayManager.Instance.ac_np_ComposeBonus -= ComposeCheck;
 			Destroy (rcci.gameObject);
 		}
 	}
