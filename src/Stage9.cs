@@ -65,6 +65,7 @@ public class Stage9 : MonoBehaviour
 		if (charac.id == 106)
 		{
 			PlayManager.Instance.buttonClickAction -= RecommendClickCheck;
+			PlayManager.Instance.ac_np_ComposeBonus -= ComposeCheck;
 			Destroy (rcci.gameObject);
 		}
 	}
