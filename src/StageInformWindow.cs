@@ -68,7 +68,9 @@ public class StageInformWindow : SystemBackBase
     {
         foreach(Transform tr in rewardItemsParent)
         {
-            PushRewardItem(tr.GetComponent<RewardItem>());
+            RewardItem ri = tr.GetComponent<RewardItem>();
+            if(!rewardItems.Contains(ri))
+                PushRewardItem(ri);
         }
         gameObject.SetActive(false);
     }
