@@ -278,9 +278,9 @@ public class StageItem : MonoBehaviour
         int max2 = templeData.clearLevel > minMax[0] ? templeData.clearLevel : minMax[0];
         for(int i=0; i<= max2 - minMax[0]; i++)
         {
-            // Compares the difficulty number, not the slot index, with the slot count, so with a
-            // nonzero minimum the loop can stop before every slot is set.
-            if (i + minMax[0] >= _workingDifficultyItems.Count) break;
+            // Compares the slot index with the slot count, so the loop never runs past the last
+            // slot.
+            if (i >= _workingDifficultyItems.Count) break;
             _workingDifficultyItems[i].SetToDifficultItem(i + minMax[0], true);
             foreach (UIWidget uiw in _workingDifficultyItems[i].GetComponentsInChildren<UIWidget>())
             {
@@ -289,7 +289,7 @@ public class StageItem : MonoBehaviour
         }
         for(int i=max2 - minMax[0] + 1; i < _workingDifficultyItems.Count; i++)
         {
-            if (i + minMax[0] >= _workingDifficultyItems.Count) break;
+            if (i >= _workingDifficultyItems.Count) break;
             _workingDifficultyItems[i].SetToDifficultItem(i + minMax[0], false);
             foreach(UIWidget uiw in _workingDifficultyItems[i].GetComponentsInChildren<UIWidget>())
             {
