@@ -98,7 +98,7 @@ public sealed class VersionDeserializationBinder : SerializationBinder
 
 public class TestSerialize
 {
-    static public StringBuilder dataBuf;
+    static public StringBuilder dataBuf = new StringBuilder();
 
     public static BinaryFormatter binaryFormatter = new BinaryFormatter();
 
