@@ -90,8 +90,9 @@ public sealed class TimerDebufAtk : D3_Cooltime_DebufSkillAttack_R
         _isSuper = true;
         _superstatRestFrame = _continueTimeFrame;
 
-        // Firing again while active adds RangeHit a second time, while the timer only removes it
+        // Any earlier RangeHit subscription is removed first, so the timer only needs to remove it
         // once.
+        _attack.additionalIncludeAttack -= RangeHit;
         _attack.additionalIncludeAttack += RangeHit;
 
         ObjBase obj = BaseObjPoolManager.Pop(s_MyName, _charac);
