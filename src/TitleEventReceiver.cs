@@ -156,9 +156,9 @@ public class TitleEventReceiver : MonoBehaviour
 
             print("myVersion = "+myVersion+", curVersion = "+curVersion);
             
-			// Versions are compared as floats, so "1.10" counts as lower than "1.9", and text that
-			// is not a number throws.
-			if(float.Parse(minVersion) > float.Parse(myVersion))
+			// Versions are compared part by part as integers, so "1.10" counts as higher than "1.9",
+			// and text that is not a number throws.
+			if(CompareVersion(minVersion, myVersion) > 0)
             {
                 // A version below the minimum forces the store window, and the loop waits on
                 // _isDoneVersionChk, which only OnSkipUpdate sets.
@@ -166,7 +166,7 @@ public class TitleEventReceiver : MonoBehaviour
                 while(!_isDoneVersionChk)
                     yield return null;
             }
-            else if(float.Parse(curVersion) > float.Parse(myVersion))
+            else if(CompareVersion(curVersion, myVersion) > 0)
             {
                 gotoPlayStoreWindow.Show(false);
                 while(!_isDoneVersionChk)
@@ -418,6 +418,21 @@ public class TitleEventReceiver : MonoBehaviour
                 totalPatchProgressBarText.text = (all*100f).ToString("0.0")+"%";
             }
         });
+    }
+
+    private static int CompareVersion(string a, string b)
+    {
+        string[] pa = a.Trim().Split('.');
+        string[] pb = b.Trim().Split('.');
+        int count = Math.Max(pa.Length, pb.Length);
+        for (int i = 0; i < count; i++)
+        {
+            int x = i < pa.Length ? int.Parse(pa[i].Trim(), System.Globalization.CultureInfo.InvariantCulture) : 0;
+            int y = i < pb.Length ? int.Parse(pb[i].Trim(), System.Globalization.CultureInfo.InvariantCulture) : 0;
+            if (x != y)
+                return x.CompareTo(y);
+        }
+        return 0;
     }
 
     void Confirm(RewardType priceType, int price, int val)
