@@ -63,7 +63,9 @@ public class Tuto3 : MonoBehaviour
         // only the saved tutorial level is advanced.
         if (GameManager.Instance.characterInform[100].EvolveExp >= 10)
         {
-            StartCoroutine(_SaveTuto());
+            tempAction = UIEventTrigger.clickAction;
+            yield return StartCoroutine(_SaveTuto());
+            NextTuto();
             yield break;
         }
 
