@@ -197,8 +197,8 @@ public sealed class UICharacterSprite : SpriteBase
 	{
 		set
 		{
-			// Going through SpriteName always treats the sprite as a character with id 0.
-			RemakeSprite(false, 0, value);
+			// Going through SpriteName keeps a monster on its held id; otherwise it is treated as a character with id 0.
+			RemakeSprite(_isMonster, _isMonster ? _preCharacId : 0, value);
 		}
 	}
 
@@ -316,7 +316,7 @@ public sealed class UICharacterSprite : SpriteBase
 	
 	public override void Refresh()
 	{
-		// Re-runs the character path with id 0 and the current name.
+		// Re-runs the SpriteName path with the current name.
 		SpriteName = spriteName;
 	}
 }
