@@ -88,6 +88,8 @@ public class UserRankUpWindow : SystemBackBase
 		this.preRankLabel.text = LobbyManager.Instance.GetRankName(prePreRank);
 		this.curRankLabel.text = LobbyManager.Instance.GetRankName(preCurRank);
 		
+		this.preCurHeartLabel.text = addPreCurHeart.ToString();
+		this.afterCurHeartLabel.text = addLaterCurHeart.ToString();
 		this.preMaxHeartLabel.text = preMaxHeart.ToString();
 		this.afterMaxHeartLabel.text = afterMaxHeart.ToString();
 
