@@ -61,7 +61,7 @@ public class WP_GetDoppelWhenKill : WeaponBase
         int plusStat = _stat * 40;
         
 		// Handlers are attached both now and on each start bonus; a monster still in the list at
-		// both points gets Die twice and rolls twice.
+		// both points keeps a single Die handler and rolls once.
 		PlayManager.Instance.ac_np_startBonus += AddMons;
 		foreach(var monster in MonsterManager.Instance.allMonsterList)
 		{
@@ -80,6 +80,7 @@ public class WP_GetDoppelWhenKill : WeaponBase
 	{
         foreach (var monster in MonsterManager.Instance.allMonsterList)
         {
+            monster.hp.additionalDie -= Die;
             monster.hp.additionalDie += Die;
         }
     }
