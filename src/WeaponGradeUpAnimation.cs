@@ -69,14 +69,14 @@ public class WeaponGradeUpAnimation : MonoBehaviour
             }
         }
 
-        // The callback reads i when it runs; if it runs after the loop ends, i is 3 and indexes
-        // past a three-slot array.
+        // Each callback reads its own copy of the slot index, even if it runs after the loop ends.
         for(int i = matIds.Count;i < 3;i++){
+            int slot = i;
             GameManager.Instance.GetWeaponAtlas(499, (atlas) =>
             {
-                matWeaponSprites[i].atlas = atlas;
-                matWeaponSprites[i].spriteName = "none";
-                matWeaponSprites[i].MakePixelPerfect();
+                matWeaponSprites[slot].atlas = atlas;
+                matWeaponSprites[slot].spriteName = "none";
+                matWeaponSprites[slot].MakePixelPerfect();
             });
         }
 
