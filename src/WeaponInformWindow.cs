@@ -386,10 +386,9 @@ public class WeaponInformWindow : SystemBackBase
 			
 			attr_cnt += 1;
 
-			// A bonus without text frees a slot, but the later slots keep index i-1, so
-			// visLabelCnt only counts how many hide from the end.
+			// A bonus without text hides its own slot; the later slots keep index i-1.
 			if(wb.informStringList.Count == 0) {
-				visLabelCnt -= 1;
+				statLabels[i-1].transform.parent.gameObject.SetActive(false);
 				continue;
 			}
 			
