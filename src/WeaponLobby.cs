@@ -948,6 +948,7 @@ public class WeaponLobby: LobbyStage
                         wii2.bg.spriteName = wii3.bg.spriteName;
                         wii2.gradeSprite.spriteName = wii3.gradeSprite.spriteName;
                         wii2.levelLabel.text = wii3.levelLabel.text; 
+                        wii2.weaponLevel = wii3.weaponLevel;
                         wii2.weaponData = wii3.weaponData;
                     }
                 }
@@ -1917,7 +1918,7 @@ public class WeaponLobby: LobbyStage
         {
             WeaponData wd = _sellAllWeaponDatas[i];
             int lv = wd.level;
-            _sellAllWeaponLevels.Add(lv);
+            _sellAllWeaponLevels.Add(lv - 1);
             priceSum += wdm.GetSellPrice(grade, lv, wd.transcendCount);
         }
         if (weaponWindow.sellWeaponWindow.IsExtraction)
