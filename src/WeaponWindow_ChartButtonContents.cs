@@ -214,8 +214,8 @@ public class WeaponComposeChartWindow : SystemBackBase
         // Tab index 0 is grade 2, so tabs map to grade idx + 2.
         Singleton<WeaponDataManager>.Instance.GetWeaponGradeNumberMinMax(idx + 2, out minWeaponId, out maxWeaponId);
 
-        // Row count is the size of the grade's id range, e.g. ids 120..139 give 20 rows, not the
-        // number of recipes found.
+        // Rows are capped at the size of the grade's id range, e.g. ids 120..139 give at most 20
+        // rows; the final count is the number of recipes found.
         _maxCount = maxWeaponId - minWeaponId + 1;
 
         _wList = new List<List<IntVector2>>();
@@ -265,6 +265,8 @@ public class WeaponComposeChartWindow : SystemBackBase
             if(isOver)
                 break;
         }
+
+        _maxCount = _wList.Count;
 
         udp2.Init(_maxCount, UpdateWii, true);
     }
