@@ -84,7 +84,7 @@ namespace WidgetPos
 
 			Vector2 newObjPos = localPos;
 			Vector2 newObjSize = GetSize(newObj);
-			Rect newObjSizePos = new Rect(newObjPos, newObjSize);
+			Rect newObjSizePos = new Rect(newObjPos - newObjSize * 0.5f, newObjSize);
 
 			for (int i = 0; i < objs.Count; ++i)
 			{
@@ -92,7 +92,7 @@ namespace WidgetPos
 
 				Vector2 posed = obj.transform.localPosition;
 				Vector2 size = GetSize(obj);
-				Rect sizePos = new Rect(posed, size);
+				Rect sizePos = new Rect(posed - size * 0.5f, size);
 
 				if(newObjSizePos.xMin <= sizePos.xMax && newObjSizePos.xMax >= sizePos.xMin &&
 					newObjSizePos.yMax >= sizePos.yMin && newObjSizePos.yMin <= sizePos.yMax)
