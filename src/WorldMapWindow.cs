@@ -98,7 +98,7 @@ public class WorldMapWindow : MonoBehaviour
                     }
 
                     var chapTempleItem = _chapterTempleItems[td.id];
-                    chapTempleItem.gameObject.SetActive(true);
+                    if (chapTempleItem != null) chapTempleItem.gameObject.SetActive(true);
 
                     // With nothing produced yet, the collect button and gauge are hidden, so
                     // OnEnterChapter treats a tap as entering the stage.
