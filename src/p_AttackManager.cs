@@ -197,7 +197,9 @@ public sealed class p_AttackManager : EmptySingleton<p_AttackManager> {
 				// If the first play is refused, the phase is rewound so it is tried again on the
 				// next frame.
 				if (!ai.asi.attack.FirstPlayAttack())
-					ai.asi.ReStart();
+					lock (_ingObjs) {
+						ai.asi.ReStart();
+					}
 				break;
 			case 1:
 				//GiveDamage에서 Firm(타격 결정한)을 하거나 했을 경우를 나타냅니다
