@@ -130,7 +130,7 @@ public sealed class p_RunManager : EmptySingleton<p_RunManager>
             });
             _monRunThread.Start();
         }
-        else
+        else if (PlayManager.Instance != null)
             PlayManager.Instance.StartCoroutine(_MainMonThread());
         UnityEngine.Debug.Log("ReStart MonRunThread");
     }
