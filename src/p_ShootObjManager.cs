@@ -142,6 +142,7 @@ public sealed class p_ShootObjManager : EmptySingleton<p_ShootObjManager>
             }
             lock (_needProccessList)
             {
+                _needProccessList.Clear();
                 for (int i = 0; i < _tempList.Count; i++)
                     _needProccessList.Add(_tempList[i]);
             }
