@@ -19,6 +19,7 @@ public class AF_ActiveMagicalPowerUp : ArtifactSkillBase
     private GameObject successEffect;
     private GameObject failEffect;
     private Vector3 _effectPos;
+    private System.Collections.Generic.HashSet<Character> _buffedMonsters = new System.Collections.Generic.HashSet<Character>();
     public override void Init(int level)
     {
         informStringList = new System.Collections.Generic.List<string>();
@@ -87,6 +88,7 @@ public class AF_ActiveMagicalPowerUp : ArtifactSkillBase
         int count = monsterList.Count;
         for (int i = 0; i < count; i++)
         {
+            _buffedMonsters.Add(monsterList[i]);
             monsterList[i].hp.AddMagicalDamagePercent += resultUpPer;
         }
 
@@ -95,6 +97,7 @@ public class AF_ActiveMagicalPowerUp : ArtifactSkillBase
         count = monsterList.Count;
         for (int i = 0; i < count; i++)
         {
+            _buffedMonsters.Add(monsterList[i]);
             monsterList[i].hp.AddMagicalDamagePercent += resultUpPer;
         }
 
@@ -103,6 +106,7 @@ public class AF_ActiveMagicalPowerUp : ArtifactSkillBase
         count = monsterList.Count;
         for (int i = 0; i < count; i++)
         {
+            _buffedMonsters.Add(monsterList[i]);
             monsterList[i].hp.AddMagicalDamagePercent += resultUpPer;
         }
         // If Fire runs again while the buff is active, the bonus is added a second time, but the
@@ -120,6 +124,7 @@ public class AF_ActiveMagicalPowerUp : ArtifactSkillBase
         int count = monsterList.Count;
         for (int i = 0; i < count; i++)
         {
+            if (!_buffedMonsters.Contains(monsterList[i])) continue;
             monsterList[i].hp.AddMagicalDamagePercent -= resultUpPer;
         }
 
@@ -128,6 +133,7 @@ public class AF_ActiveMagicalPowerUp : ArtifactSkillBase
         count = monsterList.Count;
         for (int i = 0; i < count; i++)
         {
+            if (!_buffedMonsters.Contains(monsterList[i])) continue;
             monsterList[i].hp.AddMagicalDamagePercent -= resultUpPer;
         }
 
@@ -136,7 +142,9 @@ public class AF_ActiveMagicalPowerUp : ArtifactSkillBase
         count = monsterList.Count;
         for (int i = 0; i < count; i++)
         {
+            if (!_buffedMonsters.Contains(monsterList[i])) continue;
             monsterList[i].hp.AddMagicalDamagePercent -= resultUpPer;
         }
+        _buffedMonsters.Clear();
     }
 }
