@@ -127,6 +127,27 @@ public class ArtifactTests
 		}
 	}
 
+	// An artifact equipped in another group's slot (4, the second group's) sells like any other,
+	// and that slot is emptied.
+	[Fact]
+	public void SellingAnArtifactEquippedInAnotherGroupEmptiesItsSlot()
+	{
+		int tableId = 0;
+		using (GameRun run = LobbyTests.ToLobby(a => a.magicEquip[4] = tableId = (int)a.magics[0]["tableId"]))
+		{
+			LobbyEventReciever lobby = ArtifactScreen();
+			lobby.OnSellArtifact(false);
+			UnityPlayer.Run(0.2f);
+			lobby.OnClickArtifact(Icons(ArtifactLobby.Instance.artifactWindow.inventoryGrid).First(ai => ai.myMagicData.magicTableId == tableId));
+			lobby.OnLetsSellArtifact();
+			LobbyManager.Instance.confirmWindow.OnConfirm();
+			GameRun.Until(() => !run.Account.magics.Any(m => (int)m["tableId"] == tableId));
+			UnityPlayer.Run(0.5f);
+			Assert.Equal(-1, run.Account.magicEquip[4]);
+			Assert.Null(PlayerData.Instance.magicEquipData.mds[4]);
+		}
+	}
+
 	[Fact]
 	public void UpgradingManaSpendsItsPriceForALevel()
 	{
