@@ -393,10 +393,8 @@ public class CharacRankUpInformWindow : SystemBackBase {
             foreach (var directCam in LobbyManager.Instance.directCams)
             {
                 CamViewportRect camVR = directCam.GetComponent<CamViewportRect>();
-                // A camera without CamViewportRect stops the whole loop, so cameras after it keep
-                // their previous rect.
                 if (camVR == null)
-                    return;
+                    continue;
                 Rect realRect = new Rect(((float)Screen.width * gap) / (float)Screen.width + camVR.viewportRect.x * (1f - (2f * gap)), camVR.viewportRect.y, camVR.viewportRect.width * (1f - (2f * gap)), camVR.viewportRect.height);
                 directCam.rect = realRect;
             }
@@ -409,7 +407,7 @@ public class CharacRankUpInformWindow : SystemBackBase {
             {
                 CamViewportRect camVR = directCam.GetComponent<CamViewportRect>();
                 if (camVR == null)
-                    return;
+                    continue;
                 Rect realRect = new Rect(camVR.viewportRect.x, ((float)Screen.height * gap) / (float)Screen.height + camVR.viewportRect.y * (1f - (2f * gap)), camVR.viewportRect.width, camVR.viewportRect.height * (1f - (2f * gap)));
                 directCam.rect = realRect;
             }
