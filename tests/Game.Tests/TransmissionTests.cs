@@ -108,6 +108,18 @@ public class TransmissionTests : IDisposable
     }
 
     [Fact]
+    public void ACallbackThatThrowsDoesNotSendItsRequestAgain()
+    {
+        int gold = _server.account.money["gold"], calls = 0;
+
+        ConnectServer.Instance.DirectTransmission(new[] { "price", "100" }, "ReqBuyMana", false, res => { calls++; throw new InvalidOperationException("callback"); });
+        UnityPlayer.Run(4f);
+
+        Assert.Equal(1, calls);
+        Assert.Equal(gold - 100, _server.account.money["gold"]);
+    }
+
+    [Fact]
     public void AnUnknownProtocolShowsNetworkInformWithItsCode()
     {
         Assert.Null(Send("ReqNoSuchProtocol"));
