@@ -542,8 +542,8 @@ public sealed class EventManager : FixedUpdateBase
         curBase.pos = targetPos + (Vector3.forward * targetPos.y);
         Quest_GiveGoldWhenHit targetGgwdScr = curBase.GetComp<Quest_GiveGoldWhenHit>("Quest_GiveGoldWhenHit");
         targetGgwdScr.EventIdx = questId;
-        Vector3 zLocalPos = curCharac.myPos;
-        zLocalPos.z = curCharac.myPos.y;
+        Vector3 zLocalPos = targetPos;
+        zLocalPos.z = targetPos.y;
         curCharac.myPos = zLocalPos;
         curBase.GetComp<ID>("ID").id = questId;
         curBase.SetActive(true);
