@@ -68,6 +68,42 @@ public class PvpTests
 		}
 	}
 
+	// The connection drops during the match: the game logs in again by itself, enters the room
+	// again and gets the other player's game bytes on its new connection.
+	[Fact]
+	public void AfterADropTheMatchGoesOnOverTheNewConnection()
+	{
+		DefineManager.IsPvp = true;
+		try
+		{
+			using (GameRun run = LobbyTests.ToLobby())
+			{
+				LobbyTests.StartStage1(run);
+				ChatTests.Until(() => PvpServerManager.Instance != null && PvpServerManager.Instance.pc != null);
+				List<JsonObject> heard = new List<JsonObject>();
+				PomeloClient bob = ChatTests.Enter(run, "bob", 2100, m => { lock (heard) heard.Add((JsonObject)Json.decode((string)m["msg"])); });
+				ChatTests.Until(() => { lock (heard) return heard.Any(m => m["type"].ToString() == "0"); });
+				JsonObject start;
+				lock (heard) start = heard.First(m => m["type"].ToString() == "0");
+				start["userName"] = "bob";
+				Send(bob, start);
+				ChatTests.Until(() => PvpServerManager.Instance.isGameStart);
+
+				bool back = false;
+				bob.on("onAdd", _ => back = true);
+				PvpServerManager.Instance.pc.disconnect();
+				ChatTests.Until(() => back);
+				SendGame(bob, 2, 11, 2, 1, 3, 10, 1, 0, 2, 1, 2, 1);
+				ChatTests.Until(() => Object.FindObjectsOfType(typeof(DisplayPvpSummonItem)).Cast<DisplayPvpSummonItem>().Any(d => d.nameLabel.Text == GameManager.Instance.GetCharacName(10)));
+				bob.disconnect();
+			}
+		}
+		finally
+		{
+			DefineManager.IsPvp = false;
+		}
+	}
+
 	// Game bytes: the frame header, then each value in its count of digits (digits, value, ...).
 	static void SendGame(PomeloClient client, params int[] values)
 	{
