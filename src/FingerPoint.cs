@@ -139,8 +139,8 @@ public class FingerPoint : MonoBehaviour
 
 	/// <summary>
 	/// Repeats press, drag to the target, then release. It follows the moving transforms each frame
-	/// and turns world offsets from the camera into pixels using screen height / (orthographicSize
-	/// * 2).
+	/// and turns world offsets from the camera into pixels using the UI's height of 1080 /
+	/// (orthographicSize * 2).
 	/// </summary>
 	public IEnumerator RunDinamicMoveFingerPoint(Transform src, Transform dest)
 	{
@@ -174,7 +174,7 @@ public class FingerPoint : MonoBehaviour
 				targetPos = src.localPosition - mainCam.transform.localPosition;
 				// For example, 1080 pixels of height with an orthographic size of 5 gives 108
 				// pixels per world unit.
-				ratio = res.height / ( mainCam.orthographicSize * 2);
+				ratio = 1080 / ( mainCam.orthographicSize * 2);
 				fingerPrintTr.localPosition = new Vector3( targetPos.x * ratio , targetPos.y * ratio ,0 );
 
 				if( isEnd )
@@ -190,7 +190,7 @@ public class FingerPoint : MonoBehaviour
 			while( true )
 			{
 				targetPos = dest.localPosition - mainCam.transform.localPosition;
-				ratio = res.height / ( mainCam.orthographicSize * 2);
+				ratio = 1080 / ( mainCam.orthographicSize * 2);
 				targetPos = new  Vector3( targetPos.x * ratio , targetPos.y * ratio ,0 );
 				Vector3 fingerLocalPos = fingerPrintTr.localPosition;
 				// Moves 10% of the remaining distance each frame; the 30-pixel cutoff ends the
@@ -218,7 +218,7 @@ public class FingerPoint : MonoBehaviour
 			while( true )
 			{
 				targetPos = dest.localPosition - mainCam.transform.localPosition;
-				ratio = res.height / ( mainCam.orthographicSize * 2);
+				ratio = 1080 / ( mainCam.orthographicSize * 2);
 				fingerPrintTr.localPosition = new Vector3( targetPos.x * ratio , targetPos.y * ratio ,0 );
 
 				if( isEnd )
@@ -263,7 +263,7 @@ public class FingerPoint : MonoBehaviour
 			while( true )
 			{
 				targetPos = src.localPosition - mainCam.transform.localPosition;
-				ratio = res.height / ( mainCam.orthographicSize * 2);
+				ratio = 1080 / ( mainCam.orthographicSize * 2);
 				fingerPrintTr.localPosition = new Vector3( targetPos.x * ratio , targetPos.y * ratio ,0 );
 				
 				if( isEnd )
@@ -279,7 +279,7 @@ public class FingerPoint : MonoBehaviour
 			while( true )
 			{
 				targetPos = dest - mainCam.transform.localPosition;
-				ratio = res.height / ( mainCam.orthographicSize * 2);
+				ratio = 1080 / ( mainCam.orthographicSize * 2);
 				targetPos = new  Vector3( targetPos.x * ratio , targetPos.y * ratio ,0 );
 				Vector3 fingerLocalPos = fingerPrintTr.localPosition;
 				fingerPrintTr.localPosition = Vector3.Lerp( fingerLocalPos , targetPos , 0.1f );
@@ -303,7 +303,7 @@ public class FingerPoint : MonoBehaviour
 			while( true )
 			{
 				targetPos = dest - mainCam.transform.localPosition;
-				ratio = res.height / ( mainCam.orthographicSize * 2);
+				ratio = 1080 / ( mainCam.orthographicSize * 2);
 				fingerPrintTr.localPosition = new Vector3( targetPos.x * ratio , targetPos.y * ratio ,0 );
 				
 				if( isEnd )
