@@ -150,6 +150,19 @@ public class TutorialTests
 		}
 	}
 
+	// A player at tutorial level 3 whose Valkyrie is already grown skips Tuto3's steps: level 4 is
+	// saved and Tuto3 hands over to Tuto4 at once.
+	[Fact]
+	public void Tuto3WithValkyrieGrownSavesItsLevelAndHandsOverToTuto4()
+	{
+		using (GameRun run = LobbyTests.Login(a => { a.Reset(); a.tutoLevel = 3; a.name = "Hero"; a.stageLevel = 1; a.stageClears[1] = 1; a.characs[100] = 10; }))
+		{
+			GameRun.Until(() => run.Account.tutoLevel == 4u);
+			GameRun.Until(() => Object.FindObjectOfType(typeof(Tuto4)) != null, 5f);
+			Assert.Null(Object.FindObjectOfType(typeof(Tuto3)));
+		}
+	}
+
 	// From level 10 each screen's button starts its serve tutorial once: a weapon equipped (then a
 	// touch), an artifact equipped, the skill point and the shop lines read, each adding its top
 	// bit to the level the server stores.
