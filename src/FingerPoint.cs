@@ -149,7 +149,6 @@ public class FingerPoint : MonoBehaviour
 
 		gameObject.SetActive( true );
 
-		Resolution res = Screen.currentResolution;
 		Camera mainCam = Camera.main;
 		Transform fingerPrintTr = transform;
 		Vector3 targetPos = Vector3.zero;
@@ -243,7 +242,6 @@ public class FingerPoint : MonoBehaviour
 	{
 		gameObject.SetActive( true );
 		
-		Resolution res = Screen.currentResolution;
 		Camera mainCam = Camera.main;
 		Transform fingerPrintTr = transform;
 		Vector3 targetPos = Vector3.zero;

@@ -188,7 +188,6 @@ public class Stage21 : MonoBehaviour
 		_arrowObj.SetActive(false);
 		yield return new WaitForSeconds(waitTime);
 		_arrowObj.SetActive(true);
-		Resolution res = Screen.currentResolution;
 		Transform arrowTr = _arrowObj.transform;
 
 		Camera mainCam = Camera.main;
