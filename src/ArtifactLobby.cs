@@ -922,7 +922,7 @@ public class ArtifactLobby : LobbyStage
 					int idx = PlayerData.Instance.magicEquipData.GetIdx(ad);
 					if (idx >= 0) {
 						int slotIdx = idx - PlayerData.Instance.magicEquipData.GroupIdx * 8;
-						if (slotIdx >= 0 && slotIdx < 3) {
+						if (slotIdx >= 0 && slotIdx < MagicDataManager.MAX_SLOT_COUNT) {
 							UpdateEquipSlot(slotIdx);
 						}
 						else {
