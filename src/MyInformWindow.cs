@@ -234,10 +234,8 @@ public class MyInformWindow : SystemBackBase
         return (int)ist;
     }
 
-    private string GetBigStageName(int stageId)
+    private string GetBigStageName(int bigStageId)
     {
-        // The key is already a big-stage id, so it is used as is.
-        int bigStageId = stageId;
         if (Localization.Exists("@BigStageName" + bigStageId))
             return Localization.Get("@BigStageName" + bigStageId);
         // Shown when no localization entry exists for the big stage.
