@@ -444,7 +444,6 @@ public class DialogManager : MonoBehaviour
 	void Finished(GameObject go)
 	{
 		System.Action callback = finCallback;
-		string finishedId = this.dialogId;
 
 		if(conversationBox != null)
 		{
@@ -459,7 +458,7 @@ public class DialogManager : MonoBehaviour
 		effectNode = null;
 		finCallback = null;
 		
-		PlayerPrefs.SetInt(finishedId, 1);
+		PlayerPrefs.SetInt(this.dialogId, 1);
 
 		if(callback != null)
 			callback();
