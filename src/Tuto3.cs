@@ -59,8 +59,8 @@ public class Tuto3 : MonoBehaviour
     {
         GameManager.Instance.isTutoring = true;
 
-        // If hero 100 already has an EvolveExp of 10 or more, the guided steps are skipped and
-        // only the saved tutorial level is advanced.
+        // If hero 100 already has an EvolveExp of 10 or more, the guided steps are skipped: the
+        // saved tutorial level is advanced and the next tutorial is loaded at once.
         if (GameManager.Instance.characterInform[100].EvolveExp >= 10)
         {
             tempAction = UIEventTrigger.clickAction;
