@@ -113,7 +113,7 @@ public class AbyssWindow : MonoBehaviour {
         SelectStageLobby.Instance.GetStageData(Level + 1);
         // Rounds to the milestone above the cleared floor: level 1012 gives (12 * 0.2 + 1) floored
         // to 3, then 15, with data index 14.
-        int levelIdx = (int)Mathf.FloorToInt((_level.Value - 1000) * 0.2f + 1) * 5;
+        int levelIdx = Mathf.FloorToInt((_level.Value - 1000) * 0.2f + 1) * 5;
         int dataIdx = levelIdx - 1;
         int count = 0;
         // Past the last stage there is no milestone left, so every first-reward slot is hidden.
