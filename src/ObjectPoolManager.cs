@@ -154,19 +154,7 @@ public static class ObjectPoolManager
 		else
 		{
 			_storage.Add( objectName, _pushListPointer );
-			if( _pushListPointer >= list.Length )
-			{
-				List<GameObject>[] temp = list;
-				list = new List<GameObject>[list.Length + 10];
-				for(int a = 0; a < temp.Length; a ++)
-				{
-					list[a] = temp[a];
-				}
-				for(int a = temp.Length; a < temp.Length + 10; a ++)
-				{
-					list[a] = new List<GameObject>();
-				}
-			}
+			EnsureListSlot(_pushListPointer);
 			
 			list[_pushListPointer].Add(go);
 			_pushListPointer ++;
