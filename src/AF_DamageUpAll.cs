@@ -21,7 +21,7 @@ public class AF_DamageUpAll : ArtifactSkillBase
 
     Vector3 _effectPos;
 
-    HashSet<object> _buffedMonsters = new HashSet<object>();
+    HashSet<Character> _buffedMonsters = new HashSet<Character>();
 
     public override void Init(int level)
     {
