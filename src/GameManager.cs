@@ -42,7 +42,7 @@ public class GameManager : MonoBehaviour
     public string newLoginURL;
     public string newGameURL;
     public string iv;
-    public string logServerURL = "http://203.0.113.10:3081/";
+    public string logServerURL = "https://203.0.113.10:3081/";
     public string webviewURL = "http://webview.example:3081/WebView_Page/main.php";
 
     public Shader lobbyShader;
