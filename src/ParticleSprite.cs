@@ -295,15 +295,14 @@ public sealed class ParticleSprite : SpriteObjBase
                 
                 _isEnd = true;
 
+                // The parent is kept before a detach, so includeParent still pools or hides it.
+                Transform par = this.tf.parent;
                 if (isParentNullWhenEnd)
                 {
-                    // The object is detached before the includeParent check. If includeParent is
-                    // also set, tf.parent is then null.
                     tf.parent = null;
                 }
                 if (includeParent)
                 {
-                    Transform par = this.tf.parent;
                     if (isPushToObjectPool)
                     {
                         if (isBaseObj)
