@@ -386,6 +386,10 @@ public partial class PlayManager : ManagerBase
                                 {
                                     _canMoveWPos = Main_2_Story_Pos;
                                 }
+                                else if (tf.CompareTag(s_InventoryZone))
+                                {
+                                    _canMoveWPos = Main_2_Inven_Pos;
+                                }
                                 else if (tf.CompareTag(s_NormalZone))
                                 {
                                     // Dropping on the normal zone picks a fixed entry point that

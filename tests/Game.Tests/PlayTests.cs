@@ -87,8 +87,11 @@ public class PlayTests
 			Assert.Equal(held - 1, tiles[fromTile.y][fromTile.x]);
 
 			// Dragged onto the map's story zone, which shows while the finger is on it, it goes in.
+			// On the way, over the inventory zone, the goal marker stands at that zone's door.
 			Transform zone = pm.mainBgComp.transform.FindChild("StoryZone");
 			Touch(pm, unit.myPos + Vector2.up * unit.height * 0.5f);
+			Touch(pm, pm.mainBgComp.transform.FindChild("InventoryZone").position);
+			Assert.Equal(pm.Main_2_Inven_Pos, (Vector2)GameObject.Find("ShowGoal(Clone)").transform.position);
 			Touch(pm, zone.position);
 			Assert.True(zone.GetComponent<MeshRenderer>().enabled);
 			Input.touches = new Touch[0];
