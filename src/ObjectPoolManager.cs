@@ -4,8 +4,8 @@ using System.Collections.Generic;
 
 
 /// <summary>
-/// Pools inactive objects by name; Push/Pop use stacks and PushList/PopList use lists, but both
-/// share one name-to-index dictionary.
+/// Pools inactive objects by name; Push/Pop use stacks and PushList/PopList use lists, each with
+/// its own name-to-index dictionary.
 /// </summary>
 public static class ObjectPoolManager
 {
@@ -13,6 +13,7 @@ public static class ObjectPoolManager
 	private static List<GameObject>[] list;
 	
 	private static Dictionary<string, int> _storage = null;
+	private static Dictionary<string, int> _listStorage = null;
 	private static int _pushPointer;
 	private static int _pushListPointer;
 
@@ -22,6 +23,7 @@ public static class ObjectPoolManager
 		_pushListPointer = 0;
 		
 		_storage = new Dictionary<string, int>();
+		_listStorage = new Dictionary<string, int>();
 		
 		// Starts with 40 stack slots and 10 list slots; each grows by 10 when a new name needs a
 		// slot past the end.
@@ -59,8 +61,7 @@ public static class ObjectPoolManager
 		}			
 		else
 		{
-			// A new name takes the next stack index; a name first registered through PushList
-			// keeps its list index here instead.
+			// A new name takes the next stack index.
 			_storage.Add( objectName, _pushPointer );
 			if( _pushPointer >= stackList.Length )
 			{
@@ -146,14 +147,14 @@ public static class ObjectPoolManager
 			Initial();
 		}
 		int key = -1;
-		if (_storage.TryGetValue(objectName, out key))
+		if (_listStorage.TryGetValue(objectName, out key))
 		{
 			EnsureListSlot(key);
 			list[key].Add( go );
 		}
 		else
 		{
-			_storage.Add( objectName, _pushListPointer );
+			_listStorage.Add( objectName, _pushListPointer );
 			EnsureListSlot(_pushListPointer);
 			
 			list[_pushListPointer].Add(go);
@@ -167,7 +168,7 @@ public static class ObjectPoolManager
 	public static GameObject PopList( string objectName, Vector3 pos)
 	{
 		int key = -1;
-		if (!_storage.TryGetValue(objectName, out key) || key >= list.Length)
+		if (!_listStorage.TryGetValue(objectName, out key) || key >= list.Length)
 		{
 			return null;
 		}
@@ -189,7 +190,7 @@ public static class ObjectPoolManager
 	public static GameObject NoActivePopList( string objectName)
 	{
 		int key = -1;
-		if (!_storage.TryGetValue(objectName, out key) || key >= list.Length)
+		if (!_listStorage.TryGetValue(objectName, out key) || key >= list.Length)
 		{
 			return null;
 		}
@@ -208,7 +209,7 @@ public static class ObjectPoolManager
 	{
 		int length = 0;
 		int key = -1;
-		if (!_storage.TryGetValue(objectName, out key) || key >= list.Length)
+		if (!_listStorage.TryGetValue(objectName, out key) || key >= list.Length)
 		{
 			return 0;
 		}
