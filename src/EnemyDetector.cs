@@ -101,8 +101,8 @@ public sealed class EnemyDetector : MonoBehaviour {
         }
         try {
             if (target != null && isActive) {
-                // Adding before removing the old entry means re-forcing the same target drops this
-                // detector from its targetMe.
+                // Adding before removing the old entry: re-forcing the same target holds this
+                // detector twice for a moment, and the list keeps one entry after the removal.
                 target.hp.targetMe.Add(this);
             }
             if (_compulsionCharac != null) {

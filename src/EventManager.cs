@@ -78,8 +78,9 @@ public sealed class EventManager : FixedUpdateBase
         if (reducQueSucsCdtPer == null)
             reducQueSucsCdtPer = new MySecurityFloat(0f);
 
-        // The field starts false, so this assignment runs the setter. While the object is active,
-        // that shows the "opened" notice.
+        // The field starts false, so this assignment runs the setter and sets the arrow. The
+        // notice slots are made below, so the start shows no "opened" notice: that notice tells of
+        // a change in play, when a special stage opens the zone again.
         IsCanJoinStoryZone = true;
 
         _maxIndemnifyCount = 5;

@@ -40,8 +40,8 @@ public class WeaponDataManager : Singleton<WeaponDataManager>
 		int grade = GetWeaponGrade(wd.weaponId);
 
 		int availSkillCount;
-		// Grade 7 and above always gets four slots; grade 6 gets four after three transcends and
-		// three before, other grades get grade-1.
+		// Grade 7 and above always gets four slots; grade 6 gets five after three transcends and
+		// four before, other grades get grade-1.
 		if (grade >= 7)
 		{
 			availSkillCount = 4;
