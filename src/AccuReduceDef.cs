@@ -13,9 +13,9 @@ public sealed class AccuReduceDef : D2_SkillAttack_S { //방어구 파괴
 
 	void Start() {
 		InitStart();
-		if(!GameManager.Instance.isLoadingIngame) {
+		if(!GameManager.Instance.isLoadingIngame || m_reducedDefs == null) {
 			// Sized 200, so every _privateIdx used as an index here must be below 200. While
-			// loading in game the array is not created here.
+			// loading in game the array is created here too, as a load does not restore it.
 			m_reducedDefs = new int[200];
 			for(int i=0; i < 200; i++) {
 				m_reducedDefs[i] = 0;
