@@ -392,7 +392,6 @@ public static class BuffManager
 		case BuffType.skillPerDam:
 		case BuffType.skillHpPerDam:
 		case BuffType.atkRange:
-		case BuffType.atkRange_D:
 			return 0.01f;
 		case BuffType.fixAtkPower_D:
 		case BuffType.fixAtkRate_D:
@@ -408,6 +407,7 @@ public static class BuffManager
 		case BuffType.skillContDam_D:
 		case BuffType.skillPerDam_D:
 		case BuffType.skillHpPerDam_D:
+		case BuffType.atkRange_D:
 			return -0.01f;
 		}
 		return 1f;
