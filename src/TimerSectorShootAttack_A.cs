@@ -80,15 +80,15 @@ public sealed class TimerSectorShootAttack_A : D1_CooltimeSkillAttackBase
 
 		ObjBase obj = DefineManager.IsIgnorePlayEffect?null:BaseObjPoolManager.Pop(s_MyName, _charac);
 
+		// Aims at the target's vertical middle, so the cone's axis is raised by half the
+		// target height.
+		Vector2 dis = targetCharac.myPos + Vector2.up * targetCharac.height * 0.5f - _charac.myPos;
+		float dist = Vector2.Distance(targetCharac.myPos, _charac.myPos);
+
+		float degree = Mathf.Atan2(dis.y, dis.x) * Mathf.Rad2Deg;
+
 		if(obj != null)
 		{
-			// Aims at the target's vertical middle, so the cone's axis is raised by half the
-			// target height.
-			Vector2 dis = targetCharac.myPos + Vector2.up * targetCharac.height * 0.5f - _charac.myPos;
-			float dist = Vector2.Distance(targetCharac.myPos, _charac.myPos);
-
-			float degree = Mathf.Atan2(dis.y, dis.x) * Mathf.Rad2Deg;
-
 			obj.angle = Vector3.forward * degree;
 
 			if(_isMyFloor)
@@ -110,18 +110,18 @@ public sealed class TimerSectorShootAttack_A : D1_CooltimeSkillAttackBase
 					obj.pos = _charac.myPos + new Vector2(-pos.x, pos.y);
 				}
 			}
-
-			// In PvP only the effect is placed and no damage is dealt.
-			if(_isPvp)
-			{
-				return;
-			}
-
-			if(PlayManager.Instance != null)
-			PlayManager.Instance.PauseThread(dist * _objSpeed * 0.0166667f);
-
-			GiveDamage(atkPower, att, criVal, degree);
 		}
+
+		// In PvP only the effect is placed and no damage is dealt.
+		if(_isPvp)
+		{
+			return;
+		}
+
+		if(PlayManager.Instance != null)
+		PlayManager.Instance.PauseThread(dist * _objSpeed * 0.0166667f);
+
+		GiveDamage(atkPower, att, criVal, degree);
 	}
 
 	private void GiveDamage(float atkPower, int att, float criVal, float myDeg)
