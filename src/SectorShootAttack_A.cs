@@ -62,13 +62,13 @@ public sealed class SectorShootAttack_A : D1_SkillAttackBase
 
         ObjBase ob = DefineManager.IsIgnorePlayEffect ? null : BaseObjPoolManager.Pop(s_MyName, _charac);
 
+        // Aims at the target's vertical middle rather than its feet.
+        Vector2 diff = ((Vector2)targetCharac.myPos + Vector2.up * targetCharac.height * 0.5f) - (Vector2)_charac.myPos;
+        float dis = Vector2.Distance(targetCharac.myPos, _charac.myPos);
+        float deg = Mathf.Atan2(diff.y, diff.x) * Mathf.Rad2Deg;
+
         if (ob != null)
         { 
-            // Aims at the target's vertical middle rather than its feet.
-            Vector2 diff = ((Vector2)targetCharac.myPos + Vector2.up * targetCharac.height * 0.5f) - (Vector2)_charac.myPos;
-            float dis = Vector2.Distance(targetCharac.myPos, _charac.myPos);
-            float deg = Mathf.Atan2(diff.y, diff.x) * Mathf.Rad2Deg;
-
             ob.angle = Vector3.forward * deg;
             if (_isMyFloor)
             {
@@ -86,18 +86,16 @@ public sealed class SectorShootAttack_A : D1_SkillAttackBase
                     ob.pos = _charac.myPos + new Vector2(-particlePos.x, particlePos.y);
 
             }
-
-            // In PvP only the effect is shown and no damage is dealt here.
-            if (_isPvp)
-                return;
-
-            if (PlayManager.Instance != null)
-                PlayManager.Instance.PauseThread(dis * _objSpeed * 0.0166667f);//발사체의 속도에 맞추어 거시기를 해줌
-
-            // Damage only happens when an effect object was popped, so with effects ignored or the
-            // pool empty no damage is dealt.
-            GiveDamage(atkPower, att, criVal, deg);
         }
+
+        // In PvP only the effect is shown and no damage is dealt here.
+        if (_isPvp)
+            return;
+
+        if (PlayManager.Instance != null)
+            PlayManager.Instance.PauseThread(dis * _objSpeed * 0.0166667f);//발사체의 속도에 맞추어 거시기를 해줌
+
+        GiveDamage(atkPower, att, criVal, deg);
     }
     private void GiveDamage(float atkPower, int att, float criVal, float myDeg)
     {
