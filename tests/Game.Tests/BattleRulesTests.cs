@@ -53,7 +53,8 @@ public class BattleRulesTests
 
 	// An attack-power buff of 50% for 60 frames adds half the unit's attack power; the same
 	// skill's buff 40 frames later restarts the timer instead of adding another half; at its end
-	// the bonus is gone.
+	// the bonus is gone. An attack-range decrease buff of 30% takes 30% off the range (a
+	// decrease, as every _D buff type is), until its end.
 	[Fact]
 	public void ABuffRaisesAttackPowerUntilItsTimerEnds()
 	{
@@ -73,6 +74,14 @@ public class BattleRulesTests
 			Assert.Equal(bonus + power * 0.5f, attack.BonusAttackPower, 2);
 			GameRun.Until(() => attack.BonusAttackPower == bonus, 2);
 			Assert.True(pm.TimerFrame >= start + 98, "ended at " + (pm.TimerFrame - start));
+
+			float rangeBonus = attack.BonusAttackRangePercent, range = attack.AttackRange;
+			Singleton<BuffCollectManager>.Instance.GiveBuff(attack.character, BuffType.atkRange_D, 60, new MySecurityFloat(30f), 2);
+			GameRun.Until(() => attack.BonusAttackRangePercent != rangeBonus, 2);
+			Assert.Equal(rangeBonus - 0.3f, attack.BonusAttackRangePercent, 3);
+			Assert.Equal(range - attack.OriAttackRange * 0.3f, attack.AttackRange, 3);
+			GameRun.Until(() => attack.BonusAttackRangePercent == rangeBonus, 2);
+			Assert.Equal(range, attack.AttackRange, 3);
 		}
 	}
 
@@ -117,6 +126,62 @@ public class BattleRulesTests
 				return shots.IsSupersetOf(new[] { "PS206", "silverArrow" });
 			}, 60);
 			Assert.False(thrown());
+		}
+	}
+
+	// In low spec mode (the stop menu's toggle: no skill effects shown) the sector skills still hit
+	// the monsters in their cone: hero 54's TimerSectorShootAttack_A (physical, 980, on its 3 s
+	// cooldown) and hero 100's SectorShootAttack_A (magical, 1045 plus 134% of the hit, on 10% of
+	// its attacks, on every one under a skill-fire buff of +900%). Nobody else fights (the opening
+	// units are sold) and the two heroes' own hits are cut to nothing (an attack-power decrease of
+	// 1000%; the final power stops at 0), so a monster's physical shot is hero 54's skill and its
+	// magical shot hero 100's.
+	[Fact]
+	public void InLowSpecModeTheSectorSkillsStillHitTheMonstersInTheirCone()
+	{
+		using (GameRun run = LobbyTests.ToLobby())
+		{
+			PlayManager pm = Stage(run);
+			Vector2 spot = CharacManager.Instance.characList[0].myPos;
+			UIEventReceiver ui = GameRun.Live<UIEventReceiver>();
+			while (CharacManager.Instance.characList.Count > 0)
+			{
+				PlayTests.Tap(pm, CharacManager.Instance.characList[0]);
+				ui.OnSell(null);
+			}
+			try
+			{
+				pm.OnMode(true);
+				Assert.True(DefineManager.IsIgnorePlayEffect);
+				Character[] heroes = new[] { 154, 200 }.Select(id => pm.PopCharacter(null, id, spot, true).GetComponent<Character>()).ToArray();
+				foreach (Character hero in heroes)
+				{
+					Singleton<BuffCollectManager>.Instance.GiveBuff(hero, BuffType.percentAtkPower_D, 99999999, new MySecurityFloat(1000f), 1);
+					Singleton<BuffCollectManager>.Instance.GiveBuff(hero, BuffType.skillFireReduce, 99999999, new MySecurityFloat(900f), 2);
+				}
+				SectorShootAttack_A sector = heroes[1].GetComponent<SectorShootAttack_A>();
+				GameRun.Until(() => heroes.All(h => h.attack.AttackPower.Value + h.attack.OriBonusAttackPower.Value + h.attack.BonusAttackPower < 1f) && sector.FinalPercent.Value > 99f, 2);
+				Assert.NotNull(heroes[0].GetComponent<TimerSectorShootAttack_A>());
+
+				System.Collections.Generic.HashSet<Hp> watched = new System.Collections.Generic.HashSet<Hp>();
+				bool physical = false, magical = false;
+				Func<bool> watch = () =>
+				{
+					foreach (Character mon in MonsterManager.Instance.monsterList)
+						if (watched.Add(mon.hp))
+						{
+							mon.hp.additionalHit_Pysical += (Hp hp, ref float amount, bool shot) => physical |= shot && amount >= 1f;
+							mon.hp.additionalHit_Magical += (Hp hp, ref float amount, bool shot) => magical |= shot && amount >= 1f;
+						}
+					return true;
+				};
+				GameRun.Until(() => watch() && physical, 60);
+				GameRun.Until(() => watch() && magical, 60);
+			}
+			finally
+			{
+				DefineManager.IsIgnorePlayEffect = false;
+			}
 		}
 	}
 
