@@ -52,26 +52,25 @@ public class WP_AccelShootObj : WeaponBase
         // Stored as a fraction. Example: accelPercent 10, unit 0.01, stat 1 gives 0.1 + 0.01 * 40
         // * 0.01 = 0.104.
         _resultAccelPercent = new MySecurityFloat(accelPercent * 0.01f + interpolateValueUnit * plusStat * 0.01f);
-        // The unlock level only gates the text and grade; the acceleration below is assigned
-        // regardless.
+        // Below the unlock level the perk shows no text and assigns no acceleration.
         if (_level.Value >= unlockLevel)
         {
             informStringList.Add(string.Format(Localization.Get("@WP_AccelShootObjText"), _resultAccelPercent.Value * 100));
             InitAddGrade(plusStat);
-        }
 
-        // While loading an in-progress game the value is not assigned here.
-        if (!GameManager.Instance.isLoadingIngame)
-        {
-            if (isPvp)
+            // While loading an in-progress game the value is not assigned here.
+            if (!GameManager.Instance.isLoadingIngame)
             {
-                // The same MySecurityFloat instance is shared with the manager, so later changes
-                // to either are seen by both.
-                Singleton<PvpPlayManager>.Instance.item_shootObjAccelPercent = _resultAccelPercent;
-            }
-            else
-            {
-                PlayManager.Instance.item_shootObjAccelPercent = _resultAccelPercent;
+                if (isPvp)
+                {
+                    // The same MySecurityFloat instance is shared with the manager, so later changes
+                    // to either are seen by both.
+                    Singleton<PvpPlayManager>.Instance.item_shootObjAccelPercent = _resultAccelPercent;
+                }
+                else
+                {
+                    PlayManager.Instance.item_shootObjAccelPercent = _resultAccelPercent;
+                }
             }
         }
     }
