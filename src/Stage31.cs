@@ -104,9 +104,8 @@ public class Stage31 : MonoBehaviour
 
     void ReleaseAction()
     {
-        // This coroutine is not stored in arrowAction, so a later selection of 450 cannot stop it;
-        // it only exits once something hides the arrow.
-        StartCoroutine(_ActiveArrowToGameObj(0, PlayManager.Instance.gamblerTf, Vector3.up * 12, Vector3.zero));
+        PlayManager.Instance.cb_ReleaseCharacAction -= ReleaseAction;
+        arrowAction = StartCoroutine(_ActiveArrowToGameObj(0, PlayManager.Instance.gamblerTf, Vector3.up * 12, Vector3.zero));
         PlayManager.Instance.ac_np_TouchCharacAction += SelectAction;
 
         if (displayNoticeId != -1)
