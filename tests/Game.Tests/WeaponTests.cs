@@ -258,6 +258,27 @@ public class WeaponTests
 		}
 	}
 
+	// Weapon 10 (grade 2, max level 10) carries WP_AccelShootObj, unlocked at level 10: equipped
+	// at level 1 its projectile acceleration stays off in a stage, at level 10 it is on.
+	[Theory]
+	[InlineData(1, false)]
+	[InlineData(10, true)]
+	public void AWeaponsBonusBelowItsUnlockLevelDoesNotActInAStage(int level, bool acts)
+	{
+		using (GameRun run = LobbyTests.ToLobby(a =>
+		{
+			Dictionary<string, object> wd = a.weapons.First(w => (int)w["weaponId"] == 10);
+			wd["level"] = level;
+			a.weaponEquip[0] = (int)wd["tableId"];
+		}))
+		{
+			PlayManager pm = PlayTests.Play(PlayTests.PlainStage);
+			// Unset (the play manager's default, 0) below the level; from it accelPercent 10 plus
+			// the first stat row's 10 * 40 steps of 0.001 percent, as a fraction: 0.104.
+			Assert.Equal(acts ? 0.104f : 0f, pm.item_shootObjAccelPercent?.Value ?? 0f, 3);
+		}
+	}
+
 	// Taps the transcend list's icon at idx (as its click trigger calls the window).
 	static WeaponData Tap(TranscendWeaponWindow tw, int idx)
 	{
