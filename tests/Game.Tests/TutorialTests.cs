@@ -163,6 +163,34 @@ public class TutorialTests
 		}
 	}
 
+	// Stage 31's tutorial (the player's furthest stage is 31) points at the gambler (unit 450): a
+	// tap on it subscribes the release handler and the release takes it off again, so after two
+	// taps and releases a third tap leaves it subscribed once; the tap's arrow stays on its spot,
+	// the arrow the release set following the gambler stopped.
+	[Fact]
+	public void Stage31sGamblerTappedAndReleasedTwiceKeepsOneReleaseHandler()
+	{
+		using (GameRun run = new GameRun(true))
+		{
+			run.Account.stageLevel = 30;
+			PlayManager pm = PlayTests.StartStage(31);
+			IntroTests.NextLine();
+			GameRun.Until(() => pm.ac_np_TouchCharacAction != null, 5f);
+			Character gambler = pm.gamblerTf.GetComponent<Character>();
+			for (int i = 0; i < 2; i++)
+			{
+				PlayTests.Tap(pm, gambler);
+				pm.ShutDownStatus();
+			}
+			PlayTests.Tap(pm, gambler);
+			Assert.Single(pm.cb_ReleaseCharacAction.GetInvocationList());
+			UnityPlayer.Run(0.5f);
+			Transform arrow = DialogManager.GetManager().ConversationBoxObj.transform.Find("Arrow_LookLow(Clone)");
+			Assert.True(arrow.gameObject.activeSelf);
+			Assert.Equal(new Vector3(750, -120), arrow.localPosition);
+		}
+	}
+
 	// From level 10 each screen's button starts its serve tutorial once: a weapon equipped (then a
 	// touch), an artifact equipped, the skill point and the shop lines read, each adding its top
 	// bit to the level the server stores.
