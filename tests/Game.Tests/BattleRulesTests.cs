@@ -117,7 +117,7 @@ public class BattleRulesTests
 				return burned;
 			}, 60);
 			DotDealObject wall = (DotDealObject)UnityEngine.Object.FindObjectOfType(typeof(DotDealObject));
-			GameRun.Until(() => !wall.gameObject.activeSelf, 3.1f);
+			GameRun.Until(() => wall == null || !wall.gameObject.activeSelf, 3.1f); // null: out with the tick seen
 			pm.OnAutoSkip(false); // the stop menu's toggle, off: auto skip on
 			System.Collections.Generic.HashSet<string> shots = new System.Collections.Generic.HashSet<string>();
 			GameRun.Until(() =>
