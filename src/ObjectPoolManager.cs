@@ -149,7 +149,6 @@ public static class ObjectPoolManager
 		int key = -1;
 		if (_listStorage.TryGetValue(objectName, out key))
 		{
-			EnsureListSlot(key);
 			list[key].Add( go );
 		}
 		else
@@ -168,7 +167,7 @@ public static class ObjectPoolManager
 	public static GameObject PopList( string objectName, Vector3 pos)
 	{
 		int key = -1;
-		if (!_listStorage.TryGetValue(objectName, out key) || key >= list.Length)
+		if (!_listStorage.TryGetValue(objectName, out key))
 		{
 			return null;
 		}
@@ -190,7 +189,7 @@ public static class ObjectPoolManager
 	public static GameObject NoActivePopList( string objectName)
 	{
 		int key = -1;
-		if (!_listStorage.TryGetValue(objectName, out key) || key >= list.Length)
+		if (!_listStorage.TryGetValue(objectName, out key))
 		{
 			return null;
 		}
@@ -209,7 +208,7 @@ public static class ObjectPoolManager
 	{
 		int length = 0;
 		int key = -1;
-		if (!_listStorage.TryGetValue(objectName, out key) || key >= list.Length)
+		if (!_listStorage.TryGetValue(objectName, out key))
 		{
 			return 0;
 		}
